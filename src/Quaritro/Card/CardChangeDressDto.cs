@@ -1,0 +1,11 @@
+using Quaritro.Utility;
+
+namespace Quaritro.Card
+{
+	/// <summary>
+	/// Response of the outfit change; it adds no fields.
+	/// </summary>
+	public class CardChangeDressDto : BaseDto
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace Quaritro.Card.DeckEdit
+{
+    /// <summary>
+    /// デッキ名編集のレスポンス
+    /// </summary>
+    public class DeckEditNameDto : BaseDto
+    {
+    }
+}

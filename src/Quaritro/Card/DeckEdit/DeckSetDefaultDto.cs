@@ -1,0 +1,9 @@
+namespace Quaritro.Card.DeckEdit
+{
+    /// <summary>
+    /// おすすめデッキフォルダの登録のレスポンス
+    /// </summary>
+    public class DeckSetDefaultDto : BaseDto
+    {
+    }
+}

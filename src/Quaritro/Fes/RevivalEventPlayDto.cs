@@ -1,0 +1,11 @@
+using Quaritro.Town;
+
+namespace Quaritro.Fes
+{
+    /// <summary>
+    /// 復刻フェス用 フェス参加 プレイ情報
+    /// </summary>
+    public class RevivalEventPlayDto : BaseDto
+    {
+    }
+}

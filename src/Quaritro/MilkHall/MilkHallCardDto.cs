@@ -1,0 +1,10 @@
+namespace Quaritro.MilkHall
+{
+    /// <summary>
+    /// A single deck member, given by card number.
+    /// </summary>
+    public class MilkHallCardDto
+    {
+        public int card_number;
+    }
+}

@@ -1,0 +1,20 @@
+namespace Quaritro
+{
+    /// <summary>
+    /// A value before a change and the amount added.
+    /// </summary>
+    public class RankInfo
+    {
+        public int before
+        {
+            get;
+            set;
+        }
+
+        public int add
+        {
+            get;
+            set;
+        }
+    }
+}

@@ -1,0 +1,80 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using DG.Tweening;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Video;
+ 
+public class VideoPlayerController : MonoBehaviour
+{
+    [SerializeField] private VideoPlayer _videoPlayer;
+    [SerializeField] private List<VideoClip> _clipList;
+    [SerializeField] private RawImage _videoImage;
+
+    private Dictionary<int, VideoClip> _dicClip=new Dictionary<int, VideoClip>();
+    private Action _onFinish;
+
+    public Action onFinish
+    {
+        set => _onFinish = value;
+    }
+    
+    void Start()
+    {
+        
+    }
+    void Awake()
+    {
+        int id = 1;
+        _videoPlayer.frame = 0;
+
+        foreach (var clip in _clipList)
+        {
+            _dicClip.Add(id,clip);
+            id++;
+        }
+    }
+
+    public IEnumerator Play(int id,Action onFinish)
+    {
+        _onFinish = onFinish;
+        _videoPlayer.clip = _dicClip[id];
+        
+        var _renderTexture = new RenderTexture((int)_videoPlayer.clip.width, (int)_videoPlayer.clip.height, 24);
+        _videoPlayer.targetTexture = _renderTexture;
+        _videoImage.texture = _renderTexture;
+        
+        yield return new WaitWhile(() => _videoPlayer.isPrepared);
+        
+        _videoPlayer.Play();
+        StartCoroutine(CheckVideoPlayerEnd());
+
+        _videoImage.gameObject.SetActive(true);
+        
+        DOTween.Sequence()
+            .Append(_videoImage.DOFade(1f, 0.3f).SetEase(Ease.Linear))
+            .OnComplete(() => { })
+            .Play();
+    }
+
+    public void OnFinishPlay()
+    {
+        if (_onFinish==null) return;
+        _videoPlayer.Stop();
+        _videoImage.DOFade(0,0.3f).SetEase(Ease.Linear);
+        _onFinish();
+    }
+
+    public void Skip()
+    {
+        OnFinishPlay();
+    }
+    
+    IEnumerator CheckVideoPlayerEnd()
+    {
+        yield return new WaitWhile(() => (ulong)_videoPlayer.frame <= _videoPlayer.frameCount-1);
+
+        OnFinishPlay();
+    }
+}
