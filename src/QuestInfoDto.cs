@@ -2,6 +2,7 @@ using System;
 using Quaritro.Card;
 using Quaritro.Card.DeckEdit.QuestDeckEdit;
 using Quaritro.Common;
+using Quaritro.Quest;
 
 /// <summary>
 /// Quest info response: decks, quest play state, and support items, which are absent when the quest

@@ -1,8 +1,8 @@
 using Quaritro.CharaDetail;
 using Quaritro.CharaDressUp.Background;
-using Quaritro.CharaDressUp.Background.BackgroundItemCell;
+using static Quaritro.CharaDressUp.Background.BackgroundItemCell;
 using Quaritro.CharaDressUp.BGM;
-using Quaritro.CharaDressUp.BGM.BGMItemCell;
+using static Quaritro.CharaDressUp.BGM.BGMItemCell;
 using Quaritro.CharaDressUp;
 using Quaritro.Album.Illust;
 using Quaritro.Album.Voice;

@@ -1,5 +1,4 @@
 using System.Collections;
-using Quaritro.Card.Extension;
 using Quaritro.Model;
 using fastJSON;
 using Gs2.Core.Exception;

@@ -8,7 +8,6 @@ using UnityEngine.UI;
 using RALDATOR;
 using RALDATOR.UI;
 using RALDATOR.UpperView;
-using RALDATOR.Utility;
 
 namespace Quaritro.Card
 {

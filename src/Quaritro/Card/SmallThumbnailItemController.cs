@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using RALDATOR.Live2DGraphic;
 using RALDATOR.UI;
 using RALDATOR.UpperView;
 using RALDATOR.ResourceLoader;

@@ -4,7 +4,6 @@ namespace Quaritro.Chara
     using System.Collections.Generic;
     using UnityEngine;
     using UnityEngine.UI;
-    using RALDATOR.Extensions;
     using RALDATOR.ResourceLoader;
     using RALDATOR.UI;
 

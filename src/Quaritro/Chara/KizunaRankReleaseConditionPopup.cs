@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using RALDATOR.ResourceLoader;
 using RALDATOR.UpperView;
 using UniRx;
-using RALDATOR.CodeGenerated;
 using RALDATOR.UI;
 using System.Linq;
 

@@ -5,7 +5,6 @@ namespace Quaritro.Chara
     using Quaritro.Model;
     using UnityEngine;
     using UnityEngine.UI;
-    using RALDATOR.Extensions;
     using RALDATOR.ResourceLoader;
     using RALDATOR.UI;
 

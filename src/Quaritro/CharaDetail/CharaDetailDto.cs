@@ -1,7 +1,6 @@
 using Quaritro.Album;
 using Quaritro.Home;
 using Quaritro.Model;
-using Quaritro.Util;
 
 namespace Quaritro.CharaDetail {
     /// <summary>

@@ -1,4 +1,3 @@
-using Quaritro.Util;
 
 namespace Quaritro.CharaDetail {
     /// <summary>

@@ -1,7 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
-using RALDATOR.FlickScroll;
 using RALDATOR.ResourceLoader;
 using RALDATOR.UpperView;
 

@@ -1,5 +1,4 @@
 using Quaritro.Model;
-using Deluxe.Util;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,4 @@
-using Quaritro.Annotation;
 using System.Collections.Generic;
-using Quaritro.Common.Entity;
 
 namespace Quaritro.Common
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using RALDATOR.UpperView;
-using RALDATOR.ExternalData;
 using Quaritro.Model;
 
 namespace Quaritro.Common

@@ -1,9 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
-using RALDATOR.Association.EventTransition;
 using RALDATOR.UI;
-using RALDATOR.UpperView.AlertPopup;
 
 namespace Quaritro.Common
 {

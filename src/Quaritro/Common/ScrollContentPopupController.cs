@@ -1,6 +1,5 @@
 using System;
 using Quaritro.Model;
-using Quaritro.Server;
 using UniRx;
 using UnityEngine;
 using UnityEngine.Events;

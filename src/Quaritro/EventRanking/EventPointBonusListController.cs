@@ -1,5 +1,4 @@
 using Quaritro.Common;
-using Quaritro.Card.Deck.Event.Team;
 using Quaritro.Fes;
 using Quaritro.Model;
 using System.Collections;

@@ -2,8 +2,6 @@ using Quaritro.Card;
 using Quaritro.Fes;
 using Quaritro.Common;
 using Quaritro.Story.Events;
-using Quaritro.Story.Messages;
-using Quaritro.Story.SystemScript;
 using Quaritro.Model;
 using Quaritro.RevivalEvent;
 using Quaritro.RevivalList;

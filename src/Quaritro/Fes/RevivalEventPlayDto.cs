@@ -1,4 +1,3 @@
-using Quaritro.Town;
 
 namespace Quaritro.Fes
 {

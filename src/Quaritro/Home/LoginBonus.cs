@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Quaritro.Api.controller;
 using MessagePack;
-using VFramework;
 using Quaritro.Model;
 
 namespace Quaritro.Home

@@ -1,4 +1,3 @@
-using Quaritro.HomeRemake;
 using Quaritro.Tutorial;
 using UnityEngine;
 using UnityEngine.UI;
@@ -8,7 +7,6 @@ using UniRx;
 using RALDATOR;
 using RALDATOR.ResourceLoader;
 using RALDATOR.UpperView;
-using RALDATOR.UpperView.TransitionView;
 using RALDATOR.Sound;
 namespace Quaritro.MilkHall
 {

@@ -1,9 +1,7 @@
 using Quaritro.Card.DeckEdit;
 using System.Collections.Generic;
 using System;
-using RALDATOR.ModelBase;
 using UnityEngine;
-using RALDATOR.EventDescription;
 using Quaritro.Card;
 
 namespace Quaritro.Model {

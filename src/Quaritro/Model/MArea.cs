@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
-using RALDATOR.ModelBase;
 using UnityEngine;
-using RALDATOR.EventDescription;
 using Quaritro.Card;
 
 namespace Quaritro.Model {

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using RALDATOR.ModelBase;
 using UnityEngine;
-using RALDATOR.EventDescription;
 using Quaritro.Card;
 using System.ComponentModel;
 

@@ -1,6 +1,4 @@
-using RALDATOR.ModelBase;
 using UnityEngine;
-using RALDATOR.EventDescription;
 
 namespace Quaritro.Model {
     /// <summary>

@@ -2,7 +2,6 @@ using Quaritro.Card;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using RALDATOR.ModelBase;
 
 namespace Quaritro.Model {
     /// <summary>

@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Text;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 namespace Quaritro.Model
 {

@@ -1,5 +1,3 @@
-using Quaritro.Donation;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 namespace Quaritro.Model
 {

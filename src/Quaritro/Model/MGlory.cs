@@ -1,5 +1,4 @@
 using Quaritro;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 namespace Quaritro.Model
 {

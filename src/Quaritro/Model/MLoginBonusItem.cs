@@ -1,4 +1,3 @@
-using Quaritro.Donation;
 
 namespace Quaritro.Model
 {

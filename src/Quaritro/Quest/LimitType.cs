@@ -1,4 +1,3 @@
-using Quaritro.Extensions;
 using System.ComponentModel;
 
 namespace Quaritro.Quest

@@ -4,9 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UniRx;
 using Quaritro.Common;
-using Quaritro.Main;
-using Quaritro.ContentTool;
-using Quaritro.Utility;
 using RALDATOR.ResourceLoader;
 using RALDATOR.UI;
 

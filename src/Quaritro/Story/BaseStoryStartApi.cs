@@ -1,5 +1,4 @@
 using UnityEngine;
-using RALDATOR.Network;
 
 namespace Quaritro.Story
 {

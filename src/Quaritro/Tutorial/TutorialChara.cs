@@ -1,5 +1,4 @@
 using UnityEngine;
-using Quaritro.Extensions;
 
 namespace Quaritro.Tutorial
 {

@@ -7,7 +7,6 @@ namespace RALDATOR.UpperView
 	using UnityEngine;
     using UnityEngine.SceneManagement;
     using UniRx;
-    using RALDATOR.Scene;
 
     /// <summary>
     /// シーン全体の遷移を管理調停するマネージャー. 

@@ -2,14 +2,12 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
-using strange.extensions.command.impl;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using RALDATOR.UI;
 using RALDATOR.UpperView;
 using RALDATOR.ResourceLoader;
-using RALDATOR.ResourceLoader.AssetBundles;
 
 namespace Quaritro.Album.Card
 {
@@ -218,8 +216,6 @@ namespace Quaritro.Album.Illust
     using Quaritro.Common;
     using Quaritro.Model;
     using RALDATOR;
-    using RALDATOR.MasterData.DataModel;
-    using RALDATOR.ViewController.Common;
 
 	public class AlbumIllustListController : SceneControllerBase
 	{
@@ -325,7 +321,6 @@ namespace Quaritro.Album.Illust
 {
     using Quaritro.Common;
     using Quaritro.Model;
-    using RALDATOR.MasterData.DataModel;
 
 	public class MIllustDataGetDao : MasterDBSqliteDao
 	{
@@ -354,7 +349,6 @@ namespace Quaritro.Album.Illust
 }
 namespace Quaritro.Album.Illust
 {
-    using RALDATOR.Core;
     using Quaritro.Model;
 
 	public class MIllustData : IBonusData
@@ -371,7 +365,6 @@ namespace Quaritro.Album.Illust
 namespace Quaritro.Album.Movie
 {
     using Quaritro.Common;
-    using RALDATOR.MasterData.DataModel;
 
 	public class AlbumMovieListApi : AbstractApi
 	{
@@ -442,7 +435,6 @@ namespace Quaritro.Album.Movie
     using Quaritro.Common;
     using Quaritro.Model;
     using RALDATOR;
-    using RALDATOR.MasterData.DataModel;
 
 	public class AlbumMovieSceneController : SceneControllerBase
 	{
@@ -621,7 +613,6 @@ namespace Quaritro.Album.Movie
 {
     using Quaritro.Common;
     using Quaritro.Model;
-    using RALDATOR.MasterData.DataModel;
 
 	public class MMovieDao : MasterDBSqliteDao
 	{
@@ -648,7 +639,6 @@ namespace Quaritro.Album.Movie
 }
 namespace Quaritro.Model
 {
-    using RALDATOR.Core;
 
 	public class MMovieDto : IBonusData
     {
@@ -666,7 +656,6 @@ namespace Quaritro.Model
 namespace Quaritro.Album.Voice
 {
     using System.Linq;
-    using RALDATOR.Core;
     using Quaritro.Model;
     using Quaritro.CharaDressUp;
     using Quaritro.CharaDetail;

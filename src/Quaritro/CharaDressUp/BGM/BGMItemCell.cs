@@ -3,7 +3,6 @@ using Quaritro;
 using Quaritro.Model;
 using UnityEngine;
 using UnityEngine.UI;
-using RALDATOR.Extensions;
 using RALDATOR.ResourceLoader;
 using RALDATOR.UI;
 using RALDATOR.UpperView;

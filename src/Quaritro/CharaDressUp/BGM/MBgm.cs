@@ -1,4 +1,3 @@
-using Quaritro.Utility;
 using UnityEngine;
 
 namespace Quaritro.CharaDressUp.BGM

@@ -1,7 +1,4 @@
 using System.Text;
-using Quaritro.Log;
-using Quaritro.Utility;
-using Mono.Data.Sqlite;
 
 namespace Quaritro.CharaDressUp.BGM
 {

@@ -1,5 +1,3 @@
-using Quaritro.Task;
-using Quaritro.UI.Common;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 
@@ -7,7 +5,6 @@ namespace Quaritro.CharaDressUp.Background
 {
     using UnityEngine;
     using UnityEngine.UI;
-    using RALDATOR.Extensions;
     using RALDATOR.ResourceLoader;
 
     /// <summary>

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Quaritro.CharaDetail.Bonus.GetCard;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Text;
-using Quaritro.CustomContents;
 
 namespace Quaritro.CharaDressUp.Background
 {

@@ -1,6 +1,5 @@
 using System.Linq;
 using Quaritro.Model;
-using Quaritro.Quest.Bonus;
 
 namespace Quaritro.Quest.Result {
     public class QuestFinishPostParameter {

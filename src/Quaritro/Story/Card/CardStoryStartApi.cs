@@ -1,4 +1,3 @@
-using RALDATOR.Network;
 
 namespace Quaritro.Story.Card
 {

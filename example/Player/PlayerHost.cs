@@ -1,0 +1,127 @@
+// The host's part of the engine: starts the game as Unity would and takes the text commands.
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Player
+{
+    public static class PlayerHost
+    {
+        static readonly Assembly Game = typeof(CyviRen.SceneControllerBase).Assembly;
+
+        // Runs the game's start: the before-load methods, the first scene, the after-load methods.
+        public static void Start(string firstScene)
+        {
+            foreach (var pair in SceneTable.Scenes) EngineHost.sceneTable[pair.Key] = pair.Value;
+            RunInitializeMethods(load => load != RuntimeInitializeLoadType.AfterSceneLoad);
+            EngineHost.LoadSceneNow(firstScene);
+            RunInitializeMethods(load => load == RuntimeInitializeLoadType.AfterSceneLoad);
+            EngineHost.Frame();
+        }
+
+        static void RunInitializeMethods(Func<RuntimeInitializeLoadType, bool> when)
+        {
+            foreach (var type in Game.GetTypes())
+                foreach (var m in type.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    var a = m.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>();
+                    if (a != null && when(a.loadType) && !m.ContainsGenericParameters) m.Invoke(null, null);
+                }
+        }
+
+        // Runs one command line; answers what it prints, or null for quit.
+        public static string Execute(string line)
+        {
+            var parts = line.Trim().Split(new[] { ' ' }, 2);
+            var arg = parts.Length > 1 ? parts[1].Trim() : "";
+            switch (parts[0])
+            {
+                case "": return "";
+                case "wait": EngineHost.RunSeconds(float.Parse(arg, CultureInfo.InvariantCulture)); return "";
+                case "tree": return Tree();
+                case "tap":
+                    if (InputLocked()) return "input is locked\n";
+                    return Tap(arg) ? "" : "no active object named or reading '" + arg + "'\n";
+                case "type":
+                    var nt = arg.Split(new[] { ' ' }, 2);
+                    return Type(nt[0], nt.Length > 1 ? nt[1] : "") ? "" : "no active InputField named '" + nt[0] + "'\n";
+                case "quit": return null;
+                default: return "unknown command: " + parts[0] + " (wait SECONDS, tree, tap NAME-OR-TEXT, type NAME TEXT, quit)\n";
+            }
+        }
+
+        static System.Collections.Generic.IEnumerable<(GameObject go, int depth)> Walk(Transform t, int depth)
+        {
+            if (!t.gameObject.activeInHierarchy) yield break;
+            yield return (t.gameObject, depth);
+            for (int i = 0; i < t.childCount; i++)
+                foreach (var x in Walk(t.GetChild(i), depth + 1)) yield return x;
+        }
+        static System.Collections.Generic.IEnumerable<(GameObject go, int depth)> Active()
+        {
+            return EngineHost.RootObjects().SelectMany(r => Walk(r.transform, 0));
+        }
+
+        // Looks without adding: GetComponent on a blank prefab's copy would add the component.
+        static T Get<T>(GameObject go) where T : Component { return go.GetComponents<T>().FirstOrDefault(); }
+
+        public static string Tree()
+        {
+            var sb = new StringBuilder();
+            foreach (var (go, depth) in Active())
+            {
+                sb.Append(' ', depth * 2).Append(go.name);
+                var text = Get<Text>(go);
+                if (text != null) sb.Append(" \"").Append(text.text).Append('"');
+                var button = Get<Button>(go);
+                if (button != null) sb.Append(button.interactable ? " [Button]" : " [Button disabled]");
+                var toggle = Get<Toggle>(go);
+                if (toggle != null) sb.Append(toggle.isOn ? " [Toggle on]" : " [Toggle off]");
+                var input = Get<InputField>(go);
+                if (input != null) sb.Append(" [InputField \"").Append(input.text).Append("\"]");
+                sb.Append('\n');
+            }
+            return sb.ToString();
+        }
+
+        public static GameObject Find(string nameOrText)
+        {
+            return Active().Select(x => x.go).FirstOrDefault(g => g.name == nameOrText || Get<Text>(g)?.text == nameOrText);
+        }
+
+        // The game turns its EventSystem off while a transition runs; taps go nowhere then.
+        public static bool InputLocked()
+        {
+            return EventSystem.current == null && UnityEngine.Object.FindObjectsOfType<EventSystem>(true).Length > 0;
+        }
+
+        // A pointer click on the object: down, up and click, each to its first handler up the hierarchy.
+        public static bool Tap(string nameOrText)
+        {
+            var go = Find(nameOrText);
+            if (go == null) return false;
+            var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
+            data.pointerPress = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler) ?? go;
+            ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler);
+            ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerClickHandler);
+            EngineHost.Frame();
+            return true;
+        }
+
+        public static bool Type(string name, string text)
+        {
+            var input = Active().Select(x => Get<InputField>(x.go)).FirstOrDefault(i => i != null && i.name == name);
+            if (input == null) return false;
+            input.ActivateInputField();
+            input.text = text;
+            input.DeactivateInputField();
+            EngineHost.Frame();
+            return true;
+        }
+    }
+}

@@ -1,0 +1,31 @@
+// The host's side of the engine stand-in: what the Player (and tests) use to load scenes and run frames.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public static class EngineHost
+    {
+        // Scene name -> the controller class that scene holds.
+        public static readonly Dictionary<string, Type> sceneTable = new Dictionary<string, Type>();
+        public static bool quitRequested { get; internal set; }
+
+        public static void LoadSceneNow(string sceneName, bool additive = false)
+        {
+            SceneManager.LoadNow(sceneName, additive ? LoadSceneMode.Additive : LoadSceneMode.Single);
+        }
+        public static void Frame() { Runtime.Tick(); }
+        public static void RunFrames(int count) { for (int i = 0; i < count; i++) Runtime.Tick(); }
+        public static void RunSeconds(float seconds) { RunFrames((int)Math.Ceiling(seconds / Runtime.FrameTime - 1e-3)); }
+        // Runs frames until the condition holds or the time runs out; tells whether it held.
+        public static bool RunUntil(Func<bool> condition, float maxSeconds = 30f)
+        {
+            int frames = (int)Math.Ceiling(maxSeconds / Runtime.FrameTime);
+            for (int i = 0; i < frames; i++) { if (condition()) return true; Runtime.Tick(); }
+            return condition();
+        }
+        public static GameObject[] RootObjects() { return Runtime.Roots().ToArray(); }
+    }
+}

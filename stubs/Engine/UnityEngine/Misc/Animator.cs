@@ -1,0 +1,88 @@
+// Stand-in for UnityEngine's Animator: no state machine runs; parameters are kept, Play records the state, and the current state's
+// normalized time grows by one per simulated second (a one-second state) while the animator is enabled.
+using System.Collections.Generic;
+using System.Text;
+
+namespace UnityEngine
+{
+    public class RuntimeAnimatorController : Object
+    {
+        protected RuntimeAnimatorController() { }
+    }
+
+    public struct AnimatorStateInfo
+    {
+        internal int _nameHash;
+        internal float _normalizedTime, _speed;
+
+        public bool IsName(string name) { return Animator.StringToHash(name) == _nameHash; }
+        public int shortNameHash { get { return _nameHash; } }
+        public float normalizedTime { get { return _normalizedTime; } }
+        public float length { get { return Animator.StateLength; } }
+        public float speed { get { return _speed; } }
+    }
+
+    public class Animator : Behaviour
+    {
+        internal const float StateLength = 1f;
+        // Parameters by name hash; a list so that Instantiate's field copy gives the copy its own.
+        List<KeyValuePair<int, float>> _params = new List<KeyValuePair<int, float>>();
+        string _state = "";
+        float _stateTime;
+
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        public float speed { get; set; } = 1f;
+        public bool keepAnimatorControllerStateOnDisable { get; set; }
+
+        // CRC-32 of the UTF-8 name, as Unity's StringToHash.
+        static readonly uint[] Crc = MakeCrc();
+        static uint[] MakeCrc()
+        {
+            var t = new uint[256];
+            for (uint i = 0; i < 256; i++) { uint c = i; for (int k = 0; k < 8; k++) c = (c & 1) != 0 ? 0xEDB88320u ^ (c >> 1) : c >> 1; t[i] = c; }
+            return t;
+        }
+        public static int StringToHash(string name)
+        {
+            uint crc = 0xFFFFFFFFu;
+            foreach (var b in Encoding.UTF8.GetBytes(name ?? "")) crc = Crc[(crc ^ b) & 0xFF] ^ (crc >> 8);
+            return (int)(crc ^ 0xFFFFFFFFu);
+        }
+
+        float Get(int id) { int i = _params.FindIndex(p => p.Key == id); return i >= 0 ? _params[i].Value : 0f; }
+        void Set(int id, float v)
+        {
+            int i = _params.FindIndex(p => p.Key == id);
+            if (i >= 0) _params[i] = new KeyValuePair<int, float>(id, v); else _params.Add(new KeyValuePair<int, float>(id, v));
+        }
+
+        public void SetTrigger(string name) { Set(StringToHash(name), 1f); }
+        public void ResetTrigger(string name) { Set(StringToHash(name), 0f); }
+        public void SetBool(string name, bool value) { Set(StringToHash(name), value ? 1f : 0f); }
+        public bool GetBool(string name) { return Get(StringToHash(name)) != 0f; }
+        public void SetInteger(string name, int value) { Set(StringToHash(name), value); }
+        public int GetInteger(string name) { return (int)Get(StringToHash(name)); }
+        public void SetFloat(string name, float value) { Set(StringToHash(name), value); }
+        public float GetFloat(string name) { return Get(StringToHash(name)); }
+
+        public void Play(string stateName) { Play(stateName, -1, 0f); }
+        public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
+        public void Play(string stateName, int layer, float normalizedTime)
+        {
+            _state = stateName ?? "";
+            _stateTime = float.IsInfinity(normalizedTime) || float.IsNaN(normalizedTime) ? 0f : normalizedTime * StateLength;
+        }
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            return new AnimatorStateInfo { _nameHash = StringToHash(_state), _normalizedTime = _stateTime / StateLength, _speed = speed };
+        }
+
+        // Back to the default state, with the parameters at their defaults.
+        public void Rebind() { _params.Clear(); _state = ""; _stateTime = 0f; }
+        public void Update(float deltaTime) { _stateTime += deltaTime * speed; }
+
+        void Update() { Update(Time.deltaTime); }
+        // Like Unity, disabling forgets the state and parameters unless told to keep them.
+        void OnDisable() { if (!keepAnimatorControllerStateOnDisable) Rebind(); }
+    }
+}
