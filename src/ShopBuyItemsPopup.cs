@@ -181,7 +181,7 @@ public class ShopBuyItemsPopup : PopupBase
                         display_limit_break_flag = _itemData.display_limit_break_flag,
                         default_image_type = DefaultThumbnailType.NoImage,
                         scale = 0.9f
-                    });
+                    }, CardStatusType.none);
                     // Card, voice and story rewards hide or replace the generic item icon frame.
                     // The other cases turn it back on.
                     imgItemIcon.transform.parent.gameObject.SetActive(false);

@@ -18,8 +18,7 @@ namespace Player
         public static void Start(string firstScene)
         {
             foreach (var pair in SceneTable.Scenes) EngineHost.sceneTable[pair.Key] = pair.Value;
-            RunInitializeMethods(load => load != RuntimeInitializeLoadType.AfterSceneLoad);
-            EngineHost.LoadSceneNow(firstScene);
+            EngineHost.LoadSceneNow(firstScene, false, () => RunInitializeMethods(load => load != RuntimeInitializeLoadType.AfterSceneLoad));
             RunInitializeMethods(load => load == RuntimeInitializeLoadType.AfterSceneLoad);
             EngineHost.Frame();
         }
@@ -103,8 +102,14 @@ namespace Player
         // A pointer click on the object: down, up and click, each to its first handler up the hierarchy.
         public static bool Tap(string nameOrText)
         {
-            var go = Find(nameOrText);
-            if (go == null) return false;
+            var found = Find(nameOrText);
+            if (found == null) return false;
+            // The click lands on the first handler up the hierarchy; where the scene's blank
+            // placeholders put it beside the text instead (a cell's button and its label), the
+            // nearest one within the enclosing object takes it.
+            var go = found;
+            for (var t = found.transform; t != null && ExecuteEvents.GetEventHandler<IPointerClickHandler>(go) == null; t = t.parent)
+                go = t.GetComponentsInChildren<Component>().Where(c => c is IPointerClickHandler && (!(c is Behaviour b) || b.isActiveAndEnabled)).Select(c => c.gameObject).FirstOrDefault() ?? go;
             var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
             data.pointerPress = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler) ?? go;
             ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler);

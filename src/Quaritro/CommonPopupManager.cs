@@ -8,7 +8,7 @@ using Quaritro.Shop.ShopExchangeItem;
 using Quaritro.Tutorial;
 using Quaritro.TowerEvent;
 using RALDATOR.UpperView;
-using RALDATOR.UpperView.AlertPopup;
+using static RALDATOR.UpperView.AlertPopup;
 using Debug = UnityEngine.Debug;
 using UnityEngine;
 
@@ -140,7 +140,7 @@ namespace Quaritro
                         {
                             callback();
                         }
-                    }));
+                    }, button.ButtonType == ButtonType.Negative));
                 }
                 AlertManager.ShowAlert(popupBody.title, popupBody.contents, buttons.ToArray(), UpperViewLayer.Alert, popupBody.SizeType);
             }

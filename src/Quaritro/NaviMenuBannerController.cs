@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Quaritro.Common;
-using RALDATOR.Core;
 
 namespace Quaritro
 {

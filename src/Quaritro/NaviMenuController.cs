@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using RALDATOR.UpperView;
 using RALDATOR;
-using DG.Tweening.Plugins.Options;
 
 namespace Quaritro
 {

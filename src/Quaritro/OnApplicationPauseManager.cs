@@ -9,6 +9,14 @@ namespace Quaritro
         /// </summary>
         private bool _isSuspended = false;
 
+        /// <summary>
+        /// アプリのバックグラウンド/復帰時の処理を有効にする (Instance で常駐オブジェクトが作られる)
+        /// </summary>
+        public void Activate()
+        {
+            enabled = true;
+        }
+
         private void OnApplicationPause(bool pauseStatus)
         {
             if (pauseStatus)

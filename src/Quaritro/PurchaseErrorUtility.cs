@@ -1,8 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.SocialPlatforms;
 using RALDATOR.UpperView;
-using SolteDor.VCPurchase;
+using static SolteDor.VCPurchase;
 
 namespace Quaritro
 {

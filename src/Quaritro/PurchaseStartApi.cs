@@ -1,6 +1,4 @@
 using UnityEngine;
-using HC.Net;
-using HC.Net.Param;
 
 namespace Quaritro
 {

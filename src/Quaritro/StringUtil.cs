@@ -251,7 +251,7 @@ namespace Quaritro
 		/// </summary> 
 		/// <param name="number">カンマ区切りに変換する数値</param> 
 		/// <returns>カンマ区切りにされた数値</returns> 
-		public static string CreateCommaSeparatedNumber(int number)
+		public static string CreateCommaSeparatedNumber(this int number)
 		{
 			var num = Math.Abs(number);
 

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using RALDATOR.API;
 using RALDATOR.UI;
 
 namespace Quaritro

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using RALDATOR.API;
 using RALDATOR.UI;
 using RALDATOR.UpperView;
 

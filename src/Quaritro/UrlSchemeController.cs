@@ -220,34 +220,34 @@ namespace Quaritro
                                             // id selects the story page, and each page reads its
                                             // own keys, which must be present. A page not listed
                                             // leaves param null.
-                                            switch ((Quaritro.Story.StoryScenePage)Convert.ToInt32(msg_obj["id"]))
+                                            switch ((Quaritro.Story.StoryPartCategory)Convert.ToInt32(msg_obj["id"]))
                                             {
-                                                case Quaritro.Story.StoryScenePage.MainStory:
+                                                case Quaritro.Story.StoryPartCategory.main:
                                                     param = new Quaritro.Story.Main.StorySelectParam(
-                                                        series_id: Convert.ToInt32(msg_obj["series_id"]),
-                                                        stage_id: Convert.ToInt32(msg_obj["stage_id"]),
-                                                        route_id: Convert.ToInt32(msg_obj["route_id"])
+                                                        series: Convert.ToInt32(msg_obj["series_id"]),
+                                                        stage: Convert.ToInt32(msg_obj["stage_id"]),
+                                                        route: Convert.ToInt32(msg_obj["route_id"])
                                                     );
                                                     break;
-                                                case Quaritro.Story.StoryScenePage.RomanStory:
+                                                case Quaritro.Story.StoryPartCategory.sub:
                                                     param = new Quaritro.Story.Roman.StorySelectParam(
-                                                        chara_id: Convert.ToInt32(msg_obj["chara_id"])
+                                                        charaId: Convert.ToInt32(msg_obj["chara_id"])
                                                     );
                                                     break;
-                                                case Quaritro.Story.StoryScenePage.CardStory:
+                                                case Quaritro.Story.StoryPartCategory.other:
                                                     param = new Quaritro.Story.Card.StorySelectParam(
-                                                        chara_id: Convert.ToInt32(msg_obj["chara_id"]),
-                                                        otherCategory: (StoryOtherCategory)(Convert.ToInt32(msg_obj["category"]) == 0 ? StoryOtherCategory.None : StoryOtherCategory.Image)
+                                                        charaId: Convert.ToInt32(msg_obj["chara_id"]),
+                                                        category: (StoryOtherCategory)(Convert.ToInt32(msg_obj["category"]) == 0 ? StoryOtherCategory.Card : StoryOtherCategory.Quest)
                                                     );
                                                     break;
-                                                case Quaritro.Story.StoryScenePage.EventsStory:
+                                                case Quaritro.Story.StoryPartCategory.events:
                                                     param = new Quaritro.Story.Events.StorySelectParam(
-                                                        route_id: Convert.ToInt32(msg_obj["route_id"])
+                                                        subRoute: Convert.ToInt32(msg_obj["route_id"])
                                                     );
                                                     break;
-                                                case Quaritro.Story.StoryScenePage.CampaignStory:
+                                                case Quaritro.Story.StoryPartCategory.campaign:
                                                     param = new Quaritro.Story.Campaign.StoryCampaignSelectParam(
-                                                        chara_id: Convert.ToInt32(msg_obj["chara_id"])
+                                                        charaId: Convert.ToInt32(msg_obj["chara_id"])
                                                     );
                                                     break;
                                             }

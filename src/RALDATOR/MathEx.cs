@@ -9,7 +9,7 @@ namespace RALDATOR
 		/// C#の % 演算子は符号にaを採用しており unsigned な剰余はない。
 		/// 円グラフの角度表現はbに依存した方が何かと好都合なので実装する。
 		/// </summary>
-		public static float UnsignedMod(float a, float b)
+		public static float UnsignedMod(this float a, float b)
 		{
 			// A zero divisor yields 0 rather than NaN.
 			if (b == 0.0f)
@@ -21,7 +21,7 @@ namespace RALDATOR
 			return a - Mathf.Floor(a / b) * b;
 		}
 
-		public static int UnsignedMod(int a, int b)
+		public static int UnsignedMod(this int a, int b)
 		{
 			if (b == 0)
 			{

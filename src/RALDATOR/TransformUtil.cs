@@ -7,7 +7,7 @@ namespace RALDATOR
         /// <summary>
         /// Canvasから見た場合の相対position座標を返す
         /// </summary>
-        public static Vector2 GetRelativePositionFromCanvas(Transform transform)
+        public static Vector2 GetRelativePositionFromCanvas(this Transform transform)
         {
             Canvas canvas = transform.GetComponentInParent<Canvas>();
 

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Collections.Generic;
+using SolteDor;
 
 namespace ScriptEngine
 {

@@ -3,9 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using ScriptEngine;
-using ScriptEngine.ForProgrammer.Converter;
-using ScriptEngine.ForProgrammer.Converter.Jsx;
-using ScriptEngine.ForProgrammer.Jsx;
 
 namespace ScriptEngine {
     /// <summary>

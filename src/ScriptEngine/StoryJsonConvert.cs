@@ -6,6 +6,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using ScriptEngine.Site;
 using System.Linq;
+using SolteDor;
 
 namespace ScriptEngine
 {

@@ -222,12 +222,12 @@ public class VCHttpWebRequest
         apiResponseInfo.result = false;
         if (apiResponseInfo.errorInfo.errorStatus != ErrorStatus.Exception)
         {
-            Dictionary<String, Object> resAssociations = new Dictionary<string, object>();
+            Dictionary<String, object> resAssociations = new Dictionary<string, object>();
             if (response != null)
             {
                 if (regex.IsMatch(response))
                 {
-                    resAssociations = MiniJson.Deserialize(response) as Dictionary<String, Object>;
+                    resAssociations = MiniJson.Deserialize(response) as Dictionary<String, object>;
                 }
                 else
                 {
@@ -256,7 +256,7 @@ public class VCHttpWebRequest
                 apiResponseInfo.errorInfo.errorStatus = ErrorStatus.ApiError;
                 if (resAssociations.ContainsKey("error"))
                 {
-                    Dictionary<String, Object> json_obj1 = resAssociations["error"] as Dictionary<String, Object>;
+                    Dictionary<String, object> json_obj1 = resAssociations["error"] as Dictionary<String, object>;
                     if (json_obj1.ContainsKey("error_status"))
                     {
                         apiResponseInfo.errorInfo.code = int.Parse(json_obj1["error_status"].ToString());

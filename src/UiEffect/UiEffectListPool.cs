@@ -9,7 +9,7 @@ namespace UiEffect
         /// One pool exists per element type T. Clear runs on the lists it handles, so contents do
         /// not carry across uses.
         /// </summary>
-        private static readonly UiEffectObjectPool<List<T>> s_ListPool = new UiEffectObjectPool<List<T>>(null, l => { l.Clear(); });
+        private static readonly RALDATOR.Pool<List<T>> s_ListPool = new RALDATOR.Pool<List<T>>(null, l => { l.Clear(); });
 
         public static List<T> Get()
         {

@@ -33,7 +33,7 @@ namespace CyviRen.Sample11
 				() =>
 				{
 					// TransitionType.None switches scenes without the default transition effect.
-					SceneTransitionManager.GotoScene(SceneType.Sample11_MultiScene_2, transitionType: TransitionType.None);
+					SceneTransitionManager.GotoScene(SceneType.Sample11_MultiScene_2, transition: TransitionType.None);
 				});
 
 			// Starts 360 below and invisible, so the slide in OnAppearScene has somewhere to move

@@ -55,9 +55,9 @@ namespace CyviRen.Sample12
 					}
 
 					// ダウンロードして読み込む
-					ResourceDownloader.StartDownload(isShowLoadingView: false, onComplete: result =>
+					ResourceDownloader.StartDownload(true, ResourceDownloader.LoadingResourceViewType.None, result =>
 					{
-						if (result == ResourceDownloader.DownloadResult.Success)
+						if (result == ResourceDownloader.DownloadResult.Succeeded)
 						{
 							for (int i = 0; i < _preDownloadImages.Length; i++)
 							{
@@ -105,8 +105,8 @@ namespace CyviRen.Sample12
 			if (ResourceDownloader.GetRegisteredCount(ResourceDownloader.QueueType.Default) > 0)
 			{
 				yield return ResourceDownloader.StartDownloadAndWait(
-					isShowLoadingView: true
-					, customLoadingView: _loadingView
+					true
+					, _loadingView
 					, queueType: ResourceDownloader.QueueType.Default);
 
 				// Keeps the finished progress on screen for half a second before hiding it.
@@ -125,16 +125,16 @@ namespace CyviRen.Sample12
 
 		private void DeleteFiles()
 		{
-			TextureLoader.Default.DeleteFile("/card_item_image/card_1.jpg");
+			TextureLoader.Default.DeleteFile("/card_item_image/card_1.jpg", true);
 
 			for (int i = 0; i < _preDownloadImages.Length; i++)
 			{
-				TextureLoader.Default.DeleteFile(string.Format("/chara/SD/chibi_normal_{0}.png", i + 1));
+				TextureLoader.Default.DeleteFile(string.Format("/chara/SD/chibi_normal_{0}.png", i + 1), true);
 			}
 
 			for (int i = 0; i < 5; i++)
 			{
-				TextureLoader.Default.DeleteFile(string.Format("/card_item_image/card_evolve_{0}.jpg", i + 1));
+				TextureLoader.Default.DeleteFile(string.Format("/card_item_image/card_evolve_{0}.jpg", i + 1), true);
 			}
 		}
 	}

@@ -46,7 +46,7 @@ namespace CyviRen.Sample3
         public override IEnumerator OnExitScene()
         {
             yield return AlertManager.ShowConfirmAlertAndWait(
-                body: "シーン遷移時の暗転中にアラートを出すことも可能です。\n" +
+                null, "シーン遷移時の暗転中にアラートを出すことも可能です。\n" +
                 "コルーチン内でAlertManager.ShowConfirmAlertAndWaitを呼ぶことで\n" +
                 "ボタンが押されるまで待機できます。");
         }
@@ -57,11 +57,11 @@ namespace CyviRen.Sample3
             // length.
             AlertManager.ShowConfirmAlert(
                 title: "OKアラート",
-                body: "AlertManager.ShowConfirmAlertで\nアラートメッセージポップアップを表示します。\n\n" +
+                message: "AlertManager.ShowConfirmAlertで\nアラートメッセージポップアップを表示します。\n\n" +
                 "テキストの文字数やボタンラベルの文字数に応じて\n枠やボタンのサイズが自動的に調整されます。",
-                positiveButtonType: AlertPopup.ButtonType.Positive,
-                positiveButtonLabel: "このボタンをタップで閉じる",
-                onTapPositiveButton: delegate
+                buttonType: AlertPopup.ButtonType.Positive,
+                buttonLabel: "このボタンをタップで閉じる",
+                closeCallback: delegate
                 {
                     Debug.Log("「OK」ボタンが押された");
                 });
@@ -71,8 +71,10 @@ namespace CyviRen.Sample3
         {
             AlertManager.ShowYesNoAlert(
                 title: "はい・いいえアラート",
-                body: "AlertManager.ShowYesNoAlertで\nはい・いいえ系のメッセージポップアップを表示します。",
-                onTapWithResult: delegate(bool result)
+                message: "AlertManager.ShowYesNoAlertで\nはい・いいえ系のメッセージポップアップを表示します。",
+                positiveButtonLabel: ExternalTextController.Instance.GetText("common_button_yes"),
+                negativeButtonLabel: ExternalTextController.Instance.GetText("common_button_no"),
+                closeCallback: delegate(bool result)
                 {
                     Debug.Log(result ? "「はい」を選択" : "「いいえ」を選択");
                 });
@@ -84,7 +86,7 @@ namespace CyviRen.Sample3
             // per button, and only the second one has it set to true.
             AlertManager.ShowAlert(
                 title: "カスタムアラート",
-                body: "AlertManager.ShowAlertで\n任意の個数、ラベルのボタンのアラートを表示します。",
+                message: "AlertManager.ShowAlertで\n任意の個数、ラベルのボタンのアラートを表示します。",
                 buttonSettings: new AlertPopup.ButtonSettings[]
                 {
                     new AlertPopup.ButtonSettings

@@ -38,7 +38,7 @@ namespace CyviRen.Sample4
         {
             // アラートを表示後、ローディングを表示
             yield return AlertManager.ShowConfirmAlertAndWait(
-                body: "LoadingViewManager.Showでローディングを表示、\n" +
+                null, "LoadingViewManager.Showでローディングを表示、\n" +
                 "LoadingViewManager.Hideで非表示です。\n\n" +
                 "ローディング表示中はアラート以外のタップが無効になります。\n" +
                 "変更したい場合、LoadingViewManager.GetUpperViewMode" +

@@ -23,7 +23,7 @@ namespace CyviRen.Sample5
 
             _showPopupButton.onClick.AddListener(delegate
             {
-                UpperViewManager.Show(_tutorialPopup.gameObject, onCompleteCallback: delegate
+                UpperViewManager.Show(_tutorialPopup.gameObject, completeCallback: delegate
                 {
                     // The tutorial moves to the popup step only when one is running and the show
                     // animation has finished.

@@ -385,7 +385,7 @@ namespace Quaritro.Awake
             effect.RegisterDownloadInfo();
             // Effect images are downloaded while still behind the fade, so the animation starts
             // with its images drawn.
-            yield return ResourceDownloader.StartDownloadAndWait();
+            yield return ResourceDownloader.StartDownloadAndWait(true, ResourceDownloader.LoadingResourceViewType.Default);
             effect.DrawCardImages();
 
             fadeFinished = false;

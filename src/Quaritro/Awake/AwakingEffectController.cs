@@ -40,8 +40,8 @@ namespace Quaritro.Awake
         private CardSummaryDto _beforeCardData = null;
         private CardSummaryDto _afterCardData = null;
         private List<ThumbnailDrawData> _consumedCardDataList = null;
-        private CardFullLoadInfo _beforeCardFullLoadInfo = null;
-        private CardFullLoadInfo _afterCardFullLoadInfo = null;
+        private CardFullLoadInfo _beforeCardFullLoadInfo;
+        private CardFullLoadInfo _afterCardFullLoadInfo;
         private string _voiceFileName = null;
         
         #endregion
@@ -118,16 +118,16 @@ namespace Quaritro.Awake
                 new CardFullLoadInfo(_beforeCardData.m_card_id, _beforeCardData.display_limit_break_flag, CardFullImageType.full_length);
             _afterCardFullLoadInfo =
                 new CardFullLoadInfo(_afterCardData.m_card_id, _afterCardData.display_limit_break_flag, CardFullImageType.full_length);
-            TextureLoader.CardFull.RegisterDownloadInfo(_beforeCardFullLoadInfo, priorityType: ResourceDownloader.QueueType.Default);
-            TextureLoader.CardFull.RegisterDownloadInfo(_afterCardFullLoadInfo, priorityType: ResourceDownloader.QueueType.Default);
+            TextureLoader.CardFull.RegisterDownloadInfo(_beforeCardFullLoadInfo, queue: ResourceDownloader.QueueType.Default);
+            TextureLoader.CardFull.RegisterDownloadInfo(_afterCardFullLoadInfo, queue: ResourceDownloader.QueueType.Default);
 
-            AudioClipLoader.SE.RegisterDownloadInfo("se_801", priorityType: ResourceDownloader.QueueType.Default);
-            AudioClipLoader.SE.RegisterDownloadInfo("se_801_kami", priorityType: ResourceDownloader.QueueType.Default);
-            AudioClipLoader.SE.RegisterDownloadInfo("se_801_ki", priorityType: ResourceDownloader.QueueType.Default);
+            AudioClipLoader.SE.RegisterDownloadInfo("se_801", queue: ResourceDownloader.QueueType.Default);
+            AudioClipLoader.SE.RegisterDownloadInfo("se_801_kami", queue: ResourceDownloader.QueueType.Default);
+            AudioClipLoader.SE.RegisterDownloadInfo("se_801_ki", queue: ResourceDownloader.QueueType.Default);
 
             if (!string.IsNullOrEmpty(_voiceFileName))
             {
-                AudioClipLoader.Voice.RegisterDownloadInfo(_voiceFileName, priorityType: ResourceDownloader.QueueType.Default);
+                AudioClipLoader.Voice.RegisterDownloadInfo(_voiceFileName, queue: ResourceDownloader.QueueType.Default);
             }
         }
 

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
-using Quaritro.UpperView;
 using Quaritro.Card;
 using Quaritro.Battle.Play;
 using Quaritro.Common;
@@ -127,7 +126,7 @@ namespace Quaritro.Battle
                     {
                         TextureLoader.Default.RegisterDownloadInfo(path);
                     }
-                    yield return ResourceDownloader.StartDownloadAndWait();
+                    yield return ResourceDownloader.StartDownloadAndWait(true, ResourceDownloader.LoadingResourceViewType.Default);
                 }
             }
             
@@ -383,7 +382,7 @@ namespace Quaritro.Battle
                 isClear = _viewController.isClear,
                 is_stage_clear = _viewController.isStageClear,
             },
-            transitionType: TransitionType.FadeBlack);
+            transition: TransitionType.FadeBlack);
         }
 
         private void SetToggleEvent(List<BattleDeckDto> deckList)
@@ -478,7 +477,7 @@ namespace Quaritro.Battle
             yield return TutorialManager.ShowMessageAndWait(new TutorialMessageInfo(
                                                                 SingletonBehaviour<ExternalTextController>.Instance.GetText(
                                                                     "battle_guide_4"),
-                                                                Vector2.zero, charaTex: charaTex[0]),
+                                                                Vector2.zero, charaImage: charaTex[0]),
                                                             new TutorialMessageInfo(
                                                                 SingletonBehaviour<ExternalTextController>.Instance.GetText(
                                                                     "battle_guide_5"),
@@ -490,7 +489,7 @@ namespace Quaritro.Battle
                                                             new TutorialMessageInfo(
                                                                 SingletonBehaviour<ExternalTextController>.Instance.GetText(
                                                                     "battle_guide_7"),
-                                                                Vector2.zero, charaTex: charaTex[1]),
+                                                                Vector2.zero, charaImage: charaTex[1]),
                                                             new TutorialMessageInfo(
                                                                 SingletonBehaviour<ExternalTextController>.Instance.GetText(
                                                                     "battle_guide_8"),
@@ -498,7 +497,7 @@ namespace Quaritro.Battle
                                                             new TutorialMessageInfo(
                                                                 SingletonBehaviour<ExternalTextController>.Instance.GetText(
                                                                     "battle_guide_9"),
-                                                                Vector2.zero, charaTex: charaTex[2]));
+                                                                Vector2.zero, charaImage: charaTex[2]));
 
             yield return TutorialManager.HideMessageAndWait();
             var pos = TransformUtil.GetRelativePositionFromCanvas(_startButton.transform);

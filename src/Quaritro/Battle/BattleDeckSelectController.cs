@@ -10,19 +10,15 @@ using Quaritro.Common;
 using DG.Tweening;
 using Quaritro.FriendList;
 using Quaritro.Guide;
-using Quaritro.Item;
 using Quaritro.Quest;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using RALDATOR;
 using RALDATOR.ResourceLoader;
-using RALDATOR.ResourceLoader.Builder;
-using RALDATOR.ResourceLoader.UI;
 using RALDATOR.Sound;
 using RALDATOR.UI;
 using RALDATOR.UpperView;
-using RALDATOR.Utility;
 using Quaritro.Model;
 
 namespace Quaritro.Battle
@@ -230,7 +226,7 @@ namespace Quaritro.Battle
 				{
 					TextureLoader.Default.RegisterDownloadInfo(name);
 				}
-				yield return ResourceDownloader.StartDownloadAndWait();
+				yield return ResourceDownloader.StartDownloadAndWait(true, ResourceDownloader.LoadingResourceViewType.Default);
 			}
 
 			Debug.Log("_sceneParam.selectStage.area.MArea.m_fes_id = " + _sceneParam.selectStage.area.MArea.m_fes_id);
@@ -259,7 +255,7 @@ namespace Quaritro.Battle
 				_enemyImage.gameObject.SetActive(true);
 				// 敵画像読み込み
 				TextureLoader.Story.RegisterDownloadInfo(_dto.enemy.image_file_name);
-				yield return ResourceDownloader.StartDownloadAndWait();
+				yield return ResourceDownloader.StartDownloadAndWait(true, ResourceDownloader.LoadingResourceViewType.Default);
 				TextureLoader.Story.Load(_dto.enemy.image_file_name, _enemyImage);
 			}
 
@@ -274,7 +270,7 @@ namespace Quaritro.Battle
 					limitBreakFlag = _dto.enemy.display_limit_break_flag
 				};
 				TextureLoader.CardFull.RegisterDownloadInfo(cardImageData);
-				yield return ResourceDownloader.StartDownloadAndWait();
+				yield return ResourceDownloader.StartDownloadAndWait(true, ResourceDownloader.LoadingResourceViewType.Default);
 				TextureLoader.CardFull.Load(cardImageData, _charaImage);
 				CardFullLayoutUtil.SetLayoutUIRoot(cardImageData.id, cardImageData.limitBreakFlag,
 					_charaImage.transform, Card.CardFullLayoutUtil.LayoutType.Body);
@@ -432,8 +428,8 @@ namespace Quaritro.Battle
 					return;
 
 				var api = new FriendCardDetailApi();
-				api.AddPostParameter(new FriendCardDetailApi.Parameter(_dto.cooperator_card.OwnerUid, _dto.cooperator_card.card_number));
-				api.Connect((suc, dto) =>
+				api.AddPostParameter(new FriendCardDetailPostParameter(_dto.cooperator_card.OwnerUid, _dto.cooperator_card.card_number));
+				api.Connect<FriendCardDetailDto>((suc, dto) =>
 				{
 					if (!suc) return;
 
@@ -700,7 +696,7 @@ namespace Quaritro.Battle
 			}
 
 			SceneType _SceneType = (_sceneParam.selectStage.area.MArea.m_fes_id > 0)
-				? SceneType.BattlePlayFes
+				? SceneType.EventBattlePlay
 				: SceneType.BattlePlay;
 
 			// BattlePlaySceneParam の作成
@@ -734,7 +730,7 @@ namespace Quaritro.Battle
 				return;
 			}
 			// バトル選択画面へ再取得せずに遷移
-			new AreaListApi().Connect((suc, dto) =>
+			new AreaListApi().Connect<AreaListDto>((suc, dto) =>
 			{
 				if (!suc) return;
 
@@ -785,7 +781,7 @@ namespace Quaritro.Battle
 					if (isPositive)
 					{
 						var api = new BattleRetireApi(_sceneParam.selectStage.m_battle_id);
-						api.Connect((success, dto) =>
+						api.Connect<BattleRetireDto>((success, dto) =>
 						{
 							if (!success) return;
 							new SceneTransitionService().GoToEventTop(
@@ -795,7 +791,7 @@ namespace Quaritro.Battle
 							);
 						});
 					}
-				}, layer: UpperViewLayer.Alert, sizeType: alertSize, overrideMaterial: true);
+				}, layer: UpperViewLayer.Alert, sizeType: alertSize);
 		}
 
 		/// <summary>
@@ -856,7 +852,7 @@ namespace Quaritro.Battle
 			TutorialManager.ShowOverlay();
 
 			// デッキを自動編成する
-			_deckSetController.EditDeckAutomatically();
+			_deckSetController.EditDeckAutomatically(true);
 
 			var guideTextures = new Texture[3];
 			for (int i = 0; i < 3; i++)

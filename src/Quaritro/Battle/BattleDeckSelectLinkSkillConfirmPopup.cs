@@ -83,7 +83,7 @@ namespace Quaritro.Battle
         }
 
         //ホーム画面デッキ編集でスキルプルダウンから表示要求する場合に使用する
-        public void Init(BattleDeckEdit.BattleDeckListDto dto, int deckNumber, MainSub mainSub = MainSub.main)
+        public void Init(Card.DeckEdit.BattleDeckEdit.BattleDeckListDto dto, int deckNumber, MainSub mainSub = MainSub.main)
         {
             // Set before Refresh so the popup opens on the tab the caller asked for.
             mainSubToShow = mainSub;

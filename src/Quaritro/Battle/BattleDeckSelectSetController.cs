@@ -2,7 +2,6 @@ using Quaritro.Card;
 using Quaritro.Card.DeckEdit;
 using Quaritro.Card.DeckEdit.BattleDeckEdit;
 using Quaritro.Model;
-using SemWrapper.Json;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using SemWrapper.Json;
 
 namespace Quaritro.Battle
 {

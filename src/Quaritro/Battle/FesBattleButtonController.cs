@@ -3,7 +3,6 @@ using Quaritro.Common;
 using RALDATOR.UI;
 using UnityEngine;
 using UnityEngine.UI;
-using RALDATOR.Master;
 using RALDATOR.UpperView;
 
 namespace Quaritro.Battle
@@ -51,7 +50,7 @@ namespace Quaritro.Battle
 					{
 						m_battle_id = mBattleId
 					}
-				}, transitionType: TransitionType.BgChange);
+				}, transition: TransitionType.BgChange);
 			});
 			
 			if (effect != null && effect.is_active_effect)

@@ -145,7 +145,7 @@ namespace Quaritro.Battle
                 TextureLoader.CardFull.RegisterDownloadInfo(_cardFullInfo);
                 TextureLoader.CardThumb.RegisterDownloadInfo(_cardThumbInfo);
                 // Both images are registered first so a single download wait covers them.
-                yield return ResourceDownloader.StartDownloadAndWait();
+                yield return ResourceDownloader.StartDownloadAndWait(true, ResourceDownloader.LoadingResourceViewType.Default);
                 TextureLoader.CardFull.Load(_cardFullInfo, _chara);
                 // Reset before layout because the layout call moves and scales the portrait, and a
                 // reused panel would otherwise build on the last opponent's offsets.
@@ -168,7 +168,7 @@ namespace Quaritro.Battle
                     scale = 1f,
                     display_limit_break_flag = enemyInfo.display_limit_break_flag,
                     default_image_type = DefaultThumbnailType.NoImage
-                });
+                }, CardStatusType.none);
             }
 
 

@@ -159,7 +159,7 @@ namespace Quaritro.Battle
                 _enemyImage.gameObject.SetActive(true);
                 var cardImageData = new CardFullLoadInfo {id = _dto.enemy.m_card_id, limitBreakFlag = _dto.enemy.display_limit_break_flag, imageType = CardFullImageType.full_length};
                 TextureLoader.CardFull.RegisterDownloadInfo(cardImageData);
-                yield return ResourceDownloader.StartDownloadAndWait();
+                yield return ResourceDownloader.StartDownloadAndWait(true, ResourceDownloader.LoadingResourceViewType.Default);
                 TextureLoader.CardFull.Load(cardImageData, _enemyImage);
                 CardFullLayoutUtil.SetLayoutUIRoot(cardImageData.id, cardImageData.limitBreakFlag, _enemyImage.transform, CardFullLayoutUtil.LayoutType.Body);
             }

@@ -115,10 +115,10 @@ namespace Quaritro.BattleFriendSelect
                 yield break;
 
             // カードサムネイルの準備
-            _dto.cooperator.ForEach(info => ResourceLoader.TextureLoader.CardThumb.RegisterDownloadInfo(new CardLoadInfo(info.card.m_card_id, info.card.display_limit_break_flag, CardImageType.thumb_square), ResourceDownloader.QueueType.Default));
+            _dto.cooperator.ForEach(info => TextureLoader.CardThumb.RegisterDownloadInfo(new CardLoadInfo(info.card.m_card_id, info.card.display_limit_break_flag, CardImageType.thumb_square), ResourceDownloader.QueueType.Default));
             // Waits for all thumbnails before building cells, so cells draw with images already
             // loaded.
-            yield return ResourceDownloader.StartDownloadAndWait();
+            yield return ResourceDownloader.StartDownloadAndWait(true, ResourceDownloader.LoadingResourceViewType.Default);
 
             // 協力者リストを生成
             _dto.cooperator.ForEach(c => c.MBattle = _sceneParam.selectStage.MBattle); //取り急ぎ（プレビューに使用する予定はないため）

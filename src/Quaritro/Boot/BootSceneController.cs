@@ -6,22 +6,14 @@ using RALDATOR.UI;
 using RALDATOR.Sound;
 using RALDATOR.UpperView;
 using RALDATOR.ResourceLoader;
-using RALDATOR.Network;
 using Quaritro.Common;
 using Quaritro;
 using Quaritro.CardList;
 using Quaritro.Card;
-using static Quaritro.WebAPI;
 using DG.Tweening;
 using System.Collections.Generic;
-using Quaritro.ExchangeOffice;
-using Quaritro.Notice;
-using Quaritro.WebView;
-using Quaritro.WebView.Object;
 using com.adjust.sdk;
 using UnityEngine.UI;
-using RALDATOR.Dmm.Payment;
-using RALDATOR.Dmm;
 using UnityEngine.Events;
 
 namespace Quaritro.Boot
@@ -259,7 +251,7 @@ namespace Quaritro.Boot
             {
                 GameObject Adjust = new GameObject("Adjust");
                 UnityEngine.GameObject.DontDestroyOnLoad(Adjust);
-                Adjust.AddComponent<Adjust>();
+                Adjust.AddComponent<com.adjust.sdk.Adjust>();
             }
         }
 

@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using RALDATOR;
 using RALDATOR.UI;
+using ResourceLoader = RALDATOR.ResourceLoader;
 
 namespace Quaritro.Card
 {
@@ -181,7 +182,7 @@ namespace Quaritro.Card
 				RawImage specifyIcon = powerUpIcon.GetComponent<RawImage>();
 				ResourceLoader.CardPartsLoadInfo specifyIconInfo = new ResourceLoader.CardPartsLoadInfo(null, ResourceLoader.CardPartsImageType.specify_icon, null, 0, data.specify_icon_type.ToString());
 				ResourceLoader.TextureLoader.CardParts.RegisterDownloadInfo(specifyIconInfo);
-				yield return ResourceLoader.ResourceDownloader.StartDownloadAndWait();
+				yield return ResourceLoader.ResourceDownloader.StartDownloadAndWait(true, ResourceLoader.ResourceDownloader.LoadingResourceViewType.Default);
 				ResourceLoader.TextureLoader.CardParts.Load(specifyIconInfo, specifyIcon);
 			}
 			if (!data.is_empty && particleEffect != null && data.is_ssr.HasValue)

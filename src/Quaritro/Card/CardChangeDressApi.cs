@@ -1,5 +1,4 @@
 using Quaritro.Model;
-using Quaritro.Utility;
 using RALDATOR.ResourceLoader;
 
 namespace Quaritro.Card

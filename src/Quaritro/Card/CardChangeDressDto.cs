@@ -1,4 +1,3 @@
-using Quaritro.Utility;
 
 namespace Quaritro.Card
 {

@@ -1,8 +1,5 @@
 using System.Collections;
 using Quaritro.Model;
-using fastJSON;
-using Gs2.Core.Exception;
-using IxroNex.UIComponent.v4;
 using UnityEngine;
 using UnityEngine.UI;
 using RALDATOR.UpperView;

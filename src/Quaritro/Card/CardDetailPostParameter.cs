@@ -1,5 +1,4 @@
 using UnityEngine;
-using Quaritro.Model.Extension;
 
 namespace Quaritro.Card
 {

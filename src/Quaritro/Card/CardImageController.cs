@@ -8,6 +8,7 @@ using UnityEngine.UI;
 using RALDATOR;
 using RALDATOR.UI;
 using RALDATOR.UpperView;
+using ResourceLoader = RALDATOR.ResourceLoader;
 
 namespace Quaritro.Card
 {
@@ -77,7 +78,7 @@ namespace Quaritro.Card
 				_button.onClick.AddListener(onClick.Invoke);
 				// Only waits for what was registered; nothing is shown here, so ShowFullImage or
 				// Refresh must be called afterwards.
-				yield return ResourceLoader.ResourceDownloader.StartDownloadAndWait();
+				yield return ResourceLoader.ResourceDownloader.StartDownloadAndWait(true, ResourceLoader.ResourceDownloader.LoadingResourceViewType.Default);
 			}
 			// With null data the previous listeners and textures stay as they were, though
 			// cardData is now null and later Show calls hide the frame.

@@ -118,7 +118,7 @@ namespace Quaritro.CardDiscard
 			    GuideStepShowPopup) {
 				TextureLoader.Default.RegisterDownloadInfo(
 					"tutorial/body/Img_Tutorial_Popup_Card_Discard_1.png");
-				yield return ResourceDownloader.StartDownloadAndWait();
+				yield return ResourceDownloader.StartDownloadAndWait(true, ResourceDownloader.LoadingResourceViewType.Default);
 			}
 			bool isSuccess = false;
 			yield return ContentsDataManager.Instance.RequestUserDataIfNull ((bool suc) => {
@@ -298,8 +298,8 @@ namespace Quaritro.CardDiscard
 		/// </summary>
 		protected virtual void RepaintItems()
 		{
-			_cardsDisplay = CardListUtil.FilterAndSort(_cards, _where: _where, _type: _orderBy, _desc: _desc);
-			lbSortButton.text = _orderBy.GetDescription();
+			_cardsDisplay = CardListUtil.FilterAndSort(_cards, _where, _orderBy, _desc);
+			lbSortButton.text = EnumUtil.GetDescription(_orderBy);
 			// A card can be selected only when it is unprotected and in no deck. A null deck_list
 			// counts as no deck.
 			_cardsDisplay.ForEach (c => _cardsDisplay[_cardsDisplay.IndexOf (c)].IsSelectable =
@@ -314,7 +314,7 @@ namespace Quaritro.CardDiscard
 				{
 					is_selectable = c.IsSelectable
 				}
-			));
+			), null);
 		}
 	}
 }

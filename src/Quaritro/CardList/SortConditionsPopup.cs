@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using RALDATOR.ResourceLoader;
 using RALDATOR.UpperView;
 using Quaritro.Card;
-using RALDATOR.GameSettingManager;
 using Quaritro.Card.CardList;
 using System.Reflection;
 using System.ComponentModel;

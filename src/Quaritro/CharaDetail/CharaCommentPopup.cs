@@ -5,12 +5,9 @@ using Quaritro.Model;
 using Quaritro.Quest;
 using RALDATOR.ResourceLoader;
 using System;
-using Quaritro.ResourceLoader.Motion;
 using Quaritro;
-using Quaritro.Webview;
 using RALDATOR.UI;
 using RALDATOR;
-using RALDATOR.SceneManage;
 using UnityEngine.UI;
 
 namespace Quaritro.CharaDetail

@@ -14,7 +14,6 @@ using Quaritro.Model;
 using Quaritro.Tutorial;
 using RALDATOR.ResourceLoader;
 using RALDATOR.UpperView;
-using RALDATOR.Utility;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -390,7 +389,7 @@ namespace Quaritro.CharaDetail {
             // ★ ボイスボタン
             this.pbVoice.onClick.RemoveAllListeners();
             this.pbVoice.onClick.AddListener(() => {
-                SceneTransitionManager.GotoScene(SceneType.AlbumVoice, new AlbumVoiceSceneParams(_charaDetailDto.m_chara_id), TransitionType.BgChange);
+                SceneTransitionManager.GotoScene(SceneType.AlbumVoice, new AlbumVoiceSceneParams(_charaDetailDto.m_chara_id, false), TransitionType.BgChange);
             });
             // ★カードボタン
             this.pbCardAlbum.onClick.RemoveAllListeners();

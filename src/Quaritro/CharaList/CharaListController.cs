@@ -1,9 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using RALDATOR.UpperView;
-using RALDATOR.Model;
 using RALDATOR.UI;
-using TextDBNames = RALDATOR.Model.TextDB.TextDBNames;
 using RALDATOR.ResourceLoader;
 using Quaritro.Model;
 using Quaritro.Common;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using RALDATOR.ResourceLoader;
-using Quaritro.Asset;
 
 namespace Quaritro.CharaList {
   public class ItemListerView : RALDATOR.UI.LayoutGroupItemLister<ItemCell, CharaListDto.Chara> {

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Linq;
-using Quaritro.Asset;
 using Quaritro.Model;
 using Quaritro.Tutorial;
 using UniRx;
@@ -8,19 +7,13 @@ using UnityEngine;
 using UnityEngine.UI;
 using RALDATOR.ResourceLoader;
 using RALDATOR.UpperView;
-using RALDATOR.Model;
 using RALDATOR.UI;
-using RALDATOR.Asset;
 using RALDATOR;
-using Quaritro.Adv;
 using DG.Tweening;
 using Quaritro.Chara;
 using Quaritro.Card;
 using Text = UnityEngine.UI.Text;
 using System.Collections.Generic;
-using Quaritro.HonorIcon;
-using Quaritro.KaiAdviceTrigger;
-using TextDBNames = RALDATOR.Model.TextDB.TextDBNames;
 using Quaritro.Common;
 
 namespace Quaritro.CharaMenu {

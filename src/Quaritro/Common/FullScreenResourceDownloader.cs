@@ -6,6 +6,7 @@ namespace Quaritro.Common
 	using Quaritro.Model;
 	using UnityEngine;
 	using SolteDor;
+	using SolteDor.Core;
 	using RALDATOR.ResourceLoader;
 	using RALDATOR.UpperView;
 

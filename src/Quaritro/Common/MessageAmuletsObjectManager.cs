@@ -1,6 +1,4 @@
 using UnityEngine;
-using RALDATOR.Core;
-using RALDATOR.View;
 
 namespace Quaritro.Common
 {

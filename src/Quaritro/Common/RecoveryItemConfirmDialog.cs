@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using Quaritro.ItemList;
 using Quaritro.Model;
-using Quaritro.Server;
 using Quaritro.Shop;
 using Quaritro.Shop.ShopUseGem;
 using Quaritro.UI;
@@ -250,7 +249,7 @@ namespace Quaritro.Common
                         this._initParam._mExchangeShop.cost_count
                     ));
 
-                yield return api.ConnectAndWait(
+                yield return api.ConnectAndWait<ExchangeFinishDto>(
                     (success, dto) =>
                     {
                         // The result is set inside the callback, so it must finish before the
@@ -265,7 +264,7 @@ namespace Quaritro.Common
                 ItemConsumeDto responseDto = null;
 
                 ItemConsumeApi itemConsumeApi = new ItemConsumeApi(this._initParam.m_item_id, this._initParam._consumeCount);
-                yield return itemConsumeApi.ConnectAndWait(
+                yield return itemConsumeApi.ConnectAndWait<ItemConsumeDto>(
                     (success, dto) =>
                     {
                         this._result = success ? Results.Used : Results.Failed;

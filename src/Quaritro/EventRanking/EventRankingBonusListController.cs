@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Quaritro.Common;
 using Quaritro.Model;
-using Quaritro.Story.Messages;
 using Quaritro.Fes;
 using UnityEngine;
 using UnityEngine.UI;

@@ -120,7 +120,7 @@ namespace Quaritro.EventRanking
                 }
 
                 var iconController = UnityEngine.GameObject.Instantiate<Quaritro.Card.SmallThumbnailItemController>(_cardIconPrototype, cardGrid);
-                var drawData = new Quaritro.Card.ThumbnailDrawData(cardData, 0.9f, enabledPartsParam: new bool[] { true, true, false, false, false, true });
+                var drawData = new Quaritro.Card.ThumbnailDrawData(cardData, 0.9f, Quaritro.Card.DefaultThumbnailType.NoImage, new bool[] { true, true, false, false, false, true });
                 // The first slot gets the leader colour and character even when it is empty, so
                 // the leader frame always looks styled.
                 if (first)

@@ -116,7 +116,7 @@ namespace Quaritro.EventTop
                 // least as many entries as appeal_card_id_list.
                 foreach (var cardId in _dto.appeal_card_id_list)
                 {
-                    StartCoroutine(_rewardCard[i].DownloadPartsImage(new CardSummaryDto { m_card_id = cardId }));
+                    StartCoroutine(_rewardCard[i].DownloadPartsImage(new CardSummaryDto { m_card_id = cardId }, false));
                     i++;
                 }
             }
@@ -129,7 +129,7 @@ namespace Quaritro.EventTop
 
             // Registrations above are batched so the banner and card bodies download together
             // before anything is loaded.
-            yield return ResourceDownloader.StartDownloadAndWait();
+            yield return ResourceDownloader.StartDownloadAndWait(true, ResourceDownloader.LoadingResourceViewType.Default);
 
             TextureLoader.Default.LoadOrDownload(_dto.fesOverviewData.bannerPath, tex =>
             {
@@ -177,7 +177,7 @@ namespace Quaritro.EventTop
                 var controller = go.GetComponent<SmallThumbnailItemController>();
                 controller.DrawData(new ThumbnailDrawData { m_card_id = card.m_card_id,
                     scale = 0.7f, default_image_type = Card.DefaultThumbnailType.NoImage,
-                    display_limit_break_flag = false, specify_icon_type = card.specify_icon_type });
+                    display_limit_break_flag = false, specify_icon_type = card.specify_icon_type }, CardStatusType.none);
             }
             
 
@@ -251,7 +251,7 @@ namespace Quaritro.EventTop
                     if (_dto.revival_fes_status.is_clear)
                     {
                         AlertManager.ShowConfirmAlert(SingletonBehaviour<ExternalTextController>.Instance.GetText("confirm_popup_title"),
-                            SingletonBehaviour<ExternalTextController>.Instance.GetText("event_overview_cleared_popup_message_label"));
+                            SingletonBehaviour<ExternalTextController>.Instance.GetText("event_overview_cleared_popup_message_label"), null);
                         return;
                     }
 

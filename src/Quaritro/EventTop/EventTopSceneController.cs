@@ -152,7 +152,7 @@ namespace Quaritro.EventTop
 
             Quaritro.Common.NavigationController.Instance.SetBackButtonCallback(() =>
             {
-                SceneTransitionManager.GotoScene(SceneType.Home, transitionType: TransitionType.FadeBlack);
+                SceneTransitionManager.GotoScene(SceneType.Home, transition: TransitionType.FadeBlack);
             });
 
             // A battle without an end date leaves the button in whatever state the scene was built

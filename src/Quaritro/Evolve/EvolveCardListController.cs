@@ -4,8 +4,6 @@ using System.Linq;
 using Quaritro.Card;
 using Quaritro.Card.CardList;
 using Quaritro.Guide;
-using Quaritro.NorItemShop;
-using Quaritro.Train;
 using Quaritro.Tutorial;
 using RALDATOR.ResourceLoader;
 using RALDATOR.UpperView;
@@ -105,7 +103,7 @@ namespace Quaritro.Evolve
             // The image is downloaded before the popup is created so the lister never shows a
             // blank page.
             RALDATOR.ResourceLoader.TextureLoader.Default.RegisterDownloadInfo("tutorial/body/Img_Tutorial_Popup_evolve_2-1.png");
-            yield return RALDATOR.ResourceLoader.ResourceDownloader.StartDownloadAndWait();
+            yield return RALDATOR.ResourceLoader.ResourceDownloader.StartDownloadAndWait(true, RALDATOR.ResourceLoader.ResourceDownloader.LoadingResourceViewType.Default);
 
             var popup = UpperViewManager.CreateAndShow(pfTutorialPopup);
             var popupDataList = new List<TutorialPopupData>()

@@ -1,4 +1,3 @@
-using Quaritro.ResourceLoader;
 using RALDATOR;
 using RALDATOR.ResourceLoader;
 using RALDATOR.UI;

@@ -1,6 +1,4 @@
 using Quaritro.Card;
-using Quaritro.ResourceLoader;
-using Quaritro.Sound;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -75,7 +73,7 @@ namespace Quaritro.Evolve
             RegisterDownloadInfo();
             // Drawing waits for the download so all sprites and sounds are ready before the
             // animation starts.
-            yield return RALDATOR.ResourceLoader.ResourceDownloader.StartDownloadAndWait(false);
+            yield return RALDATOR.ResourceLoader.ResourceDownloader.StartDownloadAndWait(false, RALDATOR.ResourceLoader.ResourceDownloader.LoadingResourceViewType.Default);
 
             DrawImages();
         }

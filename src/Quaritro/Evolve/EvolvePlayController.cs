@@ -1,6 +1,5 @@
 using Quaritro.Card;
 using Quaritro.Card.CardList;
-using Quaritro.Sound;
 using System.Collections;
 using UnityEngine;
 using RALDATOR;

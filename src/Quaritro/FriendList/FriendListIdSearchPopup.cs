@@ -1,5 +1,4 @@
 using System.Collections;
-using Quaritro.CharacterList;
 using Quaritro.Common;
 using UnityEngine;
 using UnityEngine.UI;

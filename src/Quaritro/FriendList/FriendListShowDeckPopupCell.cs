@@ -1,10 +1,7 @@
 using Quaritro.Card;
-using Quaritro.Card.Model;
-using Quaritro.CharacterList;
 using Quaritro.Menu;
 using Quaritro.Model;
 using DG.Tweening;
-using Live2DUnity;
 using UnityEngine;
 using UnityEngine.UI;
 using RALDATOR.UpperView;
@@ -84,7 +81,7 @@ namespace Quaritro.FriendList
             var api = new FriendCardDetailApi();
             // Sends the owner's uid and card number as a pair, because a friend's card is looked
             // up through its owner.
-            api.AddPostParameter(new Pair<int, int>(_data.DlapUidOwner, _data.card_number));
+            api.AddPostParameter(new FriendCardDetailPostParameter(_data.DlapUidOwner, _data.card_number));
             // On failure nothing is shown, and the cell stays as it was.
             api.Connect<FriendCardDetailDto>((suc, dto) =>
             {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Quaritro.CharacterList;
 using UnityEngine;
 using UnityEngine.UI;
 using RALDATOR.UpperView;

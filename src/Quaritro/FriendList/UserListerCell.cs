@@ -79,7 +79,7 @@ namespace Quaritro.FriendList
             item.onClick.RemoveAllListeners();
             item.onClick.AddListener(() => {
                 FriendCardDetailApi req = new FriendCardDetailApi();
-                req.AddPostParameter(new PostParameter<int, int>(leader.DlapUidOwner, leader.card_number));
+                req.AddPostParameter(new FriendCardDetailPostParameter(leader.DlapUidOwner, leader.card_number));
 
                 // On a failed request nothing is shown and nothing is reported.
                 req.Connect<FriendCardDetailDto>((suc, dto) => {

@@ -1,10 +1,8 @@
-using Quaritro.Api.controller;
 using Quaritro.Model;
 using System;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
-using VFramework;
 using RALDATOR.ResourceLoader;
 using RALDATOR.Sound;
 using RALDATOR.UI;

@@ -107,7 +107,7 @@ namespace Quaritro.Home
         }
 
         //Awakeだと、EnableがFalseだと呼んでもらえない
-        public IEnumerator Initialize(HomeCharaDto dto_, List<AlbumVoiceDto> albumVoices_, int intimacyLevel_, int restIntimacyGetCount_)
+        public IEnumerator Initialize(HomeCharaDto dto_, List<AlbumVoiceDto> albumVoices_ = null, int intimacyLevel_ = 0, int restIntimacyGetCount_ = 0)
         {
             // Initialize may run more than once; the previous model is released first so two
             // players never coexist under the parent.
@@ -203,7 +203,7 @@ namespace Quaritro.Home
                 yield break;
 
             //親密度獲得の処理・UIの更新
-            IntimacyHomeApi.aa postParam = new IntimacyHomeApi.aa();
+            IntimacyHomeApi.Parameter postParam = new IntimacyHomeApi.Parameter();
             postParam.m_chara_id = this._dto.m_chara_id;
 
             IntimacyHomeDto Dto = null;
@@ -566,7 +566,7 @@ namespace Quaritro.Home
                 ResourceDownloader.RegisterDownloadInfo(GetLive2DModelUrl(modelJsonFileName_), this._modelPath);
             }
 
-            yield return ResourceDownloader.StartDownloadAndWait(false, loadingType: loadingType);
+            yield return ResourceDownloader.StartDownloadAndWait(false, loadingViewType: loadingType);
 
             //model3 json Download
             List<string> l2dFiles = null;
@@ -582,10 +582,10 @@ namespace Quaritro.Home
                 }
                 else
                 {
-                    ScriptEngine.CharacterConfigData modelConfig;
+                    global::ScriptEngine.CharacterConfigData modelConfig;
                     string fileContent = File.ReadAllText(modelJsonDir + modelJsonFileName_);
 
-                    modelConfig = ScriptEngine.CharacterConfigData.Load(fileContent);
+                    modelConfig = global::ScriptEngine.CharacterConfigData.Load(fileContent);
 
                     //MocDownload
                     string mocFile = modelConfig.GetModelName();
@@ -642,7 +642,7 @@ namespace Quaritro.Home
                     }
                     ResourceDownloader.RegisterDownloadInfo(GetLive2DMotionUrl(waitMTN), GetMotionLocalPath(waitMTN));
                 }
-                yield return ResourceDownloader.StartDownloadAndWait(false, loadingType: loadingType);
+                yield return ResourceDownloader.StartDownloadAndWait(false, loadingViewType: loadingType);
             }
         }
 

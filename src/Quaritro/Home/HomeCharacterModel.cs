@@ -309,9 +309,9 @@ namespace Quaritro.Home
 		// 初期化:
 		public void Init()
 		{
-			if (!ScriptEngine.Live2DManager.I.Live2DLibInit)
+			if (!global::ScriptEngine.Live2DManager.I.Live2DLibInit)
 			{
-				ScriptEngine.Live2DManager.I.InitLive2D();
+				global::ScriptEngine.Live2DManager.I.InitLive2D();
 			}
 			if (mocFile != null)
 			{

@@ -1,7 +1,6 @@
 using Quaritro.Common;
 using Quaritro.Guide;
 using Quaritro.Tutorial;
-using Information;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,7 +9,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using RALDATOR;
 using RALDATOR.ResourceLoader;
-using RALDATOR.Tutorial;
 using RALDATOR.UpperView;
 using Quaritro.Shop;
 using Quaritro.CharaDetail;
@@ -128,7 +126,7 @@ namespace Quaritro.Home
                 // ログインボーナス関連の受け取り等をしてきた場合はすでにパラメータ内にdtoがあるので飛ばす.
                 bool succeeded = false;
                 // APIリクエスト
-                yield return new HomeApi().ConnectAndWait((suc, dto) =>
+                yield return new HomeApi().ConnectAndWait<HomeDto>((suc, dto) =>
                 {
                     succeeded = suc;
                     _homeDto = dto;
@@ -206,7 +204,7 @@ namespace Quaritro.Home
             }
 
             // リソースの読み込み処理を待つ
-            yield return ResourceDownloader.StartDownloadAndWait(false);
+            yield return ResourceDownloader.StartDownloadAndWait(false, ResourceDownloader.LoadingResourceViewType.Default);
 
             // DTOの情報に沿って広告バナーを生成
             if (_homeDto.banner_list != null && _homeDto.banner_list.Count > 0)
@@ -432,7 +430,7 @@ namespace Quaritro.Home
 
             // Focus and arrow positions are fixed canvas coordinates matched to the quest button's
             // place in the layout, so moving the button means changing these values.
-            TutorialManager.ShowFocus(new Vector2(520f, -240f), new Vector2(320, 320), TutorialFocusShape.Circle, animated: false);
+            TutorialManager.ShowFocus(new Vector2(520f, -240f), new Vector2(320, 320), TutorialFocusShape.Circle, immediate: true);
             TutorialManager.ShowArrow(new Vector2(370f, -240), TutorialArrowDirection.Right);
             // Lifting the button above the overlay keeps it clickable while the rest of the screen
             // is covered.
@@ -457,7 +455,7 @@ namespace Quaritro.Home
             Button _switchSceneButton = CardButton;
 
             // These coordinates are fixed to the card button's position in the layout.
-            TutorialManager.ShowFocus(new Vector2(305f, -281.5f), new Vector2(200f, 200), TutorialFocusShape.Circle, animated: false);
+            TutorialManager.ShowFocus(new Vector2(305f, -281.5f), new Vector2(200f, 200), TutorialFocusShape.Circle, immediate: true);
             TutorialManager.ShowArrow(new Vector2(230f, -290), TutorialArrowDirection.Right);
 
             TutorialManager.LiftUpObject(_switchSceneButton.gameObject);
@@ -479,7 +477,7 @@ namespace Quaritro.Home
             Button _switchSceneButton = StoryButton;
 
             // These coordinates are fixed to the story button's position in the layout.
-            TutorialManager.ShowFocus(new Vector2(-15f, -281.5f), new Vector2(200f, 200), TutorialFocusShape.Circle, animated: false);
+            TutorialManager.ShowFocus(new Vector2(-15f, -281.5f), new Vector2(200f, 200), TutorialFocusShape.Circle, immediate: true);
             TutorialManager.ShowArrow(new Vector2(-90f, -290), TutorialArrowDirection.Right);
 
             TutorialManager.LiftUpObject(_switchSceneButton.gameObject);
@@ -582,12 +580,12 @@ namespace Quaritro.Home
 
         private void OnGachaButtonClick()
         {
-            SceneTransitionManager.GotoScene(SceneType.GachaTop, transitionType: TransitionType.BgChange);
+            SceneTransitionManager.GotoScene(SceneType.GachaTop, transition: TransitionType.BgChange);
         }
 
         private void OnMenuButtonClick()
         {
-            SceneTransitionManager.GotoScene(SceneType.MenuTop, transitionType: TransitionType.BgChange);
+            SceneTransitionManager.GotoScene(SceneType.MenuTop, transition: TransitionType.BgChange);
         }
 
         private void OnMissionButtonClick()
@@ -595,7 +593,7 @@ namespace Quaritro.Home
             // フラグ処理
             int isBeginner = _homeDto.mission.is_beginner ? 1 : 0;
 
-            SceneTransitionManager.GotoScene(SceneType.MissionList, new MissionListSceneController.MissionListSceneParam(isBeginner), transitionType: TransitionType.BgChange);
+            SceneTransitionManager.GotoScene(SceneType.MissionList, new MissionListSceneController.MissionListSceneParam(isBeginner), transition: TransitionType.BgChange);
         }
 
         private void OnNewsButtonClick()
@@ -623,17 +621,17 @@ namespace Quaritro.Home
 
         private void OnCardButtonClick()
         {
-            SceneTransitionManager.GotoScene(SceneType.CharaMenu, transitionType: TransitionType.BgChange);
+            SceneTransitionManager.GotoScene(SceneType.CharaMenu, transition: TransitionType.BgChange);
         }
 
         private void OnStoryButtonClick()
         {
-            SceneTransitionManager.GotoScene(SceneType.StorySelect, transitionType: TransitionType.BgChange);
+            SceneTransitionManager.GotoScene(SceneType.StorySelect, transition: TransitionType.BgChange);
         }
 
         private void OnReceiveBoxButtonClick()
         {
-            SceneTransitionManager.GotoScene(SceneType.PresentList, transitionType: TransitionType.BgChange);
+            SceneTransitionManager.GotoScene(SceneType.PresentList, transition: TransitionType.BgChange);
         }
 
 
@@ -661,7 +659,7 @@ namespace Quaritro.Home
         private void OnMilkHallClick()
         {
             SceneTransitionManager.GotoScene(
-                 SceneType.MilkHall, transitionType: TransitionType.FadeBlack);
+                 SceneType.MilkHall, transition: TransitionType.FadeBlack);
         }
 
         private void ShowTitleGetPopupIfNeeded()

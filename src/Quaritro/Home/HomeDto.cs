@@ -58,7 +58,7 @@ namespace Quaritro.Home
         public MilkHallStatus            hakoniwa_status           { get; set; }
         public MenuStatus                menu_status               { get; set; }
         public RevivalFesButtonInfo      revival_fes_button_info   { get; set; }
-        public List<FlickBannerDto>         navi_menu_banner_info    { get; set; }
+        public List<Common.FlickBannerDto>  navi_menu_banner_info    { get; set; }
 
 
         /// <summary>

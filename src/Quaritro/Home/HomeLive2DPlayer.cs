@@ -124,15 +124,15 @@ namespace Quaritro.Home
 
 				// A per-motion lipsync size, when configured, overrides the per-model one set in
 				// MakeModelJson.
-				if (ScriptEngine.Config.Instance.Live2DLipsyncSizes != null &&
-					ScriptEngine.Config.Instance.Live2DLipsyncSizes.ContainsKey(motionFile))
+				if (global::ScriptEngine.Config.Instance.Live2DLipsyncSizes != null &&
+					global::ScriptEngine.Config.Instance.Live2DLipsyncSizes.ContainsKey(motionFile))
 				{
-					float lipsyncsize = ScriptEngine.Config.Instance.Live2DLipsyncSizes[motionFile];
+					float lipsyncsize = global::ScriptEngine.Config.Instance.Live2DLipsyncSizes[motionFile];
 					_Model.LipsyncSize = lipsyncsize;
 				}
 				else
 				{
-					_Model.LipsyncSize = ScriptEngine.Site.EffectConfig.Instance.Live2DLipsync;
+					_Model.LipsyncSize = global::ScriptEngine.Site.EffectConfig.Instance.Live2DLipsync;
 				}
 				var motion = SolteDor.VCLocalFileAccess.Read(motionFile);
 				currentMotionId = _Model.AddPlayMotion(motion);
@@ -179,21 +179,21 @@ namespace Quaritro.Home
 			}
 
 			var dir = Path.GetDirectoryName(animation.Uri) + "/";
-			ScriptEngine.CharacterConfigData config = ScriptEngine.CharacterConfigData.Load(json);
+			global::ScriptEngine.CharacterConfigData config = global::ScriptEngine.CharacterConfigData.Load(json);
             
-            ScriptEngine.Log.Singleton().Info = "[live2d] " + config.GetModelName() + " " + config.GetTextureName(0) +
+            global::ScriptEngine.Log.Singleton().Info = "[live2d] " + config.GetModelName() + " " + config.GetTextureName(0) +
 												"," + animation.IdleMotion + "|" + animation.BodyMotion + "," + animation.FaceMotion;
 
 			var modelName = config.GetModelName();
-			if (ScriptEngine.Config.Instance.Live2DLipsyncSizes != null &&
-				ScriptEngine.Config.Instance.Live2DLipsyncSizes.ContainsKey(modelName))
+			if (global::ScriptEngine.Config.Instance.Live2DLipsyncSizes != null &&
+				global::ScriptEngine.Config.Instance.Live2DLipsyncSizes.ContainsKey(modelName))
 			{
-				float lipsyncsize = ScriptEngine.Config.Instance.Live2DLipsyncSizes[modelName];
+				float lipsyncsize = global::ScriptEngine.Config.Instance.Live2DLipsyncSizes[modelName];
 				_Model.LipsyncSize = lipsyncsize;
 			}
 			else
 			{
-				_Model.LipsyncSize = ScriptEngine.Site.EffectConfig.Instance.Live2DLipsync;
+				_Model.LipsyncSize = global::ScriptEngine.Site.EffectConfig.Instance.Live2DLipsync;
 			}
 
 			_Model.SetModel(SolteDor.VCLocalFileAccess.Read(dir + config.GetModelName()));

@@ -112,7 +112,7 @@ namespace Quaritro.Home
                 lbItemName.text = giveBonus.MItem.item_name;
                 lbItemCount.text = string.Format("×{0:n0}", giveBonus.give_count);
             }
-            else if (giveBonus.give_type == GiveType.title)
+            else if (giveBonus.give_type == GiveType.glory)
             {
                 // The title icon is keyed by the glory id, not by give_id.
                 RALDATOR.ResourceLoader.TextureLoader.Title.LoadOrDownload(m_glory_id, _titleImage, ()=>{

@@ -8,7 +8,6 @@ using RALDATOR.UI;
 using RALDATOR.ResourceLoader;
 using RALDATOR.UpperView;
 
-using CommonTweens;
 
 namespace Quaritro.Home
 {
@@ -85,7 +84,7 @@ namespace Quaritro.Home
                 }
             }
 
-            yield return ResourceDownloader.StartDownloadAndWait();
+            yield return ResourceDownloader.StartDownloadAndWait(true, ResourceDownloader.LoadingResourceViewType.Default);
             // Runs as its own coroutine so OnEnterScene can return while the bonuses are shown one
             // at a time.
             StartCoroutine(Execute(homeDto));
@@ -99,7 +98,7 @@ namespace Quaritro.Home
             {
                 switch (data.category_type)
                 {
-                    case LoginBonusType.default_day:
+                    case LoginBonusType.loop:
                         CreateDailyBonus(data);
                         var isFinishedDaily = false;
                         // The daily screen is left in place, and the next CreateDailyBonus call or

@@ -186,7 +186,7 @@ namespace Quaritro.ItemList
             }
 
             // Every recovery item that is not ap opens in BP mode, not only bp items.
-            RecoveryItemDialog.Mode mode = _isMatchLpMaxOver ? RecoveryItemDialog.Mode.ConfirmAP : RecoveryItemDialog.Mode.ConfirmBP;
+            RecoveryItemDialog.Mode mode = _isMatchLpMaxOver ? RecoveryItemDialog.Mode.LP : RecoveryItemDialog.Mode.SP;
             var recoveryItemDialog = UpperViewManager.CreateAndShow(_recoveryItemDialogPrefab);
 
             recoveryItemDialog.Initialize

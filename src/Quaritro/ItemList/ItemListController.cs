@@ -2,7 +2,6 @@ namespace Quaritro.ItemList
 {
     using Quaritro.Common;
     using Quaritro.Model;
-    using Quaritro.Tool;
     using DG.Tweening;
     using System.Collections;
     using System.Collections.Generic;

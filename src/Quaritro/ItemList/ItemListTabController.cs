@@ -21,21 +21,21 @@ namespace Quaritro.ItemList
             tabs[0].AddListener
             (() =>
              {
-                 FindObjectOfType<ItemListController>().Refresh(Model.ItemCategory.recovery);
+                 FindObjectOfType<ItemListController>().Refresh(ItemCategory.recovery);
                  SelectTab(value: 0);
              }
             );
             tabs[1].AddListener
             (() =>
              {
-                 FindObjectOfType<ItemListController>().Refresh(Model.ItemCategory.growth);
+                 FindObjectOfType<ItemListController>().Refresh(ItemCategory.growth);
                  SelectTab(value: 1);
              }
             );
             tabs[2].AddListener
             (() =>
              {
-                 FindObjectOfType<ItemListController>().Refresh(Model.ItemCategory.others);
+                 FindObjectOfType<ItemListController>().Refresh(ItemCategory.others);
                  SelectTab(value: 2);
              }
             );

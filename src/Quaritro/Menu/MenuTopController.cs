@@ -99,7 +99,7 @@ namespace Quaritro.Menu
             // every button unwired.
             if (!succeeded) yield break;
 
-            NavigationController.Instance.SetBackButtonCallback(() =>
+            Common.NavigationController.Instance.SetBackButtonCallback(() =>
             {
                 SceneTransitionManager.GotoScene(SceneType.Home, null, TransitionType.FadeBlack);
             });

@@ -10,9 +10,7 @@ namespace Quaritro.Menu
     using Quaritro.Model;
     using DG.Tweening;
     using RALDATOR.Sound;
-    using RALDATOR.SystemView;
     using RALDATOR.UpperView;
-    using RALDATOR.Scene;
 
     /// <summary>
     /// Settings popup for volume, push notifications and downloads. Cancel restores the volumes

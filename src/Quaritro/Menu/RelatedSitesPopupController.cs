@@ -29,7 +29,7 @@ namespace Quaritro.Menu
             this._closeButton.onClick.AddListener(() =>
             {
                 // The popup is destroyed before the optional callback runs.
-                UpperViewManager.HideAndDestroy(this.gameObject, isBackKeyValid: true);
+                UpperViewManager.HideAndDestroy(this.gameObject);
                 if (closeCallback_ != null)
                 {
                     closeCallback_();

@@ -271,7 +271,7 @@ namespace Quaritro.MilkHall
       // Groups spot indices by talkPositionId. A pair uses the first two indices of a group, so
       // each pair position needs at least two spots.
       for (int i=0; i<spots.Length; ++i) {
-        if (spots[i].spotType == CharaSpotType.PairTalk) {
+        if (spots[i].spotType == CharaSpotType.Pair) {
           if (pairTalkpositionSpotMap.ContainsKey(spots[i].talkPositionId)) {
             pairTalkpositionSpotMap[spots[i].talkPositionId].Add(i);
           } else {
@@ -401,7 +401,7 @@ namespace Quaritro.MilkHall
         var talkData = new SingleTalkData(){
           m_chara_id = charaId,
           script_file_name_list = masterTalkDatas.Where(data =>
-            data.talk_type == MilkHallScriptMasterData.TalkType.free &&
+            data.talk_type == MilkHallScriptMasterData.TalkType.normal &&
             data.talkMemberIds[0] == charaId)
             .Select(data => data.script_file_name).ToArray()
         };
@@ -436,7 +436,7 @@ namespace Quaritro.MilkHall
       // The same relative path under talk/ is used for the download URL and the local file, so the
       // two match per file name.
       var path = "/appli/data/milkhall/talk/" + fileName;
-      return ResourcePathResolver.GetDownloadURL(path);
+      return ResourcePathResolver.GetDownloadURL(path, null);
     }
 
     private string GetTalkTextLocalPath(string fileName)

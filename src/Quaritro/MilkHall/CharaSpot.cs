@@ -81,7 +81,7 @@ namespace Quaritro.MilkHall
             {
                 PlayAnimation(CharaSDController.BodyType.Specific, CharaSDController.FaceType.Specific);
             }
-            else if (_spotType == CharaSpotType.Talk)
+            else if (_spotType == CharaSpotType.Pair)
             {
                 PlayAnimation(CharaSDController.BodyType.Talk, CharaSDController.FaceType.Basic);
             }

@@ -94,7 +94,7 @@ namespace Quaritro.MilkHall
             {
                 AlertManager.ShowConfirmAlertClose(
                     SingletonBehaviour<ExternalTextController>.Instance.GetText("confirm_popup_title"),
-                    SingletonBehaviour<ExternalTextController>.Instance.GetText("milk_hall_recover_count_not_rest_popup_message"));
+                    SingletonBehaviour<ExternalTextController>.Instance.GetText("milk_hall_recover_count_not_rest_popup_message"), null);
             });
 
             //ボーナス確認ボタン

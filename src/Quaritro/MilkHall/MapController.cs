@@ -129,7 +129,7 @@ namespace Quaritro.MilkHall
                         var talkPositionId = int.Parse(key);
                         foreach (var spot in map2d.spots)
                         {
-                            if (spot.spotType == CharaSpotType.Talk && spot.talkPositionId == talkPositionId)
+                            if (spot.spotType == CharaSpotType.Pair && spot.talkPositionId == talkPositionId)
                             {
                                 return (MapType)mapType;
                             }
@@ -244,7 +244,7 @@ namespace Quaritro.MilkHall
                         var talkPositionId = int.Parse(key);
                         foreach (var spot in currentMap2D.spots)
                         {
-                            if (spot.spotType == CharaSpotType.Talk && spot.talkPositionId == talkPositionId)
+                            if (spot.spotType == CharaSpotType.Pair && spot.talkPositionId == talkPositionId)
                             {
                             targetTalkPositionId = talkPositionId;
                             // This break only leaves the spot loop, so a later key that matches

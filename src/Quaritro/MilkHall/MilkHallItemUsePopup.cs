@@ -291,7 +291,7 @@ namespace Quaritro.MilkHall
                                                                                                  item.m_item_id,
                                                                                                  shortenSeconds,
                                                                                                  ItemType.hakoniwa_time,
-                                                                                                 i);
+                                                                                                 i, item.limit_end_date);
                         itemUsePopupContent.Initialize(_mode, contentData, interactable);
                         itemUsePopupContent.onItemUse = () =>
                         {
@@ -384,7 +384,7 @@ namespace Quaritro.MilkHall
                                                                                                                                                              1,
                                                                                                                                                              100,
                                                                                                                                                              ItemType.gem_addition,
-                                                                                                                                                             costInfoGem.cost_count);
+                                                                                                                                                             costInfoGem.cost_count, string.Empty);
                                 var content = Instantiate(_contentPreafab, _contentParent);
                                 var itemUsePopupContent = content.GetComponent<MilkHallItemUsePopupContent>();
                                 itemUsePopupContent.Initialize(_mode, contentData, true);

@@ -81,7 +81,7 @@ namespace Quaritro.MilkHall
             // below finds them already present.
             RALDATOR.ResourceLoader.TextureLoader.Default.RegisterDownloadInfo(charaImagePath);
             RALDATOR.ResourceLoader.TextureLoader.Item.RegisterDownloadInfo(bonusData.give_id);
-            yield return RALDATOR.ResourceLoader.ResourceDownloader.StartDownloadAndWait();
+            yield return RALDATOR.ResourceLoader.ResourceDownloader.StartDownloadAndWait(true, RALDATOR.ResourceLoader.ResourceDownloader.LoadingResourceViewType.Default);
 
             RALDATOR.ResourceLoader.TextureLoader.Default.Load(charaImagePath, _charaImage);
             _message.text = charaMessage;

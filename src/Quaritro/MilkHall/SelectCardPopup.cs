@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UtageExtensions;
 using UnityEngine.UI;
 using RALDATOR.UpperView;
 using System.Linq;

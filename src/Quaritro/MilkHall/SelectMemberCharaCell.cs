@@ -59,7 +59,7 @@ namespace Quaritro.MilkHall
                 // rather than only to the card data.
                 fixed_chara_id = this._charaId
             };
-            _cardThumb.DrawData(drawData, CardStatusType.total, isFrameSetStatusColor: true);
+            _cardThumb.DrawData(drawData, CardStatusType.total);
         }
     }
 }

@@ -95,7 +95,7 @@ namespace Quaritro.MilkHall
             _decideButton.onClick.AddListener(() =>
             {
                 // During the tutorial the confirm alert is skipped and the outing starts at once.
-                if (_tutorialScenario.GetPhase() != MilkHallTutorialScenario.Phase.None)
+                if (_tutorialScenario.GetPhase() != MilkHallTutorialScenario.Phase.Done)
                 {
                     StartCoroutine(ExecuteCall());
                 }
@@ -131,7 +131,7 @@ namespace Quaritro.MilkHall
             {
                 AlertManager.ShowConfirmAlert(
                     SingletonBehaviour<ExternalTextController>.Instance.GetText("confirm_popup_title"),
-                    SingletonBehaviour<ExternalTextController>.Instance.GetText("milkhall_alert_no_deck")
+                    SingletonBehaviour<ExternalTextController>.Instance.GetText("milkhall_alert_no_deck"), null
                 );
             });
 
@@ -151,7 +151,7 @@ namespace Quaritro.MilkHall
                     {
                         AlertManager.ShowConfirmAlert(
                             SingletonBehaviour<ExternalTextController>.Instance.GetText("confirm_popup_title"),
-                            SingletonBehaviour<ExternalTextController>.Instance.GetText("milkhall_alert_no_card")
+                            SingletonBehaviour<ExternalTextController>.Instance.GetText("milkhall_alert_no_card"), null
                         );
                         return;
                     }

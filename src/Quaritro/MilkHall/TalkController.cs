@@ -157,7 +157,7 @@ namespace Quaritro.MilkHall
 
             var api = new MilkHallFinishTalkApi();
             api.AddPostParameter(new { m_script_id = scriptId });
-            yield return api.ConnectAndWait<MilkHallTopDto>();
+            yield return api.ConnectAndWait<MilkHallTopDto>(null);
         }
 
         /// <summary>

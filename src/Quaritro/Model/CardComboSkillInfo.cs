@@ -1,4 +1,4 @@
-using Quaritro.Card.DeckEdit;
+using BattleDeckEdit = Quaritro.Card.DeckEdit.BattleDeckEdit;
 
 namespace Quaritro.Model {
     /// <summary>

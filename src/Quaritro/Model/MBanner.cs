@@ -1,7 +1,5 @@
 using System;
-using RALDATOR.ModelBase;
 using UnityEngine;
-using RALDATOR.EventDescription;
 using Quaritro.Card;
 
 namespace Quaritro.Model {

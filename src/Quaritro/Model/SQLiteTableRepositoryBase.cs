@@ -43,7 +43,7 @@ namespace Quaritro.Model
         /// </summary>
         public void CacheAll()
         {
-            if (_cacheType == SQLiteRepositoryCacheType.None)
+            if (_cacheType == SQLiteRepositoryCacheType.NoCache)
             {
                 Debug.LogWarning("This repository use no cache.");
                 return;
@@ -63,7 +63,7 @@ namespace Quaritro.Model
         /// </summary>
         public void ClearCache()
         {
-            if (_cacheType == SQLiteRepositoryCacheType.None)
+            if (_cacheType == SQLiteRepositoryCacheType.NoCache)
             {
                 Debug.LogWarning("This repository use no cache.");
                 return;

@@ -1,4 +1,3 @@
-using Quaritro.Const;
 using UnityEngine;
 using SolteDor;
 

@@ -177,7 +177,7 @@ namespace Quaritro.NameSetting
             }
 
 
-            yield return ResourceDownloader.StartDownloadAndWait(true);
+            yield return ResourceDownloader.StartDownloadAndWait(true, ResourceDownloader.LoadingResourceViewType.Default);
 
             ExternalTextController.Instance.ReloadJson();
 

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Quaritro.Card;
 using Quaritro.Common;
-using Quaritro.Resource;
 using UnityEngine;
 using UnityEngine.UI;
 using RALDATOR.ResourceLoader;

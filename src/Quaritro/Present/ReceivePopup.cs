@@ -66,7 +66,7 @@ namespace Quaritro.Present
                     var card = new CardSummaryDto() { m_card_id = present.give_id };
                     var drawData = new ThumbnailDrawData(card, 0.8f, DefaultThumbnailType.NoImage);
                     
-                    cardThumb.DrawData(drawData, cardStatusType: CardStatusType.none, hideTouchArea: false);
+                    cardThumb.DrawData(drawData, CardStatusType.none);
                     ItemNameText.text = present.card.card_name;
                     break;
                 case GiveType.item:

@@ -1,6 +1,4 @@
 using UnityEngine;
-using HC.Net;
-using HC.Unity.JsonMapper;
 
 namespace Quaritro.Quest
 {

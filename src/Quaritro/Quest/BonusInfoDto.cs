@@ -4,7 +4,7 @@ namespace Quaritro.Quest
     {
         private int _item_id;
         private int _card_id;
-        private Quaritro.Model.MItemData _mItem;
+        private Quaritro.MItemData _mItem;
 
         public int give_count { get; set; }
 
@@ -86,7 +86,7 @@ namespace Quaritro.Quest
         /// Looks up the item master row on first access and caches it; a null result is not cached,
         /// so each later access repeats the lookup.
         /// </summary>
-        public Quaritro.Model.MItemData MItem
+        public Quaritro.MItemData MItem
         {
             get
             {

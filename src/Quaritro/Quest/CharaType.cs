@@ -1,4 +1,3 @@
-using Quaritro.Extensions;
 using UnityEngine;
 
 namespace Quaritro.Quest

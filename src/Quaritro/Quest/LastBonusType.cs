@@ -1,4 +1,3 @@
-using Quaritro.Extensions;
 
 namespace Quaritro.Quest
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Live2DUnity;
 
 namespace Quaritro.Quest
 {

@@ -3,14 +3,9 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using RALDATOR.Battle.Fes;
-using RALDATOR.Generic;
 using RALDATOR.ResourceLoader;
 using RALDATOR.UI;
 using DG.Tweening;
-using RALDATOR.Common;
-using RALDATOR.Battle.EncountBattle;
-using RALDATOR.API;
 
 namespace Quaritro.Quest {
     /// <summary>

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using RALDATOR.Battle.EncountBattle;
 
 namespace Quaritro.Quest
 {

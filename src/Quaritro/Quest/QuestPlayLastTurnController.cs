@@ -4,11 +4,9 @@ using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
-using RALDATOR.Model;
 using RALDATOR.ResourceLoader;
 using RALDATOR.Sound;
 using RALDATOR.UI;
-using RALDATOR.Battle.EncountBattle;
 using Quaritro.Model;
 
 namespace Quaritro.Quest
@@ -65,7 +63,7 @@ namespace Quaritro.Quest
                 case LastBonusType.with:
                 id = MCard.m_chara_id;
                 SetComment(_type, id);
-                TextureLoader.CardFull.Load(new CardFullLoadInfo(MCard.m_card_id), _chara01);
+                TextureLoader.CardFull.Load(new CardFullLoadInfo(MCard.m_card_id, false), _chara01);
                 Card.CardFullLayoutUtil.SetLayout2DRoot(MCard.m_card_id, false, _chara01.transform, 
                     Card.CardFullLayoutUtil.LayoutType.Body, Card.CardFullLayoutUtil.FaceScaleType.Adjust);
                 break;

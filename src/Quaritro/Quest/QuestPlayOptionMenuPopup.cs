@@ -3,10 +3,6 @@ using System.Linq;
 using UnityEngine;
 using System.Collections.Generic;
 using Quaritro.Model;
-using RALDATOR.Common;
-using RALDATOR.String;
-using RALDATOR.Component;
-using RALDATOR.API;
 using RALDATOR.UI;
 using RALDATOR.UpperView;
 using Quaritro.Card;
@@ -73,7 +69,7 @@ namespace Quaritro.Quest {
 					
 					var go = Instantiate(_cardThumbPrefab, _cardThumbRoot);
 					var summary = new CardSummaryDto() { m_card_id = _mQuestMissionCompleteBonus.give_id };
-					var drawData = new ThumbnailDrawData(summary, 0.8f);
+					var drawData = new ThumbnailDrawData(summary, 0.8f, DefaultThumbnailType.NoImage);
 
 					go.DrawData(drawData, CardStatusType.none);
 				break;

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
 using DG.Tweening;
-using Coffee.UIEffects;
 using UniRx;
 using RALDATOR.UI;
 using Quaritro.Common;

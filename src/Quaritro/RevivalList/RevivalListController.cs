@@ -210,7 +210,7 @@ namespace Quaritro.RevivalList {
             var apiSuccess = false;
 
             yield return new RevivalListApi(displayYear)
-                .ConnectAndWait((s, d) => {
+                .ConnectAndWait<RevivalListDto>((s, d) => {
                     apiSuccess = s;
                     _revivalListDto = d;
                 });

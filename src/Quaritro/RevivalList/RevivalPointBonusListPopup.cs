@@ -27,7 +27,7 @@ namespace Quaritro.RevivalList {
 		IEnumerator callApiAndRefresh(int mRevivalFesId) {
 			var apiSuccess = false;
 
-			yield return new RevivalFesBonusApi(mRevivalFesId).ConnectAndWait((s, d) => {
+			yield return new RevivalFesBonusApi(mRevivalFesId).ConnectAndWait<FesBonusDto>((s, d) => {
 				apiSuccess = s;
 				_fesBonusDto = d;
 			});

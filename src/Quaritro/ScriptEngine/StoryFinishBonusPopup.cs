@@ -1,11 +1,9 @@
 using UnityEngine.UI;
 using UnityEngine;
-using Quaritro.Native;
 using System;
 using System.Collections.Generic;
 using RALDATOR.UpperView;
 using RALDATOR.UI;
-using Quaritro.Manager;
 using System.Linq;
 using Quaritro.Model;
 

@@ -508,7 +508,7 @@ namespace Quaritro.ScriptEngine
 
             // The scenario is registered again on every call even when it is already stored
             // locally, so the latest copy is always read.
-            var url = ResourcePathResolver.GetDownloadURL("appli/" + _sceneParam.serverDir + "/" + scenarioFile);
+            var url = ResourcePathResolver.GetDownloadURL("appli/" + _sceneParam.serverDir + "/" + scenarioFile, null);
 			ResourceDownloader.RegisterDownloadInfo(
                 url,
 				scenarioPath,
@@ -575,7 +575,7 @@ namespace Quaritro.ScriptEngine
 						continue;
 					}
 
-					var url2 = ResourcePathResolver.GetDownloadURL(serverPath + file);
+					var url2 = ResourcePathResolver.GetDownloadURL(serverPath + file, null);
 					ResourceDownloader.RegisterDownloadInfo(
 						url2,
 						localPath + file,
@@ -629,7 +629,7 @@ namespace Quaritro.ScriptEngine
 
                     tmpLive2DServerPath = SRV_LIVE2D + charaId + "/mtn/";
 
-					var url3 = ResourcePathResolver.GetDownloadURL(tmpLive2DServerPath + live2d);
+					var url3 = ResourcePathResolver.GetDownloadURL(tmpLive2DServerPath + live2d, null);
 					ResourceDownloader.RegisterDownloadInfo(
 						url3,
 						tmpLive2DLocalPath + live2d,
@@ -655,7 +655,7 @@ namespace Quaritro.ScriptEngine
 
 					if (!File.Exists(tmpLive2DLocalPath + live2d))
 					{
-						var url3 = ResourcePathResolver.GetDownloadURL(tmpLive2DServerPath + live2d);
+						var url3 = ResourcePathResolver.GetDownloadURL(tmpLive2DServerPath + live2d, null);
 						ResourceDownloader.RegisterDownloadInfo(
 							url3,
 							tmpLive2DLocalPath + live2d,
@@ -723,7 +723,7 @@ namespace Quaritro.ScriptEngine
                 foreach (var l2dFile in l2dFiles)
                 {
                     if (string.IsNullOrEmpty(l2dFile)) continue;
-                    var url7 = ResourcePathResolver.GetDownloadURL(tmpLive2DServerPath + l2dFile);
+                    var url7 = ResourcePathResolver.GetDownloadURL(tmpLive2DServerPath + l2dFile, null);
                     ResourceDownloader.RegisterDownloadInfo(
                         url7,
                         tmpLive2DLocalPath + l2dFile,
@@ -743,7 +743,7 @@ namespace Quaritro.ScriptEngine
 				tmpLive2DServerPath = SRV_LIVE2D + charaId + "/mtn/";
 				tmpLive2DLocalPath = localPath + charaId + "/mtn/";
 
-				var url8 = ResourcePathResolver.GetDownloadURL(tmpLive2DServerPath + idolMotion);
+				var url8 = ResourcePathResolver.GetDownloadURL(tmpLive2DServerPath + idolMotion, null);
 				ResourceDownloader.RegisterDownloadInfo(
 					url8,
 					tmpLive2DLocalPath + idolMotion,
@@ -783,7 +783,7 @@ namespace Quaritro.ScriptEngine
                         continue;
                     }
 
-					var url = ResourcePathResolver.GetDownloadURL(serverPath + item);
+					var url = ResourcePathResolver.GetDownloadURL(serverPath + item, null);
 					ResourceDownloader.RegisterDownloadInfo(
 						url,
 						localDir + item,

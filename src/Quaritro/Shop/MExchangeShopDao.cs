@@ -1,6 +1,5 @@
 using Quaritro.Model;
 using Quaritro.Shop;
-using SQLite;
 
 namespace Quaritro.Shop {
   public class MExchangeShopDao : MasterDBSqliteDao {

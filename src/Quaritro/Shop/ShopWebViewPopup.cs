@@ -3,8 +3,6 @@ using UnityEngine.UI;
 using RALDATOR.UpperView;
 using System.Collections;
 using Quaritro.Common;
-using Quaritro.Login;
-using Quaritro.Prologue;
 using RALDATOR.UI;
 
 namespace Quaritro.Shop

@@ -1,5 +1,3 @@
-using RALDATOR.Network;
-
 namespace Quaritro.Story
 {
 	public class BaseStoryReleaseApi : AbstractApi

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using RALDATOR.CommonModel.Response;
 
 namespace Quaritro.Story
 {

@@ -105,11 +105,11 @@ namespace Quaritro.Story
     {
       if (TutorialUtility.IsTutorial(TutorialStep.FriendGacha))
       {
-        SceneTransitionManager.GotoScene(SceneType.GachaTop, (SceneParam) null, new TransitionType?());
+        SceneTransitionManager.GotoScene(SceneType.GachaTop, (object) null, new TransitionType?());
       }
       else if (TutorialUtility.IsTutorial(TutorialStep.RoutineSetting))
       {
-        SceneTransitionManager.GotoScene(SceneType.Home, (SceneParam) null, new TransitionType?());
+        SceneTransitionManager.GotoScene(SceneType.Home, (object) null, new TransitionType?());
       }
       else
       {
@@ -269,12 +269,12 @@ namespace Quaritro.Story
           // Home normally leads back to the Home scene. If the scene was entered with exactly a
           // StorySelectParam (an exact type check, so subclasses don't match) while a fes is
           // current, the back button goes to that event's top instead.
-          if (SceneTransitionManager.currentSceneParam != null && ContentsDataManager.Instance.CurrentMFes != null && (object) SceneTransitionManager.currentSceneParam.GetType() == (object) typeof (StorySelectParam))
+          if (SceneTransitionManager.currentSceneParam != null && ContentsDataManager.Instance.CurrentMFes != null && (object) SceneTransitionManager.currentSceneParam.GetType() == (object) typeof (Events.StorySelectParam))
           {
             new SceneTransitionService().GoToEventTop(ContentsDataManager.Instance.CurrentMFes.m_fes_id, ContentsDataManager.Instance.CurrentMFes.isRevival, new TransitionType?(TransitionType.BgChange));
             break;
           }
-          SceneTransitionManager.GotoScene(SceneType.Home, (SceneParam) null, new TransitionType?(TransitionType.BgChange));
+          SceneTransitionManager.GotoScene(SceneType.Home, (object) null, new TransitionType?(TransitionType.BgChange));
           break;
         // Each non-Home case moves the return target one level up before redisplaying, so repeated
         // presses climb Chapter → Season → Home.

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using ScriptEngine;
 using ScriptEngine.Site;
+using Site = ScriptEngine.Site;
 using Quaritro.ScriptEngine;
 using SolteDor;
 

@@ -2,13 +2,11 @@ using System;
 using System.Collections;
 using System.Linq;
 using UnityEngine;
-using Quaritro.Title;
 using Quaritro.Card;
 using Quaritro.Home;
 using Quaritro.Model;
 using Quaritro.Tutorial;
 using Quaritro.Menu;
-using Quaritro.SupportSelect;
 using RALDATOR.UI;
 using RALDATOR.Sound;
 using RALDATOR.UpperView;
@@ -28,7 +26,7 @@ namespace Quaritro.Top
         private Animator _animator;
 
         [SerializeField]
-        private AnimationEventHandler _animationEventHandler;
+        private AnimationEventCommon _animationEventHandler;
 
         [SerializeField]
         private UnityEngine.UI.Button _supportButton;
@@ -85,43 +83,36 @@ namespace Quaritro.Top
 
             // Runs when the tap animation ends; any step that starts no transition here leaves
             // nextScene null and so falls into the home fade below.
-            _animationEventHandler.onEndAnimation = () =>
+            _animationEventHandler.endCallback = () =>
                 {
                     switch ((TutorialStep)SingletonBehaviour<ContentsDataManager>.Instance.commonData.tutorial.step)
                     {
                         // The first step is not expected on this screen; it is only logged, then
                         // the null nextScene check still sends the player home.
-                        case TutorialStep.FIRST:
+                        case TutorialStep.RegistName:
                             Debug.Log("Error : TutorialStep = " + (TutorialStep)SingletonBehaviour<ContentsDataManager>.Instance.commonData.tutorial.step);
                             break;
-                        case TutorialStep.GACHA_INTRODUCTION:
-                            SceneTransitionManager.GotoScene(SceneType.GachaPlay, (int)GachaPlayType.TUTORIAL);
+                        case TutorialStep.FirstGacha:
+                            SceneTransitionManager.GotoScene(SceneType.GachaPlay, 2);
                             break;
-                        case TutorialStep.STORY_1_SELECT:
-                        case TutorialStep.STORY_2_SELECT:
-                            var param = new Story.Main.StorySelectParam(episodeID : 1, sceneId : 1, nextSectionId : 0);
+                        case TutorialStep.PrologueStart_1_2_3:
+                        case TutorialStep.PrologueStart_4_5:
+                            var param = new Story.Main.StorySelectParam(1, 1, 0);
                             SceneTransitionManager.GotoScene(SceneType.StorySelect, param, TransitionType.BgChange);
                             break;
-                        case TutorialStep.STORY_1_COMPLETE:
+                        case TutorialStep.FriendGacha:
                             SceneTransitionManager.GotoScene(SceneType.GachaTop);
                             break;
-                        // These steps, and the deck edit and finish steps, choose no scene here on
-                        // purpose, so they reach the fade and the home API call.
-                        case TutorialStep.SCREW_GET:
-                        case TutorialStep.BATTLE_TOP_INTRODUCTION:
-                        case TutorialStep.STORY_3_SELECT:
-                        case TutorialStep.NAME_INPUT:
-                            break;
-                        case TutorialStep.DECK_EDIT_COMPLETE:
-                            break;
-                        case TutorialStep.FINISH:
+                        // The other steps choose no scene here on purpose, so they reach the
+                        // fade and the home API call.
+                        case TutorialStep.Finished:
                             break;
                     }
                     // Only fades when the switch above started no transition, so two scene changes
                     // are never queued.
                     if (SceneTransitionManager.nextScene == null)
                     {
-                        SceneTransitionManager.ShowTransitionViewOnly(TransitionType.FadeWhite, isGoNext: true, onLoaded: OnFadedScene);
+                        SceneTransitionManager.ShowTransitionViewOnly(TransitionType.FadeWhite, true, OnFadedScene);
                     }
                 };
 
@@ -151,7 +142,7 @@ namespace Quaritro.Top
 
             // The 0.5 second fade stops any voice still playing from the previous scene before the
             // new line starts.
-            SoundManager.Voice.StopAll(fadeTime: 0.5f);
+            SoundManager.Voice.StopAll(0.5f);
             SoundManager.Voice.Play(voiceFileName);
         }
 

@@ -170,7 +170,7 @@ namespace Quaritro.Top
                 SingletonBehaviour<ExternalTextController>.Instance.GetText("complete_popup_title"),
                 SingletonBehaviour<ExternalTextController>.Instance.GetText("chache_cleared_confirm_message"));
             ClosePopup();
-            SceneTransitionManager.GotoScene(SceneType.NameSetting, transitionType: TransitionType.BgChange);
+            SceneTransitionManager.GotoScene(SceneType.NameSetting, transition: TransitionType.BgChange);
             yield break;
         }
         /// <summary>

@@ -6,7 +6,6 @@ using Quaritro.Common;
 using Quaritro.Home;
 using Quaritro.Model;
 using Quaritro.Tutorial;
-using Quaritro.ServiceCommon;
 using Quaritro.Menu;
 using UniRx;
 using RALDATOR.UpperView;

@@ -100,7 +100,7 @@ namespace Quaritro.TowerEvent
 			}
 			SmallThumbnailItemController smallThumbnailItemController = Object.Instantiate(_cardThumbnailPrototype, _cardThumbnailGrid);
 			smallThumbnailItemController.gameObject.SetActive(value: true);
-			smallThumbnailItemController.DrawData(new ThumbnailDrawData(playerData.leader_card, 0.85f, DefaultThumbnailType.NoImage, false), CardStatusType.none, isShowDetails: true);
+			smallThumbnailItemController.DrawData(new ThumbnailDrawData(playerData.leader_card, 0.85f, DefaultThumbnailType.NoImage, false), CardStatusType.none, isInteractable: true);
 			UnityAction call = delegate
 			{
 				onClick?.Invoke();

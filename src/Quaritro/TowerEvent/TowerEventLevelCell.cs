@@ -138,7 +138,7 @@ namespace Quaritro.TowerEvent
 			(bonusItem.GetComponent<RectTransform>() as Transform).localScale = new Vector2(0.5f, 0.5f);
 			bonusItem.gameObject.SetActive(value: true);
 			// DrawData is a coroutine, so it runs on this cell and stops if the cell is destroyed.
-			StartCoroutine(bonusItem.DrawData(bonusData, isCollect: false, isSmall: false, isShowDetails: true, delegate
+			StartCoroutine(bonusItem.DrawData(bonusData, false, false, true, delegate
 			{
 				onClick(bonusData);
 			}));

@@ -4,10 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UniRx;
 using RALDATOR;
-using RALDATOR.Battle;
-using RALDATOR.Net;
 using RALDATOR.UI;
-using RALDATOR.Party;
 using RALDATOR.UpperView;
 
 namespace Quaritro.Tutorial
@@ -126,7 +123,7 @@ namespace Quaritro.Tutorial
 				yield break;
 			
 			// A target of none means run the tutorial to its end.
-			if (targetStep_ == TutorialStep.none)
+			if (targetStep_ == TutorialStep.Finished)
 				yield return ForceFinishTutoral();
 			else
 			{

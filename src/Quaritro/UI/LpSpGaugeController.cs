@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using Quaritro.Common;
 using RALDATOR.UpperView;
 using RALDATOR.UI;
-using RALDATOR.Net.Connection;
 
 namespace Quaritro.UI
 {

@@ -131,7 +131,7 @@ namespace RALDATOR.ResourceLoader
             GetDownloader(queueType).StartDownload(handleError, loadingView, completeCallback, false);
         }
 
-        public static IEnumerator StartDownloadAndWait(bool handleError, LoadingResourceViewType loadingViewType, Action<DownloadResult> completeCallback = null, QueueType queueType = QueueType.Default)
+        public static IEnumerator StartDownloadAndWait(bool handleError = true, LoadingResourceViewType loadingViewType = LoadingResourceViewType.Default, Action<DownloadResult> completeCallback = null, QueueType queueType = QueueType.Default)
         {
             if (GetRegisteredCount(queueType) == 0)
             {

@@ -10,7 +10,7 @@ namespace RALDATOR.ResourceLoader
         /// Builds the download URL; a null id uses format as is, otherwise id is substituted into
         /// {0}.
         /// </summary>
-        public static string GetDownloadURL(string format, object id)
+        public static string GetDownloadURL(string format, object id = null)
         {
             string targetStr;
             if (id == null)

@@ -16,15 +16,15 @@ namespace RALDATOR.ResourceLoader
         public TypeTextureLoader( Func< ID, string > getDownloadURLFunc,
                                   Func< ID, string > getSavePathFunc,
                                   Func< ID, string > getResourcesPathFunc,
-                                  Func< ID, bool > validateIdFunc,
-                                  int maxCacheCount,
+                                  Func< ID, bool > validateIdFunc = null,
+                                  int cacheSize = 0,
                                   Func< ID, string > getDefaultResourcesPathFunc = null )
             : base(
               getDownloadURLFunc,
               getSavePathFunc,
               getResourcesPathFunc,
               validateIdFunc,
-              maxCacheCount,
+              cacheSize,
               getDefaultResourcesPathFunc )
         { }
 

@@ -24,7 +24,7 @@ namespace RALDATOR.Sound
 		/// <param name="fadeDuration">再生開始のフェードイン時間(秒)</param>
 		/// <param name="loop">ループするか</param>
 		/// <param name="volume">0.0～1.0</param>
-		public virtual AudioSource Play(AudioClip clip, float fadeDuration, bool loop, float volume)
+		public virtual AudioSource Play(AudioClip clip, float fadeDuration = 0f, bool loop = false, float volume = 1f)
 		{
 			// Channels are used round-robin, so once all are busy the oldest one is reused and its
 			// sound is cut off.

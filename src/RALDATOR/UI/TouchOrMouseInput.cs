@@ -27,7 +27,7 @@ namespace RALDATOR.UI
             {
                 if (UnityEngine.Input.touchCount > 0)
                 {
-                    return UnityEngine.Input.GetTouch(0).phase;
+                    return (TouchOrMousePhase)UnityEngine.Input.GetTouch(0).phase;
                 }
             }
             else

@@ -33,14 +33,14 @@ namespace RALDATOR.UpperView
         /// </summary>
         const string DEFAULT_OK_BUTTON_LABEL = "　ＯＫ　";
 
-        public static AlertPopup ShowConfirmAlert(string title, string message, Action closeCallback,
+        public static AlertPopup ShowConfirmAlert(string title, string message, Action closeCallback = null,
             UpperViewLayer layer = UpperViewLayer.Alert, SizeType sizeType = SizeType.Small)
         {
             // The OK label comes from ExternalTextController, not from DEFAULT_OK_BUTTON_LABEL.
             return ShowConfirmAlert(title, message, AlertPopup.ButtonType.Positive, SingletonBehaviour<ExternalTextController>.Instance.GetText("common_button_ok"), closeCallback, layer, sizeType);
         }
 
-        public static AlertPopup ShowConfirmAlertClose(string title, string message, Action closeCallback)
+        public static AlertPopup ShowConfirmAlertClose(string title, string message, Action closeCallback = null)
         {
             // A single Negative "close" button, and the back key presses it.
             return ShowConfirmAlert(title, message, AlertPopup.ButtonType.Negative, SingletonBehaviour<ExternalTextController>.Instance.GetText("common_button_close"), closeCallback);

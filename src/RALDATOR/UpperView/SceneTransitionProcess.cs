@@ -223,7 +223,7 @@ namespace RALDATOR.UpperView
                 // OnDisappearScene only once.
                 this._isPreDoneOnDisappearScene = true;
 
-                SceneTransitionManager.onDisappearScene();
+                SceneTransitionManager.onDisappearScene.Invoke();
                 var handlers = FindTransitionHandlers();
                 if ((handlers != null) && (handlers.Count() > 0)) {
                     var disapearSceneStreams = handlers.Select(handler => 
@@ -286,7 +286,7 @@ namespace RALDATOR.UpperView
             // シーン消失前イベントを発火する処理.
             var handlers = FindTransitionHandlers();
             if (this._isPreDoneOnDisappearScene == false) {
-                SceneTransitionManager.onDisappearScene();
+                SceneTransitionManager.onDisappearScene.Invoke();
 
                 if ((handlers != null) && (handlers.Count() > 0)) {
                     var disapearSceneStreams = handlers.Select(handler => 
@@ -315,7 +315,7 @@ namespace RALDATOR.UpperView
             
 
             // シーンに Exit を通知.
-            SceneTransitionManager.onExitScene();
+            SceneTransitionManager.onExitScene.Invoke();
             if ((handlers != null) && (handlers.Count() > 0)) {
                 var exitSceneStreams = handlers.Select(handler => 
                     Observable.FromCoroutine(() => handler.OnExitScene())
@@ -461,7 +461,7 @@ namespace RALDATOR.UpperView
             yield return this.LoadAdditiveScenes(additiveSceneNames);
 
             // Start-up has no disappear or exit phase; this event takes their place.
-            SceneTransitionManager.onStartUpScene();
+            SceneTransitionManager.onStartUpScene.Invoke();
 
             yield return this.OnEnterScene(null, this.currentScene);
 
@@ -478,7 +478,7 @@ namespace RALDATOR.UpperView
             }
 
             // 遷移後コールバック.
-            SceneTransitionManager.onEnterScene();
+            SceneTransitionManager.onEnterScene.Invoke();
 
             var handlers = FindTransitionHandlers();
             if ((handlers != null) && (handlers.Count() > 0)) {
@@ -507,7 +507,7 @@ namespace RALDATOR.UpperView
             }
 
             // 出現後イベントの発火.
-            SceneTransitionManager.onAppearScene();
+            SceneTransitionManager.onAppearScene.Invoke();
             if ((handlers != null) && (handlers.Count() > 0)) {
                 // Appear events are started without waiting for them, so the transition view hides
                 // alongside them.

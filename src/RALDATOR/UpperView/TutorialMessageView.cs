@@ -157,7 +157,7 @@ namespace RALDATOR.UpperView
         public TutorialChara _chara;
         public bool voiceAvailable;
 
-        public TutorialMessageInfo(string message, Vector2 position, Texture detailedImage = null, Texture charaImage = null, bool voiceAvailable = false)
+        public TutorialMessageInfo(string message, Vector2 position = default(Vector2), Texture detailedImage = null, Texture charaImage = null, bool voiceAvailable = false)
         {
             this.message = message;
             this.position = position;

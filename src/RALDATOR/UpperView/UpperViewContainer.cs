@@ -128,7 +128,7 @@ namespace RALDATOR.UpperView
 			return _showAnimationCoroutines.ContainsKey(upperView) || _hideAnimationCoroutines.ContainsKey(upperView);
 		}
 
-		public void Show(GameObject target, UpperViewMode mode, UpperViewLayer layer, Action completeCallback, bool withAnimation)
+		public void Show(GameObject target, UpperViewMode mode, UpperViewLayer layer, Action completeCallback, bool withAnimation = true)
 		{
 			IUpperView upperView = target.GetComponent<IUpperView>();
 
@@ -168,7 +168,7 @@ namespace RALDATOR.UpperView
 			completeCallback?.Invoke();
 		}
 
-		public void Hide(GameObject target, Action completeCallback, bool withAnimation)
+		public void Hide(GameObject target, Action completeCallback, bool withAnimation = true)
 		{
 			// Hiding an unknown object still runs the callback, so callers waiting on it are not
 			// stuck.

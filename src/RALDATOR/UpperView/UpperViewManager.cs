@@ -40,7 +40,7 @@ namespace RALDATOR.UpperView
 		/// <param name="withAnimation">アニメをするかどうか(デフォルトはtrue)</param>
 		/// <returns></returns>
 		public static T CreateAndShow<T>(
-			string prefabResourcesPath, UpperViewMode mode,
+			string prefabResourcesPath, UpperViewMode mode = UpperViewMode.Popup,
 			UpperViewLayer layer = UpperViewLayer.Popup,
 			System.Action completeCallback = null,
 			bool withAnimation = true)
@@ -71,7 +71,7 @@ namespace RALDATOR.UpperView
 		}
 
 		public static GameObject CreateAndShow(
-			string prefabResourcesPath, UpperViewMode mode,
+			string prefabResourcesPath, UpperViewMode mode = UpperViewMode.Popup,
 			UpperViewLayer layer = UpperViewLayer.Popup,
 			System.Action completeCallback = null,
 			bool withAnimation = true)
@@ -97,7 +97,7 @@ namespace RALDATOR.UpperView
 		/// <param name="withAnimation">アニメをするかどうか(デフォルトはtrue)</param>
 		/// <returns></returns>
 		public static T CreateAndShow<T>(
-			T prototypeComponent, UpperViewMode mode,
+			T prototypeComponent, UpperViewMode mode = UpperViewMode.Popup,
 			UpperViewLayer layer = UpperViewLayer.Popup,
 			System.Action completeCallback = null,
 			bool withAnimation = true)
@@ -110,7 +110,7 @@ namespace RALDATOR.UpperView
 		}
 
 		public static GameObject CreateAndShow(
-			GameObject prototype, UpperViewMode mode,
+			GameObject prototype, UpperViewMode mode = UpperViewMode.Popup,
 			UpperViewLayer layer = UpperViewLayer.Popup,
 			System.Action completeCallback = null,
 			bool withAnimation = true)
@@ -121,7 +121,7 @@ namespace RALDATOR.UpperView
 		}
 
 		public static void Show(
-			GameObject target, UpperViewMode mode,
+			GameObject target, UpperViewMode mode = UpperViewMode.Popup,
 			UpperViewLayer layer = UpperViewLayer.Popup,
 			System.Action completeCallback = null,
 			bool withAnimation = true)

@@ -41,7 +41,7 @@ public class ApiRequestInfo
         get;
     }
     //uid
-    public int uid
+    public string uid
     {
         set;
         get;

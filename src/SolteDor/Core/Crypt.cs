@@ -67,5 +67,14 @@ public class Crypt
 
         return Encoding.UTF8.GetString(temp);
     }
+
+    // MD5 ハッシュ (小文字の 16 進文字列)
+    public static string CalcMD5(byte[] data)
+    {
+        using (var md5 = MD5.Create())
+        {
+            return BitConverter.ToString(md5.ComputeHash(data)).Replace("-", "").ToLowerInvariant();
+        }
+    }
 }
 }

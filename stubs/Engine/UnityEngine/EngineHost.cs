@@ -12,9 +12,10 @@ namespace UnityEngine
         public static readonly Dictionary<string, Type> sceneTable = new Dictionary<string, Type>();
         public static bool quitRequested { get; internal set; }
 
-        public static void LoadSceneNow(string sceneName, bool additive = false)
+        // Loads a scene at once; beforeObjects runs once the scene is active and before its objects wake.
+        public static void LoadSceneNow(string sceneName, bool additive = false, Action beforeObjects = null)
         {
-            SceneManager.LoadNow(sceneName, additive ? LoadSceneMode.Additive : LoadSceneMode.Single);
+            SceneManager.LoadNow(sceneName, additive ? LoadSceneMode.Additive : LoadSceneMode.Single, beforeObjects);
         }
         public static void Frame() { Runtime.Tick(); }
         public static void RunFrames(int count) { for (int i = 0; i < count; i++) Runtime.Tick(); }

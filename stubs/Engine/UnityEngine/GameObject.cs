@@ -70,7 +70,7 @@ namespace UnityEngine
         public Component GetComponent(Type type)
         {
             var c = _components.FirstOrDefault(x => !x._destroyed && type.IsInstanceOfType(x));
-            if (c == null && _isPlaceholderPrefab && typeof(Component).IsAssignableFrom(type))
+            if (c == null && _isPlaceholderPrefab && (typeof(Component).IsAssignableFrom(type) || type.IsInterface))
                 c = Runtime.AddPlaceholderComponent(this, type);
             return c;
         }

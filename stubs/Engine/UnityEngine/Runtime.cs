@@ -38,8 +38,7 @@ namespace UnityEngine
         public static IEnumerable<Object> FindAll(Type type, bool includeInactive)
         {
             if (type == typeof(GameObject)) return AllObjects(includeInactive).Cast<Object>();
-            return AllObjects(includeInactive).SelectMany(g => g._components.ToList()).Where(c => !c._destroyed && type.IsInstanceOfType(c)
-                && (includeInactive || !(c is Behaviour b) || b.enabled || !(c is MonoBehaviour)));
+            return AllObjects(includeInactive).SelectMany(g => g._components.ToList()).Where(c => !c._destroyed && type.IsInstanceOfType(c));
         }
         public static IEnumerable<Component> InChildren(GameObject go, Type type, bool includeInactive)
         {
@@ -86,12 +85,23 @@ namespace UnityEngine
         }
         public static Component AddPlaceholderComponent(GameObject go, Type type)
         {
-            type = Placeholders.Concrete(type);
+            // What a blank prefab holds is named by the first thing asked of it; an interface or
+            // an abstract class is answered only then, by the implementation its name fits best.
+            if (type.IsInterface || type.IsAbstract)
+                type = go._components.Count > 1 ? null : Placeholders.Implementation(type, go.name);
+            else
+                type = Placeholders.Concrete(type);
             return type == null ? null : AddComponent(go, type, Placeholders.Depth);
         }
         static void Wake(Component c)
         {
-            if (!c._awoken) { c._awoken = true; CallMessage(c, "Awake"); }
+            if (!c._awoken)
+            {
+                c._awoken = true;
+                CallMessage(c, "Awake");
+                // A script that starts gets OnApplicationPause(false) after its Awake, as on a phone.
+                if (!c._destroyed && Has(c, "OnApplicationPause")) CallMessage(c, "OnApplicationPause", false);
+            }
             if (!c._destroyed && c is Behaviour b && b.enabled && !c._enableNotified && c._go.activeInHierarchy)
             {
                 c._enableNotified = true;
@@ -340,6 +350,8 @@ namespace UnityEngine
                 bool moved;
                 try { moved = top.MoveNext(); }
                 catch (Exception e) { Debug.LogException(e); Stop(); return; }
+                // The step may have stopped this coroutine (StopAllCoroutines on its own owner): it ends there.
+                if (done) return;
                 if (!moved)
                 {
                     _stack.Pop();

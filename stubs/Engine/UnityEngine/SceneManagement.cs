@@ -59,7 +59,7 @@ namespace UnityEngine.SceneManagement
             return op;
         }
 
-        internal static void LoadNow(string sceneName, LoadSceneMode mode)
+        internal static void LoadNow(string sceneName, LoadSceneMode mode, Action beforeObjects = null)
         {
             if (mode == LoadSceneMode.Single)
             {
@@ -68,9 +68,12 @@ namespace UnityEngine.SceneManagement
             var scene = new Scene { _handle = _nextHandle++, _name = sceneName };
             _scenes.Add(scene);
             if (mode == LoadSceneMode.Single || !_active.IsValid()) _active = scene;
+            beforeObjects?.Invoke();
+            var type = EngineHost.sceneTable[sceneName];
+            if (type == null) { sceneLoaded?.Invoke(scene, mode); return; }
             var root = new GameObject(sceneName, false) { _scene = scene };
             Runtime.RegisterRoot(root);
-            Runtime.AddComponent(root, EngineHost.sceneTable[sceneName], Placeholders.Depth);
+            Runtime.AddComponent(root, type, Placeholders.Depth);
             sceneLoaded?.Invoke(scene, mode);
         }
 

@@ -6,7 +6,6 @@ using Quaritro.CharaDetail;
 using Quaritro.Common;
 using Quaritro.Card;
 using Quaritro.CardList;
-using Quaritro.Extensions;
 using Quaritro.Model;
 using UnityEngine;
 using UnityEngine.Events;

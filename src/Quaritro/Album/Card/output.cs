@@ -480,7 +480,7 @@ namespace Quaritro.Album.Movie
                 TextureLoader.Default.RegisterDownloadInfo("movie/thumb/movie_thumb_" + item.m_movie_id + ".png", ResourceDownloader.QueueType.Default);
             }
 
-            yield return ResourceDownloader.StartDownloadAndWait(isUseCache: true, isUseViewTransitionType: ResourceDownloader.LoadingResourceViewType.Default);
+            yield return ResourceDownloader.StartDownloadAndWait(true, ResourceDownloader.LoadingResourceViewType.Default);
 
             yield return _movieList.Initialize( mMovieDto );
 		}
@@ -544,7 +544,7 @@ namespace Quaritro.Album.Movie
                 if (_isDownload)
                 {
                     ResourceDownloader.RegisterDownloadInfo(url, savePath, false, ResourceDownloader.QueueType.Default, false);
-                    yield return ResourceDownloader.StartDownloadAndWait(isUseCache: false, isUseViewTransitionType: ResourceDownloader.LoadingResourceViewType.CharaSD);
+                    yield return ResourceDownloader.StartDownloadAndWait(false, ResourceDownloader.LoadingResourceViewType.CharaSD);
                     _isDownload  = false;
                     isFileExsits = true;
                 }
@@ -604,7 +604,7 @@ namespace Quaritro.Album.Movie
 			                                                },
 			                                                UpperViewLayer.Alert,
 			                                                AlertManager.SizeType.Small,
-			                                                isRightAway: true
+			                                                true
 			                                               );
 		}
 	}

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Quaritro.Battle.Result;
 using Quaritro.Card;
-using Quaritro.PartySelect;
 using Quaritro.Quest;
 using Quaritro.Model;
 using UnityEngine;
@@ -12,7 +11,6 @@ using UnityEngine.EventSystems;
 using UniRx;
 using RALDATOR;
 using RALDATOR.UI;
-using RALDATOR.Currency;
 using RALDATOR.UpperView;
 using RALDATOR.Sound;
 
@@ -101,7 +99,7 @@ namespace Quaritro.Battle.Play
             {
                 // While a tutorial is running, the tap round ends in a retry popup and the phase
                 // returns to BonusTapWait instead of finishing.
-                if (_battleTapController.GetTutorialPhase() != BattlePlayTapController.Phase.None)
+                if (_battleTapController.GetTutorialPhase() != BattlePlayTapTutorialController.Phase.Done)
                 {
                     _battleTapController.ShowRetryPopup(() => this.OnFinishScene(_battleTapController.tapScore));
 
@@ -152,7 +150,7 @@ namespace Quaritro.Battle.Play
                 if (dto.battle_result)
                 {
                     // The tutorial is ended only for a win that had a bonus round.
-                    if (_dto.last_bonus && _battleTapController.GetTutorialPhase() != BattlePlayTapController.Phase.None)
+                    if (_dto.last_bonus && _battleTapController.GetTutorialPhase() != BattlePlayTapTutorialController.Phase.Done)
                         _battleTapController.EndTutorial();
 
                     RALDATOR.UpperView.SceneTransitionManager.GotoScene(

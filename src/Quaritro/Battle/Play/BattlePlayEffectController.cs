@@ -3,26 +3,15 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Quaritro.Artist;
-using Quaritro.Battle.Play.MapTapBattle;
-using Quaritro.Battle.Play.StillFieldBattle;
-using Quaritro.Battle.StillField;
 using Quaritro.Card;
 using Quaritro.Card.DeckEdit.BattleDeckEdit;
-using Quaritro.Card.DeckEdit.BattleDeckEdit.BattleDeckViewController;
 using Quaritro.Common;
 using Quaritro.Model;
-using Quaritro.Screen.CommonButton;
 using RALDATOR.ResourceLoader;
 using RALDATOR.Sound;
 using RALDATOR.UpperView;
-using Quaritro.Loader;
-using Live2DUnity.Unity;
 using DG.Tweening;
-using Quaritro.Loader.Data2D;
 using RALDATOR;
-using RALDATOR.Option;
-using RALDATOR.Scene;
 using Quaritro.Battle;
 
 namespace Quaritro.Battle.Play
@@ -515,7 +504,7 @@ namespace Quaritro.Battle.Play
 			}
 
 			// ダウンロード
-			yield return ResourceDownloader.StartDownloadAndWait();
+			yield return ResourceDownloader.StartDownloadAndWait(true, ResourceDownloader.LoadingResourceViewType.Default);
 		}
 
 		#endregion

@@ -1,8 +1,5 @@
 using System;
 using UnityEngine;
-using Quaritro.Loader;
-using Quaritro.Loader.Data2D;
-using Quaritro.Galaxy;
 using Quaritro.Battle;
 using Quaritro.Common;
 using Quaritro;

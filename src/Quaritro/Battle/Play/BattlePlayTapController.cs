@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using RALDATOR.ResourceLoader;
 using RALDATOR.Sound;
-using RALDATOR.Story;
 using RALDATOR.UI;
 
 namespace Quaritro.Battle.Play

@@ -136,8 +136,7 @@ namespace Quaritro.Battle.Play
                     if (onClickYes != null) onClickYes();
                 },
                 layer : UpperViewLayer.Alert, 
-                sizeType : AlertManager.SizeType.Small,
-                ignoreFeedback: true);
+                sizeType : AlertManager.SizeType.Small);
         }
 
         /// <summary>

@@ -1,5 +1,4 @@
 using Quaritro.Battle;
-using SemWrapper.Json;
 
 namespace Quaritro.Battle.Result
 {

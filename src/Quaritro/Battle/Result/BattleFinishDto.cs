@@ -2,7 +2,6 @@ using Quaritro.Card;
 using Quaritro.Fes;
 using Quaritro.Model;
 using Quaritro.Quest;
-using SemWrapper.Json;
 using System.Collections.Generic;
 
 namespace Quaritro.Battle.Result

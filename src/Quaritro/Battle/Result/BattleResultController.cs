@@ -103,7 +103,7 @@ namespace Quaritro.Battle.Result
                 var _cardFullInfo = new CardFullLoadInfo(SceneParam.leader.m_card_id, SceneParam.leader.display_limit_break_flag, CardFullImageType.full_length);
                 // The card image download has to finish before Load, or the RawImage would be
                 // given a texture that is not there yet.
-                yield return ResourceDownloader.StartDownloadAndWait(queueType: ResourceDownloader.QueueType.Default);
+                yield return ResourceDownloader.StartDownloadAndWait(true, ResourceDownloader.LoadingResourceViewType.Default, queueType: ResourceDownloader.QueueType.Default);
                 TextureLoader.CardFull.Load(_cardFullInfo, charaImage);
                 
                 charaComment.text = SceneParam.voice.comment;
@@ -115,7 +115,7 @@ namespace Quaritro.Battle.Result
 
             // Only players who are still at the quest-select step of the first quest-and-battle
             // guide download the walkthrough images. Everyone else skips the loading view.
-            if (ContentsDataManager.Instance.UserData.GetGuideStep(GuideType.FirstQuestAndBattle) == (int) GuideData.FirstQuestAndBattleType.StepInQuestSelect)
+            if (ContentsDataManager.Instance.UserData.GetGuideStep(GuideType.FirstQuestAndBattle) == (int) GuideStep.Start)
             {
                 for (var i = 0; i < 5; i++)
                 {
@@ -130,7 +130,7 @@ namespace Quaritro.Battle.Result
                 TextureLoader.Default.RegisterDownloadInfo("tutorial/body/Img_Tutorial_Popup_Battle_1.png");
                 TextureLoader.Default.RegisterDownloadInfo("tutorial/body/Img_Tutorial_Popup_Battle_2.png");
                 
-                yield return ResourceDownloader.StartDownloadAndWait(showLoadingType: ResourceDownloader.LoadingResourceViewType.Default);
+                yield return ResourceDownloader.StartDownloadAndWait(true, ResourceDownloader.LoadingResourceViewType.Default);
             }
             
             // Runs as its own coroutine so scene entry does not wait for the whole walkthrough.
@@ -174,7 +174,7 @@ namespace Quaritro.Battle.Result
         {
             Debug.LogWarning("政府要請ガイド");
             Debug.LogWarning("現ガイド番号: " + ContentsDataManager.Instance.UserData.GetGuideStep(GuideType.FirstQuestAndBattle));
-            if (ContentsDataManager.Instance.UserData.GetGuideStep(GuideType.FirstQuestAndBattle) != (int) GuideData.FirstQuestAndBattleType.StepInQuestSelect)
+            if (ContentsDataManager.Instance.UserData.GetGuideStep(GuideType.FirstQuestAndBattle) != (int) GuideStep.Start)
             {
                 yield break;
             }
@@ -238,13 +238,13 @@ namespace Quaritro.Battle.Result
             bool succeeded = false;
             // Sends the current stored status together with the Completed value for the first
             // quest-and-battle guide.
-            var api = new GuideStepApi(ContentsDataManager.Instance.UserData.guide_status[(int)GuideType.FirstQuestAndBattle], (int)(GuideData.FirstQuestAndBattleType.Completed));
+            var api = new GuideStepApi(ContentsDataManager.Instance.UserData.guide_status[(int)GuideType.FirstQuestAndBattle], (int)(GuideStep.Finish));
             yield return api.ConnectAndWait<BaseDto>((suc, d) => { succeeded = suc; });
             if (!succeeded)
             {
                 yield break;
             }
-            ContentsDataManager.Instance.UserData.guide_status[(int)GuideType.FirstQuestAndBattle] = (int)(GuideData.FirstQuestAndBattleType.NotStart);
+            ContentsDataManager.Instance.UserData.guide_status[(int)GuideType.FirstQuestAndBattle] = (int)(GuideStep.NotStart);
         }
     }
 }

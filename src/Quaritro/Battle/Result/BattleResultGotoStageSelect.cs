@@ -19,7 +19,7 @@ namespace Quaritro.Battle.Result
             if (_area.IsFes)
             {
                 // イベントの場合TOPに戻す
-                new Common.SceneTransitionService().GoToEventTop(ContentsDataManager.Instance.CurrentMFes.m_fes_id, ContentsDataManager.Instance.CurrentMFes.isRevival);
+                new Common.SceneTransitionService().GoToEventTop(ContentsDataManager.Instance.CurrentMFes.m_fes_id, ContentsDataManager.Instance.CurrentMFes.isRevival, null);
                 return;
             }
 
@@ -39,7 +39,7 @@ namespace Quaritro.Battle.Result
                     uArea.BattlePlace.select_flag = true;
                 }
                 
-                SceneTransitionManager.GotoScene(SceneType.QuestStageSelect, param: uArea);
+                SceneTransitionManager.GotoScene(SceneType.QuestStageSelect, sceneParam: uArea);
             });
         }
     }

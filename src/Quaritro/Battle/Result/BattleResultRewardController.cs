@@ -225,7 +225,7 @@ namespace Quaritro.Battle.Result
 					},
 					use_deck_count = param.useDeckCount,
 					is_stage_clear = param.isStageClear
-				}, transitionType: TransitionType.BgChange);
+				}, transition: TransitionType.BgChange);
 			}
 			else
 			{
@@ -242,7 +242,7 @@ namespace Quaritro.Battle.Result
 						m_battle_id = param.selectStage.m_battle_id
 					},
 					use_deck_count = param.useDeckCount
-				}, transitionType: TransitionType.BgChange);
+				}, transition: TransitionType.BgChange);
 			}
 		}
 

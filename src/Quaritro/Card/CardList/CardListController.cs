@@ -3,11 +3,9 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using DG.Tweening;
-using RALDATOR.GameSettingManager;
 using Quaritro.Common;
 using RALDATOR.UpperView;
 using Quaritro.Card;
-using RALDATOR.Common;
 using Quaritro.CardList;
 
 namespace Quaritro.Card.CardList
@@ -169,12 +167,12 @@ namespace Quaritro.Card.CardList
 		{
 			// The sort direction comes from which icon is visible: a hidden AscImage means
 			// descending.
-			DisplayCardList = CardListUtil.FilterAndSort(this.CardList, _where: _where, _type: _orderBy, _desc: !AscImage.IsActive(), _isSelectableFirst: isSelectableFirst);
+			DisplayCardList = CardListUtil.FilterAndSort(this.CardList, _where, _orderBy, !AscImage.IsActive(), isSelectableFirst);
 			SortCustom(out DisplayCardList);
 
 			if (lbSortButton != null)
 			{
-				lbSortButton.text = _orderBy.GetDescription();
+				lbSortButton.text = EnumUtil.GetDescription(_orderBy);
 			}
 			// Selectability greys out cards only on the awake, level-up, tree and evolve list
 			// scenes. On other scenes every card stays selectable.
@@ -191,7 +189,7 @@ namespace Quaritro.Card.CardList
 					var thumbnailData = new ThumbnailDrawData(c, 1f, DefaultThumbnailType.NoImage, new bool[] { true, true, true, true, true }); 
 					if (isCheckSelectable) thumbnailData.is_selectable = c.IsSelectable;
 					return thumbnailData;
-				}));
+				}), null);
 			}
 			else
 			{

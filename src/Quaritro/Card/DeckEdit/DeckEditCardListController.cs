@@ -214,7 +214,7 @@ namespace Quaritro.Card.DeckEdit
             DisplayCardList = CardListUtil.FilterAndSort(CardList, _where, _orderBy, !AscImage.IsActive(), false, _color);
             if (lbSortButton != null)
             {
-                lbSortButton.text = _orderBy.GetDescription();
+                lbSortButton.text = EnumUtil.GetDescription(_orderBy);
             }
             if (_cardListEmptyText != null)
             {
@@ -228,7 +228,7 @@ namespace Quaritro.Card.DeckEdit
             {
                 Selector.SetItemListWithSelection(
                     DisplayCardList.ConvertAll(c => new ThumbnailDrawData(c, 0.8f, DefaultThumbnailType.NoImage, 
-                    new bool[] { true, true, true, true, true }) { is_selectable = c.IsSelectable }));
+                    new bool[] { true, true, true, true, true }) { is_selectable = c.IsSelectable }), null);
             }
             else
             {

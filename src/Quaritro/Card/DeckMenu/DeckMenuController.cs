@@ -1,7 +1,6 @@
 using System.Collections;
 using RALDATOR;
 using Quaritro.Common;
-using Quaritro.Story.Messages;
 using RALDATOR.UpperView;
 using UnityEngine;
 using UnityEngine.UI;

@@ -60,7 +60,7 @@ namespace Quaritro.Card.Gacha
         {
             PostData = data;
             string ItemUnitStr = null;
-            if (data.cost_type == GachaCostType.free || data.cost_type == GachaCostType.pay)
+            if (data.cost_type == GachaCostType.gem || data.cost_type == GachaCostType.pay)
             {
                 ItemUnitStr = "個";
             }
@@ -73,7 +73,7 @@ namespace Quaritro.Card.Gacha
             AfterItem.text = (data.own_item_count - data.need_item_count) + ItemUnitStr;
             foreach (GameObject obj in GemIconList)
             {
-                obj.SetActive((data.cost_type == GachaCostType.free || data.cost_type == GachaCostType.pay));
+                obj.SetActive((data.cost_type == GachaCostType.gem || data.cost_type == GachaCostType.pay));
             }
             foreach (GameObject obj in PointIconList)
             {
@@ -83,7 +83,7 @@ namespace Quaritro.Card.Gacha
             // The text key is built from the cost type name, so each GachaCostType needs its own
             // matching text entry.
             UseExplanatoryText.text = string.Format(SingletonBehaviour<ExternalTextController>.Instance.GetText("gacha_item_use_confirm_popup_" + PostData.cost_type), PostData.need_item_count, PostData.gacha_count);
-            SupplementaryText.text = PostData.cost_type == GachaCostType.free ? SingletonBehaviour<ExternalTextController>.Instance.GetText("gacha_item_use_confirm_popup_attention") : string.Empty;
+            SupplementaryText.text = PostData.cost_type == GachaCostType.gem ? SingletonBehaviour<ExternalTextController>.Instance.GetText("gacha_item_use_confirm_popup_attention") : string.Empty;
         }
 
         /// <summary>

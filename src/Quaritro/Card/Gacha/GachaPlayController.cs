@@ -8,7 +8,6 @@ using RALDATOR.UpperView;
 using UniRx;
 using UnityEngine.EventSystems;
 using RALDATOR.ResourceLoader;
-using RALDATOR.Popup;
 using Quaritro.Tutorial;
 using System.Linq;
 
@@ -185,7 +184,7 @@ namespace Quaritro.Card.Gacha
                 AudioClipLoader.SE.RegisterDownloadInfo(se);
             }
 
-            yield return ResourceDownloader.StartDownloadAndWait();
+            yield return ResourceDownloader.StartDownloadAndWait(true, ResourceDownloader.LoadingResourceViewType.Default);
         }
 
         private void GotoResult()

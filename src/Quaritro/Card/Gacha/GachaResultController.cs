@@ -15,7 +15,6 @@ namespace Quaritro.Card.Gacha
     using RALDATOR.ResourceLoader;
     using RALDATOR.Sound;
     using RALDATOR.UI;
-    using RALDATOR.UI.IconText;
     using RALDATOR.UpperView;
 
     /// <summary>
@@ -90,7 +89,7 @@ namespace Quaritro.Card.Gacha
             }
 
             // 上記で登録した素材を同期的にDownload
-            yield return ResourceDownloader.StartDownloadAndWait(queueType: ResourceDownloader.QueueType.Default);
+            yield return ResourceDownloader.StartDownloadAndWait(true, ResourceDownloader.LoadingResourceViewType.Default, queueType: ResourceDownloader.QueueType.Default);
 
             // ガチャリスト
             bool succeeded = false;
@@ -110,7 +109,7 @@ namespace Quaritro.Card.Gacha
                             GachaSeries = series;
                             // When several entries share the series id, the last one found wins,
                             // because the loops keep going after a match.
-                            gachaSeriesType = list.Key.Parse<GachaSeries>();
+                            gachaSeriesType = Quaritro.EnumUtil.Parse<GachaSeries>(list.Key);
                         }
                     }
                 }
@@ -130,7 +129,7 @@ namespace Quaritro.Card.Gacha
             EndButton.onClick.AddListener(() => {
                 // The series type and id are passed back so the gacha top screen can reopen on the
                 // series just played.
-                SceneTransitionManager.GotoScene(SceneType.GachaTop, new GachaTopSceneParam { gachaSeries = gachaSeriesType, gachaSeriesId = GachaResult.gacha.m_gacha_series_id }, transitionType: TransitionType.BgChange);
+                SceneTransitionManager.GotoScene(SceneType.GachaTop, new GachaTopSceneParam { gachaSeries = gachaSeriesType, gachaSeriesId = GachaResult.gacha.m_gacha_series_id }, transition: TransitionType.BgChange);
             });
 
             // 単発ボタン
@@ -304,7 +303,7 @@ namespace Quaritro.Card.Gacha
             // does not move to GachaTop.
             EndButton.onClick.RemoveAllListeners();
             yield return new WaitForSeconds(0.5f);
-            TutorialManager.LiftUpObject(EndButton.gameObject, consumeTouch: true);
+            TutorialManager.LiftUpObject(EndButton.gameObject);
             // The coroutine waits for exactly one END click.
             yield return EndButton.OnClickAsObservable().First().ToYieldInstruction();
             TutorialManager.LiftDownObject(EndButton.gameObject);
@@ -335,7 +334,7 @@ namespace Quaritro.Card.Gacha
             var size = EndButton.GetComponent<RectTransform>().sizeDelta;
             // The focus frame is the button size plus 40×20, so a 200×80 button gets a 240×100
             // frame.
-            TutorialManager.ShowFocus(pos, size + new Vector2(40, 20));
+            TutorialManager.ShowFocus(pos, size + new Vector2(40, 20), TutorialFocusShape.Circle);
             TutorialManager.ShowArrow(pos + new Vector2(-size.x * 0.5f, -16), TutorialArrowDirection.Right);
 
             TutorialManager.LiftUpObject(EndButton.gameObject);
@@ -350,14 +349,14 @@ namespace Quaritro.Card.Gacha
             yield return TutorialUtility.ShowMessageAndWait(
                 new TutorialMessageInfo(
                     message: SingletonBehaviour<ExternalTextController>.Instance.GetText("tutorial_point_gacha_message6"),
-                    chara: TutorialChara.nn00aa)
+                    Vector2.zero, null, charaImage: TutorialChara.nn00aa)
                 );
 
             // クエスト１へ移動
             var sceneParam = new StorySelectParam(1, 1, 0);
             // The scene change is requested before the tutorial is ended, so the end-of-tutorial
             // step runs while the transition is already under way.
-            SceneTransitionManager.GotoScene(SceneType.StorySelect, sceneParam, transitionType: TransitionType.BgChange);
+            SceneTransitionManager.GotoScene(SceneType.StorySelect, sceneParam, transition: TransitionType.BgChange);
 
             yield return TutorialManager.EndTutorialAndWait();
             TutorialManager.DestroyAll();
@@ -399,8 +398,8 @@ namespace Quaritro.Card.Gacha
                         (answer) =>
                         {
                             if (!answer) { return; }
-                            SceneTransitionManager.GotoScene(SceneType.ShopList, new Shop.ShopListSceneParams(Shop.ShopDisplayType.charge_gem), transitionType: TransitionType.BgChange);
-                        }, UpperViewLayer.Alert, size: AlertManager.SizeType.Small, withMask: true
+                            SceneTransitionManager.GotoScene(SceneType.ShopList, new Shop.ShopListSceneParams(Shop.ShopDisplayType.charge_gem), transition: TransitionType.BgChange);
+                        }, UpperViewLayer.Alert, sizeType: AlertManager.SizeType.Small
                     );
                     break;
                 case GachaCostType.point:
@@ -415,7 +414,7 @@ namespace Quaritro.Card.Gacha
                             // Answering yes to the point-shortage prompt starts a quest, where
                             // points can be earned.
                             StartCoroutine(QuestStartUtil.StartQuest());
-                        }, UpperViewLayer.Alert, size: AlertManager.SizeType.Small, withMask: true
+                        }, UpperViewLayer.Alert, sizeType: AlertManager.SizeType.Small
                     );
                     break;
                 case GachaCostType.ticket:
@@ -506,11 +505,11 @@ namespace Quaritro.Card.Gacha
             yield return RequestDownloadList();
 
             _resourceDownloader = new FullScreenResourceDownloader();
-            yield return StartCoroutine(_resourceDownloader.Execute(_resourceUpdateDto, forceCheckPackage: true));
+            yield return StartCoroutine(_resourceDownloader.Execute(_resourceUpdateDto));
 
             // クエスト１へ移動
             var sceneParam = new StorySelectParam(1, 1, 0);
-            SceneTransitionManager.GotoScene(SceneType.StorySelect, sceneParam, transitionType: TransitionType.BgChange);
+            SceneTransitionManager.GotoScene(SceneType.StorySelect, sceneParam, transition: TransitionType.BgChange);
         }
 
         IEnumerator RequestDownloadList()
@@ -526,7 +525,7 @@ namespace Quaritro.Card.Gacha
             string last_flush_date = PlayerPrefs.GetString("last_flush_date");
 
             // The DTO is stored both here and globally, even when the call fails.
-            yield return new ResourceUpdateApi(resource_version, last_flush_date).ConnectAndWait((suc, dto) => {
+            yield return new ResourceUpdateApi(resource_version, last_flush_date).ConnectAndWait<ResourceUpdateDto>((suc, dto) => {
                 _resourceUpdateDto = dto;
                 SingletonBehaviour<ContentsDataManager>.Instance.resourceData = dto;
 

@@ -97,7 +97,7 @@ namespace Quaritro.Card.Gacha
             CardDiscardApi cardDiscardApi = new CardDiscardApi(_cards.Select(c => c.card_number).ToList());
             bool succeeded = false;
 
-            yield return cardDiscardApi.ConnectAndWait((suc, dto) => {
+            yield return cardDiscardApi.ConnectAndWait<CardDiscardDto>((suc, dto) => {
                 succeeded = suc;
                 cardDiscardDto = dto;
             });
@@ -106,7 +106,7 @@ namespace Quaritro.Card.Gacha
 
             var popup = UpperViewManager.CreateAndShow<CardDiscardResultPopup>(pfCardDiscardResultPopup, UpperViewMode.Popup, UpperViewLayer.Popup);
             popup.Init(
-                onRefresh: () =>
+                closeCallback_: () =>
                 {
                     // The discard screen data is refreshed first, then this popup closes.
                     StartCoroutine(CardDiscardController.Main.CoGetAndRefresh());

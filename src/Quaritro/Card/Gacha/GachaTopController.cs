@@ -126,7 +126,7 @@ namespace Quaritro.Card.Gacha
 			}
 
 			//DL必要なら待つ
-			yield return ResourceDownloader.StartDownloadAndWait ();
+			yield return ResourceDownloader.StartDownloadAndWait (true, ResourceDownloader.LoadingResourceViewType.Default);
 
 			//ホームに戻るコールバックを戻す
 			NavigationController.Instance.SetBackButtonCallback (() =>

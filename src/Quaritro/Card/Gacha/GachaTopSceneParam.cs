@@ -1,4 +1,3 @@
-using RALDATOR.Flow;
 
 namespace Quaritro.Card.Gacha
 {

@@ -1,5 +1,4 @@
 using Quaritro.Model;
-using EnumTypes;
 using UnityEngine;
 using RALDATOR.UI;
 using RALDATOR.UpperView;

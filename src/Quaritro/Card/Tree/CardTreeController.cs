@@ -12,7 +12,6 @@ using RALDATOR;
 using RALDATOR.UI;
 using RALDATOR.ResourceLoader;
 using RALDATOR.UpperView;
-using RALDATOR.AdvScenario;
 using UniRx;
 
 namespace Quaritro.Card.Tree
@@ -195,7 +194,7 @@ namespace Quaritro.Card.Tree
             }
             // Downloads are registered above and only started here, so every registration must
             // come before this call.
-            yield return ResourceDownloader.StartDownloadAndWait(false);
+            yield return ResourceDownloader.StartDownloadAndWait(false, ResourceDownloader.LoadingResourceViewType.Default);
             gameObject.SetActive(true);
             yield return CardImage.DownloadAllImage(CardData);
             CardImage.ShowFullImage();

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Boomlagoon.JSON;
 using RALDATOR;
 
 namespace Quaritro.Card.Tree

@@ -1,9 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Quaritro.Model;
-using Quaritro.Utility;
 using Quaritro.Card.CardList;
-using Quaritro.Card.Detail;
 using Quaritro.Card.Tree;
 using DG.Tweening;
 

@@ -4,7 +4,6 @@ using UniRx;
 using UnityEngine;
 using RALDATOR;
 using RALDATOR.UpperView;
-using RALDATOR.UpperView.Popups;
 using RALDATOR.UI;
 using Quaritro.Tutorial;
 using System.Collections.Generic;
@@ -93,7 +92,7 @@ namespace Quaritro.Card.Tree
 			var tapRect = new Rect(posLU.x, posLU.y, thumbSize.x, thumbSize.y);
 
 			// 上下左右にタップ可能領域知らせる
-			TutorialManager.ShowFocus(posCC, focusSize);
+			TutorialManager.ShowFocus(posCC, focusSize, TutorialFocusShape.Circle);
 			TutorialManager.SetTapEnabledRect(tapRect);
 
 			var offset = 96f;

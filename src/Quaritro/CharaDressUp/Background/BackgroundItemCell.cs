@@ -221,7 +221,6 @@ namespace Quaritro.CharaDressUp.Background
             StartCoroutine(
                     BackgroundImageManager.Instance.DownloadAndSetBackground(
                             BackgroundImageManager.GetBackgroundImagePath(_currentData.background_file_name)
-                          , isAnimation: isAnimation
                     )
             );
         }

@@ -109,7 +109,7 @@ namespace Quaritro.Quest.AreaSelect
 
             // Only basic areas show a stamina cost. Other categories hide that row and shrink the
             // bottom frame from 84 to 72 units to close the gap.
-            if(area.MArea.area_category != Quaritro.Model.AreaCategory.basic)
+            if(area.MArea.area_category != Quaritro.Model.AreaCategory.main)
             {
                 this.LpCost.transform.parent.gameObject.SetActive(false);
                 this._bottomFrame.sizeDelta = new Vector2(this._bottomFrame.sizeDelta.x, 72f);
@@ -214,7 +214,7 @@ namespace Quaritro.Quest.AreaSelect
                 else if(area.MArea.area_category == AreaCategory.weekly && !area.is_enable)
                 {
                     AlertManager.ShowConfirmAlert(ExternalTextController.Instance.GetText("routine_weekly_popup_title"),
-                        string.Format(ExternalTextController.Instance.GetText("routine_weekly_popup_caption"), WEEK[area.weekly_type]));
+                        string.Format(ExternalTextController.Instance.GetText("routine_weekly_popup_caption"), WEEK[area.weekly_type]), null);
                     return;
                 }
                 else
@@ -269,7 +269,7 @@ namespace Quaritro.Quest.AreaSelect
                     this.AreaButton.onClick.AddListener(() =>
                     {
                         AlertManager.ShowConfirmAlert(ExternalTextController.Instance.GetText("routine_weekly_popup_title"),
-                            string.Format(ExternalTextController.Instance.GetText("routine_weekly_popup_caption"), WEEK[this._area.weekly_type]));
+                            string.Format(ExternalTextController.Instance.GetText("routine_weekly_popup_caption"), WEEK[this._area.weekly_type]), null);
                     });
                 }
                 else

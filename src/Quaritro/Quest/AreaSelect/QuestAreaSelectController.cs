@@ -99,7 +99,7 @@ namespace Quaritro.Quest.AreaSelect
                 TextureLoader.Quest.RegisterDownloadInfo("Button_Quest_Area_" + stage.MAreaStage.m_area_stage_id + ".png");
             });
 
-            yield return ResourceDownloader.StartDownloadAndWait();
+            yield return ResourceDownloader.StartDownloadAndWait(true, ResourceDownloader.LoadingResourceViewType.Default);
 
             // The back button keeps the category shown at entry, not the one selected later by
             // tab.
@@ -380,7 +380,7 @@ namespace Quaritro.Quest.AreaSelect
                 this.Category = uAreaStage.MArea.area_category;
                 // Difficulty is mapped by name, so stage_type values must match AreaDifficulty
                 // member names.
-                this.Difficulty = EnumUtil.Parse<AreaDifficulty>(uAreaStage.MAreaStage.stage_type.ToString());
+                this.Difficulty = Quaritro.EnumUtil.Parse<AreaDifficulty>(uAreaStage.MAreaStage.stage_type.ToString());
                 this._lastUseDeckNumber = uAreaStage.LastUseDeckNumber;
             }
         }

@@ -12,7 +12,6 @@ using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
 using RALDATOR;
-using RALDATOR.Linq;
 using RALDATOR.ResourceLoader;
 using RALDATOR.Sound;
 using RALDATOR.UI;
@@ -113,7 +112,7 @@ namespace Quaritro.Quest.DeckSelect
 
         public override IEnumerator OnEnterScene()
         {
-            yield return ctl();
+            yield return base.OnEnterScene();
             // Fes data is cached only when the area belongs to a fes (id above zero).
             if (Stage.area.MArea.m_fes_id > 0)
             {
@@ -124,11 +123,11 @@ namespace Quaritro.Quest.DeckSelect
                 TutorialUtility.RegisterDownloadTutorialChara(new[] {TutorialChara.nn00af});
                 // During the quest tutorial, deck 1 is filled with a recommended deck built from
                 // an empty card list before the screen loads.
-                yield return CardListUtil.CoSetRecommendedQuestDeck(1, new List<CardSummaryDto>());
+                yield return CardListUtil.CoSetRecommendedQuestDeck(1, new List<CardSummaryDto>(), null);
             }
             // Downloads registered above, including the tutorial character, finish before the card
             // image is loaded.
-            yield return ResourceDownloader.StartDownloadAndWait();
+            yield return ResourceDownloader.StartDownloadAndWait(true, ResourceDownloader.LoadingResourceViewType.Default);
             TextureLoader.CardFull.Load(new CardFullLoadInfo(Stage.MQuest.m_card_id, Stage.MQuest.display_limit_break_flag, CardFullImageType.full_length), this.CardImage);
             CardFullLayoutUtil.SetLayoutUIRoot(Stage.MQuest.m_card_id, Stage.MQuest.display_limit_break_flag, this.CardImage.transform, CardFullLayoutUtil.LayoutType.Face, CardFullLayoutUtil.FaceScaleType.Adjust);
 
@@ -283,7 +282,7 @@ namespace Quaritro.Quest.DeckSelect
         /// </summary>
         public override IEnumerator OnAppearScene()
         {
-            yield return ctm();
+            yield return base.OnAppearScene();
             
             if (NeedsQuestTutorial())
             {

@@ -1,4 +1,3 @@
-using Quaritro.Quest.ApiUtil;
 using RALDATOR;
 
 namespace Quaritro.Quest.Main

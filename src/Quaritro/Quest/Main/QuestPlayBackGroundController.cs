@@ -1,4 +1,3 @@
-using Live2DUnity;
 using System;
 using System.Collections.Generic;
 using System.Linq;

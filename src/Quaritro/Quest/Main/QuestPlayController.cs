@@ -16,7 +16,6 @@ using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using SolteDor;
-using RALDATOR.ApiMethod;
 using RALDATOR.ResourceLoader;
 using RALDATOR.Sound;
 using RALDATOR.UI;
@@ -572,7 +571,7 @@ namespace Quaritro.Quest.Main
             #endregion 初期化
             // Every download queued above must be registered before this wait, because the Load
             // calls after it read from what was fetched.
-            yield return ResourceDownloader.StartDownloadAndWait();
+            yield return ResourceDownloader.StartDownloadAndWait(true, ResourceDownloader.LoadingResourceViewType.Default);
 
             #region Prepare
 
@@ -1197,7 +1196,7 @@ namespace Quaritro.Quest.Main
 
                 controller.onGetFinish.AddListener(() =>
                 {
-                    label.GetDropItem(bonusInfo.item_id);
+                    label.GetDropItem(bonusInfo.item_id, 1);
 
                     if (isLast)
                     {

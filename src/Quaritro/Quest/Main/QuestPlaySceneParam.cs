@@ -1,8 +1,5 @@
 using System.Collections.Generic;
-using RALDATOR.Battle.EncountBattle;
 using Quaritro.Quest;
-using RALDATOR.Quest;
-using RALDATOR.Net.GameServer;
 using RALDATOR.UI;
 
 namespace Quaritro.Quest.Main

@@ -7,7 +7,6 @@ using Quaritro.Card;
 using Quaritro.Model;
 
 using Quaritro.Tutorial;
-using CallbackType = Quaritro.Quest.Util.CallbackType;
 
 namespace Quaritro.Quest.Result
 {
@@ -214,8 +213,8 @@ namespace Quaritro.Quest.Result
                         return;
                     }
 
-                    UAreaStage data = dto.FindUAreaStage(_questData.param.area_category.Parse<AreaCategory>(),
-                        _questData.param.stage_type.Parse<AreaDifficulty>(), _questData.param.m_area_id);
+                    UAreaStage data = dto.FindUAreaStage(EnumUtil.Parse<AreaCategory>(_questData.param.area_category),
+                        EnumUtil.Parse<AreaDifficulty>(_questData.param.stage_type), _questData.param.m_area_id);
 
                     // Falls back to Top when the area is no longer listed.
                     if (data == null)

@@ -7,7 +7,6 @@ using DG.Tweening;
 using RALDATOR.ResourceLoader;
 using UnityEngine;
 using UnityEngine.UI;
-using FlatModel;
 using RALDATOR.UpperView;
 
 namespace Quaritro.Quest.Result {

@@ -5,7 +5,6 @@ using Quaritro.Model;
 using RALDATOR.ResourceLoader;
 using UnityEngine;
 using UnityEngine.UI;
-using FlatModel;
 
 namespace Quaritro.Quest.Result
 {

@@ -41,7 +41,7 @@ namespace Quaritro.Quest.Result
 				default_image_type = Card.DefaultThumbnailType.NotSet,
 				display_limit_break_flag = stage.MQuest.display_limit_break_flag,
 				scale = 0.7f
-			});
+			}, Card.CardStatusType.none);
 			gameObject.transform.localPosition = new Vector3(-254f, -8f);
 		}
 
@@ -78,12 +78,12 @@ namespace Quaritro.Quest.Result
 			// without effects, matching the state the animation would reach.
 			int num = TalkExpInfo.before + TalkExpInfo.add;
 			_talkGaugeController.SetValueImmediate(num);
-			int[] talk_exp_list = TalkExpInfo.talk_exp_list;
+			var talk_exp_list = TalkExpInfo.talk_exp_list;
 			foreach (int num2 in talk_exp_list)
 			{
 				if (num >= num2)
 				{
-					_talkGaugeController.ActiveTalkIcon(num2, isEffect: false);
+					_talkGaugeController.ActiveTalkIcon(num2, useEffect: false);
 				}
 			}
 		}

@@ -6,12 +6,9 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using RALDATOR;
-using RALDATOR.ServerConfiguration;
 using RALDATOR.ResourceLoader;
-using RALDATOR.ResourceManager;
 using RALDATOR.UpperView;
 using Quaritro.Common;
-using Quaritro.Friendship.ContentList;
 using Quaritro.MilkHall;
 using Quaritro.Model;
 using Quaritro.Shop.ShopExchangeItem;
@@ -144,7 +141,7 @@ namespace Quaritro.Quest.StageSelect
 
             // Everything below reads textures queued in Awake, so this wait has to finish before
             // the lists and tabs are built.
-            yield return ResourceDownloader.StartDownloadAndWait();
+            yield return ResourceDownloader.StartDownloadAndWait(true, ResourceDownloader.LoadingResourceViewType.Default);
 
             questList = Area.quest_list.Cast<IPlace>().ToList();
             StageLister.SetItemList(questList);
@@ -159,7 +156,7 @@ namespace Quaritro.Quest.StageSelect
 
             AreaHeaderController.Initialize(Area,null);
 
-            NavigationController.Instance.SetBackButtonCallback(() =>
+            Common.NavigationController.Instance.SetBackButtonCallback(() =>
             {
                 Background.color = Color.clear;
                 SceneTransitionManager.GotoScene(SceneType.QuestAreaSelect, Area);
@@ -193,7 +190,7 @@ namespace Quaritro.Quest.StageSelect
                 TabController.ChangeDisplayInfo();
             });
 
-            TabController.Initialize(SelectStage.stage_id, questList, stage => { SelectStage = stage; Refresh(); });
+            TabController.Initialize(SelectStage.stage_id, questList, stage => { SelectStage = stage; Refresh(); }, false);
 
             // The inactive battle button is shown only when the area has no battle place; tapping
             // it explains how to unlock the battle, with a separate caption for event battles.
@@ -337,7 +334,7 @@ namespace Quaritro.Quest.StageSelect
             }
 
             string battleTitle = Area.IsFes ? "routine_event_battle_title" : "routine_battle_title";
-            NavigationController.Instance.SetTitle(ExternalTextController.Instance.GetText(
+            Common.NavigationController.Instance.SetTitle(ExternalTextController.Instance.GetText(
                 isBattle ? battleTitle : "routine_stage_select_title"));
 
             // The stage list is hidden and made non-interactive during battle mode, not
@@ -506,11 +503,11 @@ namespace Quaritro.Quest.StageSelect
             TutorialManager.SetTapEnabledRect(rect);
 
             var balloon = UpperViewManager.CreateAndShow<TutorialSpecificBalloon>(_pfBalloon,
-                UpperViewMode.Modal, UpperViewLayer.Tutorial, isFocusViewArea: true);
+                UpperViewMode.Modal, UpperViewLayer.Tutorial);
             balloon.SetText(ExternalTextController.Instance.GetText("battle_guide_0"));
             yield return new WaitForSeconds(2.0f);
 
-            UpperViewManager.HideAndDestroy(balloon.gameObject, isFocusViewArea: true);
+            UpperViewManager.HideAndDestroy(balloon.gameObject);
             yield return new WaitForSeconds(0.8f);
 
             var charaTex = new List<Texture2D>();

@@ -3,7 +3,6 @@ using System.Linq;
 using Quaritro.Card;
 using Quaritro.Common;
 using Quaritro.Home;
-using Quaritro.Prologue;
 using Quaritro.Shop.ShopUseGemHistory;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using ApiConnect;
 using Quaritro.Shop.ShopUseGem;
 using System;
 using System.Collections;
@@ -7,7 +6,6 @@ using UnityEngine.UI;
 using RALDATOR.ResourceLoader;
 using RALDATOR.UI;
 using RALDATOR.UpperView;
-using RALDATOR.util;
 
 namespace Quaritro.Shop.ShopUseMedal
 {

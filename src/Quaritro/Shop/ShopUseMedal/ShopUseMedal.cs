@@ -5,7 +5,6 @@ using System.Collections;
 using UnityEngine.UI;
 using UniRx;
 using Tks.ExternalText;
-using Quaritro.Api;
 using RALDATOR.ResourceLoader;
 using RALDATOR.Sound;
 using RALDATOR.UpperView;

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using RALDATOR.ResourceLoader;
-using RALDATOR.ResourceLoader.TextureLoader;
+using static RALDATOR.ResourceLoader.TextureLoader;
 using RALDATOR.Sound;
 using RALDATOR.UI;
 using RALDATOR.UpperView;

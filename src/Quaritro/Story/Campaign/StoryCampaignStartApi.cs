@@ -1,5 +1,3 @@
-using RALDATOR.Network;
-
 namespace Quaritro.Story.Campaign
 {
 	public class StoryCampaignStartApi : BaseStoryStartApi

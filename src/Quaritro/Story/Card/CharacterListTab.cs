@@ -1,4 +1,3 @@
-using Constant.TopBar;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

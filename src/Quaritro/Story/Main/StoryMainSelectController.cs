@@ -5,7 +5,6 @@ using System.Linq;
 using Quaritro.Common;
 using Quaritro.Story.Main.ChapterSelect;
 using Quaritro.Story.Main.StorySelect;
-using QuaritroWeb;
 using DG.Tweening;
 using UniRx;
 using UnityEngine;
@@ -228,7 +227,7 @@ namespace Quaritro.Story.Main
             {
                 // Loading starts before the messages appear so the images are ready by the time
                 // they are shown.
-                tutorialTextures.Add(ResourceLoader.TextureLoader.Default
+                tutorialTextures.Add(RALDATOR.ResourceLoader.TextureLoader.Default
                     .Load(string.Format("/tutorial/body/Img_Tutorial_Story{0}.png", i)));
             }
 
@@ -369,7 +368,7 @@ namespace Quaritro.Story.Main
             List<Texture> tutorialTextures = new List<Texture>();
             for (int i = 3; i <= 4; i++)
             {
-                tutorialTextures.Add(ResourceLoader.TextureLoader.Default
+                tutorialTextures.Add(RALDATOR.ResourceLoader.TextureLoader.Default
                     .Load(string.Format("/tutorial/body/Img_Tutorial_Story{0}.png", i)));
             }
 

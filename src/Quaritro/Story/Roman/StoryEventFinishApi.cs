@@ -1,5 +1,3 @@
-using RALDATOR.Network;
-
 namespace Quaritro.Story.Roman
 {
 	public class StoryEventFinishApi : BaseStoryFinishApi

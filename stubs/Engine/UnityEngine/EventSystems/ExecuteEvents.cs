@@ -44,6 +44,7 @@ namespace UnityEngine.EventSystems
 
         public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
         {
+            if (eventData is PointerEventData pointer) Input.pointerPosition = pointer.position;
             var handlers = Handlers<T>(target);
             foreach (var h in handlers)
             {

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Input: a device with no touches, no mouse button and no keys held; the host may simulate key presses.
+// Stand-in for UnityEngine.Input: a device with no touches, no mouse button and no keys held, its mouse where the host last pointed; the host may simulate key presses.
 using System;
 using System.Collections.Generic;
 
@@ -31,7 +31,9 @@ namespace UnityEngine
         public static bool touchSupported { get { return false; } }
         public static bool multiTouchEnabled { get; set; } = true;
         public static bool backButtonLeavesApp { get; set; }
-        public static Vector3 mousePosition { get { return Vector3.zero; } }
+        // The pointer the host sends events with (ExecuteEvents) is where the mouse is; no button is ever held.
+        internal static Vector3 pointerPosition;
+        public static Vector3 mousePosition { get { return pointerPosition; } }
 
         public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
         public static bool GetMouseButton(int button) { return false; }

@@ -2,17 +2,13 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 
-using Quaritro.Api.Dto.Card;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using RALDATOR;
-using RALDATOR.EventTrigger;
 using RALDATOR.UpperView;
-using Quaritro.Api;
-using CommonData;
 
 namespace Quaritro.Card.DeckEdit.BattleDeckEdit
 {
@@ -135,7 +131,7 @@ namespace Quaritro.Card.DeckEdit.BattleDeckEdit
                     }
                 }
 
-                controller.DrawData( thumbnalData, CardStatusType.TotalStatus + TabIndex, true );
+                controller.DrawData( thumbnalData, CardStatusType.power + TabIndex, true );
 
                 // AddSingleListener is used because Initialize reruns on the same controllers and
                 // the handlers must not pile up.

@@ -11,7 +11,6 @@ namespace Quaritro.Card.DeckEdit.FavoriteDeckEdit
     using System.Linq;
     using RALDATOR;
     using RALDATOR.UpperView;
-    using RALDATOR.Utils;
 
     /// <summary>
     /// Screen for reordering the first favourite deck, with the main-deck leaders of battle decks 1
@@ -101,7 +100,7 @@ namespace Quaritro.Card.DeckEdit.FavoriteDeckEdit
                 var item = Instantiate(FavoriteCardObject, _cooperateLayoutGroup.transform);
 
                 var itemController = item.GetComponent<BigThumbnailItemController>();
-                itemController.StartDrawData(new ThumbnailDrawData(leader, isShowPackIconVisible: true));
+                itemController.StartDrawData(new ThumbnailDrawData(leader, 1f, DefaultThumbnailType.NoImage));
 
                 itemController.onClick.AddSingleListener(() =>
                 {
@@ -130,7 +129,7 @@ namespace Quaritro.Card.DeckEdit.FavoriteDeckEdit
                         if (!suc)
                             return;
                         var controller = UpperViewManager.CreateAndShow(_detailController, UpperViewMode.Popup, UpperViewLayer.Popup, null, true);
-                        controller.Initialize(dto.card_detail, isShowUpgradeButton: false, arePossession: dto.is_enable_evolve, cardList: CardList);
+                        controller.Initialize(dto.card_detail, allCards: CardList, isEnableEvolve: dto.is_enable_evolve);
                     });
                 });
             }
@@ -167,7 +166,7 @@ namespace Quaritro.Card.DeckEdit.FavoriteDeckEdit
                         if (!suc)
                             return;
                         var controller = UpperViewManager.CreateAndShow(_detailController, UpperViewMode.Popup, UpperViewLayer.Popup, null, true);
-                        controller.Initialize(dto.card_detail, isShowUpgradeButton: false, arePossession: dto.is_enable_evolve, cardList: CardList);
+                        controller.Initialize(dto.card_detail, allCards: CardList, isEnableEvolve: dto.is_enable_evolve);
                     });
                 });
 
@@ -175,7 +174,7 @@ namespace Quaritro.Card.DeckEdit.FavoriteDeckEdit
 
                 item.SetActive(true);
 
-                itemController.StartDrawData(new ThumbnailDrawData(card, isShowMoreButton: false, isShowPackIconVisible: true, isShowLeaderCooperationIconVisible: false));
+                itemController.StartDrawData(new ThumbnailDrawData(card, 1f, DefaultThumbnailType.NoImage));
                 ControllerList.Add(itemController);
             }
 
@@ -199,7 +198,7 @@ namespace Quaritro.Card.DeckEdit.FavoriteDeckEdit
             for (var i = 0; i < Dto.deck_list[0].card_list.Count; i++)
             {
                 ControllerList[i].StartDrawData(new ThumbnailDrawData(Dto.deck_list[0].card_list[i],
-                    isShowNewIconVisible: false, isShowPackIconVisible: true, isShowLeaderCooperationIconVisible: false));
+                    1f, DefaultThumbnailType.NoImage));
                 var index = i;
 
                 ControllerList[i].onLongTap.RemoveAllListeners();
@@ -215,7 +214,7 @@ namespace Quaritro.Card.DeckEdit.FavoriteDeckEdit
                         if (!suc)
                             return;
                         var controller = UpperViewManager.CreateAndShow(_detailController, UpperViewMode.Popup, UpperViewLayer.Popup, null, true);
-                        controller.Initialize(dto.card_detail, isShowUpgradeButton: false, arePossession: dto.is_enable_evolve, cardList: CardList);
+                        controller.Initialize(dto.card_detail, allCards: CardList, isEnableEvolve: dto.is_enable_evolve);
                     });
                 });
 

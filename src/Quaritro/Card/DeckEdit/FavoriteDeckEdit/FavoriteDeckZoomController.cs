@@ -42,7 +42,7 @@ namespace Quaritro.Card.DeckEdit.FavoriteDeckEdit
         // Lifecycle
         public override IEnumerator OnEnterScene()
         {
-            yield return ResourceDownloader.StartDownloadAndWait(false);
+            yield return ResourceDownloader.StartDownloadAndWait(false, ResourceDownloader.LoadingResourceViewType.Default);
 
             // カード一覧作成
             foreach (var card in Dto.card_list)

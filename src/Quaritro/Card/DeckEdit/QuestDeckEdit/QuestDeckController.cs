@@ -1,4 +1,3 @@
-using Quaritro.Card.DeckEdit.DeckEditController;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -155,8 +154,8 @@ namespace Quaritro.Card.DeckEdit.QuestDeckEdit
                 {
                     RALDATOR.UpperView.AlertManager.ShowConfirmAlert(
                         title: SingletonBehaviour<ExternalTextController>.Instance.GetText("alert_popup_title"),
-                        messages: SingletonBehaviour<ExternalTextController>.Instance.GetText("routine_deck_set_main_alert"),
-                        okActon: null,
+                        message: SingletonBehaviour<ExternalTextController>.Instance.GetText("routine_deck_set_main_alert"),
+                        closeCallback: null,
                         layer: RALDATOR.UpperView.UpperViewLayer.Alert,
                         sizeType: RALDATOR.UpperView.AlertManager.SizeType.Small);
                     return;
@@ -244,8 +243,8 @@ namespace Quaritro.Card.DeckEdit.QuestDeckEdit
             {
                 RALDATOR.UpperView.AlertManager.ShowConfirmAlert(
                     title: SingletonBehaviour<ExternalTextController>.Instance.GetText("confirm_popup_title"),
-                    messages: SingletonBehaviour<ExternalTextController>.Instance.GetText("quest_deck_select_already_auto_edited"),
-                    okActon: null,
+                    message: SingletonBehaviour<ExternalTextController>.Instance.GetText("quest_deck_select_already_auto_edited"),
+                    closeCallback: null,
                     layer: RALDATOR.UpperView.UpperViewLayer.Alert,
                     sizeType: RALDATOR.UpperView.AlertManager.SizeType.Small);
                 return;
@@ -276,8 +275,8 @@ namespace Quaritro.Card.DeckEdit.QuestDeckEdit
         {
             RALDATOR.UpperView.AlertManager.ShowConfirmAlert(
                 title: SingletonBehaviour<ExternalTextController>.Instance.GetText("alert_popup_title"),
-                messages: SingletonBehaviour<ExternalTextController>.Instance.GetText("routine_deck_forbidden_edit_alert"),
-                okActon: null,
+                message: SingletonBehaviour<ExternalTextController>.Instance.GetText("routine_deck_forbidden_edit_alert"),
+                closeCallback: null,
                 layer: RALDATOR.UpperView.UpperViewLayer.Popup,
                 sizeType: RALDATOR.UpperView.AlertManager.SizeType.Small);
         }

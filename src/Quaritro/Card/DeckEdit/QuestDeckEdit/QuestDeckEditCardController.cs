@@ -85,8 +85,8 @@ namespace Quaritro.Card.DeckEdit.QuestDeckEdit
             {
                 RALDATOR.UpperView.AlertManager.ShowConfirmAlert(
                     title: SingletonBehaviour<ExternalTextController>.Instance.GetText("alert_popup_title"),
-                    messages: SingletonBehaviour<ExternalTextController>.Instance.GetText("routine_deck_forbidden_edit_alert"),
-                    okActon: null,
+                    message: SingletonBehaviour<ExternalTextController>.Instance.GetText("routine_deck_forbidden_edit_alert"),
+                    closeCallback: null,
                     layer: RALDATOR.UpperView.UpperViewLayer.Popup,
                     sizeType: RALDATOR.UpperView.AlertManager.SizeType.Small);
                 return;
@@ -146,7 +146,7 @@ namespace Quaritro.Card.DeckEdit.QuestDeckEdit
                     // The parent redraws only on success. On failure the local swap is kept.
                     Callback.Invoke(newCardData);
                 });
-            }), isContainSelectedDeckCard: true);
+            }));
         }
 
         void OnLongTapCard()

@@ -1,4 +1,3 @@
-using Quaritro.Card.DeckEdit.DeckEditController;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -106,7 +105,7 @@ namespace Quaritro.Card.DeckEdit.QuestDeckEdit
         {
             var api = new DeckSetDefaultApi("quest", deck_number);
             // Flags are updated without checking the reply.
-            yield return api.ConnectAndWait<DeckSetDefaultDto>();
+            yield return api.ConnectAndWait<DeckSetDefaultDto>(null);
             Dto.deck_list.ForEach(d =>
             {
                 d.MainFlag = d.deck_number == deck_number;

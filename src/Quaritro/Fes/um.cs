@@ -1,0 +1,15 @@
+namespace Quaritro.Fes
+{
+    /// <summary>
+    /// Plain holder of one API post value (the parameter's name is not written in the code).
+    /// </summary>
+    public class um<T>
+    {
+        public T Item1;
+
+        public um(T item1)
+        {
+            Item1 = item1;
+        }
+    }
+}
