@@ -261,7 +261,7 @@ namespace RALDATOR.UI {
         return;
       }
       // The target lies below this lap, so the lap drains to 0.
-      if (_currentFloorValue - _toValue >= 1) {
+      if (_currentFloorValue - _toValue > 0) {
         _gauge.SetValue(0);
         return;
       }

@@ -1,0 +1,234 @@
+// Samples 14 to 21 (12 and 20 need a server): item listers and selectors, the card selector, carousels, banners and the numeric inputs.
+using System.Collections.Generic;
+using System.Linq;
+using CyviRen.Sample16;
+using CyviRen.Sample18;
+using CyviRen.Sample19;
+using RALDATOR.UI;
+using RALDATOR.UpperView;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Quaritro.Tests
+{
+    [Collection("Game")]
+    public class Sample14To21Tests
+    {
+        static string Name(Component cell)
+        {
+            return Game.Child(cell, "nameText").GetComponent<Text>().text;
+        }
+
+        static RectTransform Rect(string name, Transform parent, Vector2 size)
+        {
+            var rect = (RectTransform)new GameObject(name).transform;
+            rect.SetParent(parent, false);
+            rect.sizeDelta = size;
+            return rect;
+        }
+
+        static void Flick(GameObject target, float dx)
+        {
+            var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, position = new Vector2(500, 300) };
+            ExecuteEvents.Execute(target, data, ExecuteEvents.pointerDownHandler);
+            Game.Wait(0.1f);
+            data.position = new Vector2(500 + dx, 300);
+            ExecuteEvents.Execute(target, data, ExecuteEvents.pointerUpHandler);
+            Game.Wait(0.5f);
+        }
+
+        [Fact]
+        public void Sample14_BothListersShowTheSameNumberedItems()
+        {
+            Game.Goto(SceneType.Sample14_ItemLister, () => Game.SetField(Game.Find<CyviRen.Sample14.Sample14Controller>(), "_itemCount", 30));
+            var layout = Game.Find<CyviRen.Sample14.ItemListerView1>();
+            Assert.Equal(Enumerable.Range(1, 30).Select(i => "アイテム" + i), layout.GetCellList().Select(Name));
+
+            var recycle = Game.Find<CyviRen.Sample14.ItemListerView2>();
+            Assert.Equal(30, recycle.currentDataList.Count);
+            Assert.Equal("アイテム1", Name(recycle.GetCellByIndex(0)));
+            Assert.Equal("アイテム3", Name(recycle.GetCellByIndex(2)));
+        }
+
+        [Fact]
+        public void Sample15_SingleSelectionReplacesAndMultiSelectionAdds()
+        {
+            CyviRen.Sample15.ItemSelectorView1 single = null;
+            CyviRen.Sample15.ItemSelectorView2 multi = null;
+            Game.Goto(SceneType.Sample15_ItemSelector, () =>
+            {
+                Game.SetField(Game.Find<CyviRen.Sample15.Sample15Controller>(), "_itemCount", 5);
+                single = Game.Find<CyviRen.Sample15.ItemSelectorView1>();
+                single.maxSelectableCount = 1;
+                multi = Game.Find<CyviRen.Sample15.ItemSelectorView2>();
+                multi.maxSelectableCount = 3;
+            });
+            Game.Logs.Clear();
+            bool Marked(Component cell) => Game.Child(cell, "selectedMark").activeSelf;
+
+            Game.Click(Game.Child(single.GetCellByIndex(0), "button"));
+            Game.Click(Game.Child(single.GetCellByIndex(3), "button"));
+            Assert.Equal(new[] { "アイテム4" }, single.selectedDataList.Select(d => d.name));
+            Assert.False(Marked(single.GetCellByIndex(0)));
+            Assert.True(Marked(single.GetCellByIndex(3)));
+            Assert.True(Game.Logged("ItemSelectorView1 Tapped:アイテム1") && Game.Logged("ItemSelectorView1 Tapped:アイテム4"));
+
+            Game.Click(Game.Child(multi.GetCellByIndex(1), "button"));
+            Game.Click(Game.Child(multi.GetCellByIndex(4), "button"));
+            Assert.Equal(new[] { "アイテム2", "アイテム5" }, multi.selectedDataList.Select(d => d.name));
+            Assert.True(Marked(multi.GetCellByIndex(1)) && Marked(multi.GetCellByIndex(4)));
+            Assert.True(Game.Logged("ItemSelectorView2 Selected Count:2"));
+        }
+
+        [Fact]
+        public void Sample16_CardSelectorFiltersSortsSelectsUpToItsMaximumAndDiscards()
+        {
+            CharaSelectorView selector = null;
+            Game.Goto(SceneType.Sample16_CardSelector, () =>
+            {
+                selector = Game.Find<CharaSelectorView>();
+                selector.maxSelectableCount = 3;
+            });
+            Assert.Equal("0/3", Game.TextOf("selectionCountText"));
+            Assert.Equal(200, selector.currentDataList.Count);
+
+            Game.Tap("showEvenIdToggle");
+            Assert.True(selector.currentDataList.All(d => d.possess_id % 2 == 0));
+            Assert.Equal(100, selector.currentDataList.Count);
+            Game.Tap("showOneCharIdToggle");
+            Assert.Equal(new[] { 4, 14, 24 }, selector.currentDataList.Take(3).Select(d => d.possess_id));
+            Game.Tap("showEvenIdToggle");
+            Game.Tap("showOneCharIdToggle");
+            Game.Tap("sortByPossessIdToggle");
+            Game.Tap("sortByCharaIdToggle");
+            Assert.Equal(new[] { 1, 6, 11 }, selector.currentDataList.Take(3).Select(d => d.possess_id));
+            Game.Tap("sortByCharaIdToggle");
+            Assert.Equal(new[] { 1, 2, 3 }, selector.currentDataList.Take(3).Select(d => d.possess_id));
+
+            void Press(int index) => Game.Click(Game.Child(selector.GetCellByIndex(index), "longTapButton"));
+            Press(4);
+            Assert.Empty(selector.selectedDataList);
+            foreach (var i in new[] { 0, 1, 2, 3 }) Press(i);
+            Assert.Equal(new[] { 1, 2, 3 }, selector.selectedDataList.Select(d => d.possess_id));
+            Assert.Equal("3/3", Game.TextOf("selectionCountText"));
+            Assert.True(Game.Child(selector.GetCellByIndex(3), "unselectableMask").activeSelf);
+
+            Game.Tap("discardButton");
+            Assert.Equal(197, selector.currentDataList.Count);
+            Assert.Equal(4, selector.currentDataList[0].possess_id);
+            Assert.Empty(selector.selectedDataList);
+            Assert.Equal("0/3", Game.TextOf("selectionCountText"));
+        }
+
+        [Fact]
+        public void Sample17_CarouselStartsAtItsThirdItemAndTheListerCarouselShowsTheItems()
+        {
+            Carousel carousel = null;
+            Game.Goto(SceneType.Sample17_Carousel, () =>
+            {
+                var controller = Game.Find<CyviRen.Sample17.Sample17Controller>();
+                Game.SetField(controller, "_itemCount", 5);
+                carousel = Game.GetField<Carousel>(controller, "_carousel");
+                var items = Enumerable.Range(0, 4).Select(i => { var go = new GameObject("item" + i); go.AddComponent<FlickInput>(); return (RectTransform)go.transform; }).ToArray();
+                carousel.SetItemList(items);
+            });
+            Assert.Equal(2, carousel.currentIndex);
+
+            var lister = Game.Find<CyviRen.Sample17.ItemListerView>();
+            Assert.Equal(Enumerable.Range(1, 5).Select(i => "アイテム" + i), lister.GetCellList().Select(Name));
+            Assert.Equal("アイテム1", lister.GetCenteredData().name);
+            lister.ScrollTo(3);
+            Assert.Equal("アイテム4", lister.GetCenteredData().name);
+        }
+
+        [Fact]
+        public void Sample18_BannersMoveOnFlicksAndReportTheirActionWhenTapped()
+        {
+            Game.Goto(SceneType.Sample18_FlickBanner, () =>
+            {
+                foreach (var view in Object.FindObjectsOfType<ScrollBannerView>())
+                {
+                    var prototype = Game.GetField<ScrollBannerCell>(view, "_cellPrototype");
+                    prototype.GetComponent<FlickInput>();
+                    Game.SetField(prototype, "_bannerTextures", Enumerable.Range(0, 5).Select(_ => (Texture)new Texture2D(4, 4)).ToArray());
+                }
+            });
+            var banner = Player.PlayerHost.Find("scrollBanner2").GetComponent<ScrollBannerView>();
+            Assert.Equal(5, banner.GetCellList().Count);
+            Assert.Equal(0, banner.carousel.currentIndex);
+
+            Flick(banner.GetCellByIndex(0).gameObject, -250);
+            Assert.Equal(1, banner.carousel.currentIndex);
+            Flick(banner.GetCellByIndex(1).gameObject, 250);
+            Flick(banner.GetCellByIndex(0).gameObject, 250);
+            Assert.Equal(4, banner.carousel.currentIndex);
+            Assert.Equal(0, Player.PlayerHost.Find("scrollBanner1").GetComponent<ScrollBannerView>().carousel.currentIndex);
+
+            Game.Logs.Clear();
+            Game.Click(Game.Child(banner.GetCenteredCell(), "button"));
+            Assert.True(Game.Logged("Banner clicked. Action : Action5"));
+        }
+
+        [Fact]
+        public void Sample19_ExpandCarouselEnlargesTheCentredItem()
+        {
+            Game.Goto(SceneType.Sample19_CustomCarousel);
+            var prefab = (GameObject)Resources.Load("Prefabs/ExpandCarousel");
+            prefab.GetComponent<ExpandCarousel>();
+            var carousel = Object.Instantiate(prefab, Game.Find<Sample19Controller>().transform).GetComponent<ExpandCarousel>();
+            var items = Enumerable.Range(0, 3).Select(i => { var go = new GameObject("item" + i); go.AddComponent<FlickInput>(); return (RectTransform)go.transform; }).ToList();
+            carousel.SetItemList(items, 0);
+            Game.Wait(0.1f);
+            Assert.Equal(1.25f, items[0].localScale.x, 2);
+
+            Flick(items[0].gameObject, -250);
+            Assert.Equal(1, carousel.currentIndex);
+            Assert.Equal(1.25f, items[1].localScale.x, 2);
+            Assert.Equal(1f, items[0].localScale.x, 2);
+            Assert.Equal(items[1], items[1].parent.GetChild(items[1].parent.childCount - 1));
+        }
+
+        [Fact]
+        public void Sample21_StepperStaysWithinItsRangeAndTheDateFollowsTheWheels()
+        {
+            // Each wheel's scroll view and its number cell's text are scene content.
+            Game.Goto(SceneType.Sample21_InputComponents, () =>
+            {
+                foreach (var input in Object.FindObjectsOfType<DrumRollNumberInput>())
+                {
+                    var snapper = Game.GetField<ScrollSnapper>(input, "_snapper");
+                    var scroll = snapper.GetComponent<ScrollRect>();
+                    scroll.viewport = Rect("viewport", scroll.transform, new Vector2(100, 300));
+                    scroll.content = Rect("content", scroll.viewport, new Vector2(100, 3000));
+                    // The snapper woke with the scene and took its scroll view then.
+                    Game.SetField(snapper, "_scrollViewPort", scroll.viewport);
+                    Game.SetField(snapper, "_scrollContent", scroll.content);
+                    var cell = Game.GetField<DrumRollNumberCell>(input, "_cellPrototype");
+                    Game.SetField(cell, "_text", Rect("text", cell.transform, new Vector2(100, 100)).gameObject.AddComponent<Text>());
+                }
+            });
+            var stepper = Game.Find<NumericStepper>();
+            var changes = new List<int>();
+            stepper.onChangeValue.AddListener(changes.Add);
+            Assert.Equal("50", Game.Child(stepper, "text").GetComponent<Text>().text);
+            stepper.currentValue = 150;
+            Assert.Equal(100, stepper.currentValue);
+            Assert.Equal("100", Game.Child(stepper, "text").GetComponent<Text>().text);
+            Assert.Equal(new[] { 100 }, changes);
+
+            Assert.Equal("2000/01/01", Game.TextOf("currentDateText"));
+            var date = Game.Find<DrumRollDateInput>();
+            ScrollSnapper Wheel(string name) => Game.Child(date, name).GetComponentInChildren<ScrollSnapper>();
+            Wheel("dayInput").UpdateSnapIndex(0, 30, true);
+            Game.Wait(0.1f);
+            Assert.Equal("2000/01/31", Game.TextOf("currentDateText"));
+            Wheel("yearInput").UpdateSnapIndex(0, 5, true);
+            Wheel("monthInput").UpdateSnapIndex(0, 1, true);
+            Game.Wait(0.1f);
+            Assert.Equal("1985/02/28", Game.TextOf("currentDateText"));
+            Assert.Equal(new System.DateTime(1985, 2, 28), date.currentDate);
+        }
+    }
+}
