@@ -44,7 +44,12 @@ namespace UnityEngine.EventSystems
 
         public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
         {
-            if (eventData is PointerEventData pointer) Input.pointerPosition = pointer.position;
+            if (eventData is PointerEventData pointer)
+            {
+                Input.pointerPosition = pointer.position;
+                if (typeof(T) == typeof(IPointerDownHandler)) Input.PressPointer(true);
+                else if (typeof(T) == typeof(IPointerUpHandler)) Input.PressPointer(false);
+            }
             var handlers = Handlers<T>(target);
             foreach (var h in handlers)
             {

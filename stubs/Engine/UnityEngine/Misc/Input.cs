@@ -22,7 +22,17 @@ namespace UnityEngine
         internal static readonly HashSet<KeyCode> keysUp = new HashSet<KeyCode>();
         internal static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>();
 
-        static Input() { Runtime.onLateUpdate += () => { keysDown.Clear(); keysUp.Clear(); }; }
+        static Input() { Runtime.onLateUpdate += () => { keysDown.Clear(); keysUp.Clear(); _pressedNow = _releasedNow = false; }; }
+
+        // The host's pointer is the mouse's left button: pressed on a pointer-down event, released on
+        // a pointer-up, each read as just pressed or released during the next frame.
+        static bool _held, _pressedNow, _releasedNow;
+        internal static void PressPointer(bool down)
+        {
+            if (down == _held) return;
+            _held = down;
+            if (down) _pressedNow = true; else _releasedNow = true;
+        }
 
         // A press and release within one frame, the way a tap on the back key arrives.
         internal static void SimulateKeyTap(KeyCode key) { keysDown.Add(key); keysUp.Add(key); }
@@ -31,14 +41,14 @@ namespace UnityEngine
         public static bool touchSupported { get { return false; } }
         public static bool multiTouchEnabled { get; set; } = true;
         public static bool backButtonLeavesApp { get; set; }
-        // The pointer the host sends events with (ExecuteEvents) is where the mouse is; no button is ever held.
+        // The pointer the host sends events with (ExecuteEvents) is where the mouse is.
         internal static Vector3 pointerPosition;
         public static Vector3 mousePosition { get { return pointerPosition; } }
 
         public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
-        public static bool GetMouseButton(int button) { return false; }
-        public static bool GetMouseButtonDown(int button) { return false; }
-        public static bool GetMouseButtonUp(int button) { return false; }
+        public static bool GetMouseButton(int button) { return button == 0 && _held; }
+        public static bool GetMouseButtonDown(int button) { return button == 0 && _pressedNow; }
+        public static bool GetMouseButtonUp(int button) { return button == 0 && _releasedNow; }
         public static bool GetKey(KeyCode key) { return keysHeld.Contains(key) || keysDown.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
