@@ -18,6 +18,9 @@ namespace Player
         public static void Start(string firstScene)
         {
             foreach (var pair in SceneTable.Scenes) EngineHost.sceneTable[pair.Key] = pair.Value;
+            foreach (var pair in SceneTable.Sprites) EngineHost.sceneSprites[pair.Key] = pair.Value;
+            // The game's clips end with the Anim_End event that AnimationEventCommon receives.
+            if (!EngineHost.blankClipEndEvents.Contains("Anim_End")) EngineHost.blankClipEndEvents.Add("Anim_End");
             EngineHost.LoadSceneNow(firstScene, false, () => RunInitializeMethods(load => load != RuntimeInitializeLoadType.AfterSceneLoad));
             RunInitializeMethods(load => load == RuntimeInitializeLoadType.AfterSceneLoad);
             EngineHost.Frame();
@@ -88,9 +91,20 @@ namespace Player
             return sb.ToString();
         }
 
+        // A name may be led by its parents' names, "Parent/Child", where two objects share a name.
         public static GameObject Find(string nameOrText)
         {
-            return Active().Select(x => x.go).FirstOrDefault(g => g.name == nameOrText || Get<Text>(g)?.text == nameOrText);
+            return Active().Select(x => x.go).FirstOrDefault(g => g.name == nameOrText || Get<Text>(g)?.text == nameOrText || PathEndsWith(g, nameOrText));
+        }
+
+        static bool PathEndsWith(GameObject go, string path)
+        {
+            var names = path.Split('/');
+            if (names.Length < 2) return false;
+            var t = go.transform;
+            for (int i = names.Length - 1; i >= 0; i--, t = t.parent)
+                if (t == null || t.name != names[i]) return false;
+            return true;
         }
 
         // The game turns its EventSystem off while a transition runs; taps go nowhere then.

@@ -7,6 +7,15 @@ namespace Player
 {
     public static class SceneTable
     {
+        // The sprites of a scene's art that the code finds by name: the scenes with a dressed background
+        // hold the "Background" sprite that SceneControllerBase looks up.
+        public static readonly Dictionary<string, string[]> Sprites = new Dictionary<string, string[]>
+        {
+            { "Home", new[] { "Background" } },
+            { "CharaDetail", new[] { "Background" } },
+            { "CharaDressUp", new[] { "Background" } },
+        };
+
         public static readonly Dictionary<string, Type> Scenes = new Dictionary<string, Type>
         {
             { "Boot", typeof(Quaritro.Boot.BootSceneController) },

@@ -21,6 +21,7 @@ namespace UnityEngine.AndroidReplacements
         volatile int _state;
         volatile float _progress;
         volatile byte[] _response;
+        Task _request;
 
         // A request with parameters is a form POST of them; without, a GET. timeout is in seconds (0 or less: none).
         public void vhttpRequest(string url, int timeout, string jsonHeader, string jsonParam)
@@ -30,10 +31,16 @@ namespace UnityEngine.AndroidReplacements
             _response = null;
             var headers = ParseObject(jsonHeader);
             var form = ParseObject(jsonParam);
-            Task.Run(() => RunAsync(url, timeout, headers, form));
+            _request = Task.Run(() => RunAsync(url, timeout, headers, form));
         }
 
-        public int vhttpGetState() { return _state; }
+        // The request runs outside simulated time: polling waits for its end (bounded by the request's own
+        // timeout), so the answer is there on the first poll, as from a near server on a phone, and runs repeat.
+        public int vhttpGetState()
+        {
+            if (_state == StateRunning) _request?.Wait();
+            return _state;
+        }
 
         public float vhttpGetProgress() { return _progress; }
 

@@ -10,7 +10,11 @@ namespace UnityEngine
     {
         // Scene name -> the controller class that scene holds.
         public static readonly Dictionary<string, Type> sceneTable = new Dictionary<string, Type>();
+        // Scene name -> the names of the sprites of its art that the code looks up by name.
+        public static readonly Dictionary<string, string[]> sceneSprites = new Dictionary<string, string[]>();
         public static bool quitRequested { get; internal set; }
+        // The animation events a blank clip sends when it ends (the game's clips are art the host lacks).
+        public static readonly List<string> blankClipEndEvents = new List<string>();
 
         // Loads a scene at once; beforeObjects runs once the scene is active and before its objects wake.
         public static void LoadSceneNow(string sceneName, bool additive = false, Action beforeObjects = null)

@@ -99,8 +99,6 @@ namespace UnityEngine
             {
                 c._awoken = true;
                 CallMessage(c, "Awake");
-                // A script that starts gets OnApplicationPause(false) after its Awake, as on a phone.
-                if (!c._destroyed && Has(c, "OnApplicationPause")) CallMessage(c, "OnApplicationPause", false);
             }
             if (!c._destroyed && c is Behaviour b && b.enabled && !c._enableNotified && c._go.activeInHierarchy)
             {
@@ -188,11 +186,20 @@ namespace UnityEngine
             if (!_has.TryGetValue(key, out var v)) _has[key] = v = FindMessage(c.GetType(), message) != null;
             return v;
         }
+        static bool _appStarted;
         public static void Tick()
         {
             Time.Advance();
             while (frameStartActions.Count > 0) frameStartActions.Dequeue()();
             var live = AllObjects(false).SelectMany(g => g._components.ToList()).OfType<Behaviour>().ToList();
+            // As on a phone, the scripts alive when the app starts get OnApplicationPause(false) once, before the first Start;
+            // scripts made later hear it only when the app comes back from the background.
+            if (!_appStarted)
+            {
+                _appStarted = true;
+                foreach (var b in live)
+                    if (!b._destroyed && b._awoken && b.isActiveAndEnabled && Has(b, "OnApplicationPause")) CallMessage(b, "OnApplicationPause", false);
+            }
             foreach (var b in live)
                 if (!b._destroyed && !b._started && b._awoken && b.isActiveAndEnabled)
                 {

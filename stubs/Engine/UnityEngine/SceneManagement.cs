@@ -69,6 +69,14 @@ namespace UnityEngine.SceneManagement
             _scenes.Add(scene);
             if (mode == LoadSceneMode.Single || !_active.IsValid()) _active = scene;
             beforeObjects?.Invoke();
+            // Art the code finds by name: blank sprites.
+            if (EngineHost.sceneSprites.TryGetValue(sceneName, out var sprites))
+                foreach (var name in sprites)
+                {
+                    var art = new GameObject(name, false) { _scene = scene };
+                    Runtime.RegisterRoot(art);
+                    art.AddComponent<SpriteRenderer>();
+                }
             var type = EngineHost.sceneTable[sceneName];
             if (type == null) { sceneLoaded?.Invoke(scene, mode); return; }
             var root = new GameObject(sceneName, false) { _scene = scene };

@@ -56,7 +56,7 @@ namespace UnityEngine
             if (i >= 0) _params[i] = new KeyValuePair<int, float>(id, v); else _params.Add(new KeyValuePair<int, float>(id, v));
         }
 
-        public void SetTrigger(string name) { Set(StringToHash(name), 1f); }
+        public void SetTrigger(string name) { Set(StringToHash(name), 1f); StartBlankClip(); }
         public void ResetTrigger(string name) { Set(StringToHash(name), 0f); }
         public void SetBool(string name, bool value) { Set(StringToHash(name), value ? 1f : 0f); }
         public bool GetBool(string name) { return Get(StringToHash(name)) != 0f; }
@@ -71,6 +71,23 @@ namespace UnityEngine
         {
             _state = stateName ?? "";
             _stateTime = float.IsInfinity(normalizedTime) || float.IsNaN(normalizedTime) ? 0f : normalizedTime * StateLength;
+            StartBlankClip();
+        }
+
+        // The clip a trigger or Play starts is blank art: it lasts StateLength and its only events are the
+        // host's end events, received by the scripts on the Animator's object and, where a blank scene
+        // has put them on separate objects, beside it.
+        bool _clipRunning;
+        float _clipTime;
+        void StartBlankClip() { _clipRunning = true; _clipTime = 0f; }
+        void EndBlankClip()
+        {
+            _clipRunning = false;
+            var parent = transform.parent;
+            var receivers = new List<GameObject> { gameObject };
+            if (parent != null) for (int i = 0; i < parent.childCount; i++) if (parent.GetChild(i) != transform) receivers.Add(parent.GetChild(i).gameObject);
+            foreach (var name in EngineHost.blankClipEndEvents)
+                foreach (var go in receivers) if (go != null && go.activeInHierarchy) go.SendMessage(name, null, SendMessageOptions.DontRequireReceiver);
         }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
@@ -78,8 +95,12 @@ namespace UnityEngine
         }
 
         // Back to the default state, with the parameters at their defaults.
-        public void Rebind() { _params.Clear(); _state = ""; _stateTime = 0f; }
-        public void Update(float deltaTime) { _stateTime += deltaTime * speed; }
+        public void Rebind() { _params.Clear(); _state = ""; _stateTime = 0f; _clipRunning = false; }
+        public void Update(float deltaTime)
+        {
+            _stateTime += deltaTime * speed;
+            if (_clipRunning && (_clipTime += deltaTime * speed) >= StateLength) EndBlankClip();
+        }
 
         void Update() { Update(Time.deltaTime); }
         // Like Unity, disabling forgets the state and parameters unless told to keep them.

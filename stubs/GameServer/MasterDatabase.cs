@@ -1,0 +1,110 @@
+// Stand-in for the game's API and download server: the master database it hands out, made from src/MasterData/master.sql with the rows a player's state refers to.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using Microsoft.Data.Sqlite;
+
+namespace GameServer
+{
+    public sealed class MasterDatabase
+    {
+        public sealed class Built
+        {
+            public string Token;  // the MD5 of the file, as the client checks it
+            public byte[] Body;
+        }
+
+        readonly string _schema;
+        readonly Dictionary<string, Built> _byToken = new Dictionary<string, Built>();
+
+        public MasterDatabase(string schema) { _schema = schema; }
+
+        public byte[] ByToken(string token)
+        {
+            lock (_byToken) return _byToken.TryGetValue(token, out var b) ? b.Body : null;
+        }
+
+        // The database for this player's state; the same state gives the same file and token.
+        public Built For(Player p)
+        {
+            string path = Path.Combine(Path.GetTempPath(), "gameserver-master-" + Guid.NewGuid().ToString("N") + ".sqlite");
+            try
+            {
+                using (var connection = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = path, Pooling = false }.ToString()))
+                {
+                    connection.Open();
+                    using (var schema = connection.CreateCommand())
+                    {
+                        schema.CommandText = _schema;
+                        schema.ExecuteNonQuery();
+                    }
+                    using (var tx = connection.BeginTransaction())
+                    {
+                        foreach (var (table, row) in Rows(p)) Insert(connection, tx, table, row);
+                        tx.Commit();
+                    }
+                }
+                var built = new Built { Body = File.ReadAllBytes(path) };
+                built.Token = Convert.ToHexString(MD5.HashData(built.Body)).ToLowerInvariant();
+                lock (_byToken) _byToken[built.Token] = built;
+                return built;
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        static void Insert(SqliteConnection connection, SqliteTransaction tx, string table, Dictionary<string, object> row)
+        {
+            using (var command = connection.CreateCommand())
+            {
+                command.Transaction = tx;
+                var names = row.Keys.ToList();
+                command.CommandText = "INSERT INTO `" + table + "` (" + string.Join(", ", names.Select(n => "`" + n + "`"))
+                    + ") VALUES (" + string.Join(", ", names.Select((n, i) => "$v" + i)) + ")";
+                for (int i = 0; i < names.Count; i++) command.Parameters.AddWithValue("$v" + i, row[names[i]] ?? DBNull.Value);
+                command.ExecuteNonQuery();
+            }
+        }
+
+        static Dictionary<string, object> Row(params (string column, object value)[] cells)
+        {
+            return cells.ToDictionary(c => c.column, c => c.value);
+        }
+
+        // The rows the player's state refers to: the home character and its costume, background and BGM,
+        // the items held and the daily login bonus's item, the player's rank, and the character's title call.
+        static IEnumerable<(string table, Dictionary<string, object> row)> Rows(Player p)
+        {
+            int chara = p.HomeCharaId;
+            yield return ("m_chara", Row(("m_chara_id", chara), ("chara_group_type", "main"), ("chara_type", "main"),
+                ("chara_name", "キャラクター" + chara), ("short_name", "キャラ" + chara)));
+            yield return ("m_costume", Row(("m_costume_id", p.HomeCostumeId), ("m_chara_id", chara), ("body_mode_id", 1), ("state_mode_id", 1),
+                ("model_file_name", "chara_" + chara + "_costume_" + p.HomeCostumeId), ("description", "いつもの服")));
+            yield return ("m_chara_costume", Row(("m_chara_id", chara), ("m_costume_id", p.HomeCostumeId)));
+            yield return ("m_background", Row(("m_background_id", p.BackgroundId), ("m_background_group_id", 1), ("name", "背景" + p.BackgroundId),
+                ("background_file_name", "bg_" + p.BackgroundId + ".png"), ("description", "")));
+            yield return ("m_background_group", Row(("m_background_group_id", 1)));
+            yield return ("m_bgm", Row(("m_bgm_id", p.BgmId), ("bgm_file_name", "bgm_" + p.BgmId), ("image_file_name", "bgm_" + p.BgmId + ".png"),
+                ("description", "BGM" + p.BgmId), ("play_length", "0:00"), ("free_flag", 1)));
+            yield return ("m_client_voice", Row(("m_client_voice_id", chara), ("m_chara_id", chara), ("category_type", "title_call"),
+                ("comment", ""), ("voice_file_name", "title_call_" + chara)));
+            yield return ("m_player_rank", Row(("rank", p.Rank), ("need_exp", p.Rank * Rules.NeedExpPerRank), ("max_ap", Rules.MaxLp),
+                ("max_bp", Rules.MaxSp), ("max_friend", 10 + p.Rank)));
+
+            var items = new SortedSet<int>(p.Items.Keys) { Rules.LoginBonusItemId };
+            foreach (var id in items)
+                yield return ("m_item", Row(("m_item_id", id), ("item_category", "others"), ("item_type", id == Rules.LoginBonusItemId ? "gold" : "point"),
+                    ("event_type", ""), ("item_name", id == Rules.LoginBonusItemId ? "ゴールド" : "アイテム" + id), ("description", ""), ("effect", 0),
+                    ("link_name", ""), ("link_scheme", "")));
+
+            for (int day = 1; day <= Rules.LoginBonusLoopDays; day++)
+                yield return ("m_login_bonus_item", Row(("m_login_bonus_item_id", day), ("m_login_bonus_id", Rules.LoginBonusId), ("m_card_id", 0),
+                    ("display_limit_break_flag", 0), ("m_chara_id", chara), ("clear_login_count", day), ("give_type", "item"),
+                    ("give_id", Rules.LoginBonusItemId), ("give_count", day), ("voice_file_name", ""), ("chara_name", "キャラクター" + chara), ("comment", "")));
+        }
+    }
+}

@@ -1,0 +1,151 @@
+// Stand-in for the game's API and download server: each player's state, kept in memory and keyed by the uid the client sends.
+using System;
+using System.Collections.Generic;
+using System.Security.Cryptography;
+
+namespace GameServer
+{
+    public sealed class Player
+    {
+        public int Id;
+        public string Uid;
+        public string InstallToken;
+        public string PrivateCode;
+        public DateTime CreatedAt;
+        public bool Installed;
+        public DateTime LastWakeup;
+
+        // The version of the terms the player agreed to (0: none yet).
+        public int AgreedVersion;
+
+        // Null until the player names himself; the client shows its own defaults meanwhile.
+        public string FirstName;
+        public string LastName;
+        public string Nickname;
+
+        // Tutorial: the current step (TutorialStep values; 0 when finished) and the guides' steps.
+        public int TutorialStep = Tutorials.Steps[0];
+        public int[] GuideStatus = new int[Tutorials.GuideCount];
+
+        public int Rank = 1;
+        public int Exp;
+        public int Lp = Rules.MaxLp;
+        public int Sp = Rules.MaxSp;
+        public int CardLimit = Rules.CardLimit;
+
+        // What the home screen shows.
+        public int HomeCharaId = 1;
+        public int HomeCostumeId = 1;
+        public int BackgroundId = 1;
+        public int BgmId = 1;
+
+        // Items held: m_item_id to count.
+        public SortedDictionary<int, int> Items = new SortedDictionary<int, int>();
+
+        // Login bonus: the days logged in and the last day counted.
+        public int LoginCount;
+        public DateTime LastLoginDay = DateTime.MinValue;
+
+        // News categories read since the last news was posted.
+        public HashSet<string> ReadNews = new HashSet<string>();
+
+        public bool IsTutorial { get { return TutorialStep != 0; } }
+    }
+
+    // Plain numbers of the game's rules that the answers are computed from.
+    public static class Rules
+    {
+        public const int MaxLp = 10;
+        public const int MaxSp = 5;
+        public const int LpRecoverySeconds = 300;
+        public const int SpRecoverySeconds = 1800;
+        public const int CardLimit = 100;
+        public const int AgreementVersion = 1;
+        public const int NeedExpPerRank = 100;
+        public const int LoginBonusLoopDays = 7;
+        public const int LoginBonusId = 1;
+        public const int LoginBonusItemId = 1; // the item the daily bonus gives
+    }
+
+    // The tutorial steps in play order (TutorialStep values), ending with 0 for finished, and the guide count.
+    public static class Tutorials
+    {
+        public static readonly int[] Steps = { 1, 10, 20, 25, 30, 40, 50, 51, 60, 61, 70, 71, 0 };
+        public const int GuideCount = 13;
+
+        public static int Next(int step)
+        {
+            int i = Array.IndexOf(Steps, step);
+            return i < 0 || i + 1 >= Steps.Length ? 0 : Steps[i + 1];
+        }
+    }
+
+    public sealed class PlayerStore
+    {
+        readonly Dictionary<string, Player> _byUid = new Dictionary<string, Player>();
+        int _lastId;
+
+        public Player Create()
+        {
+            lock (_byUid)
+            {
+                var p = new Player
+                {
+                    Id = ++_lastId,
+                    InstallToken = Token(16),
+                    PrivateCode = Token(5).ToUpperInvariant(),
+                    CreatedAt = DateTime.Now,
+                };
+                p.Uid = p.Id.ToString();
+                _byUid[p.Uid] = p;
+                return p;
+            }
+        }
+
+        public Player Find(string uid)
+        {
+            lock (_byUid) return uid != null && _byUid.TryGetValue(uid, out var p) ? p : null;
+        }
+
+        static string Token(int bytes) { return Convert.ToHexString(RandomNumberGenerator.GetBytes(bytes)).ToLowerInvariant(); }
+    }
+
+    // What the API answers instead of its normal reply: normal, maintenance, force_update or an error code.
+    public sealed class ModeSwitch
+    {
+        public const int Maintenance = 9001;   // VCConfig.ERROR_CODE
+        public const int ForceUpdate = 9003;
+
+        string _mode = "normal";
+        string _message;
+        int _code;
+
+        public void Set(string mode, string message)
+        {
+            lock (this)
+            {
+                _message = message;
+                _code = 0;
+                if (mode.StartsWith("error:") && int.TryParse(mode.Substring(6), out int code)) { _mode = "error"; _code = code; }
+                else if (mode == "maintenance") { _mode = mode; _code = Maintenance; }
+                else if (mode == "force_update" || mode == "force-update") { _mode = "force_update"; _code = ForceUpdate; }
+                else _mode = "normal";
+            }
+        }
+
+        // The error code to answer with, or 0 for a normal reply.
+        public int Code { get { lock (this) return _code; } }
+
+        public string Message
+        {
+            get
+            {
+                lock (this)
+                    return _message ?? (_mode == "maintenance" ? "ただいまメンテナンス中です。終了までしばらくお待ちください。"
+                        : _mode == "force_update" ? "新しいバージョンのアプリが公開されています。" : "エラーが発生しました。(" + _code + ")");
+            }
+        }
+
+        public string Describe() { lock (this) return "{\"mode\":\"" + _mode + "\",\"code\":" + _code + "}"; }
+    }
+}

@@ -1,0 +1,312 @@
+// Stand-in for the game's API and download server: the answers to the API calls, built from each player's state, in the client's envelope.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+    public sealed class Server
+    {
+        public readonly ModeSwitch Mode = new ModeSwitch();
+        readonly PlayerStore _players = new PlayerStore();
+        readonly MasterDatabase _master;
+        readonly byte[] _externalText;
+
+        // The resource set this server hands out: its version and the date of its last flush.
+        const int ResourceVersion = 1;
+        readonly string _flushDate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+
+        public Server(string dataDir)
+        {
+            _master = new MasterDatabase(File.ReadAllText(Path.Combine(dataDir, "master.sql")));
+            _externalText = File.ReadAllBytes(Path.Combine(dataDir, "external_text.json"));
+        }
+
+        // The admin switch's change to a player; answers the player's state, or null when there is no such player.
+        public string SetPlayer(string uid, int? tutorialStep)
+        {
+            var p = _players.Find(uid);
+            if (p == null) return null;
+            lock (p)
+            {
+                if (tutorialStep != null) p.TutorialStep = tutorialStep.Value;
+                return new JsonObject { ["uid"] = p.Uid, ["tutorial_step"] = p.TutorialStep, ["nickname"] = p.Nickname }.ToJsonString(Json.Options);
+            }
+        }
+
+        // ---- envelope ----
+        static JsonObject Ok(JsonObject data) { return new JsonObject { ["result"] = 1, ["data"] = data ?? new JsonObject() }; }
+
+        static JsonObject Error(int code, string message)
+        {
+            return new JsonObject
+            {
+                ["result"] = 0,
+                ["error"] = new JsonObject { ["error_status"] = code, ["error_message"] = message },
+            };
+        }
+
+        static string Now() { return DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture); }
+
+        public JsonObject Answer(ApiRequest request)
+        {
+            if (Mode.Code != 0) return Error(Mode.Code, Mode.Message);
+
+            if (request.Name == "player/create")
+            {
+                var created = _players.Create();
+                Console.WriteLine("  registered player " + created.Uid);
+                return Ok(new JsonObject
+                {
+                    ["uid"] = created.Uid,
+                    ["install_token"] = created.InstallToken,
+                    ["private_code"] = created.PrivateCode,
+                });
+            }
+
+            // Every other call names its player by the uid (dlap_uid) and install token it was given.
+            var p = _players.Find(request.Get("uid") ?? request.Get("dlap_uid"));
+            if (p == null || request.Get("install_token") != null && request.Get("install_token") != p.InstallToken)
+                return Error(1001, "ユーザーが見つかりません。"); // VCATErrorCode.NoUser
+
+            lock (p)
+            {
+                switch (request.Name)
+                {
+                    case "boot/start": return Ok(BootStart(p));
+                    case "agreement/agree": p.AgreedVersion = Rules.AgreementVersion; return Ok(WithCommon(p, new JsonObject()));
+                    case "boot/install": p.Installed = true; return Ok(new JsonObject());
+                    case "boot/wakeup": p.LastWakeup = DateTime.Now; return Ok(new JsonObject());
+                    case "auth/download": return Ok(AuthDownload(p));
+                    case "resource/init": return Ok(ResourceUpdate(p, 0));
+                    case "resource/update": return Ok(ResourceUpdate(p, request.GetInt("resource_version")));
+                    case "player/edit_name": return Ok(EditName(p, request));
+                    case "tutorial/step": return Ok(TutorialStep(p, request));
+                    case "guide/step": return Ok(GuideStep(p, request));
+                    case "home/info": return Ok(Home(p));
+                    case "information/read": p.ReadNews.Add(request.Get("category") ?? ""); return Ok(WithCommon(p, new JsonObject()));
+                    case "report/client_error":
+                        Console.WriteLine("  client error report: " + request.Get("message"));
+                        return Ok(new JsonObject());
+                }
+            }
+            Console.WriteLine("  no answer written for " + request.Name);
+            return Error(1300, "未対応のAPIです: " + request.Name); // VCATErrorCode.NoClassCall
+        }
+
+        // ---- shared parts of the answers ----
+        JsonObject WithCommon(Player p, JsonObject data)
+        {
+            data["player"] = PlayerJson(p);
+            data["common"] = CommonJson(p);
+            return data;
+        }
+
+        static JsonObject CommonJson(Player p)
+        {
+            return new JsonObject
+            {
+                ["is_tutorial"] = p.IsTutorial,
+                ["is_guide"] = false,
+                ["tutorial"] = new JsonObject { ["step"] = p.TutorialStep },
+                ["now_date"] = Now(),
+            };
+        }
+
+        static JsonObject Stamina(int current, int max, int recoverySeconds)
+        {
+            // The client reads max and the recovery seconds as text.
+            return new JsonObject
+            {
+                ["current"] = current,
+                ["max"] = max.ToString(CultureInfo.InvariantCulture),
+                ["max_recovery_second"] = ((max - Math.Min(current, max)) * recoverySeconds).ToString(CultureInfo.InvariantCulture),
+                ["recovery_second"] = recoverySeconds.ToString(CultureInfo.InvariantCulture),
+            };
+        }
+
+        static JsonObject PlayerJson(Player p)
+        {
+            var player = new JsonObject
+            {
+                ["dlap_uid"] = p.Id,
+                ["lp"] = Stamina(p.Lp, Rules.MaxLp, Rules.LpRecoverySeconds),
+                ["sp"] = Stamina(p.Sp, Rules.MaxSp, Rules.SpRecoverySeconds),
+                ["rank"] = p.Rank,
+                ["need_exp"] = p.Rank * Rules.NeedExpPerRank,
+                ["current_exp"] = p.Exp,
+                ["card_limit"] = p.CardLimit,
+                ["navi_menu_banner_info"] = new JsonArray(),
+            };
+            // Names only once set: the client keeps its own defaults for empty ones.
+            if (p.FirstName != null) player["first_name"] = p.FirstName;
+            if (p.LastName != null) player["last_name"] = p.LastName;
+            if (p.Nickname != null) player["nickname"] = p.Nickname;
+            return player;
+        }
+
+        static JsonArray ItemList(Player p)
+        {
+            var list = new JsonArray();
+            foreach (var item in p.Items)
+                list.Add(new JsonObject { ["m_item_id"] = item.Key, ["item_count"] = item.Value, ["limit_end_date"] = "" });
+            return list;
+        }
+
+        // ---- boot ----
+        JsonObject BootStart(Player p)
+        {
+            var data = new JsonObject();
+            // The terms come with the answer until the player has agreed to the current version.
+            if (p.AgreedVersion < Rules.AgreementVersion)
+                data["agreement_info"] = new JsonObject
+                {
+                    ["m_agreement_id"] = Rules.AgreementVersion,
+                    ["description"] = "利用規約とプライバシーポリシーをご確認のうえ、同意してください。",
+                };
+            return WithCommon(p, data);
+        }
+
+        JsonObject AuthDownload(Player p)
+        {
+            var data = WithCommon(p, new JsonObject());
+            data["card_list"] = new JsonArray();
+            data["deck_list"] = new JsonArray();
+            data["item_list"] = ItemList(p);
+            data["home_setting"] = new JsonObject
+            {
+                ["m_background_id"] = p.BackgroundId,
+                ["m_bgm_id"] = p.BgmId,
+                ["m_costume_id"] = p.HomeCostumeId,
+            };
+            data["is_display_evolve"] = false;
+            data["guide_status"] = new JsonArray(p.GuideStatus.Select(s => (JsonNode)s).ToArray());
+            return data;
+        }
+
+        // The files the client lacks: everything when its resource version is older than the server's.
+        JsonObject ResourceUpdate(Player p, int clientVersion)
+        {
+            var files = clientVersion < ResourceVersion ? Resources.Files(p) : new List<string>();
+            var database = _master.For(p);
+            return WithCommon(p, new JsonObject
+            {
+                ["download_list"] = new JsonArray(files.Select(f => (JsonNode)f).ToArray()),
+                ["download_size_amount"] = files.Sum(f => Resources.Get(f)?.Length ?? 0),
+                ["flush_list"] = new JsonArray(),
+                ["resource_version"] = ResourceVersion,
+                ["flush_date"] = _flushDate,
+                ["client_master_token"] = database.Token,
+            });
+        }
+
+        JsonObject EditName(Player p, ApiRequest request)
+        {
+            p.FirstName = request.Get("first_name") ?? p.FirstName;
+            p.LastName = request.Get("last_name") ?? p.LastName;
+            p.Nickname = request.Get("nickname") ?? p.Nickname;
+            // Naming is the tutorial's first step: it moves on from there.
+            if (p.TutorialStep == Tutorials.Steps[0]) p.TutorialStep = Tutorials.Next(p.TutorialStep);
+            var data = WithCommon(p, new JsonObject());
+            data["result"] = true;
+            data["background_init_download_flag"] = false;
+            return data;
+        }
+
+        JsonObject TutorialStep(Player p, ApiRequest request)
+        {
+            // The client sends the step it has finished; the tutorial moves past it (never back).
+            int done = request.GetInt("step", p.TutorialStep);
+            if (done == p.TutorialStep && p.IsTutorial) p.TutorialStep = Tutorials.Next(done);
+            return WithCommon(p, new JsonObject());
+        }
+
+        JsonObject GuideStep(Player p, ApiRequest request)
+        {
+            int number = request.GetInt("number");
+            int step = request.GetInt("step");
+            if (number >= 1 && number <= p.GuideStatus.Length && step >= p.GuideStatus[number - 1])
+                p.GuideStatus[number - 1] = step + 1;
+            return WithCommon(p, new JsonObject());
+        }
+
+        // ---- home ----
+        JsonObject Home(Player p)
+        {
+            var data = WithCommon(p, new JsonObject());
+            data["stock_receivable_count"] = 0;
+            data["new_glory_list"] = new JsonArray();
+            data["home_chara"] = new JsonObject
+            {
+                ["m_chara_id"] = p.HomeCharaId,
+                ["m_costume_id"] = p.HomeCostumeId,
+                ["home_voice_list"] = new JsonArray(),
+                ["is_display_fullscreen_mode"] = false,
+            };
+            data["information"] = new JsonObject
+            {
+                ["is_force"] = false,
+                ["information_lists"] = new JsonObject { ["events_list"] = new JsonArray(), ["operation_list"] = new JsonArray() },
+            };
+            data["banner_list"] = new JsonArray();
+            data["popup_list"] = new JsonArray();
+            data["mission"] = new JsonObject { ["badge_count"] = 0, ["is_beginner"] = false, ["is_clear_notice"] = false, ["beginner_intro_flag"] = false };
+            data["login_bonus_list"] = LoginBonus(p);
+            data["label_list"] = new JsonArray();
+            data["menu_status"] = new JsonObject { ["is_menu_notice"] = false };
+            data["navi_menu_banner_info"] = new JsonArray();
+            return data;
+        }
+
+        // The daily bonus, once a day: the first home visit of a new day counts a login and gives the day's item.
+        JsonArray LoginBonus(Player p)
+        {
+            var list = new JsonArray();
+            var today = DateTime.Today;
+            if (p.LastLoginDay >= today) return list;
+            p.LastLoginDay = today;
+            p.LoginCount++;
+            p.Items.TryGetValue(Rules.LoginBonusItemId, out int held);
+            int day = (p.LoginCount - 1) % Rules.LoginBonusLoopDays + 1;
+            p.Items[Rules.LoginBonusItemId] = held + day;
+            var items = new JsonArray();
+            for (int d = 1; d <= Rules.LoginBonusLoopDays; d++)
+                items.Add(new JsonObject
+                {
+                    ["give_type"] = 1,
+                    ["give_id"] = Rules.LoginBonusItemId,
+                    ["give_count"] = d,
+                    ["m_login_bonus_item_id"] = d,
+                    ["clear_login_count"] = d,
+                });
+            list.Add(new JsonObject
+            {
+                ["m_login_bonus_id"] = Rules.LoginBonusId,
+                ["category_type"] = 0,
+                ["image_file_name"] = "login_bonus_bg.png",
+                ["end_date"] = today.AddDays(Rules.LoginBonusLoopDays).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture),
+                ["login_count"] = day,
+                ["get_item"] = new JsonObject { ["m_login_bonus_item_id_list"] = new JsonArray(day), ["m_chara_id"] = p.HomeCharaId, ["m_card_id"] = 0 },
+                ["item_list"] = items,
+            });
+            return list;
+        }
+
+        // ---- downloads ----
+        public (byte[] body, string type)? Download(string path)
+        {
+            if (path.StartsWith("/data/sqlite/"))
+            {
+                var db = _master.ByToken(path.Substring("/data/sqlite/".Length));
+                return db == null ? null : (db, "application/octet-stream");
+            }
+            if (path == "/data/external_text/external_text.txt") return (_externalText, "text/plain; charset=utf-8");
+            var body = Resources.Get(path);
+            return body == null ? null : (body, Resources.ContentType(path));
+        }
+    }
+}
