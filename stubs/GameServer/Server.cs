@@ -247,6 +247,13 @@ namespace GameServer
                 ["home_voice_list"] = new JsonArray(),
                 ["is_display_fullscreen_mode"] = false,
             };
+            // A new home character's bond: the first level, nothing gained yet.
+            data["chara_intimacy"] = new JsonObject
+            {
+                ["intimacy"] = new JsonObject { ["current"] = 1, ["max"] = 10 },
+                ["intimacy_exp"] = new JsonObject { ["current"] = 0, ["progress"] = 0, ["max"] = 100 },
+                ["rest_intimacy_get_count"] = 3,
+            };
             data["information"] = new JsonObject
             {
                 ["is_force"] = false,

@@ -36,7 +36,13 @@ namespace UnityEngine
         public static void LogError(object message) { Write(LogType.Error, message); }
         public static void LogError(object message, Object context) { Write(LogType.Error, message); }
         public static void LogErrorFormat(string format, params object[] args) { Write(LogType.Error, string.Format(format, args)); }
-        public static void LogException(Exception exception) { Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? ""); }
+        // The message with the frame it was thrown in, so a log line says where.
+        public static void LogException(Exception exception)
+        {
+            var stack = exception.StackTrace ?? "";
+            var first = stack.Split('\n')[0].Trim();
+            Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message + (first.Length > 0 ? " (" + first + ")" : ""), stack);
+        }
         public static void LogException(Exception exception, Object context) { LogException(exception); }
         public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
         public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message); }
