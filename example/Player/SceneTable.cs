@@ -16,6 +16,12 @@ namespace Player
             { "CharaDressUp", new[] { "Background" } },
         };
 
+        // The objects of a scene's art that the code reaches through their own Instance rather than a field.
+        public static readonly Dictionary<string, Type[]> Objects = new Dictionary<string, Type[]>
+        {
+            { "Home", new[] { typeof(Quaritro.Home.HomeCharacter) } },
+        };
+
         public static readonly Dictionary<string, Type> Scenes = new Dictionary<string, Type>
         {
             { "Boot", typeof(Quaritro.Boot.BootSceneController) },

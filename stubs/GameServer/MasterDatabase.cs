@@ -97,9 +97,10 @@ namespace GameServer
 
             var items = new SortedSet<int>(p.Items.Keys) { Rules.LoginBonusItemId };
             foreach (var id in items)
-                yield return ("m_item", Row(("m_item_id", id), ("item_category", "others"), ("item_type", id == Rules.LoginBonusItemId ? "gold" : "point"),
-                    ("event_type", ""), ("item_name", id == Rules.LoginBonusItemId ? "ゴールド" : "アイテム" + id), ("description", ""), ("effect", 0),
-                    ("link_name", ""), ("link_scheme", "")));
+                yield return ("m_item", Row(("m_item_id", id), ("item_category", "others"),
+                    ("item_type", id == Rules.LoginBonusItemId ? "point" : id == Rules.GemItemId ? "gem_reward" : "ticket"),
+                    ("event_type", ""), ("item_name", id == Rules.LoginBonusItemId ? "コイン" : id == Rules.GemItemId ? "ジェム" : "アイテム" + id),
+                    ("description", ""), ("effect", 0), ("link_name", ""), ("link_scheme", "")));
 
             for (int day = 1; day <= Rules.LoginBonusLoopDays; day++)
                 yield return ("m_login_bonus_item", Row(("m_login_bonus_item_id", day), ("m_login_bonus_id", Rules.LoginBonusId), ("m_card_id", 0),

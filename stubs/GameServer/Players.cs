@@ -40,7 +40,7 @@ namespace GameServer
         public int BgmId = 1;
 
         // Items held: m_item_id to count.
-        public SortedDictionary<int, int> Items = new SortedDictionary<int, int>();
+        public SortedDictionary<int, int> Items = new SortedDictionary<int, int> { [Rules.GemItemId] = Rules.StartGems };
 
         // Login bonus: the days logged in and the last day counted.
         public int LoginCount;
@@ -64,7 +64,28 @@ namespace GameServer
         public const int NeedExpPerRank = 100;
         public const int LoginBonusLoopDays = 7;
         public const int LoginBonusId = 1;
-        public const int LoginBonusItemId = 1; // the item the daily bonus gives
+        public const int LoginBonusItemId = 1; // the item the daily bonus gives: coins (the points the home screen counts)
+        public const int GemItemId = 2;        // free gems
+        public const int StartGems = 50;       // what a new player holds
+    }
+
+    // The news this server posts: one notice in each category the home screen's news popup shows.
+    public static class News
+    {
+        public sealed class Post
+        {
+            public int Id;
+            public string Category;
+            public string Title;
+            public string Label;
+            public string Image;
+        }
+
+        public static readonly Post[] Posts =
+        {
+            new Post { Id = 1, Category = "events", Title = "イベント開催のお知らせ", Label = "イベント", Image = "information/information_1.png" },
+            new Post { Id = 2, Category = "operation", Title = "サーバーのお知らせ", Label = "お知らせ", Image = "" },
+        };
     }
 
     // The tutorial steps in play order (TutorialStep values), ending with 0 for finished, and the guide count.
@@ -110,7 +131,8 @@ namespace GameServer
         static string Token(int bytes) { return Convert.ToHexString(RandomNumberGenerator.GetBytes(bytes)).ToLowerInvariant(); }
     }
 
-    // What the API answers instead of its normal reply: normal, maintenance, force_update or an error code.
+    // What the API answers instead of its normal reply: normal, maintenance, force_update, an error code,
+    // or a delay (the normal reply, late: past the client's timeout it is a lost answer).
     public sealed class ModeSwitch
     {
         public const int Maintenance = 9001;   // VCConfig.ERROR_CODE
@@ -119,17 +141,40 @@ namespace GameServer
         string _mode = "normal";
         string _message;
         int _code;
+        int _delaySeconds;
+        int _delayCount;   // how many more calls are delayed (0: every call)
 
+        // delay:SECONDS[:COUNT]
         public void Set(string mode, string message)
         {
             lock (this)
             {
                 _message = message;
                 _code = 0;
-                if (mode.StartsWith("error:") && int.TryParse(mode.Substring(6), out int code)) { _mode = "error"; _code = code; }
+                _delaySeconds = 0;
+                var parts = mode.Split(':');
+                if (parts[0] == "delay" && parts.Length > 1 && int.TryParse(parts[1], out int seconds))
+                {
+                    _mode = "delay";
+                    _delaySeconds = seconds;
+                    _delayCount = parts.Length > 2 && int.TryParse(parts[2], out int count) ? count : 0;
+                }
+                else if (mode.StartsWith("error:") && int.TryParse(mode.Substring(6), out int code)) { _mode = "error"; _code = code; }
                 else if (mode == "maintenance") { _mode = mode; _code = Maintenance; }
                 else if (mode == "force_update" || mode == "force-update") { _mode = "force_update"; _code = ForceUpdate; }
                 else _mode = "normal";
+            }
+        }
+
+        // The seconds to hold this call's answer back (0: none); a counted delay ends, back to normal, after its last call.
+        public int TakeDelay()
+        {
+            lock (this)
+            {
+                if (_mode != "delay") return 0;
+                int seconds = _delaySeconds;
+                if (_delayCount > 0 && --_delayCount == 0) { _mode = "normal"; _delaySeconds = 0; }
+                return seconds;
             }
         }
 
@@ -146,6 +191,11 @@ namespace GameServer
             }
         }
 
-        public string Describe() { lock (this) return "{\"mode\":\"" + _mode + "\",\"code\":" + _code + "}"; }
+        public string Describe()
+        {
+            lock (this)
+                return "{\"mode\":\"" + _mode + "\",\"code\":" + _code
+                    + (_mode == "delay" ? ",\"seconds\":" + _delaySeconds + ",\"count\":" + _delayCount : "") + "}";
+        }
     }
 }

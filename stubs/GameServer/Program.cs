@@ -20,7 +20,7 @@ namespace GameServer
         {
             if (args.Length < 1 || !int.TryParse(args[0], out int port))
             {
-                Console.Error.WriteLine("usage: GameServer PORT [--mode normal|maintenance|force_update|error:CODE]");
+                Console.Error.WriteLine("usage: GameServer PORT [--mode normal|maintenance|force_update|error:CODE|delay:SECONDS[:COUNT]]");
                 return 2;
             }
             var server = new Server(Path.Combine(AppContext.BaseDirectory, "data"));
@@ -38,6 +38,7 @@ namespace GameServer
                 var body = await JsonNode.ParseAsync(context.Request.Body);
                 server.Mode.Set((string)body?["mode"] ?? "normal", (string)body?["message"]);
                 if (body?["code"] != null) server.Mode.Set("error:" + (int)body["code"], null);
+                if (body?["seconds"] != null) server.Mode.Set("delay:" + (int)body["seconds"] + ":" + ((int?)body["count"] ?? 0), null);
                 await Write(context, "application/json", server.Mode.Describe());
             });
             app.MapGet("/_admin/mode", (HttpContext context) => Write(context, "application/json", server.Mode.Describe()));
@@ -70,6 +71,8 @@ namespace GameServer
             {
                 var request = await ApiRequest.Read(context, api ?? "");
                 Log(context, "api " + request.Name + " " + string.Join(",", request.Form.Keys));
+                int delay = server.Mode.TakeDelay();
+                if (delay > 0) await Task.Delay(TimeSpan.FromSeconds(delay));
                 JsonObject answer = server.Answer(request);
                 await Write(context, "application/json", answer.ToJsonString(Json.Options));
             });

@@ -257,16 +257,37 @@ namespace GameServer
             data["information"] = new JsonObject
             {
                 ["is_force"] = false,
-                ["information_lists"] = new JsonObject { ["events_list"] = new JsonArray(), ["operation_list"] = new JsonArray() },
+                ["information_lists"] = new JsonObject { ["events_list"] = NewsList(p, "events"), ["operation_list"] = NewsList(p, "operation") },
             };
             data["banner_list"] = new JsonArray();
             data["popup_list"] = new JsonArray();
             data["mission"] = new JsonObject { ["badge_count"] = 0, ["is_beginner"] = false, ["is_clear_notice"] = false, ["beginner_intro_flag"] = false };
             data["login_bonus_list"] = LoginBonus(p);
+            // The items the bonus changed reach the client's item list.
+            if (((JsonArray)data["login_bonus_list"]).Count > 0) data["player_update"] = new JsonObject { ["item_list_update"] = ItemList(p) };
             data["label_list"] = new JsonArray();
             data["menu_status"] = new JsonObject { ["is_menu_notice"] = false };
             data["navi_menu_banner_info"] = new JsonArray();
             return data;
+        }
+
+        // The news posted in a category ("events" or "operation"); new until the player reads that category.
+        JsonArray NewsList(Player p, string category)
+        {
+            var list = new JsonArray();
+            foreach (var n in News.Posts.Where(n => n.Category == category))
+                list.Add(new JsonObject
+                {
+                    ["m_information_id"] = n.Id,
+                    ["title"] = n.Title,
+                    ["image_file_name"] = n.Image,
+                    ["start_date"] = _flushDate,
+                    ["label_name"] = n.Label,
+                    ["is_new"] = !p.ReadNews.Contains(category),
+                    ["label_color"] = "",
+                    ["url_scheme"] = "",
+                });
+            return list;
         }
 
         // The daily bonus, once a day: the first home visit of a new day counts a login and gives the day's item.
@@ -297,7 +318,13 @@ namespace GameServer
                 ["image_file_name"] = "login_bonus_bg.png",
                 ["end_date"] = today.AddDays(Rules.LoginBonusLoopDays).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture),
                 ["login_count"] = day,
-                ["get_item"] = new JsonObject { ["m_login_bonus_item_id_list"] = new JsonArray(day), ["m_chara_id"] = p.HomeCharaId, ["m_card_id"] = 0 },
+                ["get_item"] = new JsonObject
+                {
+                    ["m_login_bonus_item_id_list"] = new JsonArray(day), ["m_chara_id"] = p.HomeCharaId, ["m_card_id"] = 0,
+                    ["display_limit_break_flag"] = false, ["voice_file_name"] = "", ["chara_name"] = "キャラクター" + p.HomeCharaId, ["comment"] = "",
+                },
+                // No support points come with the daily bonus here.
+                ["support_info"] = new JsonObject { ["get_point"] = 0, ["support_count"] = 0 },
                 ["item_list"] = items,
             });
             return list;

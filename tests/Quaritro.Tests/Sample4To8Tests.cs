@@ -141,6 +141,33 @@ namespace Quaritro.Tests
         }
 
         [Fact]
+        public void Sample7_DragMovesThePinchContent()
+        {
+            // The pinch popup's content is scene content: it is built here as the popup holds it, an image larger than its view.
+            var holder = new GameObject("pinchContent");
+            holder.SetActive(false);
+            var content = holder.AddComponent<DragAndPinchContent>();
+            var view = new GameObject("viewPort").GetComponent<RectTransform>();
+            var target = new GameObject("target").GetComponent<RectTransform>();
+            view.sizeDelta = new Vector2(1000, 1000);
+            target.sizeDelta = new Vector2(3000, 3000);
+            Game.SetField(content, "_camera", new GameObject("camera").AddComponent<Camera>());
+            Game.SetField(content, "_viewPort", view);
+            Game.SetField(content, "_target", target);
+            holder.SetActive(true);
+            Game.Wait(0.1f);
+
+            ExecuteEvents.Execute(holder, Pointer(new Vector2(500, 900)), ExecuteEvents.pointerDownHandler);
+            Game.Wait(0.1f);
+            ExecuteEvents.Execute(holder, Pointer(new Vector2(692, 900)), ExecuteEvents.dragHandler);
+            Game.Wait(0.1f);
+            Assert.True(target.position.x > 0.5f, "dragged to " + target.position);
+            ExecuteEvents.Execute(holder, Pointer(new Vector2(692, 900)), ExecuteEvents.pointerUpHandler);
+            Game.Wait(0.1f);
+            UnityEngine.Object.Destroy(holder);
+        }
+
+        [Fact]
         public void Sample8_CountdownCountUpTypewriterAndTicker()
         {
             Game.Goto(SceneType.Sample8_Text, () => Game.SetField(Game.Find<TypewriterText>(), "_textCache", "タイプライター"));

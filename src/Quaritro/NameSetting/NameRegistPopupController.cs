@@ -190,13 +190,11 @@ namespace Quaritro.NameSetting
                         // 名前変更APIを叩いて、名前変更する
                         new NameSettingApi(nameData).Connect<NameSettingResultDto>((succeed, resultDto) =>
                         {
-                            // Written before the success check, so resultDto must be non-null even
-                            // on failure.
-                            PlayerPrefs.SetInt("background_init_download_flag", resultDto.background_init_download_flag ? 1 : 0);
                             if (!succeed)
                             {
                                 return;
                             }
+                            PlayerPrefs.SetInt("background_init_download_flag", resultDto.background_init_download_flag ? 1 : 0);
 
                             HideAndDestroySelf(() =>
                             {

@@ -77,6 +77,14 @@ namespace UnityEngine.SceneManagement
                     Runtime.RegisterRoot(art);
                     art.AddComponent<SpriteRenderer>();
                 }
+            // Objects the code reaches through their own Instance: each with its blank placeholders.
+            if (EngineHost.sceneObjects.TryGetValue(sceneName, out var objects))
+                foreach (var component in objects)
+                {
+                    var holder = new GameObject(component.Name, false) { _scene = scene };
+                    Runtime.RegisterRoot(holder);
+                    Runtime.AddComponent(holder, component, Placeholders.Depth);
+                }
             var type = EngineHost.sceneTable[sceneName];
             if (type == null) { sceneLoaded?.Invoke(scene, mode); return; }
             var root = new GameObject(sceneName, false) { _scene = scene };

@@ -18,7 +18,17 @@ namespace UnityEngine
         public Transform parent { get { return _parent; } set { SetParent(value, true); } }
         public Transform root { get { var t = this; while (t._parent != null) t = t._parent; return t; } }
         public int childCount { get { return _children.Count; } }
-        public Transform GetChild(int index) { return _children[index]; }
+        public Transform GetChild(int index)
+        {
+            // A blank prefab (and its copy) holds the children the code asks for by index: blank ones, as it holds the components asked for.
+            while (index >= _children.Count && _go._isPlaceholderPrefab)
+            {
+                var child = new GameObject("Child" + _children.Count, false, _go._isAsset) { _isPlaceholderPrefab = true };
+                child.transform._parent = this;
+                _children.Add(child.transform);
+            }
+            return _children[index];
+        }
         public IEnumerator GetEnumerator() { return _children.ToList().GetEnumerator(); }
 
         public void SetParent(Transform p) { SetParent(p, true); }
