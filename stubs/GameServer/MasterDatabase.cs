@@ -76,12 +76,23 @@ namespace GameServer
         }
 
         // The rows the player's state refers to: the home character and its costume, background and BGM,
-        // the items held and the daily login bonus's item, the player's rank, and the character's title call.
+        // the cards this server's gachas give (with their characters, rarities, parameters and skills), the items held and the daily login bonus's item, the player's rank, and the character's title call.
         static IEnumerable<(string table, Dictionary<string, object> row)> Rows(Player p)
         {
             int chara = p.HomeCharaId;
-            yield return ("m_chara", Row(("m_chara_id", chara), ("chara_group_type", "main"), ("chara_type", "main"),
-                ("chara_name", "キャラクター" + chara), ("short_name", "キャラ" + chara)));
+            // The home character and the characters of the cards this server knows, each with its profile.
+            foreach (var id in new SortedSet<int>(Cards.All.Select(c => c.CharaId)) { chara })
+            {
+                yield return ("m_chara", Row(("m_chara_id", id), ("chara_group_type", "main"), ("chara_type", "main"),
+                    ("chara_name", "キャラクター" + id), ("short_name", "キャラ" + id)));
+                yield return ("m_chara_detail", Row(("m_chara_detail_id", id), ("m_chara_id", id),
+                    ("display_m_card_id", Cards.All.FirstOrDefault(c => c.CharaId == id)?.Id ?? 0),
+                    ("first_name", id.ToString()), ("last_name", "キャラクター"), ("ruby_first_name", id.ToString()), ("ruby_last_name", "きゃらくたー"),
+                    ("chara_voice", ""), ("race", ""), ("age", ""), ("birthday", ""), ("height", ""), ("weight", ""), ("job", ""),
+                    ("favorite", ""), ("dislikes", ""), ("description", ""), ("group_name", ""),
+                    ("intro_chara_id_01", 0), ("intro_comment_01", ""), ("intro_chara_id_02", 0), ("intro_comment_02", ""),
+                    ("intro_chara_id_03", 0), ("intro_comment_03", "")));
+            }
             yield return ("m_costume", Row(("m_costume_id", p.HomeCostumeId), ("m_chara_id", chara), ("body_mode_id", 1), ("state_mode_id", 1),
                 ("model_file_name", "chara_" + chara + "_costume_" + p.HomeCostumeId), ("description", "いつもの服")));
             yield return ("m_chara_costume", Row(("m_chara_id", chara), ("m_costume_id", p.HomeCostumeId)));
@@ -94,6 +105,26 @@ namespace GameServer
                 ("comment", ""), ("voice_file_name", "title_call_" + chara)));
             yield return ("m_player_rank", Row(("rank", p.Rank), ("need_exp", p.Rank * Rules.NeedExpPerRank), ("max_ap", Rules.MaxLp),
                 ("max_bp", Rules.MaxSp), ("max_friend", 10 + p.Rank)));
+
+            // The cards (no growth tree yet): each with its rarity's row, its parameters (param id = card id, before any evolution),
+            // its skill (skill id = card id) and its experience table (exp id = 1, shared).
+            foreach (var r in Cards.Rarities)
+                yield return ("m_card_rare", Row(("m_card_rare_id", Array.IndexOf(Cards.Rarities, r) + 1), ("rare", r.rare), ("base_price", r.price),
+                    ("max_level", r.maxLevel), ("max_limit_break", r.maxLimitBreak)));
+            for (int level = 1; level <= Cards.ExpLevels; level++)
+                yield return ("m_card_exp", Row(("m_card_exp_id", level), ("card_exp_id", 1), ("card_level", level), ("need_exp", level * 100)));
+            foreach (var c in Cards.All)
+            {
+                yield return ("m_card", Row(("m_card_id", c.Id), ("color", c.Color), ("card_name", c.Name), ("card_exp_id", 1),
+                    ("m_chara_id", c.CharaId), ("m_card_skill_id", c.Id), ("rare", c.Rare), ("m_card_tree_id", 0),
+                    ("specify_icon_type", "none"), ("awoken_change_flag", 0), ("m_card_param_id", c.Id),
+                    ("specify_display_start_date", null), ("specify_display_end_date", null)));
+                yield return ("m_card_param_detail", Row(("m_card_param_detail_id", c.Id), ("m_card_param_id", c.Id), ("evolve_count", 0),
+                    ("min_params", string.Join(",", c.MinParams)), ("max_params", string.Join(",", c.MaxParams))));
+                yield return ("m_card_skill", Row(("m_card_skill_id", c.Id), ("name", c.Name + "のスキル")));
+                yield return ("m_card_skill_level", Row(("m_card_skill_level_id", c.Id), ("m_card_skill_id", c.Id), ("skill_level", 1),
+                    ("skill_type", "attack_up"), ("color", c.Color), ("effect", 10), ("description", "攻撃力が10%上がる")));
+            }
 
             var items = new SortedSet<int>(p.Items.Keys) { Rules.LoginBonusItemId };
             foreach (var id in items)

@@ -49,7 +49,80 @@ namespace GameServer
         // News categories read since the last news was posted.
         public HashSet<string> ReadNews = new HashSet<string>();
 
+        // Cards held, in the order they came; card_number counts up from 1.
+        public List<OwnedCard> Cards = new List<OwnedCard>();
+        public int LastCardNumber;
+
         public bool IsTutorial { get { return TutorialStep != 0; } }
+    }
+
+    // A card the player holds: one copy of an m_card row, with its own growth.
+    public sealed class OwnedCard
+    {
+        public int CardNumber;
+        public int MCardId;
+        public int Level = 1;
+        public int Exp;
+        public int SkillLevel = 1;
+        public int LimitBreak;
+        public int EvolveCount;
+        public bool New = true;
+    }
+
+    // The cards this server knows (each written into the master database as an m_card row with its
+    // character, rarity, parameters and skill) and the gachas that give them.
+    public static class Cards
+    {
+        public sealed class Card
+        {
+            public int Id;
+            public int CharaId;
+            public string Rare;      // CardRarity name: N, R, SR, SSR
+            public string Color;     // CardType name: red (POWER), green (TECH), blue (SPEED)
+            public string Name;
+            public int[] MinParams;  // POWER, TECH, SPEED at level 1
+            public int[] MaxParams;  // at the rarity's max level
+        }
+
+        public static readonly Card[] All =
+        {
+            new Card { Id = 1001, CharaId = 1, Rare = "SR", Color = "red", Name = "はじまりの一枚", MinParams = new[] { 120, 90, 80 }, MaxParams = new[] { 600, 450, 400 } },
+            new Card { Id = 2001, CharaId = 2, Rare = "R", Color = "green", Name = "放課後の約束", MinParams = new[] { 70, 100, 80 }, MaxParams = new[] { 350, 500, 400 } },
+            new Card { Id = 3001, CharaId = 3, Rare = "R", Color = "blue", Name = "朝の風", MinParams = new[] { 80, 70, 100 }, MaxParams = new[] { 400, 350, 500 } },
+        };
+
+        public static Card Find(int id) { return Array.Find(All, c => c.Id == id); }
+
+        // The rarities: name, max level, limit breaks, base sell price.
+        public static readonly (string rare, int maxLevel, int maxLimitBreak, int price)[] Rarities =
+        {
+            ("N", 20, 4, 50), ("R", 30, 4, 100), ("SR", 40, 4, 300), ("SSR", 50, 4, 1000),
+        };
+
+        public const int ExpLevels = 10;     // levels with an experience row (need_exp = level * 100)
+    }
+
+    // The gachas this server runs. The tutorial's first gacha (TutorialStep.FirstGacha) is free and gives each card of its lineup once.
+    public static class Gachas
+    {
+        public sealed class Gacha
+        {
+            public int Id;
+            public int SeriesId;
+            public int CostType;     // GachaCostType: 0 gem, 1 ticket, 2 point, 3 pay
+            public int CostItemId;
+            public int CostItemCount;
+            public int[] Lineup;     // m_card_id
+        }
+
+        public const int TutorialGachaId = 2;
+
+        public static readonly Gacha[] All =
+        {
+            new Gacha { Id = TutorialGachaId, SeriesId = 1, CostType = 0, CostItemId = Rules.GemItemId, CostItemCount = 0, Lineup = new[] { 1001, 2001, 3001 } },
+        };
+
+        public static Gacha Find(int id) { return Array.Find(All, g => g.Id == id); }
     }
 
     // Plain numbers of the game's rules that the answers are computed from.
@@ -93,6 +166,7 @@ namespace GameServer
     {
         public static readonly int[] Steps = { 1, 10, 20, 25, 30, 40, 50, 51, 60, 61, 70, 71, 0 };
         public const int GuideCount = 13;
+        public const int FirstGacha = 10;   // the free first gacha, after naming
 
         public static int Next(int step)
         {
