@@ -269,7 +269,7 @@ namespace UnityEngine
         }
         static readonly Assembly EngineAssembly = typeof(Runtime).Assembly;
         // Engine-internal bookkeeping lives in these classes and is never copied.
-        static bool IsBase(Type t) { return t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour) || t == typeof(Transform) || t == typeof(RectTransform) && false; }
+        static bool IsBase(Type t) { return t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour) || t == typeof(Transform); }
         internal static IEnumerable<FieldInfo> SerializedFields(Type type, bool all)
         {
             for (var t = type; t != null && t != typeof(object) && !IsBase(t); t = t.BaseType)
