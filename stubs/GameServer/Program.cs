@@ -37,7 +37,7 @@ namespace GameServer
             {
                 var body = await JsonNode.ParseAsync(context.Request.Body);
                 server.Mode.Set((string)body?["mode"] ?? "normal", (string)body?["message"]);
-                if (body?["code"] != null) server.Mode.Set("error:" + (int)body["code"], null);
+                if (body?["code"] != null) server.Mode.Set("error:" + (int)body["code"], (string)body?["message"]);
                 if (body?["seconds"] != null) server.Mode.Set("delay:" + (int)body["seconds"] + ":" + ((int?)body["count"] ?? 0), null);
                 await Write(context, "application/json", server.Mode.Describe());
             });
