@@ -80,8 +80,15 @@ namespace Quaritro.Tests
 
             tree = player.Run("tap OK", "wait 1", "type userNameInput たろう", "tap executeButton", "wait 1", "tree");
             Assert.Contains("userNameLabel \"たろう\"", tree);
-            player.Run("tap confirmPopup(Clone)/okButton", "wait 3");
+            int from = _server.Log().Length;
+            tree = player.Run("tap confirmPopup(Clone)/okButton", "wait 3", "tree");
             Assert.Contains("\"nickname\":\"たろう\"", _server.Admin("player", "{\"uid\":\"" + player.Uid + "\"}"));
+            // A new player named goes first to the tutorial's draw; once named, a start goes on to Top.
+            Assert.True(HasRoot(tree, "GachaPlay"), tree);
+            Assert.Equal(new[] { "player/edit_name", "gacha/play" }, _server.Calls(from).Intersect(new[] { "player/edit_name", "gacha/play" }));
+            player.Restart();
+            tree = player.Run("wait 20", "tap OK", "wait 15", "tree");
+            Assert.True(HasRoot(tree, "Top"), tree);
         }
 
         [Fact]
