@@ -18,7 +18,7 @@ namespace GameServer
 
         // The resource set this server hands out: its version and the date of its last flush.
         const int ResourceVersion = 1;
-        readonly string _flushDate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+        readonly string _flushDate = DateText(DateTime.Now);
 
         public Server(string dataDir)
         {
@@ -50,7 +50,7 @@ namespace GameServer
             };
         }
 
-        static string Now() { return DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture); }
+        static string DateText(DateTime time) { return time.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture); }
 
         public JsonObject Answer(ApiRequest request)
         {
@@ -114,7 +114,7 @@ namespace GameServer
                 ["is_tutorial"] = p.IsTutorial,
                 ["is_guide"] = false,
                 ["tutorial"] = new JsonObject { ["step"] = p.TutorialStep },
-                ["now_date"] = Now(),
+                ["now_date"] = DateText(DateTime.Now),
             };
         }
 
@@ -378,7 +378,7 @@ namespace GameServer
                 ["m_login_bonus_id"] = Rules.LoginBonusId,
                 ["category_type"] = 0,
                 ["image_file_name"] = "login_bonus_bg.png",
-                ["end_date"] = today.AddDays(Rules.LoginBonusLoopDays).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture),
+                ["end_date"] = DateText(today.AddDays(Rules.LoginBonusLoopDays)),
                 ["login_count"] = day,
                 ["get_item"] = new JsonObject
                 {
