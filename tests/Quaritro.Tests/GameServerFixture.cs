@@ -24,10 +24,7 @@ namespace Quaritro.Tests
 
         public GameServerFixture()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            int port = FreePort();
             Endpoint = "http://127.0.0.1:" + port + "/";
             _process = Start(Built("stubs/GameServer", "GameServer.dll"), port.ToString(), null);
             _process.OutputDataReceived += (_, e) => { if (e.Data != null) lock (_log) _log.Add(e.Data); };
@@ -37,6 +34,16 @@ namespace Quaritro.Tests
             var until = DateTime.Now.AddSeconds(30);
             while (!Answers() && DateTime.Now < until) Thread.Sleep(100);
             Assert.True(Answers(), "the server stand-in did not start: " + string.Join("\n", Log()));
+        }
+
+        // A loopback port nothing listens on.
+        public static int FreePort()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
         }
 
         bool Answers()
@@ -194,10 +201,7 @@ namespace Quaritro.Tests
 
         public TimeoutFront(GameServerFixture server)
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            Endpoint = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
-            probe.Stop();
+            Endpoint = "http://127.0.0.1:" + GameServerFixture.FreePort() + "/";
             _listener.Prefixes.Add(Endpoint);
             _listener.Start();
             new Thread(() =>
