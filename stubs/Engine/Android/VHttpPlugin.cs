@@ -2,11 +2,11 @@
 // HttpClient on a background task, and its state, progress and body are polled by the caller each frame.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Net.Http;
 using System.Text.Json;
 using System.Threading;
 using System.Threading.Tasks;
+using UnityEngine.Networking;
 
 namespace UnityEngine.AndroidReplacements
 {
@@ -16,10 +16,9 @@ namespace UnityEngine.AndroidReplacements
         const int StateTimeout = 408;
         const int StateNoResponse = -1; // no HTTP answer at all (refused, unknown host, bad address)
 
-        static readonly HttpClient _client = new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
-
         volatile int _state;
-        volatile float _progress;
+        volatile bool _received;
+        volatile long[] _bytes = new long[2];
         volatile byte[] _response;
         Task _request;
 
@@ -27,11 +26,12 @@ namespace UnityEngine.AndroidReplacements
         public void vhttpRequest(string url, int timeout, string jsonHeader, string jsonParam)
         {
             _state = StateRunning;
-            _progress = 0f;
+            _received = false;
             _response = null;
+            var bytes = _bytes = new long[2];
             var headers = ParseObject(jsonHeader);
             var form = ParseObject(jsonParam);
-            _request = Task.Run(() => RunAsync(url, timeout, headers, form));
+            _request = Task.Run(() => RunAsync(url, timeout, headers, form, bytes));
         }
 
         // The request runs outside simulated time: polling waits for its end (bounded by the request's own
@@ -42,54 +42,39 @@ namespace UnityEngine.AndroidReplacements
             return _state;
         }
 
-        public float vhttpGetProgress() { return _progress; }
+        public float vhttpGetProgress()
+        {
+            if (_received) return 1f;
+            var bytes = _bytes;
+            long total = Interlocked.Read(ref bytes[1]);
+            return total > 0 ? Math.Min(1f, (float)Interlocked.Read(ref bytes[0]) / total) : 0f;
+        }
 
         public byte[] vhttpGetResponse() { return _response; }
 
-        async Task RunAsync(string url, int timeout, Dictionary<string, string> headers, Dictionary<string, string> form)
+        // The request itself is the engine stand-in's (UnityWebRequest's), sent as a form.
+        async Task RunAsync(string url, int timeout, Dictionary<string, string> headers, Dictionary<string, string> form, long[] bytes)
         {
-            using (var cts = timeout > 0 ? new CancellationTokenSource(TimeSpan.FromSeconds(timeout)) : new CancellationTokenSource())
+            WebAnswer answer;
+            try
             {
-                try
-                {
-                    using (var request = new HttpRequestMessage(form.Count > 0 ? HttpMethod.Post : HttpMethod.Get, url))
-                    {
-                        if (form.Count > 0) request.Content = new FormUrlEncodedContent(form);
-                        foreach (var h in headers)
-                        {
-                            if (request.Headers.TryAddWithoutValidation(h.Key, h.Value) || request.Content == null) continue;
-                            request.Content.Headers.Remove(h.Key);
-                            request.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
-                        }
-                        using (var response = await _client.SendAsync(request, HttpCompletionOption.ResponseHeadersRead, cts.Token))
-                        using (var stream = await response.Content.ReadAsStreamAsync(cts.Token))
-                        {
-                            long? length = response.Content.Headers.ContentLength;
-                            var body = new MemoryStream();
-                            var buffer = new byte[81920];
-                            int n;
-                            while ((n = await stream.ReadAsync(buffer, 0, buffer.Length, cts.Token)) > 0)
-                            {
-                                body.Write(buffer, 0, n);
-                                if (length > 0) _progress = Math.Min(1f, (float)body.Length / length.Value);
-                            }
-                            _response = body.ToArray();
-                            _progress = 1f;
-                            _state = (int)response.StatusCode;
-                        }
-                    }
-                }
-                catch (OperationCanceledException) when (cts.IsCancellationRequested)
-                {
-                    Report("timed out after " + timeout + " s: " + url);
-                    _state = StateTimeout;
-                }
-                catch (Exception e)
-                {
-                    Report("failed: " + url + ": " + e.Message);
-                    _state = StateNoResponse;
-                }
+                var body = form.Count > 0 ? await new FormUrlEncodedContent(form).ReadAsByteArrayAsync() : null;
+                answer = await WebFetch.Send(url, body != null ? "POST" : "GET", body, "application/x-www-form-urlencoded", headers, timeout, CancellationToken.None, bytes);
             }
+            catch (Exception e)
+            {
+                answer = new WebAnswer { connectionError = true, error = e.Message };
+            }
+            if (answer.connectionError)
+            {
+                bool timedOut = answer.error == "Request timeout";
+                Report(timedOut ? "timed out after " + timeout + " s: " + url : "failed: " + url + ": " + answer.error);
+                _state = timedOut ? StateTimeout : StateNoResponse;
+                return;
+            }
+            _response = answer.body;
+            _received = true;
+            _state = (int)answer.code;
         }
 
         static void Report(string message) { UnityPlayer.Post(() => Debug.LogWarning("[VHttpPlugin] request " + message)); }
