@@ -38,18 +38,18 @@ namespace SolteDor
 
 		public static IEnumerator StartDownload(string url, string savePath, Action<VCDownloadProgressInfo> callback)
 		{
-			return Download(url, savePath, (info, bytes) => callback(info));
+			return Download(UnityWebRequest.Get(url), savePath, (info, request) => callback(info));
 		}
 
 		public static IEnumerator StartDownloadTexture2D(string url, string savePath, Action<VCDownloadProgressInfo, Texture2D> callback)
 		{
-			return Download(url, savePath, (info, bytes) =>
+			return Download(UnityWebRequest.Get(url), savePath, (info, request) =>
 			{
 				Texture2D texture = null;
 				if (info.GetResult() == VCDownloadResult.Success)
 				{
 					texture = new Texture2D(2, 2);
-					texture.LoadImage(bytes);
+					texture.LoadImage(request.downloadHandler.data);
 				}
 				callback(info, texture);
 			});
@@ -57,27 +57,20 @@ namespace SolteDor
 
 		public static IEnumerator StartDownloadAudioClip(string url, string savePath, Action<VCDownloadProgressInfo, AudioClip> callback)
 		{
-			return Download(url, savePath, (info, bytes) =>
-			{
-				AudioClip clip = null;
-				if (info.GetResult() == VCDownloadResult.Success)
-				{
-					// 音声は鳴らさないので、長さ 1 秒の無音のクリップを用意する
-					clip = AudioClip.Create(Path.GetFileNameWithoutExtension(savePath ?? url), 44100, 1, 44100, false);
-				}
-				callback(info, clip);
-			});
+			// The game's sounds are MP3.
+			return Download(UnityWebRequestMultimedia.GetAudioClip(url, AudioType.MPEG), savePath, (info, request) =>
+				callback(info, info.GetResult() == VCDownloadResult.Success ? DownloadHandlerAudioClip.GetContent(request) : null));
 		}
 
-		static IEnumerator Download(string url, string savePath, Action<VCDownloadProgressInfo, byte[]> callback)
+		static IEnumerator Download(UnityWebRequest request, string savePath, Action<VCDownloadProgressInfo, UnityWebRequest> callback)
 		{
-			using (var request = UnityWebRequest.Get(url))
+			using (request)
 			{
 				request.timeout = TIME_OUT_SECONDS;
 				request.SendWebRequest();
 				while (!request.isDone)
 				{
-					callback(new VCDownloadProgressInfo(request.downloadProgress, VCDownloadResult.None), null);
+					callback(new VCDownloadProgressInfo(request.downloadProgress, VCDownloadResult.None), request);
 					yield return null;
 				}
 
@@ -104,7 +97,7 @@ namespace SolteDor
 						result = VCDownloadResult.ErrorStorage;
 					}
 				}
-				callback(new VCDownloadProgressInfo(1f, result), bytes);
+				callback(new VCDownloadProgressInfo(1f, result), request);
 			}
 		}
 	}
