@@ -42,11 +42,11 @@ namespace GameServer
                 await Write(context, "application/json", server.Mode.Describe());
             });
             app.MapGet("/_admin/mode", (HttpContext context) => Write(context, "application/json", server.Mode.Describe()));
-            // Sets a player's tutorial step (0: finished), to try the screens past the tutorial.
+            // Sets up a player to try the screens past the tutorial: its tutorial step (0: finished), cards given, items held, card limit.
             app.MapPost("/_admin/player", async (HttpContext context) =>
             {
-                var body = await JsonNode.ParseAsync(context.Request.Body);
-                var answer = server.SetPlayer((string)body?["uid"], body?["tutorial_step"] == null ? null : (int?)(int)body["tutorial_step"]);
+                var body = await JsonNode.ParseAsync(context.Request.Body) as JsonObject ?? new JsonObject();
+                var answer = server.SetPlayer((string)body["uid"], body);
                 if (answer == null) context.Response.StatusCode = 404;
                 await Write(context, "application/json", answer ?? "{\"error\":\"no such player\"}");
             });

@@ -9,7 +9,7 @@ using System.Text.Json.Nodes;
 
 namespace GameServer
 {
-    public sealed class Server
+    public sealed partial class Server
     {
         public readonly ModeSwitch Mode = new ModeSwitch();
         readonly PlayerStore _players = new PlayerStore();
@@ -26,15 +26,25 @@ namespace GameServer
             _externalText = File.ReadAllBytes(Path.Combine(dataDir, "external_text.json"));
         }
 
-        // The admin switch's change to a player; answers the player's state, or null when there is no such player.
-        public string SetPlayer(string uid, int? tutorialStep)
+        // The admin switch's change to a player (tutorial_step, cards: m_card_ids given, items: {m_item_id: count}, card_limit);
+        // answers the player's state, or null when there is no such player.
+        public string SetPlayer(string uid, JsonObject change)
         {
             var p = _players.Find(uid);
             if (p == null) return null;
             lock (p)
             {
-                if (tutorialStep != null) p.TutorialStep = tutorialStep.Value;
-                return new JsonObject { ["uid"] = p.Uid, ["tutorial_step"] = p.TutorialStep, ["nickname"] = p.Nickname }.ToJsonString(Json.Options);
+                if (change["tutorial_step"] != null) p.TutorialStep = (int)change["tutorial_step"];
+                if (change["card_limit"] != null) p.CardLimit = (int)change["card_limit"];
+                foreach (var id in change["cards"] as JsonArray ?? new JsonArray())
+                    p.Cards.Add(new OwnedCard { CardNumber = ++p.LastCardNumber, MCardId = (int)id });
+                foreach (var item in change["items"] as JsonObject ?? new JsonObject())
+                    p.Items[int.Parse(item.Key)] = (int)item.Value;
+                return new JsonObject
+                {
+                    ["uid"] = p.Uid, ["tutorial_step"] = p.TutorialStep, ["nickname"] = p.Nickname,
+                    ["cards"] = new JsonArray(p.Cards.Select(c => (JsonNode)CardJson(c)).ToArray()), ["items"] = ItemList(p),
+                }.ToJsonString(Json.Options);
             }
         }
 
@@ -94,6 +104,9 @@ namespace GameServer
                         Console.WriteLine("  client error report: " + request.Get("message"));
                         return Ok(new JsonObject());
                 }
+                // The screens' own calls, one file an area.
+                var answer = GachaApi(p, request) ?? CardApi(p, request) ?? GrowthApi(p, request) ?? DeckApi(p, request);
+                if (answer != null) return answer;
             }
             Console.WriteLine("  no answer written for " + request.Name);
             return Error(1300, "未対応のAPIです: " + request.Name); // VCATErrorCode.NoClassCall

@@ -1,0 +1,19 @@
+// Stand-in for the game's API and download server: the answers for the gacha screens (GachaTop, GachaPlay, GachaResult).
+using System;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+    public sealed partial class Server
+    {
+        // The call's answer, or null when it is not one of this area's.
+        JsonObject GachaApi(Player p, ApiRequest request)
+        {
+            switch (request.Name)
+            {
+            }
+            return null;
+        }
+    }
+}
