@@ -8,7 +8,7 @@ using Microsoft.Data.Sqlite;
 
 namespace GameServer
 {
-    public sealed class MasterDatabase
+    public sealed partial class MasterDatabase
     {
         public sealed class Built
         {
@@ -137,6 +137,9 @@ namespace GameServer
                 yield return ("m_login_bonus_item", Row(("m_login_bonus_item_id", day), ("m_login_bonus_id", Rules.LoginBonusId), ("m_card_id", 0),
                     ("display_limit_break_flag", 0), ("m_chara_id", chara), ("clear_login_count", day), ("give_type", "item"),
                     ("give_id", Rules.LoginBonusItemId), ("give_count", day), ("voice_file_name", ""), ("chara_name", "キャラクター" + chara), ("comment", "")));
+
+            // The rows of each screen area, written beside its answers.
+            foreach (var row in GachaRows(p).Concat(CardRows(p)).Concat(GrowthRows(p)).Concat(DeckRows(p))) yield return row;
         }
     }
 }

@@ -67,6 +67,9 @@ namespace GameServer
         public int LimitBreak;
         public int EvolveCount;
         public bool New = true;
+        public bool Protected;
+        public bool DisplayLimitBreak;    // shows its limit-broken dress
+        public List<int> OpenedNodes = new List<int>();   // the training board's opened node ids
     }
 
     // The cards this server knows (each written into the master database as an m_card row with its

@@ -1,5 +1,6 @@
 // Stand-in for the game's API and download server: the answers for the decks (DeckMenu and the deck edit screens).
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -14,6 +15,15 @@ namespace GameServer
             {
             }
             return null;
+        }
+    }
+
+    public sealed partial class MasterDatabase
+    {
+        // The master rows this area's screens read.
+        static IEnumerable<(string table, Dictionary<string, object> row)> DeckRows(Player p)
+        {
+            yield break;
         }
     }
 }

@@ -172,7 +172,7 @@ namespace GameServer
         }
 
         // A held card as the client's CardSummaryDto reads it.
-        static JsonObject CardJson(OwnedCard c)
+        internal static JsonObject CardJson(OwnedCard c)
         {
             return new JsonObject
             {
@@ -183,9 +183,9 @@ namespace GameServer
                 ["skill_level"] = c.SkillLevel,
                 ["limit_break"] = c.LimitBreak,
                 ["evolve_count"] = c.EvolveCount,
-                ["protect_flag"] = false,
-                ["display_limit_break_flag"] = false,
-                ["opened_node_id_list"] = "",
+                ["protect_flag"] = c.Protected,
+                ["display_limit_break_flag"] = c.DisplayLimitBreak,
+                ["opened_node_id_list"] = string.Join(",", c.OpenedNodes),
                 ["add_params"] = "0,0,0", // POWER, TECH, SPEED gained on top of the level's values
                 ["new_flag"] = c.New,
             };
