@@ -22,6 +22,16 @@ namespace Player
             { "Home", new[] { typeof(Quaritro.Home.HomeCharacter) } },
         };
 
+        // The arrays a scene or its prefabs hold that the code indexes, "Class._field" -> as many blank entries as the code can index.
+        public static readonly Dictionary<string, Dictionary<string, int>> Arrays = new Dictionary<string, Dictionary<string, int>>
+        {
+        };
+
+        // The animation events a scene's clips fire and the code waits for: the clip (its trigger or state) -> the events it carries, sent when it ends.
+        public static readonly Dictionary<string, Dictionary<string, string[]>> ClipEvents = new Dictionary<string, Dictionary<string, string[]>>
+        {
+        };
+
         public static readonly Dictionary<string, Type> Scenes = new Dictionary<string, Type>
         {
             { "Boot", typeof(Quaritro.Boot.BootSceneController) },

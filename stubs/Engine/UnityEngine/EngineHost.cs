@@ -17,6 +17,10 @@ namespace UnityEngine
         public static bool quitRequested { get; internal set; }
         // The animation events a blank clip sends when it ends (the game's clips are art the host lacks).
         public static readonly List<string> blankClipEndEvents = new List<string>();
+        // Scene name -> the trigger or state whose blank clip carries animation events -> those events, sent when that clip ends.
+        public static readonly Dictionary<string, Dictionary<string, string[]>> sceneClipEvents = new Dictionary<string, Dictionary<string, string[]>>();
+        // "Class._field" -> how many blank entries a scene- or prefab-held array of that field holds (the entries the code indexes).
+        public static readonly Dictionary<string, int> sceneArrays = new Dictionary<string, int>();
 
         // Loads a scene at once; beforeObjects runs once the scene is active and before its objects wake.
         public static void LoadSceneNow(string sceneName, bool additive = false, Action beforeObjects = null)

@@ -56,7 +56,7 @@ namespace UnityEngine
             if (i >= 0) _params[i] = new KeyValuePair<int, float>(id, v); else _params.Add(new KeyValuePair<int, float>(id, v));
         }
 
-        public void SetTrigger(string name) { Set(StringToHash(name), 1f); StartBlankClip(); }
+        public void SetTrigger(string name) { Set(StringToHash(name), 1f); StartBlankClip(name); }
         public void ResetTrigger(string name) { Set(StringToHash(name), 0f); }
         public void SetBool(string name, bool value) { Set(StringToHash(name), value ? 1f : 0f); }
         public bool GetBool(string name) { return Get(StringToHash(name)) != 0f; }
@@ -71,22 +71,26 @@ namespace UnityEngine
         {
             _state = stateName ?? "";
             _stateTime = float.IsInfinity(normalizedTime) || float.IsNaN(normalizedTime) ? 0f : normalizedTime * StateLength;
-            StartBlankClip();
+            StartBlankClip(_state);
         }
 
         // The clip a trigger or Play starts is blank art: it lasts StateLength and its only events are the
         // host's end events, received by the scripts on the Animator's object and, where a blank scene
         // has put them on separate objects, beside it.
+        // The host's table for the scene gives the events that a clip (named by its trigger or state) carries.
         bool _clipRunning;
         float _clipTime;
-        void StartBlankClip() { _clipRunning = true; _clipTime = 0f; }
+        string _clip;
+        void StartBlankClip(string clip) { _clipRunning = true; _clipTime = 0f; _clip = clip; }
         void EndBlankClip()
         {
             _clipRunning = false;
             var parent = transform.parent;
             var receivers = new List<GameObject> { gameObject };
             if (parent != null) for (int i = 0; i < parent.childCount; i++) if (parent.GetChild(i) != transform) receivers.Add(parent.GetChild(i).gameObject);
-            foreach (var name in EngineHost.blankClipEndEvents)
+            var events = new List<string>(EngineHost.blankClipEndEvents);
+            if (EngineHost.sceneClipEvents.TryGetValue(gameObject.scene.name ?? "", out var clips) && clips.TryGetValue(_clip ?? "", out var carried)) events.AddRange(carried);
+            foreach (var name in events)
                 foreach (var go in receivers) if (go != null && go.activeInHierarchy) go.SendMessage(name, null, SendMessageOptions.DontRequireReceiver);
         }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
