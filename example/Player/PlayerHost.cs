@@ -22,6 +22,9 @@ namespace Player
             foreach (var pair in SceneTable.Objects) EngineHost.sceneObjects[pair.Key] = pair.Value;
             foreach (var pair in SceneTable.ClipEvents) EngineHost.sceneClipEvents[pair.Key] = pair.Value;
             foreach (var array in SceneTable.Arrays.Values.SelectMany(a => a)) EngineHost.sceneArrays[array.Key] = array.Value;
+            foreach (var row in SceneTable.Rows.Values.SelectMany(r => r)) EngineHost.sceneRows.Add(row);
+            foreach (var held in SceneTable.Holds.Values.SelectMany(h => h)) EngineHost.sceneHolds[held.Key] = held.Value;
+            foreach (var number in SceneTable.Numbers.Values.SelectMany(n => n)) EngineHost.sceneNumbers[number.Key] = number.Value;
             // The game's clips end with the Anim_End event that AnimationEventCommon receives.
             if (!EngineHost.blankClipEndEvents.Contains("Anim_End")) EngineHost.blankClipEndEvents.Add("Anim_End");
             EngineHost.LoadSceneNow(firstScene, false, () => RunInitializeMethods(load => load != RuntimeInitializeLoadType.AfterSceneLoad));

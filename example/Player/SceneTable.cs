@@ -25,6 +25,64 @@ namespace Player
         // The arrays a scene or its prefabs hold that the code indexes, "Class._field" -> as many blank entries as the code can index.
         public static readonly Dictionary<string, Dictionary<string, int>> Arrays = new Dictionary<string, Dictionary<string, int>>
         {
+            {
+                "TreeCardList", new Dictionary<string, int>
+                {
+                    // BigThumbnailItemController.DrawData: defaultImages[(int)data.default_image_type], a DefaultThumbnailType (2 values).
+                    { "BigThumbnailItemController.defaultImages", 2 },
+                }
+            },
+            {
+                "CardTree", new Dictionary<string, int>
+                {
+                    // NodeDetailController.SetStoneData: the stone icon at index (stone colour 1-4) - 1, per size.
+                    { "NodeDetailController.LargeStoneIconList", 4 },
+                    { "NodeDetailController.MiddleStoneIconList", 4 },
+                    { "NodeDetailController.SmallStoneIconList", 4 },
+                    // NodeOpenEffectController.Initialize: _attributeTexture[cardType][0] and [1].
+                    { "NodeOpenEffectController._powerTexture", 2 },
+                    { "NodeOpenEffectController._speedTexture", 2 },
+                    { "NodeOpenEffectController._techniqueTexture", 2 },
+                }
+            },
+        };
+
+        // The objects a scene keeps alone in a row of their own ("Class._field"), where the code adds copies of them
+        // (Instantiate(x, x.transform.parent)) and clears the row of all but them.
+        public static readonly Dictionary<string, string[]> Rows = new Dictionary<string, string[]>
+        {
+            // BigThumbnailItemController.DrawData: clears awakeMark's parent of all but it, then adds a copy a limit break.
+            { "TreeCardList", new[] { "BigThumbnailItemController.awakeMark" } },
+            // AwakeDetailController.GetAndRefresh: clears AfterBell's parent of all but it on a change of selection; both bells,
+            // and those of its AwakeResultPopup (SetData), get a copy a limit break beside them.
+            { "AwakeDetail", new[] { "AwakeDetailController.BeforeBell", "AwakeDetailController.AfterBell", "AwakeResultPopup.BeforeBell", "AwakeResultPopup.AfterBell" } },
+        };
+
+        // The components a scene's object ("Class._field") holds, which the code takes from it or from its copies.
+        public static readonly Dictionary<string, Dictionary<string, Type[]>> Holds = new Dictionary<string, Dictionary<string, Type[]>>
+        {
+            {
+                "CardTree", new Dictionary<string, Type[]>
+                {
+                    // CardTreeController.DrawTree: Instantiate(NodeIcon, ...).GetComponent<NodeController>().
+                    { "CardTreeController.NodeIcon", new[] { typeof(Quaritro.Card.Tree.NodeController) } },
+                    // NodeOpenEffectController.Play and Anim_End: _NodeOpenSpecialEffectRoot.GetComponent<GraphicCollider>().
+                    { "NodeOpenEffectController._NodeOpenSpecialEffectRoot", new[] { typeof(RALDATOR.UI.GraphicCollider) } },
+                }
+            },
+        };
+
+        // The numbers a scene sets in its components' serialized fields ("Class._field", the component's own class).
+        public static readonly Dictionary<string, Dictionary<string, int>> Numbers = new Dictionary<string, Dictionary<string, int>>
+        {
+            {
+                "AwakeDetail", new Dictionary<string, int>
+                {
+                    // ItemSelectorBase.OnClickItemCell selects nothing with no most; AwakeCharaSelectorView.IsSelectable
+                    // then stops at the card's limit breaks, so the most is the 4 limit breaks of a rarity (one material each).
+                    { "AwakeCharaSelectorView._maxSelectableCount", 4 },
+                }
+            },
         };
 
         // The animation events a scene's clips fire and the code waits for: the clip (its trigger or state) -> the events it carries, sent when it ends.

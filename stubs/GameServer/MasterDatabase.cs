@@ -106,7 +106,7 @@ namespace GameServer
             yield return ("m_player_rank", Row(("rank", p.Rank), ("need_exp", p.Rank * Rules.NeedExpPerRank), ("max_ap", Rules.MaxLp),
                 ("max_bp", Rules.MaxSp), ("max_friend", 10 + p.Rank)));
 
-            // The cards (no growth tree yet): each with its rarity's row, its parameters (param id = card id, before any evolution),
+            // The cards (each on the training board of Growth.TreeId): each with its rarity's row, its parameters (param id = card id, before any evolution),
             // its skill (skill id = card id) and its experience table (exp id = 1, shared).
             foreach (var r in Cards.Rarities)
                 yield return ("m_card_rare", Row(("m_card_rare_id", Array.IndexOf(Cards.Rarities, r) + 1), ("rare", r.rare), ("base_price", r.price),
@@ -116,7 +116,7 @@ namespace GameServer
             foreach (var c in Cards.All)
             {
                 yield return ("m_card", Row(("m_card_id", c.Id), ("color", c.Color), ("card_name", c.Name), ("card_exp_id", 1),
-                    ("m_chara_id", c.CharaId), ("m_card_skill_id", c.Id), ("rare", c.Rare), ("m_card_tree_id", 0),
+                    ("m_chara_id", c.CharaId), ("m_card_skill_id", c.Id), ("rare", c.Rare), ("m_card_tree_id", Growth.TreeId),
                     ("specify_icon_type", "none"), ("awoken_change_flag", 0), ("m_card_param_id", c.Id),
                     ("specify_display_start_date", null), ("specify_display_end_date", null)));
                 yield return ("m_card_param_detail", Row(("m_card_param_detail_id", c.Id), ("m_card_param_id", c.Id), ("evolve_count", 0),
@@ -127,6 +127,7 @@ namespace GameServer
             }
 
             var items = new SortedSet<int>(p.Items.Keys) { Rules.LoginBonusItemId };
+            items.ExceptWith(GrowthItemIds);
             foreach (var id in items)
                 yield return ("m_item", Row(("m_item_id", id), ("item_category", "others"),
                     ("item_type", id == Rules.LoginBonusItemId ? "point" : id == Rules.GemItemId ? "gem_reward" : "ticket"),

@@ -32,6 +32,7 @@ namespace GameServer
         public int Lp = Rules.MaxLp;
         public int Sp = Rules.MaxSp;
         public int CardLimit = Rules.CardLimit;
+        public bool DisplayEvolve;   // the evolve menu is shown (auth/download's is_display_evolve)
 
         // What the home screen shows.
         public int HomeCharaId = 1;
@@ -70,6 +71,7 @@ namespace GameServer
         public bool Protected;
         public bool DisplayLimitBreak;    // shows its limit-broken dress
         public List<int> OpenedNodes = new List<int>();   // the training board's opened node ids
+        public int[] AddParams = new int[3];   // POWER, TECH, SPEED the opened nodes gave
     }
 
     // The cards this server knows (each written into the master database as an m_card row with its

@@ -42,7 +42,7 @@ namespace GameServer
                 await Write(context, "application/json", server.Mode.Describe());
             });
             app.MapGet("/_admin/mode", (HttpContext context) => Write(context, "application/json", server.Mode.Describe()));
-            // Sets up a player to try the screens past the tutorial: its tutorial step (0: finished), cards given, items held, card limit.
+            // Sets up a player to try the screens past the tutorial: its tutorial step (0: finished), cards given, items held, card limit, whether the evolve menu shows.
             app.MapPost("/_admin/player", async (HttpContext context) =>
             {
                 var body = await JsonNode.ParseAsync(context.Request.Body) as JsonObject ?? new JsonObject();

@@ -26,7 +26,7 @@ namespace GameServer
             _externalText = File.ReadAllBytes(Path.Combine(dataDir, "external_text.json"));
         }
 
-        // The admin switch's change to a player (tutorial_step, cards: m_card_ids given, items: {m_item_id: count}, card_limit);
+        // The admin switch's change to a player (tutorial_step, cards: m_card_ids given, items: {m_item_id: count}, card_limit, display_evolve);
         // answers the player's state, or null when there is no such player.
         public string SetPlayer(string uid, JsonObject change)
         {
@@ -36,8 +36,11 @@ namespace GameServer
             {
                 if (change["tutorial_step"] != null) p.TutorialStep = (int)change["tutorial_step"];
                 if (change["card_limit"] != null) p.CardLimit = (int)change["card_limit"];
+                if (change["display_evolve"] != null) p.DisplayEvolve = (bool)change["display_evolve"];
+                // A card is its m_card_id, or {"m_card_id":ID,"limit_break":N} for one already limit broken.
                 foreach (var id in change["cards"] as JsonArray ?? new JsonArray())
-                    p.Cards.Add(new OwnedCard { CardNumber = ++p.LastCardNumber, MCardId = (int)id });
+                    p.Cards.Add(new OwnedCard { CardNumber = ++p.LastCardNumber, MCardId = id is JsonObject o ? (int)o["m_card_id"] : (int)id,
+                        LimitBreak = id is JsonObject grown ? (int?)grown["limit_break"] ?? 0 : 0 });
                 foreach (var item in change["items"] as JsonObject ?? new JsonObject())
                     p.Items[int.Parse(item.Key)] = (int)item.Value;
                 return new JsonObject
@@ -186,7 +189,7 @@ namespace GameServer
                 ["protect_flag"] = c.Protected,
                 ["display_limit_break_flag"] = c.DisplayLimitBreak,
                 ["opened_node_id_list"] = string.Join(",", c.OpenedNodes),
-                ["add_params"] = "0,0,0", // POWER, TECH, SPEED gained on top of the level's values
+                ["add_params"] = string.Join(",", c.AddParams), // POWER, TECH, SPEED gained on top of the level's values
                 ["new_flag"] = c.New,
             };
         }
@@ -217,7 +220,7 @@ namespace GameServer
                 ["m_bgm_id"] = p.BgmId,
                 ["m_costume_id"] = p.HomeCostumeId,
             };
-            data["is_display_evolve"] = false;
+            data["is_display_evolve"] = p.DisplayEvolve;
             data["guide_status"] = new JsonArray(p.GuideStatus.Select(s => (JsonNode)s).ToArray());
             return data;
         }

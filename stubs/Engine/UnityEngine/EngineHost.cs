@@ -21,6 +21,12 @@ namespace UnityEngine
         public static readonly Dictionary<string, Dictionary<string, string[]>> sceneClipEvents = new Dictionary<string, Dictionary<string, string[]>>();
         // "Class._field" -> how many blank entries a scene- or prefab-held array of that field holds (the entries the code indexes).
         public static readonly Dictionary<string, int> sceneArrays = new Dictionary<string, int>();
+        // "Class._field" of an object a scene keeps alone in a row of its own, which the code fills with its copies and clears of all but it.
+        public static readonly HashSet<string> sceneRows = new HashSet<string>();
+        // "Class._field" of a scene's GameObject -> the components that object holds, which the code takes from it (GetComponent).
+        public static readonly Dictionary<string, Type[]> sceneHolds = new Dictionary<string, Type[]>();
+        // "Class._field" of a component (its own class) -> the number its scene sets in that serialized field.
+        public static readonly Dictionary<string, int> sceneNumbers = new Dictionary<string, int>();
 
         // Loads a scene at once; beforeObjects runs once the scene is active and before its objects wake.
         public static void LoadSceneNow(string sceneName, bool additive = false, Action beforeObjects = null)

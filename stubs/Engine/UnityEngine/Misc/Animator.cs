@@ -31,6 +31,9 @@ namespace UnityEngine
         float _stateTime;
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        // Code that turns an animator on starts it, as Unity plays the default state of an animator enabled again:
+        // the blank art stands for a prefab that holds its animator off until the code starts it.
+        public new bool enabled { get { return base.enabled; } set { base.enabled = value; if (value) StartBlankClip(""); } }
         public float speed { get; set; } = 1f;
         public bool keepAnimatorControllerStateOnDisable { get; set; }
 
@@ -88,6 +91,8 @@ namespace UnityEngine
             var parent = transform.parent;
             var receivers = new List<GameObject> { gameObject };
             if (parent != null) for (int i = 0; i < parent.childCount; i++) if (parent.GetChild(i) != transform) receivers.Add(parent.GetChild(i).gameObject);
+            // A blank scene puts the animator of a script's field on a child; in the scene it sits on the script's own object.
+            if (parent != null) receivers.Add(parent.gameObject);
             var events = new List<string>(EngineHost.blankClipEndEvents);
             if (EngineHost.sceneClipEvents.TryGetValue(gameObject.scene.name ?? "", out var clips) && clips.TryGetValue(_clip ?? "", out var carried)) events.AddRange(carried);
             foreach (var name in events)
