@@ -211,24 +211,36 @@ INSERT INTO m_item (m_item_id, item_category, item_type, item_name, effect) VALU
 
             var byStone = Game.GetField<Button>(detail, "ReleaseByStone");
             var byGem = Game.GetField<Button>(detail, "ReleaseByGem");
-            if (!parentOpen)
+            try
             {
-                Assert.Equal(Text(expected), Game.GetField<Text>(detail, "AttentionLabel").text);
-                Assert.False(byStone.gameObject.activeSelf);
-                Assert.False(byGem.gameObject.activeSelf);
+                if (!parentOpen)
+                {
+                    Assert.Equal(Text(expected), Game.GetField<Text>(detail, "AttentionLabel").text);
+                    Assert.False(byStone.gameObject.activeSelf);
+                    Assert.False(byGem.gameObject.activeSelf);
+                }
+                else if (expected == "stones")
+                {
+                    Assert.True(byStone.gameObject.activeSelf && byStone.interactable);
+                    Assert.False(byGem.gameObject.activeSelf);
+                }
+                else
+                {
+                    Assert.False(byStone.interactable);
+                    Assert.True(byGem.gameObject.activeSelf);
+                    byGem.onClick.Invoke();
+                    Game.Wait(1);
+                    Assert.True(Game.Shows(string.Format(Text(expected), 10)), expected);
+                    // The alert's second button closes it (no / close).
+                    Game.Tap(Text(expected == "card_tree_shortage_popup" ? "common_button_close" : "common_button_no"));
+                    Game.Wait(1);
+                }
             }
-            else if (expected == "stones")
+            finally
             {
-                Assert.True(byStone.gameObject.activeSelf && byStone.interactable);
-                Assert.False(byGem.gameObject.activeSelf);
-            }
-            else
-            {
-                Assert.False(byStone.interactable);
-                Assert.True(byGem.gameObject.activeSelf);
-                byGem.onClick.Invoke();
+                UpperViewManager.HideAndDestroy(detail.gameObject);
+                UnityEngine.Object.Destroy(node.Icon.gameObject);
                 Game.Wait(1);
-                Assert.True(Game.Shows(string.Format(Text(expected), 10)), expected);
             }
         }
 
@@ -255,6 +267,7 @@ INSERT INTO m_item (m_item_id, item_category, item_type, item_name, effect) VALU
             selector.SetData(Card(limitBreak));
             selector.selectedDataList.AddRange(chosen.Select(lb => new ThumbnailDrawData { limit_break = lb, is_selectable = true }));
             Assert.Equal(selectable, selector.IsSelectable(new ThumbnailDrawData { limit_break = 0, is_selectable = materialFree }));
+            UnityEngine.Object.Destroy(selector.gameObject);
         }
 
         // CardSummaryDto.rarity and max_level: each evolution raises the rarity a step, up to the highest; the level cap
