@@ -87,7 +87,8 @@ namespace GameServer
 
         static int Held(Player p, int item) { return p.Items.TryGetValue(item, out int n) ? n : 0; }
 
-        // One held card with whether it may evolve now (the training board's list and its node detail read it after opening).
+        // One held card with whether it may evolve now: the training board, limit break and evolve lists read it on a tap,
+        // and the node detail after opening a node.
         JsonObject CardDetail(Player p, ApiRequest request)
         {
             var card = FindCard(p, request.GetInt("card_number"));
