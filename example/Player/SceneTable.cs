@@ -22,14 +22,45 @@ namespace Player
             { "Home", new[] { typeof(Quaritro.Home.HomeCharacter) } },
         };
 
-        // The arrays a scene or its prefabs hold that the code indexes, "Class._field" -> as many blank entries as the code can index.
+        // The arrays (or lists) a scene or its prefabs hold that the code indexes, "Class._field" -> as many blank entries as the code can index.
         public static readonly Dictionary<string, Dictionary<string, int>> Arrays = new Dictionary<string, Dictionary<string, int>>
         {
+            { "GachaPlay", new Dictionary<string, int>
+                {
+                    { "GachaEffectController._ripples", 10 },                // SetColor: _ripples[i], one a drawn card (ten at most)
+                    { "CharaDetailView._charaNameHeadPosition", 10 },        // SetCardData: [nameLength - 1], a first and last name of five characters at most
+                    { "CharaDetailView._charaSprites", 1 },                  // SetCardData waits for one of them to load its card
+                } },
+            { "GachaResult", new Dictionary<string, int>
+                {
+                    { "BigThumbnailItemController.defaultImages", 3 },      // DrawData: defaultImages[(int)data.default_image_type], a list: DefaultThumbnailType's count
+                } },
+        };
+
+        // The components a scene's object holds beside its field's own, that the code gets with GetComponent: "Class._field" -> those components.
+        public static readonly Dictionary<string, Dictionary<string, Type[]>> Components = new Dictionary<string, Dictionary<string, Type[]>>
+        {
+            { "GachaTop", new Dictionary<string, Type[]>
+                {
+                    { "GachaTicketButtonController.GachaButton", new[] { typeof(RALDATOR.UI.GraphicColorTransition) } },   // Initialize: GetComponent<GraphicColorTransition>()
+                } },
+            { "GachaResult", new Dictionary<string, Type[]>
+                {
+                    { "GachaResultController.Card", new[] { typeof(Quaritro.Card.BigThumbnailItemController) } },                  // OnAppearScene: clone.GetComponent<BigThumbnailItemController>()
+                    { "GachaResultController.GachaButtonSingle", new[] { typeof(RALDATOR.UI.GraphicColorTransition) } },     // SetGachaButton: GetComponent<GraphicColorTransition>()
+                    { "GachaResultController.GachaButtonMultiple", new[] { typeof(RALDATOR.UI.GraphicColorTransition) } },
+                } },
         };
 
         // The animation events a scene's clips fire and the code waits for: the clip (its trigger or state) -> the events it carries, sent when it ends.
         public static readonly Dictionary<string, Dictionary<string, string[]>> ClipEvents = new Dictionary<string, Dictionary<string, string[]>>
         {
+            { "GachaPlay", new Dictionary<string, string[]>
+                {
+                    { "GetViewTrigger", new[] { "Anim_OnEndGetView" } },                 // GachaEffectController.PlayGetViewAnimation
+                    { "CharaDetailTrigger", new[] { "Anim_OnEndCharaDetail" } },         // GachaEffectController.PlayCharaDetailAnimation
+                    { "CharaDetailTransition", new[] { "Anim_OnEndDetailTransition" } }, // GachaEffectController.PlayDetailTransitionAnimation
+                } },
         };
 
         public static readonly Dictionary<string, Type> Scenes = new Dictionary<string, Type>

@@ -92,6 +92,11 @@ namespace GameServer
             new Card { Id = 1001, CharaId = 1, Rare = "SR", Color = "red", Name = "はじまりの一枚", MinParams = new[] { 120, 90, 80 }, MaxParams = new[] { 600, 450, 400 } },
             new Card { Id = 2001, CharaId = 2, Rare = "R", Color = "green", Name = "放課後の約束", MinParams = new[] { 70, 100, 80 }, MaxParams = new[] { 350, 500, 400 } },
             new Card { Id = 3001, CharaId = 3, Rare = "R", Color = "blue", Name = "朝の風", MinParams = new[] { 80, 70, 100 }, MaxParams = new[] { 400, 350, 500 } },
+            // The gachas' lineups (4001-4099).
+            new Card { Id = 4001, CharaId = 4, Rare = "SSR", Color = "blue", Name = "月下の誓い", MinParams = new[] { 150, 140, 160 }, MaxParams = new[] { 750, 700, 800 } },
+            new Card { Id = 4002, CharaId = 5, Rare = "SR", Color = "green", Name = "雨上がりの午後", MinParams = new[] { 100, 130, 90 }, MaxParams = new[] { 500, 650, 450 } },
+            new Card { Id = 4003, CharaId = 4, Rare = "R", Color = "red", Name = "図書室の窓辺", MinParams = new[] { 90, 70, 80 }, MaxParams = new[] { 450, 350, 400 } },
+            new Card { Id = 4004, CharaId = 5, Rare = "N", Color = "blue", Name = "いつもの帰り道", MinParams = new[] { 50, 50, 60 }, MaxParams = new[] { 250, 250, 300 } },
         };
 
         public static Card Find(int id) { return Array.Find(All, c => c.Id == id); }
@@ -116,6 +121,8 @@ namespace GameServer
             public int CostItemId;
             public int CostItemCount;
             public int[] Lineup;     // m_card_id
+            public string Tab;       // the GachaSeries tab that lists it (null: not listed)
+            public int DropCount = 1; // cards a draw gives, each drawn from the lineup
         }
 
         public const int TutorialGachaId = 2;
@@ -123,7 +130,17 @@ namespace GameServer
         public static readonly Gacha[] All =
         {
             new Gacha { Id = TutorialGachaId, SeriesId = 1, CostType = 0, CostItemId = Rules.GemItemId, CostItemCount = 0, Lineup = new[] { 1001, 2001, 3001 } },
+            // The gem tab's series: one draw, ten draws, and one draw for a ticket.
+            new Gacha { Id = 11, SeriesId = 10, Tab = "gem", CostType = 0, CostItemId = Rules.GemItemId, CostItemCount = 50, Lineup = new[] { 1001, 2001, 3001, 4001, 4002, 4003, 4004 } },
+            new Gacha { Id = 12, SeriesId = 10, Tab = "gem", CostType = 0, CostItemId = Rules.GemItemId, CostItemCount = 500, DropCount = MaxDropCount, Lineup = new[] { 1001, 2001, 3001, 4001, 4002, 4003, 4004 } },
+            new Gacha { Id = 13, SeriesId = 10, Tab = "gem", CostType = 1, CostItemId = TicketItemId, CostItemCount = 1, Lineup = new[] { 2001, 3001, 4002, 4003, 4004 } },
         };
+
+        public const int TicketItemId = 100;  // a gacha ticket
+        public const int MaxDropCount = 10;   // the most cards one draw gives
+
+        // The series the tabs list: m_gacha_series_id to its name.
+        public static readonly Dictionary<int, string> SeriesNames = new Dictionary<int, string> { [10] = "スタンダードガチャ" };
 
         public static Gacha Find(int id) { return Array.Find(All, g => g.Id == id); }
     }

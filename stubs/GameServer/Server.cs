@@ -98,7 +98,6 @@ namespace GameServer
                     case "tutorial/step": return Ok(TutorialStep(p, request));
                     case "guide/step": return Ok(GuideStep(p, request));
                     case "home/info": return Ok(Home(p));
-                    case "gacha/play": return GachaPlay(p, request);
                     case "information/read": p.ReadNews.Add(request.Get("category") ?? ""); return Ok(WithCommon(p, new JsonObject()));
                     case "report/client_error":
                         Console.WriteLine("  client error report: " + request.Get("message"));
@@ -266,47 +265,6 @@ namespace GameServer
             if (number >= 1 && number <= p.GuideStatus.Length && step >= p.GuideStatus[number - 1])
                 p.GuideStatus[number - 1] = step + 1;
             return WithCommon(p, new JsonObject());
-        }
-
-        // ---- gacha ----
-        // A draw: the tutorial's free gacha gives each card of its lineup once. The drawn cards join the player's
-        // cards (and the client's card list, through player_update); the tutorial moves past its first gacha.
-        JsonObject GachaPlay(Player p, ApiRequest request)
-        {
-            var gacha = Gachas.Find(request.GetInt("m_gacha_id"));
-            if (gacha == null) return Error(1300, "未対応のガチャです: " + request.Get("m_gacha_id"));
-            if (gacha.Id == Gachas.TutorialGachaId && p.TutorialStep != Tutorials.FirstGacha)
-                return Error(1300, "チュートリアルのガチャは一度だけ引けます。");
-            p.Items.TryGetValue(gacha.CostItemId, out int held);
-            if (held < gacha.CostItemCount) return Error(1300, "アイテムが足りません。");
-            if (gacha.CostItemCount > 0) p.Items[gacha.CostItemId] = held - gacha.CostItemCount;
-
-            var drops = new JsonArray();
-            foreach (var id in gacha.Lineup)
-            {
-                var card = new OwnedCard { CardNumber = ++p.LastCardNumber, MCardId = id, New = !p.Cards.Any(c => c.MCardId == id) };
-                p.Cards.Add(card);
-                drops.Add(CardJson(card));
-            }
-            if (p.TutorialStep == Tutorials.FirstGacha) p.TutorialStep = Tutorials.Next(p.TutorialStep);
-
-            var data = WithCommon(p, new JsonObject());
-            data["gacha"] = new JsonObject
-            {
-                ["m_gacha_id"] = gacha.Id,
-                ["m_gacha_series_id"] = gacha.SeriesId,
-                ["cost_type"] = gacha.CostType,
-                ["cost_item_id"] = gacha.CostItemId,
-                ["cost_item_count"] = gacha.CostItemCount,
-            };
-            data["drop_list"] = drops;
-            data["popup_list"] = new JsonArray();
-            data["player_update"] = new JsonObject
-            {
-                ["card_list_update"] = drops.DeepClone(),
-                ["item_list_update"] = ItemList(p),
-            };
-            return Ok(data);
         }
 
         // ---- home ----

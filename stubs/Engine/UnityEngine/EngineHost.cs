@@ -21,6 +21,8 @@ namespace UnityEngine
         public static readonly Dictionary<string, Dictionary<string, string[]>> sceneClipEvents = new Dictionary<string, Dictionary<string, string[]>>();
         // "Class._field" -> how many blank entries a scene- or prefab-held array of that field holds (the entries the code indexes).
         public static readonly Dictionary<string, int> sceneArrays = new Dictionary<string, int>();
+        // "Class._field" -> the components the scene's object under that field holds beside the field's own (what the code gets with GetComponent).
+        public static readonly Dictionary<string, Type[]> sceneComponents = new Dictionary<string, Type[]>();
 
         // Loads a scene at once; beforeObjects runs once the scene is active and before its objects wake.
         public static void LoadSceneNow(string sceneName, bool additive = false, Action beforeObjects = null)
