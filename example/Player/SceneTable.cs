@@ -43,6 +43,7 @@ namespace Player
             { "GachaTop", new Dictionary<string, Type[]>
                 {
                     { "GachaTicketButtonController.GachaButton", new[] { typeof(RALDATOR.UI.GraphicColorTransition) } },   // Initialize: GetComponent<GraphicColorTransition>()
+                    { "GachaTicketConfirmPopup._ticketCostListerView", new[] { typeof(UnityEngine.UI.ScrollRect) } },        // SetData: GetComponent<ScrollRect>()
                 } },
             { "GachaResult", new Dictionary<string, Type[]>
                 {
@@ -50,6 +51,15 @@ namespace Player
                     { "GachaResultController.GachaButtonSingle", new[] { typeof(RALDATOR.UI.GraphicColorTransition) } },     // SetGachaButton: GetComponent<GraphicColorTransition>()
                     { "GachaResultController.GachaButtonMultiple", new[] { typeof(RALDATOR.UI.GraphicColorTransition) } },
                 } },
+        };
+
+        // The objects of a scene that sit in a frame of their own, which the code shows or hides: "Class._field".
+        public static readonly Dictionary<string, string[]> Frames = new Dictionary<string, string[]>
+        {
+            // GachaTopController.Refresh: GemPay / GemFree / lbPoint .transform.parent.gameObject.SetActive(...)
+            { "GachaTop", new[] { "GachaTopController.GemPay", "GachaTopController.GemFree", "GachaTopController.lbPoint" } },
+            // BigThumbnailItemController.DrawData / DrawSelection: levelLabel / awakeMark / selectCount .transform.parent.gameObject.SetActive(...)
+            { "GachaResult", new[] { "BigThumbnailItemController.levelLabel", "BigThumbnailItemController.awakeMark", "BigThumbnailItemController.selectCount" } },
         };
 
         // The animation events a scene's clips fire and the code waits for: the clip (its trigger or state) -> the events it carries, sent when it ends.

@@ -23,6 +23,8 @@ namespace UnityEngine
         public static readonly Dictionary<string, int> sceneArrays = new Dictionary<string, int>();
         // "Class._field" -> the components the scene's object under that field holds beside the field's own (what the code gets with GetComponent).
         public static readonly Dictionary<string, Type[]> sceneComponents = new Dictionary<string, Type[]>();
+        // "Class._field" of a scene's objects that sit in a frame of their own (the code shows or hides them through their parent).
+        public static readonly HashSet<string> sceneFramed = new HashSet<string>();
 
         // Loads a scene at once; beforeObjects runs once the scene is active and before its objects wake.
         public static void LoadSceneNow(string sceneName, bool additive = false, Action beforeObjects = null)
