@@ -30,6 +30,9 @@ namespace Player
                     { "GachaEffectController._ripples", 10 },                // SetColor: _ripples[i], one a drawn card (ten at most)
                     { "CharaDetailView._charaNameHeadPosition", 10 },        // SetCardData: [nameLength - 1], a first and last name of five characters at most
                     { "CharaDetailView._charaSprites", 1 },                  // SetCardData waits for one of them to load its card
+                    // The ten-draw's downloads show the full-screen loading view: ApplyCharaInfo: _name[_index] / _charaImageList[_index], _index < CHARA_MAX (16)
+                    { "FullScreenLoadingResourceView._name", 16 },
+                    { "FullScreenLoadingResourceView._charaImageList", 16 },
                 } },
             { "GachaResult", new Dictionary<string, int>
                 {
@@ -67,6 +70,7 @@ namespace Player
         {
             { "GachaPlay", new Dictionary<string, string[]>
                 {
+                    { "isTap", new[] { "Anim_OnEndStart" } },                            // GachaEffectController.PlayStartAnimation: SetBool("isTap", true)
                     { "GetViewTrigger", new[] { "Anim_OnEndGetView" } },                 // GachaEffectController.PlayGetViewAnimation
                     { "CharaDetailTrigger", new[] { "Anim_OnEndCharaDetail" } },         // GachaEffectController.PlayCharaDetailAnimation
                     { "CharaDetailTransition", new[] { "Anim_OnEndDetailTransition" } }, // GachaEffectController.PlayDetailTransitionAnimation

@@ -92,11 +92,11 @@ namespace GameServer
             new Card { Id = 1001, CharaId = 1, Rare = "SR", Color = "red", Name = "はじまりの一枚", MinParams = new[] { 120, 90, 80 }, MaxParams = new[] { 600, 450, 400 } },
             new Card { Id = 2001, CharaId = 2, Rare = "R", Color = "green", Name = "放課後の約束", MinParams = new[] { 70, 100, 80 }, MaxParams = new[] { 350, 500, 400 } },
             new Card { Id = 3001, CharaId = 3, Rare = "R", Color = "blue", Name = "朝の風", MinParams = new[] { 80, 70, 100 }, MaxParams = new[] { 400, 350, 500 } },
-            // The gachas' lineups (4001-4099).
+            // The gachas' lineups (4001-4099), of character 4.
             new Card { Id = 4001, CharaId = 4, Rare = "SSR", Color = "blue", Name = "月下の誓い", MinParams = new[] { 150, 140, 160 }, MaxParams = new[] { 750, 700, 800 } },
-            new Card { Id = 4002, CharaId = 5, Rare = "SR", Color = "green", Name = "雨上がりの午後", MinParams = new[] { 100, 130, 90 }, MaxParams = new[] { 500, 650, 450 } },
+            new Card { Id = 4002, CharaId = 4, Rare = "SR", Color = "green", Name = "雨上がりの午後", MinParams = new[] { 100, 130, 90 }, MaxParams = new[] { 500, 650, 450 } },
             new Card { Id = 4003, CharaId = 4, Rare = "R", Color = "red", Name = "図書室の窓辺", MinParams = new[] { 90, 70, 80 }, MaxParams = new[] { 450, 350, 400 } },
-            new Card { Id = 4004, CharaId = 5, Rare = "N", Color = "blue", Name = "いつもの帰り道", MinParams = new[] { 50, 50, 60 }, MaxParams = new[] { 250, 250, 300 } },
+            new Card { Id = 4004, CharaId = 4, Rare = "N", Color = "blue", Name = "いつもの帰り道", MinParams = new[] { 50, 50, 60 }, MaxParams = new[] { 250, 250, 300 } },
         };
 
         public static Card Find(int id) { return Array.Find(All, c => c.Id == id); }

@@ -26,16 +26,17 @@ namespace Quaritro.Tests
             return state["items"].AsArray().Where(i => (int)i["m_item_id"] == item).Select(i => (int)i["item_count"]).FirstOrDefault();
         }
 
-        // The character names of the cards held past the first `before` (the drawn ones), as a card's name label shows them.
+        // The character names of the cards held past the first `before` (the drawn ones), as a card's name label shows them
+        // (the server's cards are of the character their id's thousands name: 1001 of 1, 4001-4004 of 4).
         static string[] DrawnNames(JsonObject state, int before)
         {
             return state["cards"].AsArray().Skip(before).Select(c => "キャラクター" + ((int)c["m_card_id"] / 1000)).ToArray();
         }
 
-        // GachaPlay's reveal, one tap a phase: start, the get view, then each drawn card; the last goes on to GachaResult.
+        // GachaPlay's reveal: a tap starts it (the start and get view clips go on to the first card), then a tap a drawn card; the last goes on to GachaResult.
         static string Reveal(PlayerProcess player, int cards)
         {
-            var taps = new[] { "wait 15", "tap screenCollider", "wait 1", "tap screenCollider", "wait 3" }
+            var taps = new[] { "wait 15", "tap screenCollider", "wait 4" }
                 .Concat(Enumerable.Repeat(new[] { "tap screenCollider", "wait 3" }, cards).SelectMany(t => t)).Concat(new[] { "wait 6" });
             return player.Run(taps.ToArray());
         }

@@ -92,9 +92,7 @@ namespace Quaritro.Card.Gacha
         {
             CardDiscardDto cardDiscardDto = null;
 
-            // The request is built from _cards, the full list passed to Init, and not from the
-            // selected _cardsToDiscard.
-            CardDiscardApi cardDiscardApi = new CardDiscardApi(_cards.Select(c => c.card_number).ToList());
+            CardDiscardApi cardDiscardApi = new CardDiscardApi(_cardsToDiscard.Select(c => c.card_number).ToList());
             bool succeeded = false;
 
             yield return cardDiscardApi.ConnectAndWait<CardDiscardDto>((suc, dto) => {

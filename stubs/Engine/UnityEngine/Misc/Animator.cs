@@ -58,7 +58,8 @@ namespace UnityEngine
 
         public void SetTrigger(string name) { Set(StringToHash(name), 1f); StartBlankClip(name); }
         public void ResetTrigger(string name) { Set(StringToHash(name), 0f); }
-        public void SetBool(string name, bool value) { Set(StringToHash(name), value ? 1f : 0f); }
+        // A bool that the host's table names as a clip (a transition on that bool) starts that clip when set.
+        public void SetBool(string name, bool value) { Set(StringToHash(name), value ? 1f : 0f); if (value && CarriedEvents(name) != null) StartBlankClip(name); }
         public bool GetBool(string name) { return Get(StringToHash(name)) != 0f; }
         public void SetInteger(string name, int value) { Set(StringToHash(name), value); }
         public int GetInteger(string name) { return (int)Get(StringToHash(name)); }
@@ -89,9 +90,13 @@ namespace UnityEngine
             var receivers = new List<GameObject> { gameObject };
             if (parent != null) for (int i = 0; i < parent.childCount; i++) if (parent.GetChild(i) != transform) receivers.Add(parent.GetChild(i).gameObject);
             var events = new List<string>(EngineHost.blankClipEndEvents);
-            if (EngineHost.sceneClipEvents.TryGetValue(gameObject.scene.name ?? "", out var clips) && clips.TryGetValue(_clip ?? "", out var carried)) events.AddRange(carried);
+            events.AddRange(CarriedEvents(_clip) ?? new string[0]);
             foreach (var name in events)
                 foreach (var go in receivers) if (go != null && go.activeInHierarchy) go.SendMessage(name, null, SendMessageOptions.DontRequireReceiver);
+        }
+        string[] CarriedEvents(string clip)
+        {
+            return EngineHost.sceneClipEvents.TryGetValue(gameObject.scene.name ?? "", out var clips) && clips.TryGetValue(clip ?? "", out var carried) ? carried : null;
         }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
