@@ -110,6 +110,19 @@ namespace Quaritro.Tests
         }
 
         [Fact]
+        public void GemsSpentElsewhereAreRefusedByTheServerInTheCodesAlert()
+        {
+            using var player = HomeSetup.AtHome(_server, "\"cards\":[1001,2001],\"items\":{\"2\":3000},\"card_limit\":100");
+            player.Run("tap GachaButton", "wait 15", "tap SingleButton/GachaButton", "wait 2");
+            _server.Admin("player", "{\"uid\":\"" + player.Uid + "\",\"items\":{\"2\":10}}");
+            var tree = player.Run("tap ItemConfirmPopup(Clone)/YesButton", "wait 15", "tree");
+            // AppErrorCode.CostInfoNotMatchedError
+            Assert.Contains("消費する内容が変わりました。もう一度お試しください。", tree);
+            Assert.Equal(2, State(player)["cards"].AsArray().Count);
+            Assert.Equal(10, Held(State(player), 2));
+        }
+
+        [Fact]
         public void ATicketDrawWithNoTicketIsRefusedInItsPopup()
         {
             using var player = HomeSetup.AtHome(_server, "\"cards\":[1001,2001],\"items\":{\"2\":3000},\"card_limit\":100");
@@ -118,6 +131,21 @@ namespace Quaritro.Tests
             Assert.Contains("useButton [Button disabled]", tree);
             Assert.Contains("afterItemCountLabel \"0\"", tree);
             Assert.True(HomeSetup.HasRoot(tree, "GachaTop"), tree);
+            Assert.DoesNotContain("gacha/play", _server.Calls(from));
+        }
+
+        // The result screen's draw again weighs the balance the draw left: short, it greys and alerts instead of confirming.
+        [Fact]
+        public void TheResultsDrawAgainAlertsWhenTheGemsLeftAreShort()
+        {
+            using var player = HomeSetup.AtHome(_server, "\"cards\":[1001,2001],\"items\":{\"2\":60},\"card_limit\":100");
+            player.Run("tap GachaButton", "wait 15", "tap SingleButton/GachaButton", "wait 2", "tap ItemConfirmPopup(Clone)/YesButton");
+            Reveal(player, 1);
+            int from = _server.Log().Length;
+            var tree = player.Run("tap GachaButtonSingle", "wait 2", "tree");
+            Assert.True(HomeSetup.HasRoot(tree, "GachaResult"), tree);
+            Assert.Contains("gacha_gem_shortage_popup", tree);
+            Assert.False(HomeSetup.Shows(tree, "ItemConfirmPopup(Clone)"), tree);
             Assert.DoesNotContain("gacha/play", _server.Calls(from));
         }
 
