@@ -107,6 +107,9 @@ namespace Quaritro.Tests
             Assert.False(HomeSetup.Shows(tree, "ItemConfirmPopup(Clone)"), tree);
             Assert.DoesNotContain("gacha/play", _server.Calls(from));
             Assert.Equal(30, Held(State(player), 2));
+            // Declining the shop stays on GachaTop; its back button returns Home.
+            tree = player.Run("tap いいえ", "wait 1", "tap backButton", "wait 15", "tree");
+            Assert.True(HomeSetup.HasRoot(tree, "Home"), tree);
         }
 
         [Fact]
