@@ -28,7 +28,7 @@ namespace Player
             { "GachaPlay", new Dictionary<string, int>
                 {
                     { "GachaEffectController._ripples", 10 },                // SetColor: _ripples[i], one a drawn card (ten at most)
-                    { "CharaDetailView._charaNameHeadPosition", 10 },        // SetCardData: [nameLength - 1], a first and last name of five characters at most
+                    { "CharaDetailView._charaNameHeadPosition", 10 },        // SetCardData: [nameLength - 1], names of up to ten characters (the master's hold seven)
                     { "CharaDetailView._charaSprites", 1 },                  // SetCardData waits for one of them to load its card
                     // The ten-draw's downloads show the full-screen loading view: ApplyCharaInfo: _name[_index] / _charaImageList[_index], _index < CHARA_MAX (16)
                     { "FullScreenLoadingResourceView._name", 16 },
@@ -65,7 +65,7 @@ namespace Player
             { "GachaResult", new[] { "BigThumbnailItemController.levelLabel", "BigThumbnailItemController.awakeMark", "BigThumbnailItemController.selectCount" } },
         };
 
-        // The animation events a scene's clips fire and the code waits for: the clip (its trigger or state) -> the events it carries, sent when it ends.
+        // The animation events a scene's clips fire and the code waits for: the clip (its trigger or state, or the bool that starts it) -> the events it carries, sent when it ends.
         public static readonly Dictionary<string, Dictionary<string, string[]>> ClipEvents = new Dictionary<string, Dictionary<string, string[]>>
         {
             { "GachaPlay", new Dictionary<string, string[]>
