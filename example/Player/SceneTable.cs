@@ -22,18 +22,22 @@ namespace Player
             { "Home", new[] { typeof(Quaritro.Home.HomeCharacter) } },
         };
 
-        // The arrays a scene or its prefabs hold that the code indexes, "Class._field" -> as many blank entries as the code can index.
+        // The arrays (or lists) a scene or its prefabs hold that the code indexes, "Class._field" -> as many blank entries as the code can index.
         public static readonly Dictionary<string, Dictionary<string, int>> Arrays = new Dictionary<string, Dictionary<string, int>>
         {
-            {
-                "TreeCardList", new Dictionary<string, int>
+            // BigThumbnailItemController.DrawData: defaultImages[(int)data.default_image_type], one a DefaultThumbnailType (3); on every scene with big thumbnails.
+            { "GachaResult", new Dictionary<string, int> { { "BigThumbnailItemController.defaultImages", 3 } } },
+            { "TreeCardList", new Dictionary<string, int> { { "BigThumbnailItemController.defaultImages", 3 } } },
+            { "GachaPlay", new Dictionary<string, int>
                 {
-                    // BigThumbnailItemController.DrawData: defaultImages[(int)data.default_image_type], a DefaultThumbnailType (2 values).
-                    { "BigThumbnailItemController.defaultImages", 2 },
-                }
-            },
-            {
-                "CardTree", new Dictionary<string, int>
+                    { "GachaEffectController._ripples", 10 },                // SetColor: _ripples[i], one a drawn card (ten at most)
+                    { "CharaDetailView._charaNameHeadPosition", 10 },        // SetCardData: [nameLength - 1], names of up to ten characters (the master's hold seven)
+                    { "CharaDetailView._charaSprites", 1 },                  // SetCardData waits for one of them to load its card
+                    // The ten-draw's downloads show the full-screen loading view: ApplyCharaInfo: _name[_index] / _charaImageList[_index], _index < CHARA_MAX (16)
+                    { "FullScreenLoadingResourceView._name", 16 },
+                    { "FullScreenLoadingResourceView._charaImageList", 16 },
+                } },
+            { "CardTree", new Dictionary<string, int>
                 {
                     // NodeDetailController.SetStoneData: the stone icon at index (stone colour 1-4) - 1, per size.
                     { "NodeDetailController.LargeStoneIconList", 4 },
@@ -43,51 +47,67 @@ namespace Player
                     { "NodeOpenEffectController._powerTexture", 2 },
                     { "NodeOpenEffectController._speedTexture", 2 },
                     { "NodeOpenEffectController._techniqueTexture", 2 },
-                }
-            },
+                } },
         };
 
-        // The objects a scene keeps alone in a row of their own ("Class._field"), where the code adds copies of them
-        // (Instantiate(x, x.transform.parent)) and clears the row of all but them.
-        public static readonly Dictionary<string, string[]> Rows = new Dictionary<string, string[]>
+        // The objects of a scene that sit in a blank object of their own ("Class._field"): the code shows or hides them through
+        // their parent, or adds copies of them there (Instantiate(x, x.transform.parent)) and clears it of all but them.
+        public static readonly Dictionary<string, string[]> Nested = new Dictionary<string, string[]>
         {
-            // BigThumbnailItemController.DrawData: clears awakeMark's parent of all but it, then adds a copy a limit break.
-            { "TreeCardList", new[] { "BigThumbnailItemController.awakeMark" } },
+            // GachaTopController.Refresh: GemPay / GemFree / lbPoint .transform.parent.gameObject.SetActive(...)
+            { "GachaTop", new[] { "GachaTopController.GemPay", "GachaTopController.GemFree", "GachaTopController.lbPoint" } },
+            // BigThumbnailItemController.DrawData / DrawSelection: levelLabel / awakeMark / selectCount .transform.parent.gameObject.SetActive(...);
+            // DrawData also clears awakeMark's parent of all but it, then adds a copy a limit break. On every scene with big thumbnails.
+            { "GachaResult", new[] { "BigThumbnailItemController.levelLabel", "BigThumbnailItemController.awakeMark", "BigThumbnailItemController.selectCount" } },
             // AwakeDetailController.GetAndRefresh: clears AfterBell's parent of all but it on a change of selection; both bells,
             // and those of its AwakeResultPopup (SetData), get a copy a limit break beside them.
             { "AwakeDetail", new[] { "AwakeDetailController.BeforeBell", "AwakeDetailController.AfterBell", "AwakeResultPopup.BeforeBell", "AwakeResultPopup.AfterBell" } },
         };
 
-        // The components a scene's object ("Class._field") holds, which the code takes from it or from its copies.
+        // The components a scene's object ("Class._field") holds beside its field's own, which the code takes from it or its copies (GetComponent).
         public static readonly Dictionary<string, Dictionary<string, Type[]>> Holds = new Dictionary<string, Dictionary<string, Type[]>>
         {
-            {
-                "CardTree", new Dictionary<string, Type[]>
+            { "GachaTop", new Dictionary<string, Type[]>
+                {
+                    { "GachaTicketButtonController.GachaButton", new[] { typeof(RALDATOR.UI.GraphicColorTransition) } },   // Initialize: GetComponent<GraphicColorTransition>()
+                    { "GachaTicketConfirmPopup._ticketCostListerView", new[] { typeof(UnityEngine.UI.ScrollRect) } },        // SetData: GetComponent<ScrollRect>()
+                } },
+            { "GachaResult", new Dictionary<string, Type[]>
+                {
+                    { "GachaResultController.Card", new[] { typeof(Quaritro.Card.BigThumbnailItemController) } },                  // OnAppearScene: clone.GetComponent<BigThumbnailItemController>()
+                    { "GachaResultController.GachaButtonSingle", new[] { typeof(RALDATOR.UI.GraphicColorTransition) } },     // SetGachaButton: GetComponent<GraphicColorTransition>()
+                    { "GachaResultController.GachaButtonMultiple", new[] { typeof(RALDATOR.UI.GraphicColorTransition) } },
+                } },
+            { "CardTree", new Dictionary<string, Type[]>
                 {
                     // CardTreeController.DrawTree: Instantiate(NodeIcon, ...).GetComponent<NodeController>().
                     { "CardTreeController.NodeIcon", new[] { typeof(Quaritro.Card.Tree.NodeController) } },
                     // NodeOpenEffectController.Play and Anim_End: _NodeOpenSpecialEffectRoot.GetComponent<GraphicCollider>().
                     { "NodeOpenEffectController._NodeOpenSpecialEffectRoot", new[] { typeof(RALDATOR.UI.GraphicCollider) } },
-                }
-            },
+                } },
         };
 
         // The numbers a scene sets in its components' serialized fields ("Class._field", the component's own class).
         public static readonly Dictionary<string, Dictionary<string, int>> Numbers = new Dictionary<string, Dictionary<string, int>>
         {
-            {
-                "AwakeDetail", new Dictionary<string, int>
+            { "AwakeDetail", new Dictionary<string, int>
                 {
                     // ItemSelectorBase.OnClickItemCell selects nothing with no most; AwakeCharaSelectorView.IsSelectable
                     // then stops at the card's limit breaks, so the most is the 4 limit breaks of a rarity (one material each).
                     { "AwakeCharaSelectorView._maxSelectableCount", 4 },
-                }
-            },
+                } },
         };
 
-        // The animation events a scene's clips fire and the code waits for: the clip (its trigger or state) -> the events it carries, sent when it ends.
+        // The animation events a scene's clips fire and the code waits for: the clip (its trigger or state, or the bool that starts it) -> the events it carries, sent when it ends.
         public static readonly Dictionary<string, Dictionary<string, string[]>> ClipEvents = new Dictionary<string, Dictionary<string, string[]>>
         {
+            { "GachaPlay", new Dictionary<string, string[]>
+                {
+                    { "isTap", new[] { "Anim_OnEndStart" } },                            // GachaEffectController.PlayStartAnimation: SetBool("isTap", true)
+                    { "GetViewTrigger", new[] { "Anim_OnEndGetView" } },                 // GachaEffectController.PlayGetViewAnimation
+                    { "CharaDetailTrigger", new[] { "Anim_OnEndCharaDetail" } },         // GachaEffectController.PlayCharaDetailAnimation
+                    { "CharaDetailTransition", new[] { "Anim_OnEndDetailTransition" } }, // GachaEffectController.PlayDetailTransitionAnimation
+                } },
         };
 
         public static readonly Dictionary<string, Type> Scenes = new Dictionary<string, Type>
