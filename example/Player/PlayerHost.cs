@@ -22,6 +22,10 @@ namespace Player
             foreach (var pair in SceneTable.Objects) EngineHost.sceneObjects[pair.Key] = pair.Value;
             foreach (var pair in SceneTable.ClipEvents) EngineHost.sceneClipEvents[pair.Key] = pair.Value;
             foreach (var array in SceneTable.Arrays.Values.SelectMany(a => a)) EngineHost.sceneArrays[array.Key] = array.Value;
+            foreach (var held in SceneTable.Holds.Values.SelectMany(a => a)) EngineHost.sceneHolds[held.Key] = held.Value;
+            foreach (var held in SceneTable.ChildHolds.Values.SelectMany(a => a)) EngineHost.sceneChildHolds[held.Key] = held.Value;
+            foreach (var nested in SceneTable.Nested.Values.SelectMany(a => a)) EngineHost.sceneNested.Add(nested);
+            foreach (var prefab in SceneTable.Prefabs.Values.SelectMany(a => a)) EngineHost.scenePrefabs.Add(prefab);
             // The game's clips end with the Anim_End event that AnimationEventCommon receives.
             if (!EngineHost.blankClipEndEvents.Contains("Anim_End")) EngineHost.blankClipEndEvents.Add("Anim_End");
             EngineHost.LoadSceneNow(firstScene, false, () => RunInitializeMethods(load => load != RuntimeInitializeLoadType.AfterSceneLoad));

@@ -25,6 +25,54 @@ namespace Player
         // The arrays a scene or its prefabs hold that the code indexes, "Class._field" -> as many blank entries as the code can index.
         public static readonly Dictionary<string, Dictionary<string, int>> Arrays = new Dictionary<string, Dictionary<string, int>>
         {
+            { "QuestDeckEdit", new Dictionary<string, int>
+                {
+                    // BigThumbnailItemController.DrawData: defaultImages[(int)data.default_image_type], one a DefaultThumbnailType (also on the other deck screens).
+                    { "BigThumbnailItemController.defaultImages", 3 },
+                } },
+        };
+
+        // The components a scene object holds beyond its field's type, that the code gets from it or its copies: "Class.Field" (or the scene's name, for its root) -> those components.
+        public static readonly Dictionary<string, Dictionary<string, Type[]>> Holds = new Dictionary<string, Dictionary<string, Type[]>>
+        {
+            { "QuestDeckEdit", new Dictionary<string, Type[]>
+                {
+                    // The scene's canvas: QuestDeckEditCardController.OnTapCard turns its GraphicRaycaster off while the picker opens.
+                    { "QuestDeckEdit", new[] { typeof(UnityEngine.UI.GraphicRaycaster) } },
+                    // QuestDeckEditTabController.Initialize: a tab's copy is a Toggle.
+                    { "QuestDeckEditTabController.TabObject", new[] { typeof(UnityEngine.UI.Toggle) } },
+                    // QuestDeckController.CreateCardObject: a slot's copy holds its QuestDeckEditCardController.
+                    { "QuestDeckController.CardObject", new[] { typeof(Quaritro.Card.DeckEdit.QuestDeckEdit.QuestDeckEditCardController) } },
+                    // QuestDeckEditCardController.DisplayUpdate: the thumbnail's copy holds its BigThumbnailItemController.
+                    { "QuestDeckEditCardController._thumbnail", new[] { typeof(Quaritro.Card.BigThumbnailItemController) } },
+                } },
+        };
+
+        // The components of a scene object's children that the code finds among them (GetComponentsInChildren): "Class.Field" -> one child each, in order.
+        public static readonly Dictionary<string, Dictionary<string, Type[]>> ChildHolds = new Dictionary<string, Dictionary<string, Type[]>>
+        {
+            { "QuestDeckEdit", new Dictionary<string, Type[]>
+                {
+                    // QuestDeckEditTabController.Initialize: labelList[0] (tab off) and labelList[1] (tab on).
+                    { "QuestDeckEditTabController.TabObject", new[] { typeof(UnityEngine.UI.Text), typeof(UnityEngine.UI.Text) } },
+                    // QuestDeckController.Refresh: the auto button's label (GetComponentInChildren<Text>().color).
+                    { "QuestDeckController.AutoDeckEditButton", new[] { typeof(UnityEngine.UI.Text) } },
+                } },
+        };
+
+        // The scene objects that sit inside a group of their own, whose parent the code reaches: "Class.Field".
+        public static readonly Dictionary<string, string[]> Nested = new Dictionary<string, string[]>
+        {
+            // QuestDeckEditCardController.DisplayUpdate: the bond label's parent is shown only for a filled slot.
+            // BigThumbnailItemController.DrawData: the level label's and the limit-break marks' parents show or hide (also on the other deck screens).
+            { "QuestDeckEdit", new[] { "QuestDeckEditCardController.lbKizunaRank", "BigThumbnailItemController.levelLabel", "BigThumbnailItemController.awakeMark" } },
+        };
+
+        // The fields that hold a prefab the code copies (CreateAndShow), though their names do not say so: "Class.Field".
+        public static readonly Dictionary<string, string[]> Prefabs = new Dictionary<string, string[]>
+        {
+            // QuestDeckController: the name popup; QuestDeckEditCardController.OnTapCard/OnLongTapCard: the card picker and the card detail.
+            { "QuestDeckEdit", new[] { "QuestDeckController.pfDeckNameEditPopup", "QuestDeckEditCardController.MemberChangePopup", "QuestDeckEditCardController.DetailController" } },
         };
 
         // The animation events a scene's clips fire and the code waits for: the clip (its trigger or state) -> the events it carries, sent when it ends.

@@ -53,6 +53,9 @@ namespace GameServer
         public List<OwnedCard> Cards = new List<OwnedCard>();
         public int LastCardNumber;
 
+        // Decks: quest, battle and favourite, each five card numbers (Server.Decks.cs).
+        public Decks Decks = new Decks();
+
         public bool IsTutorial { get { return TutorialStep != 0; } }
     }
 
@@ -92,6 +95,10 @@ namespace GameServer
             new Card { Id = 1001, CharaId = 1, Rare = "SR", Color = "red", Name = "はじまりの一枚", MinParams = new[] { 120, 90, 80 }, MaxParams = new[] { 600, 450, 400 } },
             new Card { Id = 2001, CharaId = 2, Rare = "R", Color = "green", Name = "放課後の約束", MinParams = new[] { 70, 100, 80 }, MaxParams = new[] { 350, 500, 400 } },
             new Card { Id = 3001, CharaId = 3, Rare = "R", Color = "blue", Name = "朝の風", MinParams = new[] { 80, 70, 100 }, MaxParams = new[] { 400, 350, 500 } },
+            // Decks (7001-7099): more characters, so that a deck of five different cards can be made.
+            new Card { Id = 7001, CharaId = 71, Rare = "N", Color = "red", Name = "図書室の午後", MinParams = new[] { 60, 50, 40 }, MaxParams = new[] { 300, 250, 200 } },
+            new Card { Id = 7002, CharaId = 72, Rare = "N", Color = "green", Name = "雨上がりの道", MinParams = new[] { 40, 60, 50 }, MaxParams = new[] { 200, 300, 250 } },
+            new Card { Id = 7003, CharaId = 73, Rare = "N", Color = "blue", Name = "夕焼けの屋上", MinParams = new[] { 50, 40, 60 }, MaxParams = new[] { 250, 200, 300 } },
         };
 
         public static Card Find(int id) { return Array.Find(All, c => c.Id == id); }

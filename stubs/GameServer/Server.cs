@@ -44,6 +44,7 @@ namespace GameServer
                 {
                     ["uid"] = p.Uid, ["tutorial_step"] = p.TutorialStep, ["nickname"] = p.Nickname,
                     ["cards"] = new JsonArray(p.Cards.Select(c => (JsonNode)CardJson(c)).ToArray()), ["items"] = ItemList(p),
+                    ["decks"] = DeckAdminJson(p),
                 }.ToJsonString(Json.Options);
             }
         }
@@ -209,7 +210,8 @@ namespace GameServer
         {
             var data = WithCommon(p, new JsonObject());
             data["card_list"] = new JsonArray(p.Cards.Select(c => (JsonNode)CardJson(c)).ToArray());
-            data["deck_list"] = new JsonArray();
+            AddDeckLists(p, (JsonArray)data["card_list"]);
+            data["deck_list"] = DeckGroups(p);
             data["item_list"] = ItemList(p);
             data["home_setting"] = new JsonObject
             {
@@ -217,7 +219,7 @@ namespace GameServer
                 ["m_bgm_id"] = p.BgmId,
                 ["m_costume_id"] = p.HomeCostumeId,
             };
-            data["is_display_evolve"] = false;
+            data["is_display_evolve"] = true; // the card menu's current layout (CharaMenuController): its buttons are the ones a tap finds first
             data["guide_status"] = new JsonArray(p.GuideStatus.Select(s => (JsonNode)s).ToArray());
             return data;
         }

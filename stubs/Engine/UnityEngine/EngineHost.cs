@@ -21,6 +21,14 @@ namespace UnityEngine
         public static readonly Dictionary<string, Dictionary<string, string[]>> sceneClipEvents = new Dictionary<string, Dictionary<string, string[]>>();
         // "Class._field" -> how many blank entries a scene- or prefab-held array of that field holds (the entries the code indexes).
         public static readonly Dictionary<string, int> sceneArrays = new Dictionary<string, int>();
+        // "Class.Field" -> the components a scene object of that field holds beyond its field's type, which the code gets from it or its copies.
+        public static readonly Dictionary<string, Type[]> sceneHolds = new Dictionary<string, Type[]>();
+        // "Class.Field" -> the components of its children that the code finds among them (one child each, in order).
+        public static readonly Dictionary<string, Type[]> sceneChildHolds = new Dictionary<string, Type[]>();
+        // "Class.Field" -> the scene object of that field sits inside a blank object of its own (the code reaches its parent).
+        public static readonly HashSet<string> sceneNested = new HashSet<string>();
+        // "Class.Field" -> a prefab (an asset the code copies), though its name does not say so.
+        public static readonly HashSet<string> scenePrefabs = new HashSet<string>();
 
         // Loads a scene at once; beforeObjects runs once the scene is active and before its objects wake.
         public static void LoadSceneNow(string sceneName, bool additive = false, Action beforeObjects = null)

@@ -90,6 +90,7 @@ namespace UnityEngine.SceneManagement
             var root = new GameObject(sceneName, false) { _scene = scene };
             Runtime.RegisterRoot(root);
             Runtime.AddComponent(root, type, Placeholders.Depth);
+            Placeholders.Hold(root, sceneName, Placeholders.Depth, false);
             sceneLoaded?.Invoke(scene, mode);
         }
 
