@@ -26,6 +26,7 @@ namespace Player
             foreach (var held in SceneTable.ChildHolds.Values.SelectMany(a => a)) EngineHost.sceneChildHolds[held.Key] = held.Value;
             foreach (var nested in SceneTable.Nested.Values.SelectMany(a => a)) EngineHost.sceneNested.Add(nested);
             foreach (var prefab in SceneTable.Prefabs.Values.SelectMany(a => a)) EngineHost.scenePrefabs.Add(prefab);
+            foreach (var topLeft in SceneTable.TopLeft.Values.SelectMany(a => a)) EngineHost.sceneTopLeft.Add(topLeft);
             // The game's clips end with the Anim_End event that AnimationEventCommon receives.
             if (!EngineHost.blankClipEndEvents.Contains("Anim_End")) EngineHost.blankClipEndEvents.Add("Anim_End");
             EngineHost.LoadSceneNow(firstScene, false, () => RunInitializeMethods(load => load != RuntimeInitializeLoadType.AfterSceneLoad));

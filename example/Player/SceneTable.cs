@@ -30,6 +30,11 @@ namespace Player
                     // BigThumbnailItemController.DrawData: defaultImages[(int)data.default_image_type], one a DefaultThumbnailType (also on the other deck screens).
                     { "BigThumbnailItemController.defaultImages", 3 },
                 } },
+            { "BattleDeckEdit", new Dictionary<string, int>
+                {
+                    // SmallThumbnailItemController.DrawData: defaultImages[(int)data.default_image_type], one a DefaultThumbnailType.
+                    { "SmallThumbnailItemController.defaultImages", 3 },
+                } },
         };
 
         // The components a scene object holds beyond its field's type, that the code gets from it or its copies: "Class.Field" (or the scene's name, for its root) -> those components.
@@ -46,6 +51,27 @@ namespace Player
                     // QuestDeckEditCardController.DisplayUpdate: the thumbnail's copy holds its BigThumbnailItemController.
                     { "QuestDeckEditCardController._thumbnail", new[] { typeof(Quaritro.Card.BigThumbnailItemController) } },
                 } },
+            { "BattleDeckEdit", new Dictionary<string, Type[]>
+                {
+                    // BattleDeckEditTabController.Initialize: a tab's copy is a Toggle.
+                    { "BattleDeckEditTabController.TabObject", new[] { typeof(UnityEngine.UI.Toggle) } },
+                    // BattleDeckSetController.Initialize: a squad's copy holds its BattleDeckController.
+                    { "BattleDeckSetController.DeckObject", new[] { typeof(Quaritro.Card.DeckEdit.BattleDeckEdit.BattleDeckController) } },
+                    // BattleDeckController.CreateCardObject: a slot's copy holds its SmallThumbnailItemController.
+                    { "BattleDeckController.CardObject", new[] { typeof(Quaritro.Card.SmallThumbnailItemController) } },
+                } },
+            { "FavoriteDeckEdit", new Dictionary<string, Type[]>
+                {
+                    // FavoriteDeckEditController.OnEnterScene: a slot's copy holds its BigThumbnailItemController.
+                    { "FavoriteDeckEditController.FavoriteCardObject", new[] { typeof(Quaritro.Card.BigThumbnailItemController) } },
+                } },
+            { "FavoriteDeckZoom", new Dictionary<string, Type[]>
+                {
+                    // The scene's canvas: FavoriteDeckZoomController's double tap turns its GraphicRaycaster off during the fade.
+                    { "FavoriteDeckZoom", new[] { typeof(UnityEngine.UI.GraphicRaycaster) } },
+                    // FavoriteDeckZoomController.OnEnterScene: a card's copy holds its CardImageController.
+                    { "FavoriteDeckZoomController.CardObject", new[] { typeof(Quaritro.Card.CardImageController) } },
+                } },
         };
 
         // The components of a scene object's children that the code finds among them (GetComponentsInChildren): "Class.Field" -> one child each, in order.
@@ -58,6 +84,11 @@ namespace Player
                     // QuestDeckController.Refresh: the auto button's label (GetComponentInChildren<Text>().color).
                     { "QuestDeckController.AutoDeckEditButton", new[] { typeof(UnityEngine.UI.Text) } },
                 } },
+            { "BattleDeckEdit", new Dictionary<string, Type[]>
+                {
+                    // BattleDeckEditTabController.Initialize: labelList[0] (tab off) and labelList[1] (tab on).
+                    { "BattleDeckEditTabController.TabObject", new[] { typeof(UnityEngine.UI.Text), typeof(UnityEngine.UI.Text) } },
+                } },
         };
 
         // The scene objects that sit inside a group of their own, whose parent the code reaches: "Class.Field".
@@ -66,6 +97,8 @@ namespace Player
             // QuestDeckEditCardController.DisplayUpdate: the bond label's parent is shown only for a filled slot.
             // BigThumbnailItemController.DrawData: the level label's and the limit-break marks' parents show or hide (also on the other deck screens).
             { "QuestDeckEdit", new[] { "QuestDeckEditCardController.lbKizunaRank", "BigThumbnailItemController.levelLabel", "BigThumbnailItemController.awakeMark" } },
+            // SmallThumbnailItemController.DrawData: the same for the small thumbnails.
+            { "BattleDeckEdit", new[] { "SmallThumbnailItemController.levelLabel", "SmallThumbnailItemController.awakeMark" } },
         };
 
         // The fields that hold a prefab the code copies (CreateAndShow), though their names do not say so: "Class.Field".
@@ -73,6 +106,18 @@ namespace Player
         {
             // QuestDeckController: the name popup; QuestDeckEditCardController.OnTapCard/OnLongTapCard: the card picker and the card detail.
             { "QuestDeckEdit", new[] { "QuestDeckController.pfDeckNameEditPopup", "QuestDeckEditCardController.MemberChangePopup", "QuestDeckEditCardController.DetailController" } },
+            // BattleDeckEditController: the link skill popup; BattleDeckController.OnTapCard/OnLongTapCard: the card picker and the card detail.
+            { "BattleDeckEdit", new[] { "BattleDeckEditController.pfLinkSkillConfirmPopup", "BattleDeckController.MemberChangePopup", "BattleDeckController.DetailController" } },
+            // FavoriteDeckEditController.OnTapCard and the long taps: the card picker and the card detail.
+            { "FavoriteDeckEdit", new[] { "FavoriteDeckEditController._memberChangePopup", "FavoriteDeckEditController._detailController" } },
+        };
+
+        // The blank RectTransforms that lie along their parent's top edge from its top-left corner, as the scene lays them out: "Class.Field".
+        public static readonly Dictionary<string, string[]> TopLeft = new Dictionary<string, string[]>
+        {
+            // RecycleGridScroll.Update reads the content's position as the lines scrolled past; the deck screens' card picker
+            // (DeckEditCardListController's DeckEditSelectorView) starts at its top (CoResetPosition: normalizedPosition (0, 1)).
+            { "QuestDeckEdit", new[] { "ScrollRect.m_Content" } },
         };
 
         // The animation events a scene's clips fire and the code waits for: the clip (its trigger or state) -> the events it carries, sent when it ends.

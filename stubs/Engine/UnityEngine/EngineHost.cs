@@ -29,6 +29,8 @@ namespace UnityEngine
         public static readonly HashSet<string> sceneNested = new HashSet<string>();
         // "Class.Field" -> a prefab (an asset the code copies), though its name does not say so.
         public static readonly HashSet<string> scenePrefabs = new HashSet<string>();
+        // "Class.Field" -> a blank RectTransform of that field lies along its parent's top edge from its top-left corner (pivot and anchors at the top).
+        public static readonly HashSet<string> sceneTopLeft = new HashSet<string>();
 
         // Loads a scene at once; beforeObjects runs once the scene is active and before its objects wake.
         public static void LoadSceneNow(string sceneName, bool additive = false, Action beforeObjects = null)

@@ -207,7 +207,7 @@ namespace Quaritro.Card.DeckEdit.BattleDeckEdit
                 var isInit = i == 0;
 
                 GameObject tabObject = Instantiate(TabObject, TabObject.transform.parent);
-                var labelList = tabObject.GetComponentsInChildren<Text>();
+                var labelList = tabObject.GetComponentsInChildren<Text>(true);
                 foreach (var label in labelList)
                 {
                     label.text = TabLabelTextList[i];
