@@ -43,6 +43,11 @@ namespace Quaritro.Tests
             var deck = Scene(player.Run("tap AutoDeckEditButton", "wait 3", "tree"), "QuestDeckEdit");
             foreach (var chara in new[] { 1, 2, 3, 71, 72 }) Assert.Contains("nameLabel \"キャラクター" + chara + "\"", deck);
             Assert.Contains("\"deck_category\":\"quest\",\"deck_number\":1,\"main_sub\":\"main\",\"deck_name\":\"デッキ1\",\"members\":[1,2,3,4,5]", Decks(player));
+            // Nothing left to change: the code's own notice, and nothing sent.
+            int from = _server.Log().Length;
+            Assert.Contains("quest_deck_select_already_auto_edited", player.Run("tap AutoDeckEditButton", "wait 2", "tree"));
+            Assert.DoesNotContain("deck/organize", _server.Calls(from));
+            player.Run("tap OK", "wait 1");
 
             // Back to the deck menu and in again: the deck comes from the server.
             player.Run("tap backButton", "wait 5");
@@ -60,6 +65,7 @@ namespace Quaritro.Tests
             Assert.Contains("デッキ名にNGワードが含まれています", tree);
             Assert.DoesNotContain("deck/edit_name", _server.Calls(from));
 
+            Assert.Contains("デッキ名は1〜8文字で入力してください", player.Run("tap OK", "wait 1", "type ifDeckName あいうえおかきくけ", "tap pbYes", "wait 1", "tree"));
             tree = player.Run("tap OK", "wait 1", "type ifDeckName はやて", "tap pbYes", "wait 2", "tree");
             Assert.Contains("DeckNameInput \"はやて\"", Scene(tree, "QuestDeckEdit"));
             Assert.Contains("\"deck_name\":\"はやて\"", Decks(player));
@@ -86,6 +92,61 @@ namespace Quaritro.Tests
             Assert.Equal(new[] { false, true, false, false, false }, tabs.Select(l => l.Contains("[Toggle on]")));
             Assert.Contains("DeckNameInput \"デッキ2\"", deck);
             Assert.Contains("    MainDeck", deck);
+        }
+
+        [Fact]
+        public void ABattleSquadTakesALeaderOfItsTabsTypeAndTheAutoButtonFillsIt()
+        {
+            using var player = HomeSetup.AtHome(_server, Setup);
+            player.Run(To("BattleDeckEditButton"));
+            // The POWER tab's leader: the picker lists the red cards; 7001 (POWER 60) is the first.
+            var tree = Scene(player.Run("tap cardLayout/CardObject(Clone)", "wait 3", "tap キャラクター71", "wait 1",
+                "tap MemberChangePopup(Clone)/okButton", "wait 3", "tree"), "BattleDeckEdit");
+            Assert.Contains("TotalValueText \"60\"", tree);
+            Assert.Contains("\"deck_category\":\"battle\",\"deck_number\":1,\"main_sub\":\"main\",\"deck_name\":\"\",\"members\":[4,0,0,0,0]", Decks(player));
+
+            // The auto button fills the main squad with five different cards (one copy of 1001), then has nothing to change.
+            player.Run("tap AutoDeckEditButton", "wait 3");
+            var members = System.Text.RegularExpressions.Regex.Match(Decks(player), "\"battle\",\"deck_number\":1,\"main_sub\":\"main\",[^]]*\\[([0-9,]+)\\]").Groups[1].Value;
+            // Card numbers 1 and 6 are both 1001; the leader is the strongest red card.
+            var ids = members.Split(',').Select(n => n == "6" ? 1 : int.Parse(n)).ToList();
+            Assert.Equal(new[] { 1, 2, 3, 4, 5 }, ids.OrderBy(n => n));
+            Assert.Equal(1, ids[0]);
+            int from = _server.Log().Length;
+            Assert.Contains("battle_deck_select_already_auto_edited", player.Run("tap AutoDeckEditButton", "wait 2", "tree"));
+            Assert.DoesNotContain("deck/organize", _server.Calls(from));
+
+            player.Run("tap OK", "wait 1", "tap backButton", "wait 5");
+            tree = Scene(player.Run("tap BattleDeckEditButton", "wait 5", "tree"), "BattleDeckEdit");
+            Assert.Contains("TotalValueText \"370\"", tree);   // POWER 120 + 70 + 80 + 60 + 40
+        }
+
+        [Fact]
+        public void AFavouriteDeckKeepsItsCardsRefusesTheLeaderTwiceAndZoomsThem()
+        {
+            using var player = HomeSetup.AtHome(_server, Setup);
+            player.Run(To("FavoriteDeckEditButton"));
+            var tree = Scene(player.Run("tap favoriteLayoutGroup/FavoriteCardObject(Clone)", "wait 3", "tap キャラクター71", "wait 3", "tree"), "FavoriteDeckEdit");
+            Assert.Contains("nameLabel \"キャラクター71\"", tree);
+            Assert.Contains("\"deck_category\":\"favorite\",\"deck_number\":1,\"main_sub\":\"main\",\"deck_name\":\"お気に入り1\",\"members\":[4,0,0,0,0]", Decks(player));
+
+            // The second slot's picker does not take the leader: the tap does nothing and nothing is sent.
+            int from = _server.Log().Length;
+            player.Run("tap favoriteLayoutGroup/FavoriteCardObject(Clone)", "wait 3");
+            tree = player.Run("tap キャラクター71", "wait 2", "tree");
+            Assert.Contains("memberChangePopup(Clone)", tree);
+            Assert.DoesNotContain("deck/organize", _server.Calls(from));
+            player.Run("tap memberChangePopup(Clone)/CloseButton", "wait 2");
+
+            // The zoom shows the deck's five places and loads the card's picture.
+            from = _server.Log().Length;
+            tree = Scene(player.Run("tap ZoomButton", "wait 8", "tree"), "FavoriteDeckZoom");
+            Assert.Equal(5, tree.Split('\n').Count(l => l.Trim() == "CardObject(Clone)"));
+            Assert.Contains(_server.Log().Skip(from), l => l.Contains("download /appli/img/card/body/card_7001.png"));
+
+            // Back, and the deck comes again from the server.
+            tree = Scene(player.Run("tap backButton", "wait 6", "tree"), "FavoriteDeckEdit");
+            Assert.Contains("nameLabel \"キャラクター71\"", tree);
         }
     }
 }

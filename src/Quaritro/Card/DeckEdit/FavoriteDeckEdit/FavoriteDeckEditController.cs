@@ -238,10 +238,9 @@ namespace Quaritro.Card.DeckEdit.FavoriteDeckEdit
                 // The card already in the tapped slot cannot be picked to replace itself.
                 card.IsSelectable = card.IsSelectable && (cardData == null || !(cardData.card_number == card.card_number));
 
-                // For slots after the first, the current leader cannot be picked; this reads
-                // card_number from slot 0, so an empty leader slot would throw here.
+                // For slots after the first, the current leader (if any) cannot be picked.
                 card.IsSelectable = card.IsSelectable &&
-                                    !(cardIndex > 0 && Dto.deck_list[0].card_list[0].card_number == card.card_number);
+                                    !(cardIndex > 0 && Dto.deck_list[0].card_list[0]?.card_number == card.card_number);
             }
 
             UpperViewManager.CreateAndShow(_memberChangePopup, UpperViewMode.Popup, UpperViewLayer.Popup, null, true).Initialize(CardList,
