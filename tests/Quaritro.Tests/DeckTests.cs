@@ -148,5 +148,72 @@ namespace Quaritro.Tests
             tree = Scene(player.Run("tap backButton", "wait 6", "tree"), "FavoriteDeckEdit");
             Assert.Contains("nameLabel \"キャラクター71\"", tree);
         }
+
+        // ---- the rules the screens rest on, through the client's own code ----
+
+        static CardSummaryDto Card(int number, int mCardId) { return new CardSummaryDto { card_number = number, m_card_id = mCardId }; }
+
+        static BattleDeckDto Squad(params CardSummaryDto[] cards) { return new BattleDeckDto { card_list = cards.ToList() }; }
+
+        // A squad is set only when it holds its five places, each with a card.
+        [Theory]
+        [InlineData(5, 0, false, true)]
+        [InlineData(5, 1, false, false)]
+        [InlineData(4, 0, true, false)]
+        public void ASquadIsSetOnlyWithFiveCards(int places, int empty, bool dataError, bool set)
+        {
+            var squad = Squad(Enumerable.Range(1, places).Select(i => i <= places - empty ? Card(i, 1000 + i) : null).ToArray());
+            Assert.Equal(dataError, squad.IsDataError);
+            Assert.Equal(set, squad.IsSet);
+        }
+
+        [Fact]
+        public void ASquadTellsTheSameCardFromASecondCopyOfIt()
+        {
+            var squad = Squad(Card(1, 1001), Card(2, 2001), null, null, null);
+            var copy = Card(6, 1001);
+            Assert.True(squad.ContainsSameType(copy));
+            Assert.False(squad.Contains(copy));
+            Assert.True(squad.Contains(Card(1, 1001)));
+            Assert.True(squad.IsSquadLeader(Card(1, 1001)));
+            Assert.False(squad.IsSquadLeader(Card(2, 2001)));
+        }
+
+        // A battle deck's three squads: one without a leader counts; a deck read with another number of squads does not.
+        [Theory]
+        [InlineData(3, true)]
+        [InlineData(2, false)]
+        public void ADeckWithASquadWithoutALeaderIsNoticedOnlyWithItsThreeSquads(int squads, bool noticed)
+        {
+            var set = new BattleDeckSetDto { deck_list = Enumerable.Range(0, squads).Select(i => i == 0 ? Squad(Card(1, 1001), null, null, null, null) : Squad(null, null, null, null, null)).ToList() };
+            Assert.Equal(noticed, set.ContainsLeaderUnsetSquad);
+        }
+
+        // Into an empty place goes no card the deck already holds; a place with a card swaps with it.
+        [Theory]
+        [InlineData(false, 1, true)]
+        [InlineData(true, 1, false)]
+        [InlineData(false, 7, false)]
+        public void AnEmptyPlaceRefusesACardTheDeckAlreadyHolds(bool placeHeld, int picked, bool refused)
+        {
+            var set = new BattleDeckSetDto { deck_list = new List<BattleDeckDto> { Squad(Card(1, 1001), Card(2, 2001), null, null, null), Squad(null, null, null, null, null), Squad(null, null, null, null, null) } };
+            var controller = new UnityEngine.GameObject("squad").AddComponent<BattleDeckController>();
+            Assert.Equal(refused, controller.IsDisableBeforeEmpty(set, placeHeld ? set.deck_list[0].card_list[1] : null, Card(picked, 1000 + picked)));
+        }
+
+        // The team mark: a quest deck counts by its category and number, the favourite deck by the use flag.
+        [Theory]
+        [InlineData("quest", 2, true)]
+        [InlineData("quest", 1, false)]
+        [InlineData("favorite", 1, true)]
+        public void ACardIsMarkedInTheDeckShownByItsDecks(string category, int number, bool marked)
+        {
+            var card = Card(1, 1001);
+            card.deck_list = new List<CardDeckDto> { new CardDeckDto { deck_number = "2", deck_category = "quest", main_sub = "main" } };
+            card.use_flag = true;
+            card.DisplayDeckCategory = category;
+            card.DisplayDeckNumber = number;
+            Assert.Equal(marked, card.InDeck);
+        }
     }
 }
