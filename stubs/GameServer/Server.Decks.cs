@@ -79,13 +79,16 @@ namespace GameServer
             return json;
         }
 
-        // Gives each card of an answer's card list the decks it stands in.
+        // Gives each card of an answer's card list the decks it stands in (and whether the favourite deck holds it).
         internal static void AddDeckLists(Player p, JsonArray cards)
         {
             foreach (var node in cards)
             {
                 var card = p.Cards.FirstOrDefault(c => c.CardNumber == (int)node["card_number"]);
-                if (card != null) ((JsonObject)node)["deck_list"] = DeckCardJson(p, card)["deck_list"].DeepClone();
+                if (card == null) continue;
+                var decks = DeckCardJson(p, card);
+                ((JsonObject)node)["deck_list"] = decks["deck_list"].DeepClone();
+                ((JsonObject)node)["use_flag"] = decks["use_flag"].DeepClone();
             }
         }
 
