@@ -98,7 +98,6 @@ namespace GameServer
             // Decks (7001-7099): more characters, so that a deck of five different cards can be made.
             new Card { Id = 7001, CharaId = 71, Rare = "N", Color = "red", Name = "図書室の午後", MinParams = new[] { 60, 50, 40 }, MaxParams = new[] { 300, 250, 200 } },
             new Card { Id = 7002, CharaId = 72, Rare = "N", Color = "green", Name = "雨上がりの道", MinParams = new[] { 40, 60, 50 }, MaxParams = new[] { 200, 300, 250 } },
-            new Card { Id = 7003, CharaId = 73, Rare = "N", Color = "blue", Name = "夕焼けの屋上", MinParams = new[] { 50, 40, 60 }, MaxParams = new[] { 250, 200, 300 } },
         };
 
         public static Card Find(int id) { return Array.Find(All, c => c.Id == id); }
