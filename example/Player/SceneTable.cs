@@ -48,6 +48,16 @@ namespace Player
                     { "NodeOpenEffectController._speedTexture", 2 },
                     { "NodeOpenEffectController._techniqueTexture", 2 },
                 } },
+            { "QuestDeckEdit", new Dictionary<string, int>
+                {
+                    // BigThumbnailItemController.DrawData: defaultImages[(int)data.default_image_type], one a DefaultThumbnailType (also on the other deck screens).
+                    { "BigThumbnailItemController.defaultImages", 3 },
+                } },
+            { "BattleDeckEdit", new Dictionary<string, int>
+                {
+                    // SmallThumbnailItemController.DrawData: defaultImages[(int)data.default_image_type], one a DefaultThumbnailType.
+                    { "SmallThumbnailItemController.defaultImages", 3 },
+                } },
         };
 
         // The objects of a scene that sit in a blank object of their own ("Class._field"): the code shows or hides them through
@@ -62,9 +72,14 @@ namespace Player
             // AwakeDetailController.GetAndRefresh: clears AfterBell's parent of all but it on a change of selection; both bells,
             // and those of its AwakeResultPopup (SetData), get a copy a limit break beside them.
             { "AwakeDetail", new[] { "AwakeDetailController.BeforeBell", "AwakeDetailController.AfterBell", "AwakeResultPopup.BeforeBell", "AwakeResultPopup.AfterBell" } },
+            // QuestDeckEditCardController.DisplayUpdate: the bond label's parent is shown only for a filled slot.
+            // BigThumbnailItemController.DrawData: the level label's and the limit-break marks' parents show or hide (also on the other deck screens).
+            { "QuestDeckEdit", new[] { "QuestDeckEditCardController.lbKizunaRank", "BigThumbnailItemController.levelLabel", "BigThumbnailItemController.awakeMark" } },
+            // SmallThumbnailItemController.DrawData: the same for the small thumbnails.
+            { "BattleDeckEdit", new[] { "SmallThumbnailItemController.levelLabel", "SmallThumbnailItemController.awakeMark" } },
         };
 
-        // The components a scene's object ("Class._field") holds beside its field's own, which the code takes from it or its copies (GetComponent).
+        // The components a scene's object ("Class._field", or the scene's name for its root) holds beside its field's own, which the code takes from it or its copies (GetComponent).
         public static readonly Dictionary<string, Dictionary<string, Type[]>> Holds = new Dictionary<string, Dictionary<string, Type[]>>
         {
             { "GachaTop", new Dictionary<string, Type[]>
@@ -85,6 +100,74 @@ namespace Player
                     // NodeOpenEffectController.Play and Anim_End: _NodeOpenSpecialEffectRoot.GetComponent<GraphicCollider>().
                     { "NodeOpenEffectController._NodeOpenSpecialEffectRoot", new[] { typeof(RALDATOR.UI.GraphicCollider) } },
                 } },
+            { "QuestDeckEdit", new Dictionary<string, Type[]>
+                {
+                    // The scene's canvas: QuestDeckEditCardController.OnTapCard turns its GraphicRaycaster off while the picker opens.
+                    { "QuestDeckEdit", new[] { typeof(UnityEngine.UI.GraphicRaycaster) } },
+                    // QuestDeckEditTabController.Initialize: a tab's copy is a Toggle.
+                    { "QuestDeckEditTabController.TabObject", new[] { typeof(UnityEngine.UI.Toggle) } },
+                    // QuestDeckController.CreateCardObject: a slot's copy holds its QuestDeckEditCardController.
+                    { "QuestDeckController.CardObject", new[] { typeof(Quaritro.Card.DeckEdit.QuestDeckEdit.QuestDeckEditCardController) } },
+                    // QuestDeckEditCardController.DisplayUpdate: the thumbnail's copy holds its BigThumbnailItemController.
+                    { "QuestDeckEditCardController._thumbnail", new[] { typeof(Quaritro.Card.BigThumbnailItemController) } },
+                } },
+            { "BattleDeckEdit", new Dictionary<string, Type[]>
+                {
+                    // BattleDeckEditTabController.Initialize: a tab's copy is a Toggle.
+                    { "BattleDeckEditTabController.TabObject", new[] { typeof(UnityEngine.UI.Toggle) } },
+                    // BattleDeckSetController.Initialize: a squad's copy holds its BattleDeckController.
+                    { "BattleDeckSetController.DeckObject", new[] { typeof(Quaritro.Card.DeckEdit.BattleDeckEdit.BattleDeckController) } },
+                    // BattleDeckController.CreateCardObject: a slot's copy holds its SmallThumbnailItemController.
+                    { "BattleDeckController.CardObject", new[] { typeof(Quaritro.Card.SmallThumbnailItemController) } },
+                } },
+            { "FavoriteDeckEdit", new Dictionary<string, Type[]>
+                {
+                    // FavoriteDeckEditController.OnEnterScene: a slot's copy holds its BigThumbnailItemController.
+                    { "FavoriteDeckEditController.FavoriteCardObject", new[] { typeof(Quaritro.Card.BigThumbnailItemController) } },
+                } },
+            { "FavoriteDeckZoom", new Dictionary<string, Type[]>
+                {
+                    // The scene's canvas: FavoriteDeckZoomController's double tap turns its GraphicRaycaster off during the fade.
+                    { "FavoriteDeckZoom", new[] { typeof(UnityEngine.UI.GraphicRaycaster) } },
+                    // FavoriteDeckZoomController.OnEnterScene: a card's copy holds its CardImageController.
+                    { "FavoriteDeckZoomController.CardObject", new[] { typeof(Quaritro.Card.CardImageController) } },
+                } },
+        };
+
+        // The components of a scene object's children that the code finds among them (GetComponentsInChildren): "Class._field" -> one child each, in order.
+        public static readonly Dictionary<string, Dictionary<string, Type[]>> ChildHolds = new Dictionary<string, Dictionary<string, Type[]>>
+        {
+            { "QuestDeckEdit", new Dictionary<string, Type[]>
+                {
+                    // QuestDeckEditTabController.Initialize: labelList[0] (tab off) and labelList[1] (tab on).
+                    { "QuestDeckEditTabController.TabObject", new[] { typeof(UnityEngine.UI.Text), typeof(UnityEngine.UI.Text) } },
+                    // QuestDeckController.Refresh: the auto button's label (GetComponentInChildren<Text>().color).
+                    { "QuestDeckController.AutoDeckEditButton", new[] { typeof(UnityEngine.UI.Text) } },
+                } },
+            { "BattleDeckEdit", new Dictionary<string, Type[]>
+                {
+                    // BattleDeckEditTabController.Initialize: labelList[0] (tab off) and labelList[1] (tab on).
+                    { "BattleDeckEditTabController.TabObject", new[] { typeof(UnityEngine.UI.Text), typeof(UnityEngine.UI.Text) } },
+                } },
+        };
+
+        // The fields that hold a prefab the code copies (CreateAndShow), though their names do not say so: "Class._field".
+        public static readonly Dictionary<string, string[]> Prefabs = new Dictionary<string, string[]>
+        {
+            // QuestDeckController: the name popup; QuestDeckEditCardController.OnTapCard/OnLongTapCard: the card picker and the card detail.
+            { "QuestDeckEdit", new[] { "QuestDeckController.pfDeckNameEditPopup", "QuestDeckEditCardController.MemberChangePopup", "QuestDeckEditCardController.DetailController" } },
+            // BattleDeckEditController: the link skill popup; BattleDeckController.OnTapCard/OnLongTapCard: the card picker and the card detail.
+            { "BattleDeckEdit", new[] { "BattleDeckEditController.pfLinkSkillConfirmPopup", "BattleDeckController.MemberChangePopup", "BattleDeckController.DetailController" } },
+            // FavoriteDeckEditController.OnTapCard and the long taps: the card picker and the card detail.
+            { "FavoriteDeckEdit", new[] { "FavoriteDeckEditController._memberChangePopup", "FavoriteDeckEditController._detailController" } },
+        };
+
+        // The blank RectTransforms that lie along their parent's top edge from its top-left corner, as the scene lays them out: "Class._field".
+        public static readonly Dictionary<string, string[]> TopLeft = new Dictionary<string, string[]>
+        {
+            // RecycleGridScroll.Update reads the content's position as the lines scrolled past; the deck screens' card picker
+            // (DeckEditCardListController's DeckEditSelectorView) starts at its top (CoResetPosition: normalizedPosition (0, 1)).
+            { "QuestDeckEdit", new[] { "ScrollRect.m_Content" } },
         };
 
         // The numbers a scene sets in its components' serialized fields ("Class._field", the component's own class).

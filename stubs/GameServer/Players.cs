@@ -54,6 +54,9 @@ namespace GameServer
         public List<OwnedCard> Cards = new List<OwnedCard>();
         public int LastCardNumber;
 
+        // Decks: quest, battle and favourite, each five card numbers (Server.Decks.cs).
+        public Decks Decks = new Decks();
+
         public bool IsTutorial { get { return TutorialStep != 0; } }
     }
 
@@ -99,6 +102,9 @@ namespace GameServer
             new Card { Id = 4002, CharaId = 4, Rare = "SR", Color = "green", Name = "雨上がりの午後", MinParams = new[] { 100, 130, 90 }, MaxParams = new[] { 500, 650, 450 } },
             new Card { Id = 4003, CharaId = 4, Rare = "R", Color = "red", Name = "図書室の窓辺", MinParams = new[] { 90, 70, 80 }, MaxParams = new[] { 450, 350, 400 } },
             new Card { Id = 4004, CharaId = 4, Rare = "N", Color = "blue", Name = "いつもの帰り道", MinParams = new[] { 50, 50, 60 }, MaxParams = new[] { 250, 250, 300 } },
+            // Decks (7001-7099): more characters, so that a deck of five different cards can be made.
+            new Card { Id = 7001, CharaId = 71, Rare = "N", Color = "red", Name = "図書室の午後", MinParams = new[] { 60, 50, 40 }, MaxParams = new[] { 300, 250, 200 } },
+            new Card { Id = 7002, CharaId = 72, Rare = "N", Color = "green", Name = "雨上がりの道", MinParams = new[] { 40, 60, 50 }, MaxParams = new[] { 200, 300, 250 } },
         };
 
         public static Card Find(int id) { return Array.Find(All, c => c.Id == id); }

@@ -47,6 +47,7 @@ namespace GameServer
                 {
                     ["uid"] = p.Uid, ["tutorial_step"] = p.TutorialStep, ["nickname"] = p.Nickname,
                     ["cards"] = new JsonArray(p.Cards.Select(c => (JsonNode)CardJson(c)).ToArray()), ["items"] = ItemList(p),
+                    ["decks"] = DeckAdminJson(p),
                 }.ToJsonString(Json.Options);
             }
         }
@@ -211,7 +212,8 @@ namespace GameServer
         {
             var data = WithCommon(p, new JsonObject());
             data["card_list"] = new JsonArray(p.Cards.Select(c => (JsonNode)CardJson(c)).ToArray());
-            data["deck_list"] = new JsonArray();
+            AddDeckLists(p, (JsonArray)data["card_list"]);
+            data["deck_list"] = DeckGroups(p);
             data["item_list"] = ItemList(p);
             data["home_setting"] = new JsonObject
             {

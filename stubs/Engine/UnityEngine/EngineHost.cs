@@ -28,6 +28,12 @@ namespace UnityEngine
         public static readonly Dictionary<string, Type[]> sceneHolds = new Dictionary<string, Type[]>();
         // "Class._field" of a component (its own class) -> the number its scene sets in that serialized field.
         public static readonly Dictionary<string, int> sceneNumbers = new Dictionary<string, int>();
+        // "Class._field" -> the components of its children that the code finds among them (one child each, in order).
+        public static readonly Dictionary<string, Type[]> sceneChildHolds = new Dictionary<string, Type[]>();
+        // "Class._field" -> a prefab (an asset the code copies), though its name does not say so.
+        public static readonly HashSet<string> scenePrefabs = new HashSet<string>();
+        // "Class._field" -> a blank RectTransform of that field lies along its parent's top edge from its top-left corner (pivot and anchors at the top).
+        public static readonly HashSet<string> sceneTopLeft = new HashSet<string>();
 
         // Loads a scene at once; beforeObjects runs once the scene is active and before its objects wake.
         public static void LoadSceneNow(string sceneName, bool additive = false, Action beforeObjects = null)
