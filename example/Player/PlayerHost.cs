@@ -22,6 +22,7 @@ namespace Player
             foreach (var pair in SceneTable.Objects) EngineHost.sceneObjects[pair.Key] = pair.Value;
             foreach (var pair in SceneTable.ClipEvents) EngineHost.sceneClipEvents[pair.Key] = pair.Value;
             foreach (var array in SceneTable.Arrays.Values.SelectMany(a => a)) EngineHost.sceneArrays[array.Key] = array.Value;
+            foreach (var parent in SceneTable.Parents.Values.SelectMany(a => a)) EngineHost.sceneParents[parent.Key] = parent.Value;
             // The game's clips end with the Anim_End event that AnimationEventCommon receives.
             if (!EngineHost.blankClipEndEvents.Contains("Anim_End")) EngineHost.blankClipEndEvents.Add("Anim_End");
             EngineHost.LoadSceneNow(firstScene, false, () => RunInitializeMethods(load => load != RuntimeInitializeLoadType.AfterSceneLoad));

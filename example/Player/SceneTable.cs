@@ -25,6 +25,33 @@ namespace Player
         // The arrays a scene or its prefabs hold that the code indexes, "Class._field" -> as many blank entries as the code can index.
         public static readonly Dictionary<string, Dictionary<string, int>> Arrays = new Dictionary<string, Dictionary<string, int>>
         {
+            // BigThumbnailItemController.DrawData: cardImage.texture = defaultImages[(int)data.default_image_type] (a DefaultThumbnailType).
+            { "CardList", new Dictionary<string, int> { { "BigThumbnailItemController.defaultImages", 3 } } },
+        };
+
+        // Where a scene or prefab puts an object the code reaches by its parent, "Class._field" -> the class's field whose object holds it,
+        // or "" for a holder of its own (a row of marks, a badge's frame).
+        public static readonly Dictionary<string, Dictionary<string, string>> Parents = new Dictionary<string, Dictionary<string, string>>
+        {
+            // CharaMenuController.OnEnterScene: _root.SetActive(_isEnableEvolve); _rootOld.SetActive(!_isEnableEvolve) show one layout of buttons.
+            { "CharaMenu", new Dictionary<string, string>
+                {
+                    { "CharaMenuController.DeckEditButton", "_root" }, { "CharaMenuController.TrainingBoardButton", "_root" },
+                    { "CharaMenuController.LimitBreakButton", "_root" }, { "CharaMenuController.EvolveButton", "_root" },
+                    { "CharaMenuController.CardListButton", "_root" }, { "CharaMenuController.pbDiscard", "_root" }, { "CharaMenuController.pbLevelUp", "_root" },
+                    { "CharaMenuController._DeckEditButton", "_rootOld" }, { "CharaMenuController._TrainingBoardButton", "_rootOld" },
+                    { "CharaMenuController._LimitBreakButton", "_rootOld" }, { "CharaMenuController._CardListButton", "_rootOld" },
+                    { "CharaMenuController._pbDiscard", "_rootOld" }, { "CharaMenuController._pbLevelUp", "_rootOld" },
+                }
+            },
+            // BigThumbnailItemController.DrawData: awakeMark.transform.parent holds only the marks (the others are destroyed),
+            // levelLabel.transform.parent is the level's badge; DrawSelection: selectCount.transform.parent is the count's badge.
+            { "CardList", new Dictionary<string, string>
+                {
+                    { "BigThumbnailItemController.awakeMark", "" }, { "BigThumbnailItemController.levelLabel", "" },
+                    { "BigThumbnailItemController.selectCount", "" },
+                }
+            },
         };
 
         // The animation events a scene's clips fire and the code waits for: the clip (its trigger or state) -> the events it carries, sent when it ends.

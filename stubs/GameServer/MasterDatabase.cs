@@ -127,6 +127,7 @@ namespace GameServer
             }
 
             var items = new SortedSet<int>(p.Items.Keys) { Rules.LoginBonusItemId };
+            items.RemoveWhere(id => id >= 200 && id <= 299); // the card area's items: their rows are in CardRows
             foreach (var id in items)
                 yield return ("m_item", Row(("m_item_id", id), ("item_category", "others"),
                     ("item_type", id == Rules.LoginBonusItemId ? "point" : id == Rules.GemItemId ? "gem_reward" : "ticket"),

@@ -32,6 +32,7 @@ namespace GameServer
         public int Lp = Rules.MaxLp;
         public int Sp = Rules.MaxSp;
         public int CardLimit = Rules.CardLimit;
+        public bool DisplayEvolve;   // auth/download's is_display_evolve: CharaMenu's layout with the evolve button
 
         // What the home screen shows.
         public int HomeCharaId = 1;

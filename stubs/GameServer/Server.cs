@@ -36,6 +36,7 @@ namespace GameServer
             {
                 if (change["tutorial_step"] != null) p.TutorialStep = (int)change["tutorial_step"];
                 if (change["card_limit"] != null) p.CardLimit = (int)change["card_limit"];
+                if (change["display_evolve"] != null) p.DisplayEvolve = (bool)change["display_evolve"];
                 foreach (var id in change["cards"] as JsonArray ?? new JsonArray())
                     p.Cards.Add(new OwnedCard { CardNumber = ++p.LastCardNumber, MCardId = (int)id });
                 foreach (var item in change["items"] as JsonObject ?? new JsonObject())
@@ -217,7 +218,7 @@ namespace GameServer
                 ["m_bgm_id"] = p.BgmId,
                 ["m_costume_id"] = p.HomeCostumeId,
             };
-            data["is_display_evolve"] = false;
+            data["is_display_evolve"] = p.DisplayEvolve;
             data["guide_status"] = new JsonArray(p.GuideStatus.Select(s => (JsonNode)s).ToArray());
             return data;
         }

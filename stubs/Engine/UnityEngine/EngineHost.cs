@@ -21,6 +21,9 @@ namespace UnityEngine
         public static readonly Dictionary<string, Dictionary<string, string[]>> sceneClipEvents = new Dictionary<string, Dictionary<string, string[]>>();
         // "Class._field" -> how many blank entries a scene- or prefab-held array of that field holds (the entries the code indexes).
         public static readonly Dictionary<string, int> sceneArrays = new Dictionary<string, int>();
+        // "Class._field" -> where a scene or prefab puts that field's object: under the object of the class's field named here,
+        // or, for "", in a blank holder of its own (the code reaches it through transform.parent).
+        public static readonly Dictionary<string, string> sceneParents = new Dictionary<string, string>();
 
         // Loads a scene at once; beforeObjects runs once the scene is active and before its objects wake.
         public static void LoadSceneNow(string sceneName, bool additive = false, Action beforeObjects = null)
