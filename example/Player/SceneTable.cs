@@ -44,14 +44,42 @@ namespace Player
                     { "CharaMenuController._pbDiscard", "_rootOld" }, { "CharaMenuController._pbLevelUp", "_rootOld" },
                 }
             },
+            // CardDetailLevelUpPopup.CoExecuteLevelUp: _animator.enabled = true plays the popup's own clip, whose end event reaches its AnimationEventCommon.
+            { "CardList", new Dictionary<string, string> { { "CardDetailLevelUpPopup._animator", "." } } },
             // BigThumbnailItemController.DrawData: awakeMark.transform.parent holds only the marks (the others are destroyed),
             // levelLabel.transform.parent is the level's badge; DrawSelection: selectCount.transform.parent is the count's badge.
-            { "CardList", new Dictionary<string, string>
+            { "CardDiscard", new Dictionary<string, string>
                 {
                     { "BigThumbnailItemController.awakeMark", "" }, { "BigThumbnailItemController.levelLabel", "" },
                     { "BigThumbnailItemController.selectCount", "" },
                 }
             },
+        };
+
+        // The components a scene or prefab holds beside the one a field names, "Class._field" -> types, or on the class's own object, "Class" -> types.
+        public static readonly Dictionary<string, Dictionary<string, Type[]>> Components = new Dictionary<string, Dictionary<string, Type[]>>
+        {
+            { "CardList", new Dictionary<string, Type[]>
+                {
+                    // CardDetailController.Refresh: pbLevelUp.GetComponentInChildren<Text>().color (the button's label).
+                    { "CardDetailController.pbLevelUp", new[] { typeof(UnityEngine.UI.Text) } },
+                    // CardDetailController.Refresh: ImageSwitchButton.GetComponentInChildren<UIEffect>(), pbLockButtonImage/pbUnlockButtonIcon.GetComponent<UIEffect>().
+                    { "CardDetailController.ImageSwitchButton", new[] { typeof(Coffee.UIExtensions.UIEffect) } },
+                    { "CardDetailController.pbLockButtonImage", new[] { typeof(Coffee.UIExtensions.UIEffect) } },
+                    { "CardDetailController.pbUnlockButtonIcon", new[] { typeof(Coffee.UIExtensions.UIEffect) } },
+                    // CardDetailController's image taps: maskFade.GetComponent<Image>().raycastTarget.
+                    { "CardDetailController.maskFade", new[] { typeof(UnityEngine.UI.Image) } },
+                    // CardDetailLevelUpPopup.Init: gameObject.GetComponent<AnimationEventCommon>().endCallback.
+                    { "CardDetailLevelUpPopup", new[] { typeof(AnimationEventCommon) } },
+                }
+            },
+        };
+
+        // The components a scene or prefab holds switched off, "Class._field", which the code switches on.
+        public static readonly Dictionary<string, string[]> Disabled = new Dictionary<string, string[]>
+        {
+            // CardDetailLevelUpPopup.CoExecuteLevelUp: "Enabling the animator starts the level-up animation".
+            { "CardList", new[] { "CardDetailLevelUpPopup._animator" } },
         };
 
         // The animation events a scene's clips fire and the code waits for: the clip (its trigger or state) -> the events it carries, sent when it ends.

@@ -117,7 +117,7 @@ namespace GameServer
             {
                 yield return ("m_card", Row(("m_card_id", c.Id), ("color", c.Color), ("card_name", c.Name), ("card_exp_id", 1),
                     ("m_chara_id", c.CharaId), ("m_card_skill_id", c.Id), ("rare", c.Rare), ("m_card_tree_id", 0),
-                    ("specify_icon_type", "none"), ("awoken_change_flag", 0), ("m_card_param_id", c.Id),
+                    ("specify_icon_type", "none"), ("awoken_change_flag", c.DressChange ? 1 : 0), ("m_card_param_id", c.Id),
                     ("specify_display_start_date", null), ("specify_display_end_date", null)));
                 yield return ("m_card_param_detail", Row(("m_card_param_detail_id", c.Id), ("m_card_param_id", c.Id), ("evolve_count", 0),
                     ("min_params", string.Join(",", c.MinParams)), ("max_params", string.Join(",", c.MaxParams))));

@@ -86,6 +86,7 @@ namespace GameServer
             public string Name;
             public int[] MinParams;  // POWER, TECH, SPEED at level 1
             public int[] MaxParams;  // at the rarity's max level
+            public bool DressChange; // has a limit-broken dress the detail can switch to (m_card.awoken_change_flag)
         }
 
         public static readonly Card[] All =
@@ -93,6 +94,8 @@ namespace GameServer
             new Card { Id = 1001, CharaId = 1, Rare = "SR", Color = "red", Name = "はじまりの一枚", MinParams = new[] { 120, 90, 80 }, MaxParams = new[] { 600, 450, 400 } },
             new Card { Id = 2001, CharaId = 2, Rare = "R", Color = "green", Name = "放課後の約束", MinParams = new[] { 70, 100, 80 }, MaxParams = new[] { 350, 500, 400 } },
             new Card { Id = 3001, CharaId = 3, Rare = "R", Color = "blue", Name = "朝の風", MinParams = new[] { 80, 70, 100 }, MaxParams = new[] { 400, 350, 500 } },
+            new Card { Id = 5001, CharaId = 2, Rare = "SSR", Color = "green", Name = "星降る夜の舞台", MinParams = new[] { 150, 200, 140 }, MaxParams = new[] { 750, 1000, 700 }, DressChange = true },
+            new Card { Id = 5002, CharaId = 3, Rare = "N", Color = "blue", Name = "いつもの帰り道", MinParams = new[] { 40, 40, 60 }, MaxParams = new[] { 200, 200, 300 } },
         };
 
         public static Card Find(int id) { return Array.Find(All, c => c.Id == id); }

@@ -133,11 +133,14 @@ namespace GameServer
     public sealed partial class MasterDatabase
     {
         // The master rows this area's screens read: the experience rows past the shared ones up to the highest
-        // max level, and the medal item discarded cards sell for.
+        // max level, the tree of the cards without one, and the medal item discarded cards sell for.
         static IEnumerable<(string table, Dictionary<string, object> row)> CardRows(Player p)
         {
             for (int level = Cards.ExpLevels + 1; level <= Cards.Rarities.Max(r => r.maxLevel); level++)
                 yield return ("m_card_exp", Row(("m_card_exp_id", level), ("card_exp_id", 1), ("card_level", level), ("need_exp", level * 100)));
+            // The cards without a growth tree of their own (m_card_tree_id 0): a tree with no nodes, as the card detail reads it.
+            yield return ("m_card_tree", Row(("m_card_tree_id", 0), ("m_card_tree_pattern_id", 0), ("m_card_tree_bonus_id", 0),
+                ("total_give_params", "0,0,0"), ("description", "")));
             yield return ("m_item", Row(("m_item_id", Server.MedalItemId), ("item_category", "others"), ("item_type", "medal"), ("event_type", ""),
                 ("item_name", "メダル"), ("description", ""), ("effect", 0), ("link_name", ""), ("link_scheme", "")));
         }

@@ -23,7 +23,12 @@ namespace UnityEngine
         public static readonly Dictionary<string, int> sceneArrays = new Dictionary<string, int>();
         // "Class._field" -> where a scene or prefab puts that field's object: under the object of the class's field named here,
         // or, for "", in a blank holder of its own (the code reaches it through transform.parent).
+        // (".": on the owner's own object, as a component of it.)
         public static readonly Dictionary<string, string> sceneParents = new Dictionary<string, string>();
+        // "Class._field" -> the components a scene or prefab holds on that field's object beside its own; "Class" -> on the class's own object.
+        public static readonly Dictionary<string, Type[]> sceneComponents = new Dictionary<string, Type[]>();
+        // "Class._field": components a scene or prefab holds switched off (the code switches them on; an animator then plays its default clip).
+        public static readonly HashSet<string> sceneDisabled = new HashSet<string>();
 
         // Loads a scene at once; beforeObjects runs once the scene is active and before its objects wake.
         public static void LoadSceneNow(string sceneName, bool additive = false, Action beforeObjects = null)

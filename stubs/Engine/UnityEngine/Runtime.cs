@@ -249,6 +249,7 @@ namespace UnityEngine
                 if (c is Transform || c._destroyed) continue;
                 var n = (Component)Activator.CreateInstance(c.GetType(), true);
                 n._go = dst;
+                if (c is Behaviour sb) ((Behaviour)n).enabled = sb.enabled; // a copy keeps what its original has switched off
                 dst._components.Add(n);
                 map[c] = n;
             }
