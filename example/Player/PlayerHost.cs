@@ -25,6 +25,7 @@ namespace Player
             foreach (var parent in SceneTable.Parents.Values.SelectMany(a => a)) EngineHost.sceneParents[parent.Key] = parent.Value;
             foreach (var held in SceneTable.Components.Values.SelectMany(a => a)) EngineHost.sceneComponents[held.Key] = held.Value;
             foreach (var off in SceneTable.Disabled.Values.SelectMany(a => a)) EngineHost.sceneDisabled.Add(off);
+            foreach (var value in SceneTable.Values.Values.SelectMany(a => a)) EngineHost.sceneValues[value.Key] = value.Value;
             // The game's clips end with the Anim_End event that AnimationEventCommon receives.
             if (!EngineHost.blankClipEndEvents.Contains("Anim_End")) EngineHost.blankClipEndEvents.Add("Anim_End");
             EngineHost.LoadSceneNow(firstScene, false, () => RunInitializeMethods(load => load != RuntimeInitializeLoadType.AfterSceneLoad));

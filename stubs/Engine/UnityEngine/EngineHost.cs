@@ -29,6 +29,8 @@ namespace UnityEngine
         public static readonly Dictionary<string, Type[]> sceneComponents = new Dictionary<string, Type[]>();
         // "Class._field": components a scene or prefab holds switched off (the code switches them on; an animator then plays its default clip).
         public static readonly HashSet<string> sceneDisabled = new HashSet<string>();
+        // "Class._field._member" -> a number or flag a scene sets on the component of that field (a selector's capacity).
+        public static readonly Dictionary<string, object> sceneValues = new Dictionary<string, object>();
 
         // Loads a scene at once; beforeObjects runs once the scene is active and before its objects wake.
         public static void LoadSceneNow(string sceneName, bool additive = false, Action beforeObjects = null)
