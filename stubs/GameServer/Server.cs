@@ -37,10 +37,10 @@ namespace GameServer
                 if (change["tutorial_step"] != null) p.TutorialStep = (int)change["tutorial_step"];
                 if (change["card_limit"] != null) p.CardLimit = (int)change["card_limit"];
                 if (change["display_evolve"] != null) p.DisplayEvolve = (bool)change["display_evolve"];
-                // A card is its m_card_id, or {"m_card_id":N,"limit_break":N} for one already limit broken.
+                // A card is its m_card_id, or {"m_card_id":N,"limit_break":N,"protected":true} for one already limit broken or protected.
                 foreach (var id in change["cards"] as JsonArray ?? new JsonArray())
                     p.Cards.Add(id is JsonObject card
-                        ? new OwnedCard { CardNumber = ++p.LastCardNumber, MCardId = (int)card["m_card_id"], LimitBreak = (int?)card["limit_break"] ?? 0 }
+                        ? new OwnedCard { CardNumber = ++p.LastCardNumber, MCardId = (int)card["m_card_id"], LimitBreak = (int?)card["limit_break"] ?? 0, Protected = (bool?)card["protected"] ?? false }
                         : new OwnedCard { CardNumber = ++p.LastCardNumber, MCardId = (int)id });
                 foreach (var item in change["items"] as JsonObject ?? new JsonObject())
                     p.Items[int.Parse(item.Key)] = (int)item.Value;

@@ -1,0 +1,183 @@
+// The card screens through the Player and the server stand-in: CharaMenu's buttons, the card list with the card detail
+// (level up, protect, dress), the level-up list and the discard list, each from Home.
+using System.Linq;
+using System.Text.Json.Nodes;
+using Xunit;
+using static Quaritro.Tests.HomeSetup;
+
+namespace Quaritro.Tests
+{
+    public class CardTests : IClassFixture<GameServerFixture>
+    {
+        readonly GameServerFixture _server;
+
+        public CardTests(GameServerFixture server)
+        {
+            _server = server;
+            _server.Mode("{\"mode\":\"normal\"}");
+        }
+
+        // The player's state as the server keeps it.
+        JsonObject State(PlayerProcess player) { return (JsonObject)JsonNode.Parse(_server.Admin("player", "{\"uid\":\"" + player.Uid + "\"}")); }
+
+        static JsonObject Card(JsonObject state, int mCardId) { return state["cards"].AsArray().Select(c => c.AsObject()).First(c => (int)c["m_card_id"] == mCardId); }
+
+        static int Item(JsonObject state, int id) { return state["items"].AsArray().Where(i => (int)i["m_item_id"] == id).Select(i => (int)i["item_count"]).FirstOrDefault(); }
+
+        // The object's lines of the tree, with its children's.
+        static string Subtree(string tree, string name)
+        {
+            var lines = tree.Split('\n');
+            int start = System.Array.FindIndex(lines, l => l.Trim() == name || l.TrimStart().StartsWith(name + " "));
+            Assert.True(start >= 0, name + " not in:\n" + tree);
+            int indent = lines[start].Length - lines[start].TrimStart().Length;
+            var sub = lines.Skip(start + 1).TakeWhile(l => l.Length - l.TrimStart().Length > indent);
+            return string.Join("\n", new[] { lines[start] }.Concat(sub)) + "\n";
+        }
+
+        // The names of the list's cells in their order (each cell shows its card's character).
+        static string[] Names(string tree) { return tree.Split('\n').Where(l => l.TrimStart().StartsWith("nameLabel \"キャラクター")).Select(l => l.Trim()).ToArray(); }
+
+        [Theory]
+        [InlineData(false, new[] { "DeckEditButton", "DeckMenu", "TrainingBoardButton", "TreeCardList", "LimitBreakButton", "AwakeCardList",
+            "CardListButton", "CardList", "pbDiscard", "CardDiscard", "pbLevelUp", "LevelUpCardList" })]
+        [InlineData(true, new[] { "DeckEditButton", "DeckMenu", "TrainingBoardButton", "TreeCardList", "LimitBreakButton", "AwakeCardList",
+            "CardListButton", "CardList", "pbDiscard", "CardDiscard", "pbLevelUp", "LevelUpCardList", "EvolveButton", "EvolveCardList" })]
+        public void CharaMenuButtonsEachReachTheirScene(bool evolveLayout, string[] buttonsAndScenes)
+        {
+            using var player = AtHome(_server, "\"cards\":[1001,2001],\"display_evolve\":" + (evolveLayout ? "true" : "false"));
+            var tree = player.Run("tap CardButton", "wait 5", "tree");
+            Assert.True(HasRoot(tree, "CharaMenu"), tree);
+            // The layout the auth answer's is_display_evolve picks: the other one's buttons are hidden.
+            Assert.True(Shows(tree, evolveLayout ? "root" : "rootOld"), tree);
+            Assert.Equal(evolveLayout, Shows(tree, "EvolveButton"));
+            for (int i = 0; i < buttonsAndScenes.Length; i += 2)
+            {
+                tree = player.Run("tap " + buttonsAndScenes[i], "wait 6", "tree");
+                Assert.True(HasRoot(tree, buttonsAndScenes[i + 1]), buttonsAndScenes[i] + ":\n" + tree);
+                Assert.False(HasRoot(tree, "CharaMenu"), tree);
+                if (i + 2 == buttonsAndScenes.Length) break;
+                tree = player.Run("tap NavigationController(Singleton)/backButton", "wait 5", "tree");
+                Assert.True(HasRoot(tree, "CharaMenu"), "back from " + buttonsAndScenes[i + 1] + ":\n" + tree);
+            }
+        }
+
+        [Fact]
+        public void CardDetailLevelsUpProtectsAndChangesDressAndTheListShowsIt()
+        {
+            // An SSR with one limit break (its dress can change), an SR and an R; 2,000 coins (and the daily bonus's one).
+            using var player = AtHome(_server, "\"cards\":[{\"m_card_id\":5001,\"limit_break\":1},1001,2001],\"items\":{\"1\":2000}");
+            var tree = player.Run("tap CardButton", "wait 5", "tap CardListButton", "wait 6", "tree");
+            Assert.Contains("CardCount \"3/100\"", tree);
+            Assert.Equal(new[] { "nameLabel \"キャラクター2\"", "nameLabel \"キャラクター1\"", "nameLabel \"キャラクター2\"" }, Names(tree));
+
+            // The detail of the list's first card (rarity, highest first): the SSR.
+            tree = player.Run("tap 0/longTapButton", "wait 5", "tree");
+            Assert.Contains("CharaNameLabel \"【星降る夜の舞台】キャラクター 2\"", tree);
+            Assert.Contains("LevelLabel \"Lv.1/35\"", tree);
+            Assert.Contains("ExpLabel \"EXP 0/100\"", tree);
+
+            // Level up as far as the coins go: to 6 costs 100+200+300+400+500 = 1,500; to 7 would cost 2,100.
+            tree = player.Run("tap DetailController(Clone)/pbLevelUp", "wait 4", "tap pfLevelUpPopup(Clone)/maxButton", "wait 1", "tree");
+            Assert.Contains("cardLevelAfterText \"6\"", tree);
+            Assert.Contains("pointBeforeText \"2,001\"", tree);
+            Assert.Contains("pointAfterText \"501\"", tree);
+            tree = player.Run("tap pfLevelUpPopup(Clone)/levelUpButton", "wait 6", "tree");
+            Assert.DoesNotContain("pfLevelUpPopup(Clone)", tree);
+            Assert.Contains("LevelLabel \"Lv.6/35\"", tree);
+
+            // Protect, then switch to the limit-broken dress.
+            Assert.False(Shows(Subtree(tree, "DetailController(Clone)"), "pbLockButtonImage"), tree);
+            tree = player.Run("tap DetailController(Clone)/pbLock", "wait 3", "tap DetailController(Clone)/ImageSwitchButton", "wait 3", "tree");
+            var detail = Subtree(tree, "DetailController(Clone)");
+            Assert.True(Shows(detail, "badgeLock") && Shows(detail, "pbLockButtonImage") && !Shows(detail, "pbUnlockButtonIcon"), detail);
+
+            // Closed, the list shows the new level and the lock.
+            tree = player.Run("tap DetailController(Clone)/CloseButton", "wait 3", "tree");
+            Assert.DoesNotContain("DetailController(Clone)", tree);
+            var first = Subtree(tree, "0");
+            Assert.Contains("levelLabel \"Lv.6\"", first);
+            Assert.True(Shows(first, "protectIcon"), first);
+
+            var state = State(player);
+            var ssr = Card(state, 5001);
+            Assert.Equal(6, (int)ssr["card_level"]);
+            Assert.True((bool)ssr["protect_flag"]);
+            Assert.True((bool)ssr["display_limit_break_flag"]);
+            Assert.Equal(501, Item(state, 1));
+            Assert.Equal(1, (int)Card(state, 1001)["card_level"]);
+        }
+
+        [Fact]
+        public void LevelUpWithoutTheCoinsOrDressWithoutALimitBreakIsRefused()
+        {
+            using var player = AtHome(_server, "\"cards\":[1001,2001],\"items\":{\"1\":50}");
+            var tree = player.Run("tap CardButton", "wait 5", "tap CardListButton", "wait 6", "tap 0/longTapButton", "wait 5", "tree");
+            // No limit break: no other dress to switch to.
+            Assert.Contains("ImageSwitchButton [Button disabled]", tree);
+            tree = player.Run("tap DetailController(Clone)/pbLevelUp", "wait 4", "tree");
+            // Level 2 costs 100 coins; 51 are held.
+            Assert.Contains("levelUpButton [Button disabled]", Subtree(tree, "pfLevelUpPopup(Clone)"));
+            Assert.Contains("pointAfterText \"不足\"", tree);
+            Assert.Contains("attentionText \"コインが49足りません。\"", tree);
+            player.Run("tap pfLevelUpPopup(Clone)/levelUpButton", "wait 3");
+            var state = State(player);
+            Assert.Equal(1, (int)Card(state, 1001)["card_level"]);
+            Assert.Equal(51, Item(state, 1));
+        }
+
+        [Fact]
+        public void TheLevelUpListLevelsACardUp()
+        {
+            using var player = AtHome(_server, "\"cards\":[1001,2001],\"items\":{\"1\":1000}");
+            var tree = player.Run("tap CardButton", "wait 5", "tap pbLevelUp", "wait 6", "tree");
+            Assert.True(HasRoot(tree, "LevelUpCardList"), tree);
+            // A tap on a card opens the level-up popup itself.
+            tree = player.Run("tap 1/longTapButton", "wait 4", "tree");
+            Assert.Contains("lbCardName \"【放課後の約束】\"", tree);
+            tree = player.Run("tap pfLevelUpPopup(Clone)/plusButton", "wait 1", "tree");
+            Assert.Contains("cardLevelAfterText \"3\"", tree);
+            Assert.Contains("pointAfterText \"701\"", tree);
+            tree = player.Run("tap pfLevelUpPopup(Clone)/levelUpButton", "wait 6", "tree");
+            Assert.DoesNotContain("pfLevelUpPopup(Clone)", tree);
+            Assert.Contains("levelLabel \"Lv.3\"", tree);
+            var state = State(player);
+            Assert.Equal(3, (int)Card(state, 2001)["card_level"]);
+            Assert.Equal(701, Item(state, 1));
+        }
+
+        [Fact]
+        public void DiscardingTwoCardsTakesThemOffTheListButNotAProtectedOne()
+        {
+            // A protected SSR, an SR, an R and an N.
+            using var player = AtHome(_server, "\"cards\":[{\"m_card_id\":5001,\"protected\":true},1001,2001,5002]");
+            var tree = player.Run("tap CardButton", "wait 5", "tap pbDiscard", "wait 6", "tree");
+            Assert.True(HasRoot(tree, "CardDiscard"), tree);
+            Assert.Contains("lbCardStock \"4/100\"", tree);
+
+            // The protected card (first by rarity) is not taken.
+            tree = player.Run("tap 0/longTapButton", "wait 1", "tree");
+            Assert.Contains("lbCardCount \"0\"", tree);
+            Assert.Contains("pbDiscard [Button disabled]", tree);
+
+            // The SR and the N: 300 + 50 medals.
+            tree = player.Run("tap 1/longTapButton", "wait 1", "tap 3/longTapButton", "wait 1", "tree");
+            Assert.Contains("lbCardCount \"2\"", tree);
+            Assert.Contains("lbMedalToGet \"350\"", tree);
+            tree = player.Run("tap CardDiscard/pbDiscard", "wait 3", "tree");
+            Assert.Contains("lbMedalAfter \"350\"", tree);
+            // An SR among them asks once more.
+            tree = player.Run("tap pfCardDiscardConfirmPopup(Clone)/pbYes", "wait 2", "tree");
+            Assert.Contains("SR以上のカードが含まれています。売却してもよろしいですか？", tree);
+            tree = player.Run("tap はい", "wait 4", "tree");
+            Assert.Contains("lbMedal \"350\"", Subtree(tree, "pfCardDiscardResultPopup(Clone)"));
+            tree = player.Run("tap pfCardDiscardResultPopup(Clone)/pbOK", "wait 3", "tree");
+            Assert.Contains("lbCardStock \"2/100\"", tree);
+            Assert.Equal(new[] { "nameLabel \"キャラクター2\"", "nameLabel \"キャラクター2\"" }, Names(tree));
+
+            var state = State(player);
+            Assert.Equal(new[] { 5001, 2001 }, state["cards"].AsArray().Select(c => (int)c["m_card_id"]).ToArray());
+            Assert.Equal(350, Item(state, 201));
+        }
+    }
+}
