@@ -54,6 +54,8 @@ namespace Player
                     { "BigThumbnailItemController.selectCount", "" },
                 }
             },
+            // SortConditionCell.Refresh: lbToggleOn.transform.parent and lbToggleOff.transform.parent are the on and off looks of the toggle.
+            { "CardList.Sort", new Dictionary<string, string> { { "SortConditionCell.lbToggleOn", "" }, { "SortConditionCell.lbToggleOff", "" } } },
         };
 
         // The components a scene or prefab holds beside the one a field names, "Class._field" -> types, or on the class's own object, "Class" -> types.

@@ -109,6 +109,25 @@ namespace Quaritro.Tests
         }
 
         [Fact]
+        public void TheListSortsAndFiltersAsItsPopupChoosesAndTurnsAround()
+        {
+            using var player = AtHome(_server, "\"cards\":[2001,1001,3001]");
+            var tree = player.Run("tap CardButton", "wait 5", "tap CardListButton", "wait 6", "tree");
+            Assert.Contains("lbSortButton \"レア度\"", tree);
+            Assert.Equal(new[] { "nameLabel \"キャラクター1\"", "nameLabel \"キャラクター3\"", "nameLabel \"キャラクター2\"" }, Names(tree));
+            // By the date they came, the latest first; then the other way round.
+            tree = player.Run("tap SortButton", "wait 2", "tap 入手日", "wait 1", "tap pfSortConditions(Clone)/pbClose", "wait 2", "tree");
+            Assert.Contains("lbSortButton \"入手日\"", tree);
+            Assert.Equal(new[] { "nameLabel \"キャラクター3\"", "nameLabel \"キャラクター1\"", "nameLabel \"キャラクター2\"" }, Names(tree));
+            tree = player.Run("tap AscDescButton", "wait 2", "tree");
+            Assert.Equal(new[] { "nameLabel \"キャラクター2\"", "nameLabel \"キャラクター1\"", "nameLabel \"キャラクター3\"" }, Names(tree));
+            // Only the power (red) cards.
+            tree = player.Run("tap SortButton", "wait 2", "tap 力属性", "wait 1", "tap pfSortConditions(Clone)/pbClose", "wait 2", "tree");
+            Assert.Equal(new[] { "nameLabel \"キャラクター1\"" }, Names(tree));
+            Assert.Contains("CardCount \"3/100\"", tree);
+        }
+
+        [Fact]
         public void LevelUpWithoutTheCoinsOrDressWithoutALimitBreakIsRefused()
         {
             using var player = AtHome(_server, "\"cards\":[1001,2001],\"items\":{\"1\":50}");
