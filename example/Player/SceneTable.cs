@@ -30,7 +30,7 @@ namespace Player
         };
 
         // Where a scene or prefab puts an object the code reaches by its parent, "Class._field" -> the class's field whose object holds it,
-        // or "" for a holder of its own (a row of marks, a badge's frame).
+        // "" for a holder of its own (a row of marks, a badge's frame), or "." for the class's own object (a component of it).
         public static readonly Dictionary<string, Dictionary<string, string>> Parents = new Dictionary<string, Dictionary<string, string>>
         {
             // CharaMenuController.OnEnterScene: _root.SetActive(_isEnableEvolve); _rootOld.SetActive(!_isEnableEvolve) show one layout of buttons.
@@ -44,18 +44,18 @@ namespace Player
                     { "CharaMenuController._pbDiscard", "_rootOld" }, { "CharaMenuController._pbLevelUp", "_rootOld" },
                 }
             },
-            // CardDetailLevelUpPopup.CoExecuteLevelUp: _animator.enabled = true plays the popup's own clip, whose end event reaches its AnimationEventCommon.
-            { "CardList", new Dictionary<string, string> { { "CardDetailLevelUpPopup._animator", "." } } },
-            // BigThumbnailItemController.DrawData: awakeMark.transform.parent holds only the marks (the others are destroyed),
-            // levelLabel.transform.parent is the level's badge; DrawSelection: selectCount.transform.parent is the count's badge.
-            { "CardDiscard", new Dictionary<string, string>
+            { "CardList", new Dictionary<string, string>
                 {
+                    // BigThumbnailItemController.DrawData: awakeMark.transform.parent holds only the marks (the others are destroyed),
+                    // levelLabel.transform.parent is the level's badge; DrawSelection: selectCount.transform.parent is the count's badge.
                     { "BigThumbnailItemController.awakeMark", "" }, { "BigThumbnailItemController.levelLabel", "" },
                     { "BigThumbnailItemController.selectCount", "" },
+                    // SortConditionCell.Refresh: lbToggleOn.transform.parent and lbToggleOff.transform.parent are the toggle's on and off looks.
+                    { "SortConditionCell.lbToggleOn", "" }, { "SortConditionCell.lbToggleOff", "" },
+                    // CardDetailLevelUpPopup.CoExecuteLevelUp: _animator.enabled = true plays the popup's own clip, whose end event reaches its AnimationEventCommon.
+                    { "CardDetailLevelUpPopup._animator", "." },
                 }
             },
-            // SortConditionCell.Refresh: lbToggleOn.transform.parent and lbToggleOff.transform.parent are the on and off looks of the toggle.
-            { "CardList.Sort", new Dictionary<string, string> { { "SortConditionCell.lbToggleOn", "" }, { "SortConditionCell.lbToggleOff", "" } } },
         };
 
         // The components a scene or prefab holds beside the one a field names, "Class._field" -> types, or on the class's own object, "Class" -> types.

@@ -146,23 +146,27 @@ namespace Quaritro.Tests
         }
 
         [Fact]
-        public void TheLevelUpListLevelsACardUp()
+        public void TheLevelUpListLevelsACardUpToItsCapAndThenNoMore()
         {
-            using var player = AtHome(_server, "\"cards\":[1001,2001],\"items\":{\"1\":1000}");
+            using var player = AtHome(_server, "\"cards\":[1001,2001],\"items\":{\"1\":5000}");
             var tree = player.Run("tap CardButton", "wait 5", "tap pbLevelUp", "wait 6", "tree");
             Assert.True(HasRoot(tree, "LevelUpCardList"), tree);
-            // A tap on a card opens the level-up popup itself.
+            // A tap on a card opens the level-up popup itself: the R, up to its cap (level 10 without a limit break) for 4,500 coins.
             tree = player.Run("tap 1/longTapButton", "wait 4", "tree");
             Assert.Contains("lbCardName \"【放課後の約束】\"", tree);
-            tree = player.Run("tap pfLevelUpPopup(Clone)/plusButton", "wait 1", "tree");
-            Assert.Contains("cardLevelAfterText \"3\"", tree);
-            Assert.Contains("pointAfterText \"701\"", tree);
+            tree = player.Run("tap pfLevelUpPopup(Clone)/maxButton", "wait 1", "tree");
+            Assert.Contains("cardLevelAfterText \"10\"", tree);
+            Assert.Contains("pointAfterText \"501\"", tree);
             tree = player.Run("tap pfLevelUpPopup(Clone)/levelUpButton", "wait 6", "tree");
             Assert.DoesNotContain("pfLevelUpPopup(Clone)", tree);
-            Assert.Contains("levelLabel \"Lv.3\"", tree);
+            Assert.Contains("levelLabel \"Lv.10\"", Subtree(tree, "1"));
             var state = State(player);
-            Assert.Equal(3, (int)Card(state, 2001)["card_level"]);
-            Assert.Equal(701, Item(state, 1));
+            Assert.Equal(10, (int)Card(state, 2001)["card_level"]);
+            Assert.Equal(501, Item(state, 1));
+
+            // At its cap the card can't be chosen again.
+            tree = player.Run("tap 1/longTapButton", "wait 4", "tree");
+            Assert.DoesNotContain("pfLevelUpPopup(Clone)", tree);
         }
 
         [Fact]

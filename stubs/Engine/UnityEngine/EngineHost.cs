@@ -22,8 +22,7 @@ namespace UnityEngine
         // "Class._field" -> how many blank entries a scene- or prefab-held array of that field holds (the entries the code indexes).
         public static readonly Dictionary<string, int> sceneArrays = new Dictionary<string, int>();
         // "Class._field" -> where a scene or prefab puts that field's object: under the object of the class's field named here,
-        // or, for "", in a blank holder of its own (the code reaches it through transform.parent).
-        // (".": on the owner's own object, as a component of it.)
+        // in a blank holder of its own for "" (the code reaches it through transform.parent), on the class's own object for ".".
         public static readonly Dictionary<string, string> sceneParents = new Dictionary<string, string>();
         // "Class._field" -> the components a scene or prefab holds on that field's object beside its own; "Class" -> on the class's own object.
         public static readonly Dictionary<string, Type[]> sceneComponents = new Dictionary<string, Type[]>();
