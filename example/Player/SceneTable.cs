@@ -28,6 +28,7 @@ namespace Player
             // BigThumbnailItemController.DrawData: defaultImages[(int)data.default_image_type], one a DefaultThumbnailType (3); on every scene with big thumbnails.
             { "GachaResult", new Dictionary<string, int> { { "BigThumbnailItemController.defaultImages", 3 } } },
             { "TreeCardList", new Dictionary<string, int> { { "BigThumbnailItemController.defaultImages", 3 } } },
+            { "CardList", new Dictionary<string, int> { { "BigThumbnailItemController.defaultImages", 3 } } },
             { "GachaPlay", new Dictionary<string, int>
                 {
                     { "GachaEffectController._ripples", 10 },                // SetColor: _ripples[i], one a drawn card (ten at most)
@@ -77,6 +78,9 @@ namespace Player
             { "QuestDeckEdit", new[] { "QuestDeckEditCardController.lbKizunaRank", "BigThumbnailItemController.levelLabel", "BigThumbnailItemController.awakeMark" } },
             // SmallThumbnailItemController.DrawData: the same for the small thumbnails.
             { "BattleDeckEdit", new[] { "SmallThumbnailItemController.levelLabel", "SmallThumbnailItemController.awakeMark" } },
+            // BigThumbnailItemController (CardList as the other scenes with big thumbnails); SortConditionCell.Refresh: lbToggleOn.transform.parent
+            // and lbToggleOff.transform.parent are the toggle's on and off looks.
+            { "CardList", new[] { "SortConditionCell.lbToggleOn", "SortConditionCell.lbToggleOff" } },
         };
 
         // The components a scene's object ("Class._field", or the scene's name for its root) holds beside its field's own, which the code takes from it or its copies (GetComponent).
@@ -132,6 +136,19 @@ namespace Player
                     // FavoriteDeckZoomController.OnEnterScene: a card's copy holds its CardImageController.
                     { "FavoriteDeckZoomController.CardObject", new[] { typeof(Quaritro.Card.CardImageController) } },
                 } },
+            { "CardList", new Dictionary<string, Type[]>
+                {
+                    // CardDetailController.Refresh: pbLevelUp.GetComponentInChildren<Text>().color (the button's label).
+                    { "CardDetailController.pbLevelUp", new[] { typeof(UnityEngine.UI.Text) } },
+                    // CardDetailController.Refresh: ImageSwitchButton.GetComponentInChildren<UIEffect>(), pbLockButtonImage/pbUnlockButtonIcon.GetComponent<UIEffect>().
+                    { "CardDetailController.ImageSwitchButton", new[] { typeof(Coffee.UIExtensions.UIEffect) } },
+                    { "CardDetailController.pbLockButtonImage", new[] { typeof(Coffee.UIExtensions.UIEffect) } },
+                    { "CardDetailController.pbUnlockButtonIcon", new[] { typeof(Coffee.UIExtensions.UIEffect) } },
+                    // CardDetailController's image taps: maskFade.GetComponent<Image>().raycastTarget.
+                    { "CardDetailController.maskFade", new[] { typeof(UnityEngine.UI.Image) } },
+                    // CardDetailLevelUpPopup.Init: gameObject.GetComponent<AnimationEventCommon>().endCallback (on the class's own object).
+                    { "CardDetailLevelUpPopup", new[] { typeof(AnimationEventCommon) } },
+                } },
         };
 
         // The components of a scene object's children that the code finds among them (GetComponentsInChildren): "Class._field" -> one child each, in order.
@@ -170,15 +187,38 @@ namespace Player
             { "QuestDeckEdit", new[] { "ScrollRect.m_Content" } },
         };
 
-        // The numbers a scene sets in its components' serialized fields ("Class._field", the component's own class).
-        public static readonly Dictionary<string, Dictionary<string, int>> Numbers = new Dictionary<string, Dictionary<string, int>>
+        // Where a scene or prefab puts a field's object that the code reaches by another object, "Class._field" -> the class's field
+        // whose object holds it, or "." for the class's own object (a component of it).
+        public static readonly Dictionary<string, Dictionary<string, string>> Parents = new Dictionary<string, Dictionary<string, string>>
         {
-            { "AwakeDetail", new Dictionary<string, int>
+            // CharaMenuController.OnEnterScene: _root.SetActive(_isEnableEvolve); _rootOld.SetActive(!_isEnableEvolve) show one layout of buttons.
+            { "CharaMenu", new Dictionary<string, string>
                 {
-                    // ItemSelectorBase.OnClickItemCell selects nothing with no most; AwakeCharaSelectorView.IsSelectable
-                    // then stops at the card's limit breaks, so the most is the 4 limit breaks of a rarity (one material each).
-                    { "AwakeCharaSelectorView._maxSelectableCount", 4 },
+                    { "CharaMenuController.DeckEditButton", "_root" }, { "CharaMenuController.TrainingBoardButton", "_root" },
+                    { "CharaMenuController.LimitBreakButton", "_root" }, { "CharaMenuController.EvolveButton", "_root" },
+                    { "CharaMenuController.CardListButton", "_root" }, { "CharaMenuController.pbDiscard", "_root" }, { "CharaMenuController.pbLevelUp", "_root" },
+                    { "CharaMenuController._DeckEditButton", "_rootOld" }, { "CharaMenuController._TrainingBoardButton", "_rootOld" },
+                    { "CharaMenuController._LimitBreakButton", "_rootOld" }, { "CharaMenuController._CardListButton", "_rootOld" },
+                    { "CharaMenuController._pbDiscard", "_rootOld" }, { "CharaMenuController._pbLevelUp", "_rootOld" },
                 } },
+            // CardDetailLevelUpPopup.CoExecuteLevelUp: _animator.enabled = true plays the popup's own clip, whose end event reaches its AnimationEventCommon.
+            { "CardList", new Dictionary<string, string> { { "CardDetailLevelUpPopup._animator", "." } } },
+        };
+
+        // The components a scene or prefab holds switched off, "Class._field", which the code switches on.
+        public static readonly Dictionary<string, string[]> Disabled = new Dictionary<string, string[]>
+        {
+            // CardDetailLevelUpPopup.CoExecuteLevelUp: "Enabling the animator starts the level-up animation".
+            { "CardList", new[] { "CardDetailLevelUpPopup._animator" } },
+        };
+
+        // The numbers and flags a scene sets on the component of a field, "Class._field._member" -> value.
+        public static readonly Dictionary<string, Dictionary<string, object>> Values = new Dictionary<string, Dictionary<string, object>>
+        {
+            // ItemSelectorBase.OnClickItemCell: "選択可能数が0なら何もしない"; the discard list selects several cards at once.
+            { "CardDiscard", new Dictionary<string, object> { { "CardDiscardController.vu4CardSelector._maxSelectableCount", 20 } } },
+            // AwakeCharaSelectorView.IsSelectable stops at the card's limit breaks: the most is the 4 limit breaks of a rarity (one material each).
+            { "AwakeDetail", new Dictionary<string, object> { { "AwakeDetailController.Selector._maxSelectableCount", 4 } } },
         };
 
         // The animation events a scene's clips fire and the code waits for: the clip (its trigger or state, or the bool that starts it) -> the events it carries, sent when it ends.

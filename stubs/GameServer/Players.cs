@@ -32,7 +32,7 @@ namespace GameServer
         public int Lp = Rules.MaxLp;
         public int Sp = Rules.MaxSp;
         public int CardLimit = Rules.CardLimit;
-        public bool DisplayEvolve;   // the evolve menu is shown (auth/download's is_display_evolve)
+        public bool DisplayEvolve;   // auth/download's is_display_evolve: CharaMenu's layout with the evolve button
 
         // What the home screen shows.
         public int HomeCharaId = 1;
@@ -90,6 +90,7 @@ namespace GameServer
             public string Name;
             public int[] MinParams;  // POWER, TECH, SPEED at level 1
             public int[] MaxParams;  // at the rarity's max level
+            public bool DressChange; // has a limit-broken dress the detail can switch to (m_card.awoken_change_flag)
         }
 
         public static readonly Card[] All =
@@ -105,6 +106,9 @@ namespace GameServer
             // Decks (7001-7099): more characters, so that a deck of five different cards can be made.
             new Card { Id = 7001, CharaId = 71, Rare = "N", Color = "red", Name = "図書室の午後", MinParams = new[] { 60, 50, 40 }, MaxParams = new[] { 300, 250, 200 } },
             new Card { Id = 7002, CharaId = 72, Rare = "N", Color = "green", Name = "雨上がりの道", MinParams = new[] { 40, 60, 50 }, MaxParams = new[] { 200, 300, 250 } },
+            // The card screens (5001-5099): an SSR with a limit-break dress and an N.
+            new Card { Id = 5001, CharaId = 2, Rare = "SSR", Color = "green", Name = "星降る夜の舞台", MinParams = new[] { 150, 200, 140 }, MaxParams = new[] { 750, 1000, 700 }, DressChange = true },
+            new Card { Id = 5002, CharaId = 3, Rare = "N", Color = "blue", Name = "いつもの帰り道", MinParams = new[] { 40, 40, 60 }, MaxParams = new[] { 200, 200, 300 } },
         };
 
         public static Card Find(int id) { return Array.Find(All, c => c.Id == id); }

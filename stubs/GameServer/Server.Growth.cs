@@ -73,7 +73,6 @@ namespace GameServer
         {
             switch (request.Name)
             {
-                case "card/detail": return CardDetail(p, request);
                 case "tree/open": return TreeOpen(p, request);
                 case "card/awaking": return Awaking(p, request);
                 case "evolve/list": return EvolveList(p);
@@ -86,18 +85,6 @@ namespace GameServer
         static OwnedCard FindCard(Player p, int number) { return p.Cards.Find(c => c.CardNumber == number); }
 
         static int Held(Player p, int item) { return p.Items.TryGetValue(item, out int n) ? n : 0; }
-
-        // One held card with whether it may evolve now: the training board, limit break and evolve lists read it on a tap,
-        // and the node detail after opening a node.
-        JsonObject CardDetail(Player p, ApiRequest request)
-        {
-            var card = FindCard(p, request.GetInt("card_number"));
-            if (card == null) return Error(4201, "カードが見つかりません。"); // AppErrorCode.UnownedCard
-            var data = WithCommon(p, new JsonObject());
-            data["card_detail"] = CardJson(card);
-            data["is_enable_evolve"] = CanEvolve(p, card);
-            return Ok(data);
-        }
 
         // Opens a node of the card's board: its parent open, its limit break reached, and its stones taken (or its gems, gem_use 1).
         JsonObject TreeOpen(Player p, ApiRequest request)

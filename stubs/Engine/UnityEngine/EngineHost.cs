@@ -26,14 +26,18 @@ namespace UnityEngine
         public static readonly HashSet<string> sceneNested = new HashSet<string>();
         // "Class._field" of a scene's object -> the components it holds beside the field's own, which the code takes from it (GetComponent).
         public static readonly Dictionary<string, Type[]> sceneHolds = new Dictionary<string, Type[]>();
-        // "Class._field" of a component (its own class) -> the number its scene sets in that serialized field.
-        public static readonly Dictionary<string, int> sceneNumbers = new Dictionary<string, int>();
         // "Class._field" -> the components of its children that the code finds among them (one child each, in order).
         public static readonly Dictionary<string, Type[]> sceneChildHolds = new Dictionary<string, Type[]>();
         // "Class._field" -> a prefab (an asset the code copies), though its name does not say so.
         public static readonly HashSet<string> scenePrefabs = new HashSet<string>();
         // "Class._field" -> a blank RectTransform of that field lies along its parent's top edge from its top-left corner (pivot and anchors at the top).
         public static readonly HashSet<string> sceneTopLeft = new HashSet<string>();
+        // "Class._field" -> the class's field whose object holds that field's object in the scene, or "." for the class's own object (a component of it).
+        public static readonly Dictionary<string, string> sceneParents = new Dictionary<string, string>();
+        // "Class._field": components a scene or prefab holds switched off (the code switches them on; an animator then plays its default clip).
+        public static readonly HashSet<string> sceneDisabled = new HashSet<string>();
+        // "Class._field._member" -> a number or flag a scene sets on the component of that field (a selector's capacity).
+        public static readonly Dictionary<string, object> sceneValues = new Dictionary<string, object>();
 
         // Loads a scene at once; beforeObjects runs once the scene is active and before its objects wake.
         public static void LoadSceneNow(string sceneName, bool additive = false, Action beforeObjects = null)
