@@ -165,6 +165,15 @@ namespace Quaritro.Tests
             Assert.True(HomeSetup.Shows(tree, "pfDiscardPopup(Clone)"), tree);
             var popup = tree.Substring(tree.IndexOf("pfDiscardPopup(Clone)"));
             Assert.Contains("nameLabel \"" + DrawnNames(State(player), 3)[0] + "\"", popup);
+
+            // The drawn card chosen and converted: card/discard takes it off the box and the popups close.
+            tree = player.Run("tap pfDiscardPopup(Clone)/vu4CardSelector/recycleGridScroll/Content/0", "wait 1", "tap pfDiscardPopup(Clone)/pbYes", "wait 3", "tree");
+            Assert.Contains("lbMedal \"" + Held(State(player), 201) + "\"", tree);
+            var output2 = player.Run("tap pfCardDiscardResultPopup(Clone)/pbOK", "wait 3");
+            tree = player.Tree();
+            Assert.DoesNotContain("Exception", output2);
+            Assert.False(HomeSetup.Shows(tree, "pfDiscardPopup(Clone)"), tree);
+            Assert.Equal(3, State(player)["cards"].AsArray().Count);
         }
 
         [Fact]

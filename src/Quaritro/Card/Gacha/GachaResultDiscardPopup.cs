@@ -106,8 +106,8 @@ namespace Quaritro.Card.Gacha
             popup.Init(
                 closeCallback_: () =>
                 {
-                    // The discard screen data is refreshed first, then this popup closes.
-                    StartCoroutine(CardDiscardController.Main.CoGetAndRefresh());
+                    // The discard screen's data is refreshed first where that screen is open (not on GachaResult), then this popup closes.
+                    if (CardDiscardController.Main != null) StartCoroutine(CardDiscardController.Main.CoGetAndRefresh());
                     HideAndDestroySelf();
                 }
             );
