@@ -17,23 +17,7 @@ namespace Quaritro.Tests
             _server.Mode("{\"mode\":\"normal\"}");
         }
 
-        // The player's state as the server keeps it.
-        JsonObject State(PlayerProcess player) { return (JsonObject)JsonNode.Parse(_server.Admin("player", "{\"uid\":\"" + player.Uid + "\"}")); }
-
         static JsonObject Card(JsonObject state, int mCardId) { return state["cards"].AsArray().Select(c => c.AsObject()).First(c => (int)c["m_card_id"] == mCardId); }
-
-        static int Item(JsonObject state, int id) { return state["items"].AsArray().Where(i => (int)i["m_item_id"] == id).Select(i => (int)i["item_count"]).FirstOrDefault(); }
-
-        // The object's lines of the tree, with its children's.
-        static string Subtree(string tree, string name)
-        {
-            var lines = tree.Split('\n');
-            int start = System.Array.FindIndex(lines, l => l.Trim() == name || l.TrimStart().StartsWith(name + " "));
-            Assert.True(start >= 0, name + " not in:\n" + tree);
-            int indent = lines[start].Length - lines[start].TrimStart().Length;
-            var sub = lines.Skip(start + 1).TakeWhile(l => l.Length - l.TrimStart().Length > indent);
-            return string.Join("\n", new[] { lines[start] }.Concat(sub)) + "\n";
-        }
 
         // The names of the list's cells in their order (each cell shows its card's character).
         static string[] Names(string tree) { return tree.Split('\n').Where(l => l.TrimStart().StartsWith("nameLabel \"キャラクター")).Select(l => l.Trim()).ToArray(); }
@@ -87,19 +71,19 @@ namespace Quaritro.Tests
             Assert.Contains("LevelLabel \"Lv.6/35\"", tree);
 
             // Protect, then switch to the limit-broken dress.
-            Assert.False(Shows(Subtree(tree, "DetailController(Clone)"), "pbLockButtonImage"), tree);
+            Assert.False(Shows(Block(tree, "DetailController(Clone)"), "pbLockButtonImage"), tree);
             tree = player.Run("tap DetailController(Clone)/pbLock", "wait 3", "tap DetailController(Clone)/ImageSwitchButton", "wait 3", "tree");
-            var detail = Subtree(tree, "DetailController(Clone)");
+            var detail = Block(tree, "DetailController(Clone)");
             Assert.True(Shows(detail, "badgeLock") && Shows(detail, "pbLockButtonImage") && !Shows(detail, "pbUnlockButtonIcon"), detail);
 
             // Closed, the list shows the new level and the lock.
             tree = player.Run("tap DetailController(Clone)/CloseButton", "wait 3", "tree");
             Assert.DoesNotContain("DetailController(Clone)", tree);
-            var first = Subtree(tree, "0");
+            var first = Block(tree, "0");
             Assert.Contains("levelLabel \"Lv.6\"", first);
             Assert.True(Shows(first, "protectIcon"), first);
 
-            var state = State(player);
+            var state = State(_server, player);
             var ssr = Card(state, 5001);
             Assert.Equal(6, (int)ssr["card_level"]);
             Assert.True((bool)ssr["protect_flag"]);
@@ -136,11 +120,11 @@ namespace Quaritro.Tests
             Assert.Contains("ImageSwitchButton [Button disabled]", tree);
             tree = player.Run("tap DetailController(Clone)/pbLevelUp", "wait 4", "tree");
             // Level 2 costs 100 coins; 51 are held.
-            Assert.Contains("levelUpButton [Button disabled]", Subtree(tree, "pfLevelUpPopup(Clone)"));
+            Assert.Contains("levelUpButton [Button disabled]", Block(tree, "pfLevelUpPopup(Clone)"));
             Assert.Contains("pointAfterText \"不足\"", tree);
             Assert.Contains("attentionText \"コインが49足りません。\"", tree);
             player.Run("tap pfLevelUpPopup(Clone)/levelUpButton", "wait 3");
-            var state = State(player);
+            var state = State(_server, player);
             Assert.Equal(1, (int)Card(state, 1001)["card_level"]);
             Assert.Equal(51, Item(state, 1));
         }
@@ -159,8 +143,8 @@ namespace Quaritro.Tests
             Assert.Contains("pointAfterText \"501\"", tree);
             tree = player.Run("tap pfLevelUpPopup(Clone)/levelUpButton", "wait 6", "tree");
             Assert.DoesNotContain("pfLevelUpPopup(Clone)", tree);
-            Assert.Contains("levelLabel \"Lv.10\"", Subtree(tree, "1"));
-            var state = State(player);
+            Assert.Contains("levelLabel \"Lv.10\"", Block(tree, "1"));
+            var state = State(_server, player);
             Assert.Equal(10, (int)Card(state, 2001)["card_level"]);
             Assert.Equal(501, Item(state, 1));
 
@@ -193,12 +177,12 @@ namespace Quaritro.Tests
             tree = player.Run("tap pfCardDiscardConfirmPopup(Clone)/pbYes", "wait 2", "tree");
             Assert.Contains("SR以上のカードが含まれています。売却してもよろしいですか？", tree);
             tree = player.Run("tap はい", "wait 4", "tree");
-            Assert.Contains("lbMedal \"350\"", Subtree(tree, "pfCardDiscardResultPopup(Clone)"));
+            Assert.Contains("lbMedal \"350\"", Block(tree, "pfCardDiscardResultPopup(Clone)"));
             tree = player.Run("tap pfCardDiscardResultPopup(Clone)/pbOK", "wait 3", "tree");
             Assert.Contains("lbCardStock \"2/100\"", tree);
             Assert.Equal(new[] { "nameLabel \"キャラクター2\"", "nameLabel \"キャラクター2\"" }, Names(tree));
 
-            var state = State(player);
+            var state = State(_server, player);
             Assert.Equal(new[] { 5001, 2001 }, state["cards"].AsArray().Select(c => (int)c["m_card_id"]).ToArray());
             Assert.Equal(350, Item(state, 201));
         }

@@ -16,16 +16,6 @@ namespace Quaritro.Tests
             _server.Mode("{\"mode\":\"normal\"}");
         }
 
-        static int Count(string tree, string line) { return tree.Split('\n').Count(l => l.Trim() == line); }
-
-        // The player's state as the admin route answers it.
-        JsonObject State(PlayerProcess player) { return JsonNode.Parse(_server.Admin("player", "{\"uid\":\"" + player.Uid + "\"}")).AsObject(); }
-
-        static int Held(JsonObject state, int item)
-        {
-            return state["items"].AsArray().Where(i => (int)i["m_item_id"] == item).Select(i => (int)i["item_count"]).FirstOrDefault();
-        }
-
         // The character names of the cards held past the first `before` (the drawn ones), as a card's name label shows them
         // (the server's cards are of the character their id's thousands name: 1001 of 1, 4001-4004 of 4).
         static string[] DrawnNames(JsonObject state, int before)
@@ -60,10 +50,10 @@ namespace Quaritro.Tests
             tree = player.Tree();
             Assert.Contains("gacha/play", _server.Calls(from));
             Assert.True(HomeSetup.HasRoot(tree, "GachaResult"), output + tree);
-            var state = State(player);
+            var state = HomeSetup.State(_server, player);
             Assert.Equal(4, state["cards"].AsArray().Count);
-            Assert.Equal(2950, Held(state, 2));
-            Assert.Equal(1, Count(tree, "Card(Clone)"));
+            Assert.Equal(2950, HomeSetup.Item(state, 2));
+            Assert.Equal(1, HomeSetup.Count(tree, "Card(Clone)"));
             Assert.Contains("nameLabel \"" + DrawnNames(state, 3)[0] + "\"", tree);
 
             // Draw again offers the next draw at the new balance; END goes back to GachaTop, which shows it.
@@ -86,10 +76,10 @@ namespace Quaritro.Tests
             var output = Reveal(player, 1);
             tree = player.Tree();
             Assert.True(HomeSetup.HasRoot(tree, "GachaResult"), output + tree);
-            var state = State(player);
-            Assert.Equal(1, Held(state, 100));
-            Assert.Equal(3000, Held(state, 2));
-            Assert.Equal(1, Count(tree, "Card(Clone)"));
+            var state = HomeSetup.State(_server, player);
+            Assert.Equal(1, HomeSetup.Item(state, 100));
+            Assert.Equal(3000, HomeSetup.Item(state, 2));
+            Assert.Equal(1, HomeSetup.Count(tree, "Card(Clone)"));
             Assert.Contains("nameLabel \"" + DrawnNames(state, 2)[0] + "\"", tree);
 
             tree = player.Run("tap EndButton", "wait 15", "tap TicketButton/GachaButton", "wait 2", "tree");
@@ -106,7 +96,7 @@ namespace Quaritro.Tests
             Assert.Contains("gacha_gem_shortage_popup", tree);
             Assert.False(HomeSetup.Shows(tree, "ItemConfirmPopup(Clone)"), tree);
             Assert.DoesNotContain("gacha/play", _server.Calls(from));
-            Assert.Equal(30, Held(State(player), 2));
+            Assert.Equal(30, HomeSetup.Item(HomeSetup.State(_server, player), 2));
             // Declining the shop stays on GachaTop; its back button returns Home.
             tree = player.Run("tap いいえ", "wait 1", "tap backButton", "wait 15", "tree");
             Assert.True(HomeSetup.HasRoot(tree, "Home"), tree);
@@ -121,8 +111,8 @@ namespace Quaritro.Tests
             var tree = player.Run("tap ItemConfirmPopup(Clone)/YesButton", "wait 15", "tree");
             // AppErrorCode.CostInfoNotMatchedError
             Assert.Contains("消費する内容が変わりました。もう一度お試しください。", tree);
-            Assert.Equal(2, State(player)["cards"].AsArray().Count);
-            Assert.Equal(10, Held(State(player), 2));
+            Assert.Equal(2, HomeSetup.State(_server, player)["cards"].AsArray().Count);
+            Assert.Equal(10, HomeSetup.Item(HomeSetup.State(_server, player), 2));
         }
 
         [Fact]
@@ -164,16 +154,16 @@ namespace Quaritro.Tests
             tree = player.Run("tap 閉じる", "wait 1", "tap pbDiscard", "wait 3", "tree");
             Assert.True(HomeSetup.Shows(tree, "pfDiscardPopup(Clone)"), tree);
             var popup = tree.Substring(tree.IndexOf("pfDiscardPopup(Clone)"));
-            Assert.Contains("nameLabel \"" + DrawnNames(State(player), 3)[0] + "\"", popup);
+            Assert.Contains("nameLabel \"" + DrawnNames(HomeSetup.State(_server, player), 3)[0] + "\"", popup);
 
             // The drawn card chosen and converted: card/discard takes it off the box and the popups close.
             tree = player.Run("tap pfDiscardPopup(Clone)/vu4CardSelector/recycleGridScroll/Content/0", "wait 1", "tap pfDiscardPopup(Clone)/pbYes", "wait 3", "tree");
-            Assert.Contains("lbMedal \"" + Held(State(player), 201) + "\"", tree);
+            Assert.Contains("lbMedal \"" + HomeSetup.Item(HomeSetup.State(_server, player), 201) + "\"", tree);
             var output2 = player.Run("tap pfCardDiscardResultPopup(Clone)/pbOK", "wait 3");
             tree = player.Tree();
             Assert.DoesNotContain("Exception", output2);
             Assert.False(HomeSetup.Shows(tree, "pfDiscardPopup(Clone)"), tree);
-            Assert.Equal(3, State(player)["cards"].AsArray().Count);
+            Assert.Equal(3, HomeSetup.State(_server, player)["cards"].AsArray().Count);
         }
 
         [Fact]
@@ -185,8 +175,8 @@ namespace Quaritro.Tests
             var output = Reveal(player, 3);
             var tree = player.Tree();
             Assert.True(HomeSetup.HasRoot(tree, "GachaResult"), output + tree);
-            Assert.Equal(3, Count(tree, "Card(Clone)"));
-            foreach (var name in DrawnNames(State(player), 0)) Assert.Contains("nameLabel \"" + name + "\"", tree);
+            Assert.Equal(3, HomeSetup.Count(tree, "Card(Clone)"));
+            foreach (var name in DrawnNames(HomeSetup.State(_server, player), 0)) Assert.Contains("nameLabel \"" + name + "\"", tree);
             tree = player.Run("tap EndButton", "wait 15", "tap OK", "wait 20", "tree");
             Assert.True(HomeSetup.HasRoot(tree, "StorySelect"), tree);
         }

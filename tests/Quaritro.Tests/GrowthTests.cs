@@ -27,30 +27,9 @@ namespace Quaritro.Tests
             _server.Mode("{\"mode\":\"normal\"}");
         }
 
-        JsonObject State(PlayerProcess player) { return (JsonObject)JsonNode.Parse(_server.Admin("player", "{\"uid\":\"" + player.Uid + "\"}")); }
-
         static JsonNode Card(JsonObject state, int number) { return state["cards"].AsArray().FirstOrDefault(c => (int)c["card_number"] == number); }
 
-        static int Item(JsonObject state, int id) { return (int?)state["items"].AsArray().FirstOrDefault(i => (int)i["m_item_id"] == id)?["item_count"] ?? 0; }
-
-        static int Indent(string line) { return line.Length - line.TrimStart().Length; }
-
-        // The lines of the tree's object on that line, or of the object that holds it (a card's cell, by its name label).
-        static string Block(string tree, string line, bool holder = false)
-        {
-            var lines = tree.Split('\n');
-            int start = Array.FindIndex(lines, l => l.Trim() == line || l.TrimStart().StartsWith(line + " "));
-            Assert.True(start >= 0, line + " not in:\n" + tree);
-            int indent = Indent(lines[start]);
-            if (holder) while (start > 0 && Indent(lines[start]) >= indent) start--;
-            int end = start + 1;
-            while (end < lines.Length && Indent(lines[end]) > Indent(lines[start])) end++;
-            return string.Join("\n", lines.Skip(start).Take(end - start));
-        }
-
-        static string Cell(string tree, string name) { return Block(tree, "nameLabel \"" + name + "\"", true); }
-
-        static int Count(string text, string what) { return text.Split('\n').Count(l => l.Trim() == what); }
+        static string Cell(string tree, string name) { return HomeSetup.Block(tree, "nameLabel \"" + name + "\"", true); }
 
         [Fact]
         public void TrainingBoard_OpensANodeForItsStonesAndRefusesOneWhoseStonesAndGemsAreShort()
@@ -62,12 +41,12 @@ namespace Quaritro.Tests
             Assert.Contains("OwnSmallStoneLabel \"1\"", tree);
             tree = player.Run("tap ReleaseByStone", "wait 5", "tree");
             Assert.Contains("PowerLabel \"130\"", tree);
-            Assert.Contains("OpenedIcon", Block(tree, "Node1"));
-            Assert.Contains("SelectButton [Button disabled]", Block(tree, "Node1"));
-            var state = State(player);
+            Assert.Contains("OpenedIcon", HomeSetup.Block(tree, "Node1"));
+            Assert.Contains("SelectButton [Button disabled]", HomeSetup.Block(tree, "Node1"));
+            var state = HomeSetup.State(_server, player);
             Assert.Equal("1", (string)Card(state, 1)["opened_node_id_list"]);
             Assert.Equal("10,0,0", (string)Card(state, 1)["add_params"]);
-            Assert.Equal(0, Item(state, 301));
+            Assert.Equal(0, HomeSetup.Item(state, 301));
 
             // The next node takes stones the player lacks, and more gems than he holds: the client's own shortage alert.
             tree = player.Run("tap Node2/SelectButton", "wait 3", "tree");
@@ -75,11 +54,11 @@ namespace Quaritro.Tests
             Assert.Contains("GemReleaseButtonLabel \"ジェム30個で開放\"", tree);
             tree = player.Run("tap ReleaseByGem", "wait 2", "tree");
             Assert.Contains("ジェムが足りません。ショップでジェムを購入しますか？", tree);
-            Assert.Contains("OpenedIcon", Block(tree, "Node1"));
-            Assert.DoesNotContain("OpenedIcon", Block(tree, "Node2"));
-            state = State(player);
+            Assert.Contains("OpenedIcon", HomeSetup.Block(tree, "Node1"));
+            Assert.DoesNotContain("OpenedIcon", HomeSetup.Block(tree, "Node2"));
+            state = HomeSetup.State(_server, player);
             Assert.Equal("1", (string)Card(state, 1)["opened_node_id_list"]);
-            Assert.Equal(20, Item(state, 2));
+            Assert.Equal(20, HomeSetup.Item(state, 2));
         }
 
         [Fact]
@@ -96,17 +75,17 @@ namespace Quaritro.Tests
             Assert.True(HomeSetup.HasRoot(tree, "AwakeDetail"), tree);
             Assert.Contains("選んだカードを素材にして限界突破しますか？", tree);
             tree = player.Run("tap はい", "wait 8", "tap ScreenCollider", "wait 5", "tree");
-            var popup = Block(tree, "ConfirmPopup(Clone)");
+            var popup = HomeSetup.Block(tree, "ConfirmPopup(Clone)");
             Assert.Contains("RaceText \"はじまりの一枚\"", popup);
-            Assert.Equal(1, Count(popup, "AfterBell(Clone)"));
-            Assert.Equal(0, Count(popup, "BeforeBell(Clone)"));
+            Assert.Equal(1, HomeSetup.Count(popup, "AfterBell(Clone)"));
+            Assert.Equal(0, HomeSetup.Count(popup, "BeforeBell(Clone)"));
 
             tree = player.Run("tap ListButton", "wait 5", "tree");
             Assert.True(HomeSetup.HasRoot(tree, "AwakeCardList"), tree);
             Assert.Contains("CardCount \"2/100\"", tree);
-            Assert.Equal(1, Count(Cell(tree, "キャラクター1"), "awakeMark(Clone)"));
+            Assert.Equal(1, HomeSetup.Count(Cell(tree, "キャラクター1"), "awakeMark(Clone)"));
             // One of the two copies is left, limit broken once.
-            var copies = State(player)["cards"].AsArray().Where(c => (int)c["m_card_id"] == 1001).ToList();
+            var copies = HomeSetup.State(_server, player)["cards"].AsArray().Where(c => (int)c["m_card_id"] == 1001).ToList();
             Assert.Single(copies);
             Assert.Equal(1, (int)copies[0]["limit_break"]);
         }
@@ -121,26 +100,26 @@ namespace Quaritro.Tests
 
             tree = player.Run("tap キャラクター3", "wait 5", "tap evolveButton", "wait 1", "tap はい", "wait 8", "tap tapCollider", "wait 6", "tree");
             Assert.True(HomeSetup.HasRoot(tree, "EvolveCardList"), tree);
-            var popup = Block(tree, "resultPopup(Clone)");
+            var popup = HomeSetup.Block(tree, "resultPopup(Clone)");
             Assert.Contains("cardName \"朝の風\"", popup);
             Assert.Contains("power \"80\"", popup);
             Assert.Contains("power \"88\"", popup);
             // The evolved card: its evolved frame, its limit breaks starting again; the other is no longer evolvable.
             var evolved = Cell(tree, "キャラクター3");
             Assert.Contains("frameImage", evolved);
-            Assert.Equal(0, Count(evolved, "awakeMark(Clone)"));
+            Assert.Equal(0, HomeSetup.Count(evolved, "awakeMark(Clone)"));
             Assert.DoesNotContain("evolveIcon", Cell(tree, "キャラクター2"));
-            var state = State(player);
+            var state = HomeSetup.State(_server, player);
             Assert.Equal(1, (int)Card(state, 1)["evolve_count"]);
             Assert.Equal(0, (int)Card(state, 1)["limit_break"]);
-            Assert.Equal(0, Item(state, 311));
-            Assert.Equal(1, Item(state, 1));   // 300 and the day's login bonus, less 300
+            Assert.Equal(0, HomeSetup.Item(state, 311));
+            Assert.Equal(1, HomeSetup.Item(state, 1));   // 300 and the day's login bonus, less 300
 
             tree = player.Run("tap closeButton", "wait 2", "tap キャラクター2", "wait 5", "tree");
             Assert.True(HomeSetup.HasRoot(tree, "EvolveDetail"), tree);
             Assert.Contains("attentionPointText \"コインが299足りません\"", tree);
             Assert.Contains("evolveButton [Button disabled]", tree);
-            Assert.Equal(0, (int)Card(State(player), 2)["evolve_count"]);
+            Assert.Equal(0, (int)Card(HomeSetup.State(_server, player), 2)["evolve_count"]);
         }
     }
 

@@ -1,5 +1,7 @@
 // A player set up through the server's admin route (tutorial finished, the cards and items given) and brought to Home as a player gets there.
+using System;
 using System.Linq;
+using System.Text.Json.Nodes;
 using Xunit;
 
 namespace Quaritro.Tests
@@ -17,6 +19,32 @@ namespace Quaritro.Tests
             var tree = player.Tree();
             Assert.True(tree.Split('\n').Contains("Home"), tree);
             return player;
+        }
+
+        // The player's state as the server keeps it (the admin route's answer).
+        public static JsonObject State(GameServerFixture server, PlayerProcess player)
+        {
+            return (JsonObject)JsonNode.Parse(server.Admin("player", "{\"uid\":\"" + player.Uid + "\"}"));
+        }
+
+        public static int Item(JsonObject state, int id) { return (int?)state["items"].AsArray().FirstOrDefault(i => (int)i["m_item_id"] == id)?["item_count"] ?? 0; }
+
+        // How many lines of the tree are the object.
+        public static int Count(string text, string what) { return text.Split('\n').Count(l => l.Trim() == what); }
+
+        static int Indent(string line) { return line.Length - line.TrimStart().Length; }
+
+        // The lines of the tree's object on that line with its children's, or of the object that holds it.
+        public static string Block(string tree, string line, bool holder = false)
+        {
+            var lines = tree.Split('\n');
+            int start = Array.FindIndex(lines, l => l.Trim() == line || l.TrimStart().StartsWith(line + " "));
+            Assert.True(start >= 0, line + " not in:\n" + tree);
+            int indent = Indent(lines[start]);
+            if (holder) while (start > 0 && Indent(lines[start]) >= indent) start--;
+            int end = start + 1;
+            while (end < lines.Length && Indent(lines[end]) > Indent(lines[start])) end++;
+            return string.Join("\n", lines.Skip(start).Take(end - start));
         }
 
         public static bool HasRoot(string tree, string name) { return tree.Split('\n').Contains(name); }
