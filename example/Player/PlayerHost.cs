@@ -28,7 +28,6 @@ namespace Player
             foreach (var prefab in SceneTable.Prefabs.Values.SelectMany(a => a)) EngineHost.scenePrefabs.Add(prefab);
             foreach (var topLeft in SceneTable.TopLeft.Values.SelectMany(a => a)) EngineHost.sceneTopLeft.Add(topLeft);
             foreach (var parent in SceneTable.Parents.Values.SelectMany(a => a)) EngineHost.sceneParents[parent.Key] = parent.Value;
-            foreach (var off in SceneTable.Disabled.Values.SelectMany(a => a)) EngineHost.sceneDisabled.Add(off);
             foreach (var value in SceneTable.Values.Values.SelectMany(a => a)) EngineHost.sceneValues[value.Key] = value.Value;
             // The game's clips end with the Anim_End event that AnimationEventCommon receives.
             if (!EngineHost.blankClipEndEvents.Contains("Anim_End")) EngineHost.blankClipEndEvents.Add("Anim_End");

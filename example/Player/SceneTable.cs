@@ -188,7 +188,7 @@ namespace Player
         };
 
         // Where a scene or prefab puts a field's object that the code reaches by another object, "Class._field" -> the class's field
-        // whose object holds it, or "." for the class's own object (a component of it).
+        // whose object holds it.
         public static readonly Dictionary<string, Dictionary<string, string>> Parents = new Dictionary<string, Dictionary<string, string>>
         {
             // CharaMenuController.OnEnterScene: _root.SetActive(_isEnableEvolve); _rootOld.SetActive(!_isEnableEvolve) show one layout of buttons.
@@ -201,15 +201,6 @@ namespace Player
                     { "CharaMenuController._LimitBreakButton", "_rootOld" }, { "CharaMenuController._CardListButton", "_rootOld" },
                     { "CharaMenuController._pbDiscard", "_rootOld" }, { "CharaMenuController._pbLevelUp", "_rootOld" },
                 } },
-            // CardDetailLevelUpPopup.CoExecuteLevelUp: _animator.enabled = true plays the popup's own clip, whose end event reaches its AnimationEventCommon.
-            { "CardList", new Dictionary<string, string> { { "CardDetailLevelUpPopup._animator", "." } } },
-        };
-
-        // The components a scene or prefab holds switched off, "Class._field", which the code switches on.
-        public static readonly Dictionary<string, string[]> Disabled = new Dictionary<string, string[]>
-        {
-            // CardDetailLevelUpPopup.CoExecuteLevelUp: "Enabling the animator starts the level-up animation".
-            { "CardList", new[] { "CardDetailLevelUpPopup._animator" } },
         };
 
         // The numbers and flags a scene sets on the component of a field, "Class._field._member" -> value.

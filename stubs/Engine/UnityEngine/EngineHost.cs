@@ -32,10 +32,8 @@ namespace UnityEngine
         public static readonly HashSet<string> scenePrefabs = new HashSet<string>();
         // "Class._field" -> a blank RectTransform of that field lies along its parent's top edge from its top-left corner (pivot and anchors at the top).
         public static readonly HashSet<string> sceneTopLeft = new HashSet<string>();
-        // "Class._field" -> the class's field whose object holds that field's object in the scene, or "." for the class's own object (a component of it).
+        // "Class._field" -> the class's field whose object holds that field's object in the scene.
         public static readonly Dictionary<string, string> sceneParents = new Dictionary<string, string>();
-        // "Class._field": components a scene or prefab holds switched off (the code switches them on; an animator then plays its default clip).
-        public static readonly HashSet<string> sceneDisabled = new HashSet<string>();
         // "Class._field._member" -> a number or flag a scene sets on the component of that field (a selector's capacity).
         public static readonly Dictionary<string, object> sceneValues = new Dictionary<string, object>();
 

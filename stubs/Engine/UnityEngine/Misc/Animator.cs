@@ -118,8 +118,6 @@ namespace UnityEngine
 
         void Update() { Update(Time.deltaTime); }
         // Held switched off by its scene (the host's table): switched on, it plays its default state's clip.
-        internal bool _playsOnEnable;
-        void OnEnable() { if (_playsOnEnable) StartBlankClip(_state); }
         // Like Unity, disabling forgets the state and parameters unless told to keep them.
         void OnDisable() { if (!keepAnimatorControllerStateOnDisable) Rebind(); }
     }
