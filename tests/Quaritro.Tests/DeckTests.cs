@@ -45,7 +45,7 @@ namespace Quaritro.Tests
             Assert.Contains("\"deck_category\":\"quest\",\"deck_number\":1,\"main_sub\":\"main\",\"deck_name\":\"デッキ1\",\"members\":[1,2,3,4,5]", Decks(player));
             // Nothing left to change: the code's own notice, and nothing sent.
             int from = _server.Log().Length;
-            Assert.Contains("quest_deck_select_already_auto_edited", player.Run("tap AutoDeckEditButton", "wait 2", "tree"));
+            Assert.Contains("すでにおまかせで編成されています。", player.Run("tap AutoDeckEditButton", "wait 2", "tree"));
             Assert.DoesNotContain("deck/organize", _server.Calls(from));
             player.Run("tap OK", "wait 1");
 
@@ -80,7 +80,7 @@ namespace Quaritro.Tests
             player.Run(To("QuestDeckEditButton"));
             // The second tab: its off label is the first one shown.
             var tree = player.Run("tap Text0", "wait 1", "tap SetMainDeckButton", "wait 1", "tree");
-            Assert.Contains("routine_deck_set_main_alert", tree);
+            Assert.Contains("メンバーがそろっていないデッキはメインに設定できません。", tree);
             Assert.Contains("\"deck_number\":1,\"main_sub\":\"main\",\"deck_name\":\"デッキ1\",\"members\":[0,0,0,0,0],\"default\":true", Decks(player));
 
             player.Run("tap OK", "wait 1", "tap AutoDeckEditButton", "wait 3", "tap SetMainDeckButton", "wait 2");
@@ -113,7 +113,7 @@ namespace Quaritro.Tests
             Assert.Equal(new[] { 1, 2, 3, 4, 5 }, ids.OrderBy(n => n));
             Assert.Equal(1, ids[0]);
             int from = _server.Log().Length;
-            Assert.Contains("battle_deck_select_already_auto_edited", player.Run("tap AutoDeckEditButton", "wait 2", "tree"));
+            Assert.Contains("すでにおまかせで編成されています。", player.Run("tap AutoDeckEditButton", "wait 2", "tree"));
             Assert.DoesNotContain("deck/organize", _server.Calls(from));
 
             player.Run("tap OK", "wait 1", "tap backButton", "wait 5");

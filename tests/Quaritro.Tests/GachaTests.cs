@@ -93,7 +93,7 @@ namespace Quaritro.Tests
             using var player = HomeSetup.AtHome(_server, "\"cards\":[1001,2001],\"items\":{\"2\":30},\"card_limit\":100");
             int from = _server.Log().Length;
             var tree = player.Run("tap GachaButton", "wait 15", "tap SingleButton/GachaButton", "wait 2", "tree");
-            Assert.Contains("gacha_gem_shortage_popup", tree);
+            Assert.Contains("ジェムが足りません。ショップへ移動しますか？", tree);
             Assert.False(HomeSetup.Shows(tree, "ItemConfirmPopup(Clone)"), tree);
             Assert.DoesNotContain("gacha/play", _server.Calls(from));
             Assert.Equal(30, HomeSetup.Item(HomeSetup.State(_server, player), 2));
@@ -137,7 +137,7 @@ namespace Quaritro.Tests
             int from = _server.Log().Length;
             var tree = player.Run("tap GachaButtonSingle", "wait 2", "tree");
             Assert.True(HomeSetup.HasRoot(tree, "GachaResult"), tree);
-            Assert.Contains("gacha_gem_shortage_popup", tree);
+            Assert.Contains("ジェムが足りません。ショップへ移動しますか？", tree);
             Assert.False(HomeSetup.Shows(tree, "ItemConfirmPopup(Clone)"), tree);
             Assert.DoesNotContain("gacha/play", _server.Calls(from));
         }
