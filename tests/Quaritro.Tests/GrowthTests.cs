@@ -91,6 +91,18 @@ namespace Quaritro.Tests
         }
 
         [Fact]
+        public void LimitBreak_TakesNoProtectedCopyAsMaterial()
+        {
+            using var player = HomeSetup.AtHome(_server, "\"cards\":[{\"m_card_id\":1001,\"protected\":true},1001]");
+            // The list's first cell is the unprotected copy, whose only material would be the protected one: it is not taken.
+            var tree = player.Run("tap CardButton", "wait 5", "tap LimitBreakButton", "wait 5", "tree");
+            Assert.Contains("protectIcon", HomeSetup.Block(tree, "1"));
+            tree = player.Run("tap Selector/recycleGridScroll/Content/0", "wait 5", "tree");
+            Assert.True(HomeSetup.HasRoot(tree, "AwakeCardList"), tree);
+            Assert.False(HomeSetup.HasRoot(tree, "AwakeDetail"), tree);
+        }
+
+        [Fact]
         public void Evolve_TakesItsCostsShowsItsResultAndRefusesTheNextCardWhoseCoinsAreShort()
         {
             using var player = HomeSetup.AtHome(_server, "\"display_evolve\":true,\"cards\":[{\"m_card_id\":3001,\"limit_break\":4},{\"m_card_id\":2001,\"limit_break\":4}],\"items\":{\"1\":300,\"311\":1}");
