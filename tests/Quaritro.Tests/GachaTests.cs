@@ -158,7 +158,7 @@ namespace Quaritro.Tests
 
             // The drawn card chosen and converted: card/discard takes it off the box and the popups close.
             tree = player.Run("tap pfDiscardPopup(Clone)/vu4CardSelector/recycleGridScroll/Content/0", "wait 1", "tap pfDiscardPopup(Clone)/pbYes", "wait 3", "tree");
-            Assert.Contains("lbMedal \"" + HomeSetup.Item(HomeSetup.State(_server, player), 201) + "\"", tree);
+            Assert.Contains("lbMedal \"" + HomeSetup.Item(HomeSetup.State(_server, player), 201).ToString("#,0", System.Globalization.CultureInfo.InvariantCulture) + "\"", tree);
             var output2 = player.Run("tap pfCardDiscardResultPopup(Clone)/pbOK", "wait 3");
             tree = player.Tree();
             Assert.DoesNotContain("Exception", output2);
