@@ -31,20 +31,6 @@ namespace GameServer
             return p.Cards.FirstOrDefault(c => c.CardNumber == number);
         }
 
-        // The card's rarity row after its evolutions.
-        static (string rare, int maxLevel, int maxLimitBreak, int price) RarityOf(OwnedCard c)
-        {
-            int i = Array.FindIndex(Cards.Rarities, r => r.rare == Cards.Find(c.MCardId)?.Rare);
-            return Cards.Rarities[Math.Min(Math.Max(i, 0) + c.EvolveCount, Cards.Rarities.Length - 1)];
-        }
-
-        // MCardRare.GetMaxLevelConsideredLimitBreak: 5 levels less for each limit break still to come.
-        static int MaxLevel(OwnedCard c)
-        {
-            var r = RarityOf(c);
-            return r.maxLevel - (r.maxLimitBreak - c.LimitBreak) * 5;
-        }
-
         // The experience from level `from` to level `to` (m_card_exp: need_exp = level * 100 at each level).
         static int NeedExp(int from, int to)
         {
@@ -72,7 +58,7 @@ namespace GameServer
             int after = before + request.GetInt("add_level");
             int cost = NeedExp(before, after) - card.Exp;
             p.Items.TryGetValue(Rules.LoginBonusItemId, out int coins);
-            if (after <= before || after > MaxLevel(card) || cost != request.GetInt("cost_count", -1) || coins < cost)
+            if (after <= before || after > Growth.MaxLevel(card) || cost != request.GetInt("cost_count", -1) || coins < cost)
                 return Error(3601, "消費する内容が変わりました。"); // AppErrorCode.CostInfoNotMatchedError
             p.Items[Rules.LoginBonusItemId] = coins - cost;
             card.Level = after;
@@ -115,7 +101,7 @@ namespace GameServer
             // A protected card is never sold (the client greys it out; this is the server's own check).
             if (cards.Any(c => c.Protected)) return Error(1200, "保護されたカードは売却できません。");
 
-            int medals = cards.Sum(c => RarityOf(c).price * (c.LimitBreak + 1)); // CardSummaryDto.SellPrice
+            int medals = cards.Sum(c => Growth.Rarity(c).price * (c.LimitBreak + 1)); // CardSummaryDto.SellPrice
             p.Items.TryGetValue(MedalItemId, out int held);
             p.Items[MedalItemId] = held + medals;
             p.Cards.RemoveAll(c => cards.Contains(c));
@@ -133,14 +119,11 @@ namespace GameServer
     public sealed partial class MasterDatabase
     {
         // The master rows this area's screens read: the experience rows past the shared ones up to the highest
-        // max level, the tree of the cards without one, and the medal item discarded cards sell for.
+        // max level and the medal item discarded cards sell for.
         static IEnumerable<(string table, Dictionary<string, object> row)> CardRows(Player p)
         {
             for (int level = Cards.ExpLevels + 1; level <= Cards.Rarities.Max(r => r.maxLevel); level++)
                 yield return ("m_card_exp", Row(("m_card_exp_id", level), ("card_exp_id", 1), ("card_level", level), ("need_exp", level * 100)));
-            // The cards without a growth tree of their own (m_card_tree_id 0): a tree with no nodes, as the card detail reads it.
-            yield return ("m_card_tree", Row(("m_card_tree_id", 0), ("m_card_tree_pattern_id", 0), ("m_card_tree_bonus_id", 0),
-                ("total_give_params", "0,0,0"), ("description", "")));
             yield return ("m_item", Row(("m_item_id", Server.MedalItemId), ("item_category", "others"), ("item_type", "medal"), ("event_type", ""),
                 ("item_name", "メダル"), ("description", ""), ("effect", 0), ("link_name", ""), ("link_scheme", "")));
         }

@@ -79,19 +79,6 @@ namespace GameServer
             return json;
         }
 
-        // Gives each card of an answer's card list the decks it stands in (and whether the favourite deck holds it).
-        internal static void AddDeckLists(Player p, JsonArray cards)
-        {
-            foreach (var node in cards)
-            {
-                var card = p.Cards.FirstOrDefault(c => c.CardNumber == (int)node["card_number"]);
-                if (card == null) continue;
-                var decks = DeckCardJson(p, card);
-                ((JsonObject)node)["deck_list"] = decks["deck_list"].DeepClone();
-                ((JsonObject)node)["use_flag"] = decks["use_flag"].DeepClone();
-            }
-        }
-
         // The decks as auth/download sends them (UserDeckGloupDto): a deck's squads, each with its name and five card numbers.
         internal static JsonArray DeckGroups(Player p)
         {

@@ -212,8 +212,7 @@ namespace GameServer
         JsonObject AuthDownload(Player p)
         {
             var data = WithCommon(p, new JsonObject());
-            data["card_list"] = new JsonArray(p.Cards.Select(c => (JsonNode)CardJson(c)).ToArray());
-            AddDeckLists(p, (JsonArray)data["card_list"]);
+            data["card_list"] = new JsonArray(p.Cards.Select(c => (JsonNode)DeckCardJson(p, c)).ToArray());
             data["deck_list"] = DeckGroups(p);
             data["item_list"] = ItemList(p);
             data["home_setting"] = new JsonObject
