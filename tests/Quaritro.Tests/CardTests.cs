@@ -186,5 +186,17 @@ namespace Quaritro.Tests
             Assert.Equal(new[] { 5001, 2001 }, state["cards"].AsArray().Select(c => (int)c["m_card_id"]).ToArray());
             Assert.Equal(350, Item(state, 201));
         }
+
+        [Fact]
+        public void ACardInADeckIsNotTakenForDiscarding()
+        {
+            // Five different cards and a second copy of the first: the quest deck's auto fill takes five, one stays out.
+            using var player = AtHome(_server, "\"cards\":[1001,2001,3001,7001,7002,1001]");
+            player.Run("tap CardButton", "wait 5", "tap DeckEditButton", "wait 5", "tap QuestDeckEditButton", "wait 5", "tap AutoDeckEditButton", "wait 3",
+                "tap backButton", "wait 5", "tap backButton", "wait 5", "tap pbDiscard", "wait 6");
+            var tree = player.Run(Enumerable.Range(0, 6).Select(i => "tap " + i + "/longTapButton").Concat(new[] { "wait 1", "tree" }).ToArray());
+            Assert.True(HasRoot(tree, "CardDiscard"), tree);
+            Assert.Contains("lbCardCount \"1\"", tree);
+        }
     }
 }
