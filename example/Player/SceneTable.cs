@@ -25,9 +25,8 @@ namespace Player
         // The arrays (or lists) a scene or its prefabs hold that the code indexes, "Class._field" -> as many blank entries as the code can index.
         public static readonly Dictionary<string, Dictionary<string, int>> Arrays = new Dictionary<string, Dictionary<string, int>>
         {
-            // BigThumbnailItemController.DrawData: defaultImages[(int)data.default_image_type], one a DefaultThumbnailType (3); on every scene with big thumbnails.
-            { "GachaResult", new Dictionary<string, int> { { "BigThumbnailItemController.defaultImages", 3 } } },
-            { "TreeCardList", new Dictionary<string, int> { { "BigThumbnailItemController.defaultImages", 3 } } },
+            // BigThumbnailItemController.DrawData: defaultImages[(int)data.default_image_type], one a DefaultThumbnailType (3);
+            // on every scene with big thumbnails (GachaResult, the card lists, the deck screens).
             { "CardList", new Dictionary<string, int> { { "BigThumbnailItemController.defaultImages", 3 } } },
             { "GachaPlay", new Dictionary<string, int>
                 {
@@ -49,11 +48,6 @@ namespace Player
                     { "NodeOpenEffectController._speedTexture", 2 },
                     { "NodeOpenEffectController._techniqueTexture", 2 },
                 } },
-            { "QuestDeckEdit", new Dictionary<string, int>
-                {
-                    // BigThumbnailItemController.DrawData: defaultImages[(int)data.default_image_type], one a DefaultThumbnailType (also on the other deck screens).
-                    { "BigThumbnailItemController.defaultImages", 3 },
-                } },
             { "BattleDeckEdit", new Dictionary<string, int>
                 {
                     // SmallThumbnailItemController.DrawData: defaultImages[(int)data.default_image_type], one a DefaultThumbnailType.
@@ -69,18 +63,16 @@ namespace Player
             { "GachaTop", new[] { "GachaTopController.GemPay", "GachaTopController.GemFree", "GachaTopController.lbPoint" } },
             // BigThumbnailItemController.DrawData / DrawSelection: levelLabel / awakeMark / selectCount .transform.parent.gameObject.SetActive(...);
             // DrawData also clears awakeMark's parent of all but it, then adds a copy a limit break. On every scene with big thumbnails.
-            { "GachaResult", new[] { "BigThumbnailItemController.levelLabel", "BigThumbnailItemController.awakeMark", "BigThumbnailItemController.selectCount" } },
+            // SortConditionCell.Refresh: lbToggleOn.transform.parent and lbToggleOff.transform.parent are the toggle's on and off looks.
+            { "CardList", new[] { "BigThumbnailItemController.levelLabel", "BigThumbnailItemController.awakeMark", "BigThumbnailItemController.selectCount",
+                "SortConditionCell.lbToggleOn", "SortConditionCell.lbToggleOff" } },
             // AwakeDetailController.GetAndRefresh: clears AfterBell's parent of all but it on a change of selection; both bells,
             // and those of its AwakeResultPopup (SetData), get a copy a limit break beside them.
             { "AwakeDetail", new[] { "AwakeDetailController.BeforeBell", "AwakeDetailController.AfterBell", "AwakeResultPopup.BeforeBell", "AwakeResultPopup.AfterBell" } },
             // QuestDeckEditCardController.DisplayUpdate: the bond label's parent is shown only for a filled slot.
-            // BigThumbnailItemController.DrawData: the level label's and the limit-break marks' parents show or hide (also on the other deck screens).
-            { "QuestDeckEdit", new[] { "QuestDeckEditCardController.lbKizunaRank", "BigThumbnailItemController.levelLabel", "BigThumbnailItemController.awakeMark" } },
-            // SmallThumbnailItemController.DrawData: the same for the small thumbnails.
+            { "QuestDeckEdit", new[] { "QuestDeckEditCardController.lbKizunaRank" } },
+            // SmallThumbnailItemController.DrawData: levelLabel / awakeMark .transform.parent, as for the big thumbnails.
             { "BattleDeckEdit", new[] { "SmallThumbnailItemController.levelLabel", "SmallThumbnailItemController.awakeMark" } },
-            // BigThumbnailItemController (CardList as the other scenes with big thumbnails); SortConditionCell.Refresh: lbToggleOn.transform.parent
-            // and lbToggleOff.transform.parent are the toggle's on and off looks.
-            { "CardList", new[] { "SortConditionCell.lbToggleOn", "SortConditionCell.lbToggleOff" } },
         };
 
         // The components a scene's object ("Class._field", or the scene's name for its root) holds beside its field's own, which the code takes from it or its copies (GetComponent).
