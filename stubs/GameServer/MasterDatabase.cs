@@ -141,7 +141,8 @@ namespace GameServer
                     ("give_id", Rules.LoginBonusItemId), ("give_count", day), ("voice_file_name", ""), ("chara_name", "キャラクター" + chara), ("comment", "")));
 
             // The rows of each screen area, written beside its answers.
-            foreach (var row in GachaRows(p).Concat(CardRows(p)).Concat(GrowthRows(p)).Concat(DeckRows(p))) yield return row;
+            foreach (var row in GachaRows(p).Concat(CardRows(p)).Concat(GrowthRows(p)).Concat(DeckRows(p))
+                .Concat(CharaRows(p)).Concat(AlbumRows(p)).Concat(StoryRows(p)).Concat(MilkHallRows(p))) yield return row;
         }
     }
 }

@@ -109,7 +109,8 @@ namespace GameServer
                         return Ok(new JsonObject());
                 }
                 // The screens' own calls, one file an area.
-                var answer = GachaApi(p, request) ?? CardApi(p, request) ?? GrowthApi(p, request) ?? DeckApi(p, request);
+                var answer = GachaApi(p, request) ?? CardApi(p, request) ?? GrowthApi(p, request) ?? DeckApi(p, request)
+                    ?? CharaApi(p, request) ?? AlbumApi(p, request) ?? StoryApi(p, request) ?? MilkHallApi(p, request);
                 if (answer != null) return answer;
             }
             Console.WriteLine("  no answer written for " + request.Name);
