@@ -20,6 +20,9 @@ namespace Player
         public static readonly Dictionary<string, Type[]> Objects = new Dictionary<string, Type[]>
         {
             { "Home", new[] { typeof(Quaritro.Home.HomeCharacter) } },
+            // CharaDetailController.GetAndRefresh and CharaDressUpController.OnEnterScene: HomeCharacter.Instance.Initialize(...) shows the character.
+            { "CharaDetail", new[] { typeof(Quaritro.Home.HomeCharacter) } },
+            { "CharaDressUp", new[] { typeof(Quaritro.Home.HomeCharacter) } },
         };
 
         // The arrays (or lists) a scene or its prefabs hold that the code indexes, "Class._field" -> as many blank entries as the code can index.
@@ -53,6 +56,10 @@ namespace Player
                     // SmallThumbnailItemController.DrawData: defaultImages[(int)data.default_image_type], one a DefaultThumbnailType.
                     { "SmallThumbnailItemController.defaultImages", 3 },
                 } },
+            // CharaDetailController.Refresh: _commentButtons[0], [1] and [2], one an intro comment.
+            { "CharaDetail", new Dictionary<string, int> { { "CharaDetailController._commentButtons", 3 } } },
+            // CharaDressUpController.OnEnterScene / SelectTab: _tabs[(int)TabType], one a TabType (3).
+            { "CharaDressUp", new Dictionary<string, int> { { "CharaDressUpController._tabs", 3 } } },
         };
 
         // The objects of a scene that sit in a blank object of their own ("Class._field"): the code shows or hides them through
@@ -128,6 +135,11 @@ namespace Player
                     // FavoriteDeckZoomController.OnEnterScene: a card's copy holds its CardImageController.
                     { "FavoriteDeckZoomController.CardObject", new[] { typeof(Quaritro.Card.CardImageController) } },
                 } },
+            { "Home", new Dictionary<string, Type[]>
+                {
+                    // GaugeLoop.gauge: GetComponent<IGauge>() (its RequireComponent); the bond popup's LevelUpGaugeView (HomeCharacter.OnClickImp).
+                    { "LevelUpGaugeView._expGauge", new[] { typeof(RALDATOR.UI.FilledGauge) } },
+                } },
             { "CardList", new Dictionary<string, Type[]>
                 {
                     // CardDetailController.Refresh: pbLevelUp.GetComponentInChildren<Text>().color (the button's label).
@@ -169,6 +181,10 @@ namespace Player
             { "BattleDeckEdit", new[] { "BattleDeckEditController.pfLinkSkillConfirmPopup", "BattleDeckController.MemberChangePopup", "BattleDeckController.DetailController" } },
             // FavoriteDeckEditController.OnTapCard and the long taps: the card picker and the card detail.
             { "FavoriteDeckEdit", new[] { "FavoriteDeckEditController._memberChangePopup", "FavoriteDeckEditController._detailController" } },
+            // HomeCharacter.OnClickImp: CreateAndShow(_kizunaRankUpPopup) after a bond rank-up (Home, CharaDetail, CharaDressUp).
+            { "Home", new[] { "HomeCharacter._kizunaRankUpPopup" } },
+            // CharaDetailController: pbCharaList's CreateAndShow(_charaSelectPopup), pbRewards' CreateAndShow(pfKizunaRankReleaseConditionPopup).
+            { "CharaDetail", new[] { "CharaDetailController._charaSelectPopup", "CharaDetailController.pfKizunaRankReleaseConditionPopup" } },
         };
 
         // The blank RectTransforms that lie along their parent's top edge from its top-left corner, as the scene lays them out: "Class._field".

@@ -93,9 +93,7 @@ namespace GameServer
                     ("intro_chara_id_01", 0), ("intro_comment_01", ""), ("intro_chara_id_02", 0), ("intro_comment_02", ""),
                     ("intro_chara_id_03", 0), ("intro_comment_03", "")));
             }
-            yield return ("m_costume", Row(("m_costume_id", p.HomeCostumeId), ("m_chara_id", chara), ("body_mode_id", 1), ("state_mode_id", 1),
-                ("model_file_name", "chara_" + chara + "_costume_" + p.HomeCostumeId), ("description", "いつもの服")));
-            yield return ("m_chara_costume", Row(("m_chara_id", chara), ("m_costume_id", p.HomeCostumeId)));
+            // The characters' costumes (the home character's among them): CharaRows.
             yield return ("m_background", Row(("m_background_id", p.BackgroundId), ("m_background_group_id", 1), ("name", "背景" + p.BackgroundId),
                 ("background_file_name", "bg_" + p.BackgroundId + ".png"), ("description", "")));
             yield return ("m_background_group", Row(("m_background_group_id", 1)));

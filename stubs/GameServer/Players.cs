@@ -40,6 +40,14 @@ namespace GameServer
         public int BackgroundId = 1;
         public int BgmId = 1;
 
+        // The bond with each character (Server.Chara.cs): m_chara_id to its experience, and the gains taken on IntimacyDay.
+        public Dictionary<int, int> IntimacyExp = new Dictionary<int, int>();
+        public DateTime IntimacyDay;
+        public int IntimacyGets;
+        // Costumes held beside each character's first one, and the costume each character wears (Server.Chara.cs).
+        public HashSet<int> Costumes = new HashSet<int>();
+        public Dictionary<int, int> CharaCostumes = new Dictionary<int, int>();
+
         // Items held: m_item_id to count.
         public SortedDictionary<int, int> Items = new SortedDictionary<int, int> { [Rules.GemItemId] = Rules.StartGems };
 
@@ -109,6 +117,8 @@ namespace GameServer
             // The card screens (5001-5099): an SSR with a limit-break dress and an N.
             new Card { Id = 5001, CharaId = 2, Rare = "SSR", Color = "green", Name = "星降る夜の舞台", MinParams = new[] { 150, 200, 140 }, MaxParams = new[] { 750, 1000, 700 }, DressChange = true },
             new Card { Id = 5002, CharaId = 3, Rare = "N", Color = "blue", Name = "いつもの帰り道", MinParams = new[] { 40, 40, 60 }, MaxParams = new[] { 200, 200, 300 } },
+            // The character screens (8001-8099): the card whose training board gives character 1's festival costume.
+            new Card { Id = 8001, CharaId = 1, Rare = "SR", Color = "red", Name = "晴れ着の約束", MinParams = new[] { 110, 100, 90 }, MaxParams = new[] { 550, 500, 450 } },
         };
 
         public static Card Find(int id) { return Array.Find(All, c => c.Id == id); }

@@ -27,6 +27,7 @@ namespace GameServer
         public static byte[] Get(string path)
         {
             string clean = path.Split('?')[0];
+            if (clean.StartsWith("/img/live2d/") && !IsImage(clean)) return Live2DFiles.Get(clean);
             if (IsImage(clean)) return Png.Solid(16, 16, ColourOf(clean));
             if (clean.StartsWith("/audio/") && clean.EndsWith(".mp3", StringComparison.OrdinalIgnoreCase)) return SilentMp3(10);
             return null;

@@ -26,7 +26,7 @@ namespace GameServer
             _externalText = File.ReadAllBytes(Path.Combine(dataDir, "external_text.json"));
         }
 
-        // The admin switch's change to a player (tutorial_step, cards: m_card_ids given, items: {m_item_id: count}, card_limit, display_evolve);
+        // The admin switch's change to a player (tutorial_step, cards: m_card_ids given, items: {m_item_id: count}, card_limit, display_evolve, costumes: m_costume_ids given);
         // answers the player's state, or null when there is no such player.
         public string SetPlayer(string uid, JsonObject change)
         {
@@ -44,6 +44,7 @@ namespace GameServer
                         : new OwnedCard { CardNumber = ++p.LastCardNumber, MCardId = (int)id });
                 foreach (var item in change["items"] as JsonObject ?? new JsonObject())
                     p.Items[int.Parse(item.Key)] = (int)item.Value;
+                foreach (var id in change["costumes"] as JsonArray ?? new JsonArray()) p.Costumes.Add((int)id);
                 return new JsonObject
                 {
                     ["uid"] = p.Uid, ["tutorial_step"] = p.TutorialStep, ["nickname"] = p.Nickname,
@@ -279,20 +280,10 @@ namespace GameServer
             var data = WithCommon(p, new JsonObject());
             data["stock_receivable_count"] = 0;
             data["new_glory_list"] = new JsonArray();
-            data["home_chara"] = new JsonObject
-            {
-                ["m_chara_id"] = p.HomeCharaId,
-                ["m_costume_id"] = p.HomeCostumeId,
-                ["home_voice_list"] = new JsonArray(),
-                ["is_display_fullscreen_mode"] = false,
-            };
-            // A new home character's bond: the first level, nothing gained yet.
-            data["chara_intimacy"] = new JsonObject
-            {
-                ["intimacy"] = new JsonObject { ["current"] = 1, ["max"] = 10 },
-                ["intimacy_exp"] = new JsonObject { ["current"] = 0, ["progress"] = 0, ["max"] = 100 },
-                ["rest_intimacy_get_count"] = 3,
-            };
+            // The home character, its voices and its bond with today's gains left (Server.Chara.cs).
+            data["home_chara"] = HomeCharaJson(p, p.HomeCharaId);
+            data["chara_intimacy"] = IntimacyJson(p, p.HomeCharaId);
+            data["chara_intimacy"]["rest_intimacy_get_count"] = RestIntimacyGets(p);
             data["information"] = new JsonObject
             {
                 ["is_force"] = false,
