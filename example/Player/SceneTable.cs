@@ -140,6 +140,11 @@ namespace Player
                     // GaugeLoop.gauge: GetComponent<IGauge>() (its RequireComponent); the bond popup's LevelUpGaugeView (HomeCharacter.OnClickImp).
                     { "LevelUpGaugeView._expGauge", new[] { typeof(RALDATOR.UI.FilledGauge) } },
                 } },
+            { "CharaDressUp", new Dictionary<string, Type[]>
+                {
+                    // CostumeItemCell.DrawData: _lockIconGO.GetComponent<Image>().color, the lock icon of a costume not held.
+                    { "CostumeItemCell._lockIconGO", new[] { typeof(UnityEngine.UI.Image) } },
+                } },
             { "CardList", new Dictionary<string, Type[]>
                 {
                     // CardDetailController.Refresh: pbLevelUp.GetComponentInChildren<Text>().color (the button's label).
