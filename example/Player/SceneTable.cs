@@ -188,8 +188,9 @@ namespace Player
             { "FavoriteDeckEdit", new[] { "FavoriteDeckEditController._memberChangePopup", "FavoriteDeckEditController._detailController" } },
             // HomeCharacter.OnClickImp: CreateAndShow(_kizunaRankUpPopup) after a bond rank-up (Home, CharaDetail, CharaDressUp).
             { "Home", new[] { "HomeCharacter._kizunaRankUpPopup" } },
-            // CharaDetailController: pbCharaList's CreateAndShow(_charaSelectPopup), pbRewards' CreateAndShow(pfKizunaRankReleaseConditionPopup).
-            { "CharaDetail", new[] { "CharaDetailController._charaSelectPopup", "CharaDetailController.pfKizunaRankReleaseConditionPopup" } },
+            // CharaDetailController: pbCharaList's CreateAndShow(_charaSelectPopup), pbRewards' CreateAndShow(pfKizunaRankReleaseConditionPopup),
+            // ShowTutorialPopupIfNeeded's CreateAndShow(pfTutorialPopup).
+            { "CharaDetail", new[] { "CharaDetailController._charaSelectPopup", "CharaDetailController.pfKizunaRankReleaseConditionPopup", "CharaDetailController.pfTutorialPopup" } },
         };
 
         // The blank RectTransforms that lie along their parent's top edge from its top-left corner, as the scene lays them out: "Class._field".
