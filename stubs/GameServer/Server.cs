@@ -50,6 +50,7 @@ namespace GameServer
                     ["uid"] = p.Uid, ["tutorial_step"] = p.TutorialStep, ["nickname"] = p.Nickname,
                     ["cards"] = new JsonArray(p.Cards.Select(c => (JsonNode)CardJson(c)).ToArray()), ["items"] = ItemList(p),
                     ["decks"] = DeckAdminJson(p),
+                    ["home_chara"] = new JsonObject { ["m_chara_id"] = p.HomeCharaId, ["m_costume_id"] = p.HomeCostumeId },
                 }.ToJsonString(Json.Options);
             }
         }
