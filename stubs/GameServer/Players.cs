@@ -44,6 +44,7 @@ namespace GameServer
         public Dictionary<int, int> IntimacyExp = new Dictionary<int, int>();
         public DateTime IntimacyDay;
         public int IntimacyGets;
+        public DateTime GreetedDay;   // the day Home's once-a-day greeting played (chara/play_home_voice)
         // Costumes held beside each character's first one, and the costume each character wears (Server.Chara.cs).
         public HashSet<int> Costumes = new HashSet<int>();
         public Dictionary<int, int> CharaCostumes = new Dictionary<int, int>();

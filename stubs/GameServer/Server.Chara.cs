@@ -60,11 +60,13 @@ namespace GameServer
         // The Live2D model of a costume; its first two letters name the character's folder, as the client reads them.
         public static string Model(int chara, int costume) { return chara.ToString("00") + "_" + costume + ".model.json"; }
 
-        // A character's home voices: m_voice_id, comment.
+        // A character's home voices: m_voice_id, comment; the last is the day's greeting, played once a day.
         public static (int id, string comment)[] Voices(int chara)
         {
-            return new[] { (8000 + chara * 10 + 1, "おかえりなさい！"), (8000 + chara * 10 + 2, "今日もいっしょにがんばろうね。") };
+            return new[] { (8000 + chara * 10 + 1, "おかえりなさい！"), (8000 + chara * 10 + 2, "今日もいっしょにがんばろうね。"), (Greeting(chara), "今日も来てくれたんだね！") };
         }
+
+        public static int Greeting(int chara) { return 8000 + chara * 10 + 3; }
 
         public static string Motion(int chara, int voice, int costume) { return chara.ToString("00") + (voice % 10).ToString("00") + "_" + costume + ".mtn"; }
     }
@@ -103,7 +105,8 @@ namespace GameServer
             switch (request.Name)
             {
                 case "chara/intimacy_home": return IntimacyHome(p, request);
-                case "chara/play_home_voice": return Ok(WithCommon(p, new JsonObject()));
+                // The once-a-day greeting has played: it is left out of the voices until tomorrow.
+                case "chara/play_home_voice": p.GreetedDay = DateTime.Today; return Ok(WithCommon(p, new JsonObject()));
                 case "chara/list": return CharaList(p);
                 case "chara/detail": return CharaDetail(p, request);
                 case "chara/home_set": return CharaHomeSet(p, request);
@@ -131,10 +134,11 @@ namespace GameServer
             {
                 ["m_chara_id"] = chara,
                 ["m_costume_id"] = Charas.Wearing(p, chara),
-                ["home_voice_list"] = new JsonArray(Charas.Voices(chara).Select(v => (JsonNode)new JsonObject
-                {
-                    ["m_voice_id"] = v.id, ["priority"] = 0, ["once_by_day_flag"] = false, ["condition_home_costume_id"] = 0, ["fullscreen_only_flag"] = false,
-                }).ToArray()),
+                ["home_voice_list"] = new JsonArray(Charas.Voices(chara).Where(v => v.id != Charas.Greeting(chara) || p.GreetedDay != DateTime.Today)
+                    .Select(v => (JsonNode)new JsonObject
+                    {
+                        ["m_voice_id"] = v.id, ["priority"] = 0, ["once_by_day_flag"] = v.id == Charas.Greeting(chara), ["condition_home_costume_id"] = 0, ["fullscreen_only_flag"] = false,
+                    }).ToArray()),
                 ["is_display_fullscreen_mode"] = false,
             };
         }

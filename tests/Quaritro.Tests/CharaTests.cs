@@ -34,8 +34,12 @@ namespace Quaritro.Tests
         [Fact]
         public void TouchingHomesCharacterPlaysAVoiceAndRaisesTheBondUntilTodaysCountIsUsed()
         {
+            int start = _server.Log().Length;
             using var player = AtHome(_server, "\"cards\":[1001,2001,3001],\"items\":{\"2\":3000}");
+            // Home's first visit of the day opens with the once-a-day greeting, and tells the server it has played.
             var tree = player.Tree();
+            Assert.Contains("charaComment \"今日も来てくれたんだね！\"", tree);
+            Assert.Equal(1, Count(_server.Calls(start), "chara/play_home_voice"));
             Assert.Contains("charaName \"キャラ1\"", tree);
             Assert.Contains("intimacyLevelText \"1\"", tree);
             Assert.Contains("[live2d] 01_1.moc", player.All.ToString());
@@ -60,9 +64,11 @@ namespace Quaritro.Tests
             Assert.Contains(Voices, v => tree.Contains(v));
             Assert.Equal(3, Count(_server.Calls(from), "chara/intimacy_home"));
 
-            // Home's next visit: the bond and the bonus gems as the server keeps them, and still nothing left today.
+            // Home's next visit: the bond and the bonus gems as the server keeps them, no greeting again, and still nothing left today.
             tree = player.Run("tap MenuButton", "wait 5", "tap NavigationController(Singleton)/backButton", "wait 10", "tree");
             Assert.True(HasRoot(tree, "Home"), tree);
+            Assert.Contains(Voices, v => tree.Contains(v));
+            Assert.Equal(0, Count(_server.Calls(from), "chara/play_home_voice"));
             Assert.Contains("intimacyLevelText \"2\"", tree);
             Assert.Contains("GemLabel \"3,010\"", tree);
             player.Run("tap touchObject", "wait 6");
