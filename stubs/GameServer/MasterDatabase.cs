@@ -96,7 +96,7 @@ namespace GameServer
             // The characters' costumes (the home character's among them): CharaRows.
             yield return ("m_background", Row(("m_background_id", p.BackgroundId), ("m_background_group_id", 1), ("name", "背景" + p.BackgroundId),
                 ("background_file_name", "bg_" + p.BackgroundId + ".png"), ("description", "")));
-            yield return ("m_background_group", Row(("m_background_group_id", 1)));
+            yield return ("m_background_group", Row(("m_background_group_id", 1), ("name", "背景"), ("background_file_name", "bg_" + p.BackgroundId + ".png")));
             yield return ("m_bgm", Row(("m_bgm_id", p.BgmId), ("bgm_file_name", "bgm_" + p.BgmId), ("image_file_name", "bgm_" + p.BgmId + ".png"),
                 ("description", "BGM" + p.BgmId), ("play_length", "0:00"), ("free_flag", 1)));
             yield return ("m_client_voice", Row(("m_client_voice_id", chara), ("m_chara_id", chara), ("category_type", "title_call"),
