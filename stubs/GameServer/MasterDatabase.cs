@@ -75,7 +75,7 @@ namespace GameServer
             return cells.ToDictionary(c => c.column, c => c.value);
         }
 
-        // The rows the player's state refers to: the home character and its costume, background and BGM,
+        // The rows the player's state refers to: the home character, background and BGM,
         // the cards this server's gachas give (with their characters, rarities, parameters and skills), the items held and the daily login bonus's item, the player's rank, and the character's title call.
         static IEnumerable<(string table, Dictionary<string, object> row)> Rows(Player p)
         {
