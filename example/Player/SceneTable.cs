@@ -53,6 +53,17 @@ namespace Player
                     // SmallThumbnailItemController.DrawData: defaultImages[(int)data.default_image_type], one a DefaultThumbnailType.
                     { "SmallThumbnailItemController.defaultImages", 3 },
                 } },
+            { "MilkHall", new Dictionary<string, int>
+                {
+                    // SelectMemberView.Repaint: _groupViews[i] a group of the hakoniwa deck (the server's one); SelectMemberGroupView.SetData: _cells[i] a member (five).
+                    { "SelectMemberView._groupViews", 1 },
+                    { "SelectMemberGroupView._cells", 5 },
+                    // MapController.currentMap2D / currentMapUI: _map2DList[(int)MapType] and _mapUIList[(int)MapType], one a MapType (2);
+                    // CharaPositionDataHolder.CreateDefaultData: spots[0] and spots[1] of the maps' spots (Map2DController._spots, five a map).
+                    { "MapController._map2DList", 2 },
+                    { "MapController._mapUIList", 2 },
+                    { "Map2DController._spots", 5 },
+                } },
         };
 
         // The objects of a scene that sit in a blank object of their own ("Class._field"): the code shows or hides them through
@@ -75,7 +86,7 @@ namespace Player
             { "BattleDeckEdit", new[] { "SmallThumbnailItemController.levelLabel", "SmallThumbnailItemController.awakeMark" } },
         };
 
-        // The components a scene's object ("Class._field", or the scene's name for its root) holds beside its field's own, which the code takes from it or its copies (GetComponent).
+        // The components a scene's object ("Class._field", or the scene's name for its root) holds beside its field's own, which the code takes from it or its copies (GetComponent); its field's own type named: that object is filled as deep as a scene's own, where it lies deeper than the blanks reach.
         public static readonly Dictionary<string, Dictionary<string, Type[]>> Holds = new Dictionary<string, Dictionary<string, Type[]>>
         {
             { "GachaTop", new Dictionary<string, Type[]>
@@ -141,6 +152,11 @@ namespace Player
                     // CardDetailLevelUpPopup.Init: gameObject.GetComponent<AnimationEventCommon>().endCallback (on the class's own object).
                     { "CardDetailLevelUpPopup", new[] { typeof(AnimationEventCommon) } },
                 } },
+            { "MilkHall", new Dictionary<string, Type[]>
+                {
+                    // SelectMemberCharaCell.SetData: _cardThumb.DrawData reads its images (cardImage, defaultImage), five levels under the scene.
+                    { "SelectMemberCharaCell._cardThumb", new[] { typeof(Quaritro.Card.SmallThumbnailItemController) } },
+                } },
         };
 
         // The components of a scene object's children that the code finds among them (GetComponentsInChildren): "Class._field" -> one child each, in order.
@@ -169,6 +185,10 @@ namespace Player
             { "BattleDeckEdit", new[] { "BattleDeckEditController.pfLinkSkillConfirmPopup", "BattleDeckController.MemberChangePopup", "BattleDeckController.DetailController" } },
             // FavoriteDeckEditController.OnTapCard and the long taps: the card picker and the card detail.
             { "FavoriteDeckEdit", new[] { "FavoriteDeckEditController._memberChangePopup", "FavoriteDeckEditController._detailController" } },
+            // HeaderController: CreateAndShow(_recoverCountConfirmPopup) / (_confirmItemUsePopup); MilkHallSceneController.CoShowTalkListPopup:
+            // CreateAndShow(_talkListPopup) / (_charaSelectPopup).
+            { "MilkHall", new[] { "HeaderController._recoverCountConfirmPopup", "HeaderController._confirmItemUsePopup",
+                "MilkHallSceneController._talkListPopup", "MilkHallSceneController._charaSelectPopup" } },
         };
 
         // The blank RectTransforms that lie along their parent's top edge from its top-left corner, as the scene lays them out: "Class._field".
@@ -204,6 +224,17 @@ namespace Player
             { "GachaResult", new Dictionary<string, object> { { "GachaResultDiscardPopup.vu4CardSelector._maxSelectableCount", 10 } } },
             // AwakeCharaSelectorView.IsSelectable stops at the card's limit breaks: the most is the 4 limit breaks of a rarity (one material each).
             { "AwakeDetail", new Dictionary<string, object> { { "AwakeDetailController.Selector._maxSelectableCount", 4 } } },
+            { "MilkHall", new Dictionary<string, object>
+                {
+                    // SelectMemberGroupView.charaIdList: each member cell stands for one character (its _charaId), one a cell.
+                    { "SelectMemberGroupView._cells._charaId", new[] { 1, 2, 3, 4, 71 } },
+                    // CharaPositionDataHolder.CreatePositionData: a map's spots by kind (a pair's two spots share a talk position; the
+                    // specific spot names the characters it has motions for; the free spots take the rest), one a spot of each map.
+                    { "Map2DController._spots._spotType", new[] { Quaritro.MilkHall.CharaSpotType.Pair, Quaritro.MilkHall.CharaSpotType.Pair,
+                        Quaritro.MilkHall.CharaSpotType.Specific, Quaritro.MilkHall.CharaSpotType.Free, Quaritro.MilkHall.CharaSpotType.Free } },
+                    { "Map2DController._spots._talkPositionId", new[] { 1, 1, 2, 3, 4 } },
+                    { "Map2DController._spots._specificMotionCharaIds", new[] { new int[0], new int[0], new[] { 1, 2, 3 }, new int[0], new int[0] } },
+                } },
         };
 
         // The animation events a scene's clips fire and the code waits for: the clip (its trigger or state, or the bool that starts it) -> the events it carries, sent when it ends.

@@ -11,7 +11,7 @@ namespace GameServer
     {
         public sealed class Deck
         {
-            public string Category;   // DeckCategory name: quest, battle, favorite
+            public string Category;   // DeckCategory name: quest, battle, favorite, hakoniwa
             public int Number;        // from 1
             public string MainSub;    // MainSub name: main, sub1, sub2 (battle squads; main elsewhere)
             public string Name;
@@ -33,6 +33,7 @@ namespace GameServer
             for (int n = 1; n <= BattleDecks; n++)
                 foreach (var s in Squads) All.Add(new Deck { Category = "battle", Number = n, MainSub = s, Name = "" });
             for (int n = 1; n <= FavoriteDecks; n++) All.Add(new Deck { Category = "favorite", Number = n, MainSub = "main", Name = "お気に入り" + n });
+            All.Add(new Deck { Category = "hakoniwa", Number = 1, MainSub = "main", Name = "" });   // the milk hall's members (SelectMemberView: deck 1)
         }
 
         public IEnumerable<Deck> Of(string category, int number = 0)

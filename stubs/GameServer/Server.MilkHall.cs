@@ -2,10 +2,49 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Text.Json.Nodes;
 
 namespace GameServer
 {
+    // The milk hall's rules: one hall, its ranks by the members' total parameters, its talks.
+    public static class MilkHall
+    {
+        public const int HallId = 1;
+        public const int MaxCount = 3;            // outings a day
+        public const int MaxRecoveries = 2;       // count recoveries a day
+        public const int CountItemId = 701;       // restores one outing (item_type hakoniwa_count)
+        public const int CountItemEffect = 1;
+        public const int FinishGems = 10;         // finishing an outing at once
+        public static readonly TimeSpan PlayTime = TimeSpan.FromHours(1);
+        public static readonly TimeSpan ShuffleTime = TimeSpan.FromHours(3);
+
+        // rank, the total parameters it needs, the gems it gives
+        public static readonly (string rank, int need, int gems)[] Ranks = { ("C", 0, 10), ("B", 800, 20), ("A", 1500, 30), ("S", 2500, 50) };
+
+        // m_hakoniwa_script rows: id, talk_type, talk_member, file, the name the talk list shows
+        public static readonly (int id, string type, string members, string file, string name)[] Scripts =
+        {
+            (1, "solo", "1", "hakoniwa_1", "ひとりの午後"), (2, "solo", "2", "hakoniwa_2", "放課後の寄り道"),
+            (3, "duo", "1,2", "hakoniwa_3", "ふたりの約束"), (4, "solo", "3", "hakoniwa_4", "朝のひととき"),
+        };
+
+        // What the hall keeps for a player: outings left, the outing under way, the talks read.
+        public sealed class State
+        {
+            public int RestCount = MaxCount;
+            public int Recoveries = MaxRecoveries;
+            public string Rank = "";
+            public DateTime? Start, Finish, BaseFinish;
+            public DateTime Shuffle = DateTime.Now;
+            public (string rank, int need, int gems)? Bonus;   // an outing ended, its reward not yet shown
+            public HashSet<int> Read = new HashSet<int>();
+        }
+
+        static readonly ConditionalWeakTable<Player, State> States = new ConditionalWeakTable<Player, State>();
+        public static State Of(Player p) { return States.GetValue(p, _ => new State()); }
+    }
+
     public sealed partial class Server
     {
         // The call's answer, or null when it is not one of this area's.
@@ -13,8 +52,129 @@ namespace GameServer
         {
             switch (request.Name)
             {
+                case "hakoniwa/home": return HallTop(p, true);
+                case "hakoniwa/info": return HallTop(p, false);
+                case "hakoniwa/play": return HallPlay(p);
+                case "hakoniwa/recover_count": return HallRecoverCount(p, request);
+                case "hakoniwa/finish_force": return HallFinishForce(p, request);
+                case "hakoniwa/talk_list": return HallTalkList(p, request.GetInt("chara_id", 1));
+                case "hakoniwa/talk_finish":
+                    MilkHall.Of(p).Read.Add(request.GetInt("m_script_id"));
+                    return HallTop(p, true);
             }
             return null;
+        }
+
+        static int HallScore(Player p, Decks.Deck d)
+        {
+            return d.Members.Select(n => p.Cards.FirstOrDefault(c => c.CardNumber == n)).Where(c => c != null)
+                .Sum(c => (Cards.Find(c.MCardId)?.MinParams.Sum() ?? 0) + c.AddParams.Sum());
+        }
+
+        // MilkHallTopDto (home) or MilkHallDeckListDto (info): an ended outing gives its rank's reward once.
+        JsonObject HallTop(Player p, bool home)
+        {
+            var s = MilkHall.Of(p);
+            if (s.Finish != null && s.Finish <= DateTime.Now)
+            {
+                s.Bonus = MilkHall.Ranks.First(r => r.rank == s.Rank);
+                p.Items[Rules.GemItemId] = p.Items.GetValueOrDefault(Rules.GemItemId) + s.Bonus.Value.gems;
+                s.Start = s.Finish = s.BaseFinish = null;
+                s.Shuffle = DateTime.Now;
+            }
+            var data = WithCommon(p, new JsonObject());
+            var hall = new JsonObject
+            {
+                ["m_hakoniwa_id"] = MilkHall.HallId, ["rank"] = s.Rank,
+                ["play_start_date"] = s.Start == null ? "" : DateText(s.Start.Value),
+                ["finish_date"] = s.Finish == null ? "" : DateText(s.Finish.Value),
+                ["base_finish_date"] = s.BaseFinish == null ? "" : DateText(s.BaseFinish.Value),
+                ["shuffle_date"] = DateText(s.Shuffle),
+                ["rest_count"] = s.RestCount, ["max_count"] = MilkHall.MaxCount,
+                ["hakoniwa_time"] = new JsonObject
+                {
+                    ["rest_count"] = 1, ["max_count"] = 1,
+                    ["cost_list"] = new JsonArray(new JsonObject { ["cost_id"] = Rules.GemItemId, ["effect"] = 0, ["cost_count"] = MilkHall.FinishGems, ["cost_type"] = 0 }),
+                },
+                ["hakoniwa_count"] = new JsonObject
+                {
+                    ["rest_count"] = s.Recoveries, ["max_count"] = MilkHall.MaxRecoveries,
+                    ["cost_list"] = new JsonArray(new JsonObject { ["cost_id"] = MilkHall.CountItemId, ["effect"] = MilkHall.CountItemEffect, ["cost_count"] = 1, ["cost_type"] = 1 }),
+                },
+            };
+            data["hakoniwa"] = hall;
+            data["deck_list"] = new JsonArray(p.Decks.Of("hakoniwa").Select(d => (JsonNode)new JsonObject
+            {
+                ["group_id"] = d.Number, ["group_name"] = d.Name,
+                ["members"] = new JsonArray(d.Members.Select(n => n == 0 ? null : (JsonNode)new JsonObject { ["card_number"] = n }).ToArray()),
+            }).ToArray());
+            if (home && s.Bonus != null)
+            {
+                var b = s.Bonus.Value;
+                data["bonus"] = new JsonObject
+                {
+                    ["m_hakoniwa_rank_bonus_id"] = Array.FindIndex(MilkHall.Ranks, r => r.rank == b.rank) + 1, ["m_hakoniwa_id"] = MilkHall.HallId,
+                    ["rank"] = b.rank, ["give_type"] = "item", ["give_id"] = Rules.GemItemId, ["give_count"] = b.gems, ["rate"] = 100,
+                };
+                s.Bonus = null;
+                data["player_update"] = new JsonObject { ["item_list"] = ItemList(p) };
+            }
+            return Ok(data);
+        }
+
+        // An outing with the full groups of the hakoniwa deck: its rank from their parameters.
+        JsonObject HallPlay(Player p)
+        {
+            var s = MilkHall.Of(p);
+            var full = p.Decks.Of("hakoniwa").Where(d => !d.Members.Contains(0)).ToList();
+            if (s.Finish != null) return Error(1200, "おでかけ中です。");
+            if (s.RestCount <= 0) return Error(1200, "おでかけできる回数がありません。");
+            if (full.Count == 0) return Error(1200, "メンバーが揃っていません。");
+            int score = full.Sum(d => HallScore(p, d));
+            s.Rank = MilkHall.Ranks.Last(r => r.need <= score).rank;
+            s.RestCount--;
+            s.Start = DateTime.Now;
+            s.Finish = s.BaseFinish = s.Start + MilkHall.PlayTime;
+            s.Shuffle = s.Start.Value;
+            return HallTop(p, true);
+        }
+
+        // cost_id's items for count outings back, while recoveries are left today.
+        JsonObject HallRecoverCount(Player p, ApiRequest request)
+        {
+            var s = MilkHall.Of(p);
+            int use = request.GetInt("item_count", 1);
+            if (s.Recoveries <= 0) return Error(1200, "これ以上回復できません。");
+            if (p.Items.GetValueOrDefault(MilkHall.CountItemId) < use) return Error(1200, "アイテムが足りません。");
+            p.Items[MilkHall.CountItemId] -= use;
+            s.Recoveries--;
+            s.RestCount = Math.Min(MilkHall.MaxCount, s.RestCount + use * MilkHall.CountItemEffect);
+            var answer = HallTop(p, true);
+            answer["data"]["player_update"] = new JsonObject { ["item_list"] = ItemList(p) };
+            return answer;
+        }
+
+        // Ends the outing under way at once, for gems.
+        JsonObject HallFinishForce(Player p, ApiRequest request)
+        {
+            var s = MilkHall.Of(p);
+            if (s.Finish == null) return Error(1200, "おでかけ中ではありません。");
+            if (request.Get("cost_type") != "gem") return Error(1200, "未対応の支払いです。");
+            if (p.Items.GetValueOrDefault(Rules.GemItemId) < MilkHall.FinishGems) return Error(1200, "ジェムが足りません。");
+            p.Items[Rules.GemItemId] -= MilkHall.FinishGems;
+            s.Finish = DateTime.Now;
+            return HallTop(p, true);
+        }
+
+        // MilkHallTalkListDto: the chara's talks and whether each is read, and all the hall's read so far.
+        JsonObject HallTalkList(Player p, int charaId)
+        {
+            var s = MilkHall.Of(p);
+            var data = WithCommon(p, new JsonObject());
+            data["hakoniwa_talk_status"] = new JsonObject { ["current"] = MilkHall.Scripts.Count(t => s.Read.Contains(t.id)), ["max"] = MilkHall.Scripts.Length };
+            data["chara_hakoniwa_talk_list"] = new JsonArray(MilkHall.Scripts.Where(t => t.members.Split(',').Contains(charaId.ToString()))
+                .Select(t => (JsonNode)new JsonObject { ["m_hakoniwa_script_id"] = t.id, ["read_flag"] = s.Read.Contains(t.id), ["name"] = t.name, ["m_chara_id"] = charaId }).ToArray());
+            return Ok(data);
         }
     }
 
@@ -23,7 +183,19 @@ namespace GameServer
         // The master rows this area's screens read.
         static IEnumerable<(string table, Dictionary<string, object> row)> MilkHallRows(Player p)
         {
-            yield break;
+            for (int i = 0; i < MilkHall.Ranks.Length; i++)
+            {
+                var r = MilkHall.Ranks[i];
+                yield return ("m_hakoniwa_rank", Row(("m_hakoniwa_rank_id", i + 1), ("m_hakoniwa_id", MilkHall.HallId), ("rank", r.rank),
+                    ("need_score", r.need), ("start_date", ""), ("end_date", "")));
+                yield return ("m_hakoniwa_rank_bonus", Row(("m_hakoniwa_rank_bonus_id", i + 1), ("m_hakoniwa_id", MilkHall.HallId), ("rank", r.rank),
+                    ("give_type", "item"), ("give_id", Rules.GemItemId), ("give_count", r.gems), ("rate", 100)));
+            }
+            foreach (var t in MilkHall.Scripts)
+                yield return ("m_hakoniwa_script", Row(("m_hakoniwa_script_id", t.id), ("m_hakoniwa_id", MilkHall.HallId), ("talk_type", t.type),
+                    ("talk_member", t.members), ("script_file_name", t.file)));
+            yield return ("m_item", Row(("m_item_id", MilkHall.CountItemId), ("item_category", "others"), ("item_type", "hakoniwa_count"), ("event_type", ""),
+                ("item_name", "おでかけチケット"), ("description", ""), ("effect", MilkHall.CountItemEffect), ("link_name", ""), ("link_scheme", "")));
         }
     }
 }
