@@ -188,7 +188,9 @@ namespace Player
             // HeaderController: CreateAndShow(_recoverCountConfirmPopup) / (_confirmItemUsePopup); MilkHallSceneController.CoShowTalkListPopup:
             // CreateAndShow(_talkListPopup) / (_charaSelectPopup).
             { "MilkHall", new[] { "HeaderController._recoverCountConfirmPopup", "HeaderController._confirmItemUsePopup",
-                "MilkHallSceneController._talkListPopup", "MilkHallSceneController._charaSelectPopup" } },
+                "MilkHallSceneController._talkListPopup", "MilkHallSceneController._charaSelectPopup",
+                // MilkHallItemUsePopup.InitializeDiaTab / InitializeItemTab: Instantiate(_contentPreafab, _contentParent), one a cost.
+                "MilkHallItemUsePopup._contentPreafab" } },
         };
 
         // The blank RectTransforms that lie along their parent's top edge from its top-left corner, as the scene lays them out: "Class._field".

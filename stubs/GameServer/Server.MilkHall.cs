@@ -15,7 +15,7 @@ namespace GameServer
         public const int MaxRecoveries = 2;       // count recoveries a day
         public const int CountItemId = 701;       // restores one outing (item_type hakoniwa_count)
         public const int CountItemEffect = 1;
-        public const int FinishGems = 10;         // finishing an outing at once
+        public const int FinishGems = 20;         // finishing an outing at once (the gem tab says 20: MilkHallItemUsePopup.InitializeDiaTab)
         public static readonly TimeSpan PlayTime = TimeSpan.FromHours(1);
         public static readonly TimeSpan ShuffleTime = TimeSpan.FromHours(3);
 
@@ -63,6 +63,24 @@ namespace GameServer
                     return HallTop(p, true);
             }
             return null;
+        }
+
+        // The admin route's milk hall: outings and recoveries left set; answered with the outing's rank and the talks read.
+        static void SetHall(Player p, JsonObject change)
+        {
+            var s = MilkHall.Of(p);
+            if (change["rest_count"] != null) s.RestCount = (int)change["rest_count"];
+            if (change["recoveries"] != null) s.Recoveries = (int)change["recoveries"];
+        }
+
+        static JsonObject HallAdminJson(Player p)
+        {
+            var s = MilkHall.Of(p);
+            return new JsonObject
+            {
+                ["rest_count"] = s.RestCount, ["recoveries"] = s.Recoveries, ["rank"] = s.Rank, ["playing"] = s.Finish != null,
+                ["read"] = new JsonArray(s.Read.OrderBy(id => id).Select(id => (JsonNode)id).ToArray()),
+            };
         }
 
         static int HallScore(Player p, Decks.Deck d)

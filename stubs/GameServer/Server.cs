@@ -26,7 +26,8 @@ namespace GameServer
             _externalText = File.ReadAllBytes(Path.Combine(dataDir, "external_text.json"));
         }
 
-        // The admin switch's change to a player (tutorial_step, cards: m_card_ids given, items: {m_item_id: count}, card_limit, display_evolve);
+        // The admin switch's change to a player (tutorial_step, cards: m_card_ids given, items: {m_item_id: count}, card_limit, display_evolve,
+        // hakoniwa: {rest_count, recoveries});
         // answers the player's state, or null when there is no such player.
         public string SetPlayer(string uid, JsonObject change)
         {
@@ -44,11 +45,13 @@ namespace GameServer
                         : new OwnedCard { CardNumber = ++p.LastCardNumber, MCardId = (int)id });
                 foreach (var item in change["items"] as JsonObject ?? new JsonObject())
                     p.Items[int.Parse(item.Key)] = (int)item.Value;
+                if (change["hakoniwa"] is JsonObject hall) SetHall(p, hall);   // the milk hall's outings and recoveries left
                 return new JsonObject
                 {
                     ["uid"] = p.Uid, ["tutorial_step"] = p.TutorialStep, ["nickname"] = p.Nickname,
                     ["cards"] = new JsonArray(p.Cards.Select(c => (JsonNode)CardJson(c)).ToArray()), ["items"] = ItemList(p),
                     ["decks"] = DeckAdminJson(p),
+                    ["hakoniwa"] = HallAdminJson(p),
                 }.ToJsonString(Json.Options);
             }
         }
