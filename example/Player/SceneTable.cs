@@ -156,6 +156,8 @@ namespace Player
                 {
                     // SelectMemberCharaCell.SetData: _cardThumb.DrawData reads its images (cardImage, defaultImage), five levels under the scene.
                     { "SelectMemberCharaCell._cardThumb", new[] { typeof(Quaritro.Card.SmallThumbnailItemController) } },
+                    // SelectCardPopup.Awake / SetData: _selector's list (RecycleGridScroll.Init reads its _itemPrototype), deeper than the blanks reach.
+                    { "SelectCardPopup._selector", new[] { typeof(Quaritro.MilkHall.CardSelector) } },
                 } },
         };
 
@@ -190,7 +192,9 @@ namespace Player
             { "MilkHall", new[] { "HeaderController._recoverCountConfirmPopup", "HeaderController._confirmItemUsePopup",
                 "MilkHallSceneController._talkListPopup", "MilkHallSceneController._charaSelectPopup",
                 // MilkHallItemUsePopup.InitializeDiaTab / InitializeItemTab: Instantiate(_contentPreafab, _contentParent), one a cost.
-                "MilkHallItemUsePopup._contentPreafab" } },
+                "MilkHallItemUsePopup._contentPreafab",
+                // SelectCardPopup's long tap: CreateAndShow(_detailController).
+                "SelectCardPopup._detailController" } },
         };
 
         // The blank RectTransforms that lie along their parent's top edge from its top-left corner, as the scene lays them out: "Class._field".
