@@ -63,6 +63,8 @@ namespace Player
                     { "MapController._map2DList", 2 },
                     { "MapController._mapUIList", 2 },
                     { "Map2DController._spots", 5 },
+                    // MapUIController.SetData / SetFocus: the talk buttons, one a talk position of the spots (the pair's, the specific one's).
+                    { "MapUIController._talkInfos", 2 },
                 } },
         };
 
@@ -194,7 +196,10 @@ namespace Player
                 // MilkHallItemUsePopup.InitializeDiaTab / InitializeItemTab: Instantiate(_contentPreafab, _contentParent), one a cost.
                 "MilkHallItemUsePopup._contentPreafab",
                 // SelectCardPopup's long tap: CreateAndShow(_detailController).
-                "SelectCardPopup._detailController" } },
+                "SelectCardPopup._detailController",
+                // TalkController.CreateBalloon: Instantiate(prefab, _balloonContainer), one prefab a balloon side.
+                "TalkController._balloonLeft", "TalkController._balloonRight", "TalkController._balloonCenter",
+                "TalkController._balloonBottomLeft", "TalkController._balloonBottomRight", "TalkController._balloonBottomCenter" } },
         };
 
         // The blank RectTransforms that lie along their parent's top edge from its top-left corner, as the scene lays them out: "Class._field".
@@ -240,6 +245,8 @@ namespace Player
                         Quaritro.MilkHall.CharaSpotType.Specific, Quaritro.MilkHall.CharaSpotType.Free, Quaritro.MilkHall.CharaSpotType.Free } },
                     { "Map2DController._spots._talkPositionId", new[] { 1, 1, 2, 3, 4 } },
                     { "Map2DController._spots._specificMotionCharaIds", new[] { new int[0], new int[0], new[] { 1, 2, 3 }, new int[0], new int[0] } },
+                    // MapUIController.Awake: each talk button reports its talk position.
+                    { "MapUIController._talkInfos.talkPositionId", new[] { 1, 2 } },
                 } },
         };
 

@@ -29,6 +29,7 @@ namespace GameServer
             string clean = path.Split('?')[0];
             if (IsImage(clean)) return Png.Solid(16, 16, ColourOf(clean));
             if (clean.StartsWith("/audio/") && clean.EndsWith(".mp3", StringComparison.OrdinalIgnoreCase)) return SilentMp3(10);
+            if (clean.StartsWith(MilkHall.TalkFolder)) return MilkHall.TalkFile(clean.Substring(MilkHall.TalkFolder.Length));
             return null;
         }
 

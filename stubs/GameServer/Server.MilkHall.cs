@@ -29,6 +29,21 @@ namespace GameServer
             (3, "duo", "1,2", "hakoniwa_3", "ふたりの約束"), (4, "solo", "3", "hakoniwa_4", "朝のひととき"),
         };
 
+        // The talks' script files (ScriptDataLoader: one line a message, "chara id,face id,message"): a script's members one line each;
+        // default_N.txt, the talk of the hall's own character N.
+        public const string TalkFolder = "/data/milkhall/talk/";
+        static readonly string[] Lines = { "今日はどこに行こうか？", "ミルクホールでひと休みしよう。", "また一緒に来ようね。" };
+
+        public static byte[] TalkFile(string name)
+        {
+            var script = Scripts.FirstOrDefault(t => t.file == name);
+            var members = script.file != null ? script.members.Split(',').Select(int.Parse).ToArray()
+                : name.StartsWith("default_") && int.TryParse(name.Substring(8).Replace(".txt", ""), out int chara) ? new[] { chara } : null;
+            if (members == null) return null;
+            var text = string.Join("\n", members.Select((id, i) => id + ",1," + Lines[i % Lines.Length]));
+            return System.Text.Encoding.UTF8.GetBytes(text);
+        }
+
         // What the hall keeps for a player: outings left, the outing under way, the talks read.
         public sealed class State
         {

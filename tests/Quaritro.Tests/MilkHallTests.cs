@@ -1,5 +1,5 @@
 // The milk hall (Home → MilkHall) through the Player and the server stand-in: choosing the members and starting an outing,
-// the talk list, recovering the outing count, finishing an outing early; and the header's time and count checks it rests on.
+// a talk on the map and the talk list, recovering the outing count, finishing an outing early; and the header's time and count checks it rests on.
 using System;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -55,7 +55,7 @@ namespace Quaritro.Tests
         }
 
         [Fact]
-        public void TheTalkListShowsTheCharactersTalksAndWhatIsRead()
+        public void APairsTalkOpensOnTheMapAndOnceFinishedCountsAsReadInTheTalkList()
         {
             using var player = HomeSetup.AtHome(_server, Cards);
             var list = HomeSetup.Block(player.Run(ToHall.Concat(new[] { "tap talkListButtonTop", "wait 3", "tree" }).ToArray()), "talkListPopup(Clone)");
@@ -63,6 +63,20 @@ namespace Quaritro.Tests
             Assert.Contains("allCountText \"0/4\"", list);
             Assert.Contains("nameText \"ひとりの午後\"", list);
             Assert.Contains("nameText \"ふたりの約束\"", list);
+            player.Run("tap closeButton", "wait 2");
+
+            // Out with characters 1 and 2 among the members: their pair's talk at the first talk position, a tap a line.
+            player.Run(Start);
+            var balloons = HomeSetup.Block(player.Run("tap mapUIList0/button", "wait 3", "tree"), "balloonContainer");
+            Assert.Contains("text \"今日はどこに行こうか？\"", balloons);
+            balloons = HomeSetup.Block(player.Run("tap talkTapBlocker", "wait 2", "tree"), "balloonContainer");
+            Assert.Contains("text \"ミルクホールでひと休みしよう。\"", balloons);
+            player.Run("tap talkTapBlocker", "wait 5");
+            Assert.Equal("[3]", Hall(player)["read"].ToJsonString());
+
+            list = HomeSetup.Block(player.Run("tap talkListButtonTop", "wait 3", "tree"), "talkListPopup(Clone)");
+            Assert.Contains("allCountText \"1/4\"", list);
+            Assert.Contains("charaCountText \"1/2\"", list);
         }
 
         [Fact]
