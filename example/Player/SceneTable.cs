@@ -22,7 +22,8 @@ namespace Player
             { "Home", new[] { typeof(Quaritro.Home.HomeCharacter) } },
         };
 
-        // The arrays (or lists) a scene or its prefabs hold that the code indexes, "Class._field" -> as many blank entries as the code can index.
+        // The arrays (or lists) a scene or its prefabs hold that the code indexes, "Class._field" -> as many blank entries as the code can index
+        // (entries of a plain serializable class are filled as its fields would be).
         public static readonly Dictionary<string, Dictionary<string, int>> Arrays = new Dictionary<string, Dictionary<string, int>>
         {
             // BigThumbnailItemController.DrawData: defaultImages[(int)data.default_image_type], one a DefaultThumbnailType (3);
@@ -226,7 +227,8 @@ namespace Player
                 } },
         };
 
-        // The numbers and flags a scene sets on the component of a field, "Class._field._member" -> value.
+        // The numbers and flags a scene sets on the component of a field, "Class._field._member" -> value; on each entry of an indexed array
+        // (Arrays), one value an entry.
         public static readonly Dictionary<string, Dictionary<string, object>> Values = new Dictionary<string, Dictionary<string, object>>
         {
             // ItemSelectorBase.OnClickItemCell: "選択可能数が0なら何もしない"; the discard list selects several cards at once.

@@ -177,7 +177,7 @@ namespace GameServer
         {
             var s = MilkHall.Of(p);
             int use = request.GetInt("item_count", 1);
-            if (s.Recoveries <= 0) return Error(1200, "これ以上回復できません。");
+            if (s.Recoveries <= 0 || s.RestCount >= MilkHall.MaxCount) return Error(1200, "これ以上回復できません。");
             if (p.Items.GetValueOrDefault(MilkHall.CountItemId) < use) return Error(1200, "アイテムが足りません。");
             p.Items[MilkHall.CountItemId] -= use;
             s.Recoveries--;
