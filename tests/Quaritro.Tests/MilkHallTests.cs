@@ -133,6 +133,18 @@ namespace Quaritro.Tests
             Assert.True(reward > 0);
             Assert.Contains("callCountText \"2/3\"", Header(player.Run("tap screenButton", "wait 20", "tree")));
         }
+
+        [Fact]
+        public void TooFewGemsLeaveTheFinishButtonDisabled()
+        {
+            using var player = HomeSetup.AtHome(_server, Cards + ",\"items\":{\"2\":10}");
+            player.Run(ToHall.Concat(Start).ToArray());
+            int from = _server.Log().Length;
+            var tree = player.Run("tap shortenTimeButton", "wait 3", "tap pbUse", "wait 3", "tree");
+            Assert.Contains("pbUse [Button disabled]", HomeSetup.Block(tree, "itemUsePopupPrototype(Clone)"));
+            Assert.False(HomeSetup.Shows(tree, "confirmItemUsePopup(Clone)"));
+            Assert.DoesNotContain("hakoniwa/finish_force", _server.Calls(from));
+        }
     }
 
     // The header's time and count checks (HeaderController.SetData, HeaderRestTimeGauge), in-process.
