@@ -75,7 +75,7 @@ namespace GameServer
                 case "hakoniwa/talk_list": return HallTalkList(p, request.GetInt("chara_id", 1));
                 case "hakoniwa/talk_finish":
                     MilkHall.Of(p).Read.Add(request.GetInt("m_script_id"));
-                    return HallTop(p, true);
+                    return Ok(WithCommon(p, new JsonObject()));   // TalkController reads nothing of it
             }
             return null;
         }
@@ -150,7 +150,7 @@ namespace GameServer
                     ["rank"] = b.rank, ["give_type"] = "item", ["give_id"] = Rules.GemItemId, ["give_count"] = b.gems, ["rate"] = 100,
                 };
                 s.Bonus = null;
-                data["player_update"] = new JsonObject { ["item_list"] = ItemList(p) };
+                data["player_update"] = new JsonObject { ["item_list_update"] = ItemList(p) };
             }
             return Ok(data);
         }
@@ -183,7 +183,7 @@ namespace GameServer
             s.Recoveries--;
             s.RestCount = Math.Min(MilkHall.MaxCount, s.RestCount + use * MilkHall.CountItemEffect);
             var answer = HallTop(p, true);
-            answer["data"]["player_update"] = new JsonObject { ["item_list"] = ItemList(p) };
+            answer["data"]["player_update"] = new JsonObject { ["item_list_update"] = ItemList(p) };
             return answer;
         }
 

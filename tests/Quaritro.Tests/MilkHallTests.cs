@@ -80,7 +80,7 @@ namespace Quaritro.Tests
         }
 
         [Fact]
-        public void TheCountIsRecoveredWithAnItemAndRefusedWhenNothingIsLeftToRecover()
+        public void TheCountIsRecoveredWithAnItemAndRefusedWithoutTheItemOrWithNothingLeftToRecover()
         {
             using var player = HomeSetup.AtHome(_server, Cards + ",\"items\":{\"2\":3000,\"701\":1},\"hakoniwa\":{\"rest_count\":0}");
             var header = Header(player.Run(ToHall.Append("tree").ToArray()));
@@ -93,25 +93,21 @@ namespace Quaritro.Tests
             Assert.Equal(0, HomeSetup.Item(state, 701));
             Assert.Equal(1, (int)state["hakoniwa"]["recoveries"]);
 
-            // No recoveries left today: the disabled button's own notice, and nothing sent.
-            _server.Admin("player", "{\"uid\":\"" + player.Uid + "\",\"hakoniwa\":{\"rest_count\":0,\"recoveries\":0}}");
-            // Back closes the member panel the recovery opened, then goes Home.
-            player.Run("tap backButton", "wait 2", "tap backButton", "wait 10");
-            player.Run(ToHall);
+            // Back closes the member panel the recovery opened, then goes Home; in again with no outing left.
+            string[] again = { "tap backButton", "wait 2", "tap backButton", "wait 10", "tap MilkHallButton", "wait 20" };
+            _server.Admin("player", "{\"uid\":\"" + player.Uid + "\",\"hakoniwa\":{\"rest_count\":0}}");
+            player.Run(again);
             int from = _server.Log().Length;
-            Assert.Contains("本日はこれ以上おでかけ回数を回復できません。", player.Run("tap recoverCountButtonDisabled", "wait 2", "tree"));
-            Assert.DoesNotContain("hakoniwa/recover_count", _server.Calls(from));
-        }
-
-        [Fact]
-        public void AnItemShortOfTheRecoveryShowsTheShortagePanel()
-        {
-            using var player = HomeSetup.AtHome(_server, Cards + ",\"hakoniwa\":{\"rest_count\":0}");
-            int from = _server.Log().Length;
-            var popup = HomeSetup.Block(player.Run(ToHall.Concat(new[] { "tap recoverCountButton", "wait 3", "tree" }).ToArray()), "recoverCountConfirmPopup(Clone)");
+            // The ticket spent: the popup's shortage panel.
+            popup = HomeSetup.Block(player.Run("tap recoverCountButton", "wait 3", "tree"), "recoverCountConfirmPopup(Clone)");
             Assert.Contains("shortageMessageText \"おでかけチケットが足りません。\"", popup);
             Assert.False(HomeSetup.Shows(popup, "enoughItemGroup"), popup);
             player.Run("tap shortageCloseButton", "wait 2");
+
+            // No recoveries left today (in again from Home): the disabled button's own notice.
+            _server.Admin("player", "{\"uid\":\"" + player.Uid + "\",\"hakoniwa\":{\"recoveries\":0}}");
+            player.Run(again.Skip(2).ToArray());
+            Assert.Contains("本日はこれ以上おでかけ回数を回復できません。", player.Run("tap recoverCountButtonDisabled", "wait 2", "tree"));
             Assert.DoesNotContain("hakoniwa/recover_count", _server.Calls(from));
         }
 
