@@ -161,6 +161,8 @@ namespace Player
                     { "SelectMemberCharaCell._cardThumb", new[] { typeof(Quaritro.Card.SmallThumbnailItemController) } },
                     // SelectCardPopup.Awake / SetData: _selector's list (RecycleGridScroll.Init reads its _itemPrototype), deeper than the blanks reach.
                     { "SelectCardPopup._selector", new[] { typeof(Quaritro.MilkHall.CardSelector) } },
+                    // RankRewardListCell: Instantiate(_itemPrototype, ...).SetData writes its texts, deeper than the blanks reach.
+                    { "RankRewardListCell._itemPrototype", new[] { typeof(Quaritro.MilkHall.RankRewardIcon) } },
                 } },
         };
 

@@ -147,7 +147,7 @@ namespace GameServer
                 data["bonus"] = new JsonObject
                 {
                     ["m_hakoniwa_rank_bonus_id"] = Array.FindIndex(MilkHall.Ranks, r => r.rank == b.rank) + 1, ["m_hakoniwa_id"] = MilkHall.HallId,
-                    ["rank"] = b.rank, ["give_type"] = "item", ["give_id"] = Rules.GemItemId, ["give_count"] = b.gems, ["rate"] = 100,
+                    ["rank"] = b.rank, ["give_type"] = "item", ["give_id"] = Rules.GemItemId, ["give_count"] = b.gems, ["rate"] = 10000,
                 };
                 s.Bonus = null;
                 data["player_update"] = new JsonObject { ["item_list_update"] = ItemList(p) };
@@ -222,7 +222,7 @@ namespace GameServer
                 yield return ("m_hakoniwa_rank", Row(("m_hakoniwa_rank_id", i + 1), ("m_hakoniwa_id", MilkHall.HallId), ("rank", r.rank),
                     ("need_score", r.need), ("start_date", ""), ("end_date", "")));
                 yield return ("m_hakoniwa_rank_bonus", Row(("m_hakoniwa_rank_bonus_id", i + 1), ("m_hakoniwa_id", MilkHall.HallId), ("rank", r.rank),
-                    ("give_type", "item"), ("give_id", Rules.GemItemId), ("give_count", r.gems), ("rate", 100)));
+                    ("give_type", "item"), ("give_id", Rules.GemItemId), ("give_count", r.gems), ("rate", 10000)));
             }
             foreach (var t in MilkHall.Scripts)
                 yield return ("m_hakoniwa_script", Row(("m_hakoniwa_script_id", t.id), ("m_hakoniwa_id", MilkHall.HallId), ("talk_type", t.type),
