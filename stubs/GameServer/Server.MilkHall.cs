@@ -17,7 +17,6 @@ namespace GameServer
         public const int CountItemEffect = 1;
         public const int FinishGems = 20;         // finishing an outing at once (the gem tab says 20: MilkHallItemUsePopup.InitializeDiaTab)
         public static readonly TimeSpan PlayTime = TimeSpan.FromHours(1);
-        public static readonly TimeSpan ShuffleTime = TimeSpan.FromHours(3);
 
         // rank, the total parameters it needs, the gems it gives
         public static readonly (string rank, int need, int gems)[] Ranks = { ("C", 0, 10), ("B", 800, 20), ("A", 1500, 30), ("S", 2500, 50) };
