@@ -20,6 +20,10 @@ namespace Player
         public static readonly Dictionary<string, Type[]> Objects = new Dictionary<string, Type[]>
         {
             { "Home", new[] { typeof(Quaritro.Home.HomeCharacter) } },
+            // CharaDetailController.GetAndRefresh: HomeCharacter.Instance.Initialize(...) shows the character.
+            { "CharaDetail", new[] { typeof(Quaritro.Home.HomeCharacter) } },
+            // AlbumVoiceListController.OnEnterScene: HomeCharacter.Instance.Initialize(...); AlbumVoiceItemController's voice button: HomeCharacter.Instance.PlayAction(data).
+            { "AlbumVoice", new[] { typeof(Quaritro.Home.HomeCharacter) } },
         };
 
         // The arrays (or lists) a scene or its prefabs hold that the code indexes, "Class._field" -> as many blank entries as the code can index.
@@ -53,6 +57,8 @@ namespace Player
                     // SmallThumbnailItemController.DrawData: defaultImages[(int)data.default_image_type], one a DefaultThumbnailType.
                     { "SmallThumbnailItemController.defaultImages", 3 },
                 } },
+            // CharaDetailController.Refresh: _commentButtons[0], [1] and [2], one an intro comment.
+            { "CharaDetail", new Dictionary<string, int> { { "CharaDetailController._commentButtons", 3 } } },
         };
 
         // The objects of a scene that sit in a blank object of their own ("Class._field"): the code shows or hides them through
@@ -141,6 +147,10 @@ namespace Player
                     // CardDetailLevelUpPopup.Init: gameObject.GetComponent<AnimationEventCommon>().endCallback (on the class's own object).
                     { "CardDetailLevelUpPopup", new[] { typeof(AnimationEventCommon) } },
                 } },
+            // NavigationController.SetCharaName: _charaName.GetComponentInChildren<Text>() while it is hidden (the albums' header: the character's name).
+            { "AlbumIllust", new Dictionary<string, Type[]> { { "NavigationController._charaName", new[] { typeof(UnityEngine.UI.Text) } } } },
+            // AlbumVoiceItemController.DrawData: _voiceButton.GetComponent<Image>() (greyed when the voice can't play) and GetComponent<CommonButtonAction>() (its sound).
+            { "AlbumVoice", new Dictionary<string, Type[]> { { "AlbumVoiceItemController._voiceButton", new[] { typeof(UnityEngine.UI.Image), typeof(RALDATOR.UI.CommonButtonAction) } } } },
         };
 
         // The components of a scene object's children that the code finds among them (GetComponentsInChildren): "Class._field" -> one child each, in order.
@@ -169,6 +179,8 @@ namespace Player
             { "BattleDeckEdit", new[] { "BattleDeckEditController.pfLinkSkillConfirmPopup", "BattleDeckController.MemberChangePopup", "BattleDeckController.DetailController" } },
             // FavoriteDeckEditController.OnTapCard and the long taps: the card picker and the card detail.
             { "FavoriteDeckEdit", new[] { "FavoriteDeckEditController._memberChangePopup", "FavoriteDeckEditController._detailController" } },
+            // AlbumVoiceItemController's voice button: CreateAndShow(pfKizunaRankReleaseConditionPopup) for a bond voice, CreateAndShow(_explanFullScreenPopup) for a full-screen one.
+            { "AlbumVoice", new[] { "AlbumVoiceItemController.pfKizunaRankReleaseConditionPopup", "AlbumVoiceItemController._explanFullScreenPopup" } },
         };
 
         // The blank RectTransforms that lie along their parent's top edge from its top-left corner, as the scene lays them out: "Class._field".

@@ -57,6 +57,11 @@ namespace GameServer
         // Decks: quest, battle and favourite, each five card numbers (Server.Decks.cs).
         public Decks Decks = new Decks();
 
+        // Album entries gained, by master id (Server.Albums.cs: Albums): illustrations, voices and movies.
+        public SortedSet<int> Illusts = new SortedSet<int>();
+        public SortedSet<int> Voices = new SortedSet<int>();
+        public SortedSet<int> Movies = new SortedSet<int>();
+
         public bool IsTutorial { get { return TutorialStep != 0; } }
     }
 
@@ -109,6 +114,9 @@ namespace GameServer
             // The card screens (5001-5099): an SSR with a limit-break dress and an N.
             new Card { Id = 5001, CharaId = 2, Rare = "SSR", Color = "green", Name = "星降る夜の舞台", MinParams = new[] { 150, 200, 140 }, MaxParams = new[] { 750, 1000, 700 }, DressChange = true },
             new Card { Id = 5002, CharaId = 3, Rare = "N", Color = "blue", Name = "いつもの帰り道", MinParams = new[] { 40, 40, 60 }, MaxParams = new[] { 200, 200, 300 } },
+            // The card album (8101-8199): two more cards of character 1.
+            new Card { Id = 8101, CharaId = 1, Rare = "R", Color = "green", Name = "木漏れ日の散歩道", MinParams = new[] { 80, 100, 70 }, MaxParams = new[] { 400, 500, 350 } },
+            new Card { Id = 8102, CharaId = 1, Rare = "SSR", Color = "blue", Name = "満月の舞踏会", MinParams = new[] { 140, 150, 170 }, MaxParams = new[] { 700, 750, 850 } },
         };
 
         public static Card Find(int id) { return Array.Find(All, c => c.Id == id); }

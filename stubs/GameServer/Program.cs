@@ -51,8 +51,8 @@ namespace GameServer
                 await Write(context, "application/json", answer ?? "{\"error\":\"no such player\"}");
             });
 
-            // Downloads: the master database, the display texts and the resource files.
-            app.MapGet("/appli/{**path}", (HttpContext context, string path) =>
+            // Downloads: the master database, the display texts and the resource files (HEAD too: the album movie asks a file's size first).
+            app.MapMethods("/appli/{**path}", new[] { "GET", "HEAD" }, (HttpContext context, string path) =>
             {
                 Log(context, "download /appli/" + path);
                 var file = server.Download("/" + path);

@@ -29,13 +29,15 @@ namespace GameServer
             string clean = path.Split('?')[0];
             if (IsImage(clean)) return Png.Solid(16, 16, ColourOf(clean));
             if (clean.StartsWith("/audio/") && clean.EndsWith(".mp3", StringComparison.OrdinalIgnoreCase)) return SilentMp3(10);
+            if (Albums.Movies.Any(m => clean == "/movie/" + Albums.MovieFile(m.Id))) return MoviePlaceholder();
             return null;
         }
 
         public static string ContentType(string path)
         {
             return IsImage(path.Split('?')[0]) ? "image/png"
-                : path.EndsWith(".mp3", StringComparison.OrdinalIgnoreCase) ? "audio/mpeg" : "application/octet-stream";
+                : path.EndsWith(".mp3", StringComparison.OrdinalIgnoreCase) ? "audio/mpeg"
+                : path.EndsWith(".mp4", StringComparison.OrdinalIgnoreCase) ? "video/mp4" : "application/octet-stream";
         }
 
         // Sound files are silence: MPEG-1 Layer III frames (128 kbit/s, 44.1 kHz, mono) whose side information
@@ -46,6 +48,17 @@ namespace GameServer
             frame[0] = 0xFF; frame[1] = 0xFB; frame[2] = 0x90; frame[3] = 0xC4;
             var body = new byte[frame.Length * frames];
             for (int i = 0; i < frames; i++) Buffer.BlockCopy(frame, 0, body, i * frame.Length, frame.Length);
+            return body;
+        }
+
+        // A movie file is a placeholder: an MP4 file-type box and nothing to play.
+        static byte[] MoviePlaceholder()
+        {
+            var body = new byte[24];
+            body[3] = 24;
+            Encoding.ASCII.GetBytes("ftypisom").CopyTo(body, 4);
+            body[14] = 2;
+            Encoding.ASCII.GetBytes("isommp41").CopyTo(body, 16);
             return body;
         }
 

@@ -13,8 +13,35 @@ namespace GameServer
         {
             switch (request.Name)
             {
+                // Stands until the character area's answer: the character detail, as Home tells of the home character, with its album lists.
+                case "chara/detail": return Ok(CharaDetailForAlbums(p, request.GetInt("m_chara_id")));
             }
             return null;
+        }
+
+        // The album lists of a character (illustrations, voices, cards), written by the albums' answers.
+        partial void AlbumLists(Player p, int chara, JsonObject charaAlbum);
+
+        JsonObject CharaDetailForAlbums(Player p, int chara)
+        {
+            var data = WithCommon(p, new JsonObject());
+            data["m_chara_id"] = chara;
+            data["chara_intimacy"] = new JsonObject
+            {
+                ["intimacy"] = new JsonObject { ["current"] = 1, ["max"] = 10 },
+                ["intimacy_exp"] = new JsonObject { ["current"] = 0, ["progress"] = 0, ["max"] = 100 },
+            };
+            data["home_chara"] = new JsonObject { ["m_chara_id"] = chara, ["m_costume_id"] = p.HomeCostumeId, ["home_voice_list"] = new JsonArray(), ["is_display_fullscreen_mode"] = false };
+            data["home_status"] = new JsonObject { ["home_m_chara_id"] = p.HomeCharaId };
+            var charaAlbum = new JsonObject { ["m_chara_id"] = chara, ["illust"] = new JsonArray(), ["voice"] = new JsonArray(), ["card"] = new JsonArray() };
+            AlbumLists(p, chara, charaAlbum);
+            data["album"] = new JsonObject
+            {
+                ["common_album"] = new JsonObject { ["dress"] = new JsonObject { ["background"] = new JsonArray(), ["bgm"] = new JsonArray() } },
+                ["chara_album"] = charaAlbum,
+            };
+            data["used"] = new JsonObject { ["m_background_id"] = p.BackgroundId, ["m_bgm_id"] = p.BgmId, ["m_costume_id"] = p.HomeCostumeId };
+            return data;
         }
     }
 

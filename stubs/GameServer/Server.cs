@@ -44,6 +44,10 @@ namespace GameServer
                         : new OwnedCard { CardNumber = ++p.LastCardNumber, MCardId = (int)id });
                 foreach (var item in change["items"] as JsonObject ?? new JsonObject())
                     p.Items[int.Parse(item.Key)] = (int)item.Value;
+                // Album entries gained: illustration, voice and movie ids.
+                foreach (var id in change["illusts"] as JsonArray ?? new JsonArray()) p.Illusts.Add((int)id);
+                foreach (var id in change["voices"] as JsonArray ?? new JsonArray()) p.Voices.Add((int)id);
+                foreach (var id in change["movies"] as JsonArray ?? new JsonArray()) p.Movies.Add((int)id);
                 return new JsonObject
                 {
                     ["uid"] = p.Uid, ["tutorial_step"] = p.TutorialStep, ["nickname"] = p.Nickname,

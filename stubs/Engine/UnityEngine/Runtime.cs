@@ -42,7 +42,8 @@ namespace UnityEngine
         }
         public static IEnumerable<Component> InChildren(GameObject go, Type type, bool includeInactive)
         {
-            return Walk(go, true).Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g._components.ToList()).Where(c => !c._destroyed && type.IsInstanceOfType(c));
+            // Like Unity, the object it is called on is searched even when inactive; its children only when active, unless includeInactive.
+            return Walk(go, true).Where(g => includeInactive || g == go || g.activeInHierarchy).SelectMany(g => g._components.ToList()).Where(c => !c._destroyed && type.IsInstanceOfType(c));
         }
 
         // ---- messages ----

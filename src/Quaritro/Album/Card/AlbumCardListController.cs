@@ -297,7 +297,7 @@ namespace Quaritro.Album.Card
                 DisplayCardList.Reverse();
             }
 
-            DisplayCardList.ForEach(c =>
+            DisplayCardList.ToList().ForEach(c =>
             {
                 switch (c.displayType)
                 {
