@@ -42,8 +42,12 @@ namespace UnityEngine
 
     public static class Handheld
     {
-        // No movie is shown; Unity's call returns once the movie is over.
-        public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode) { return true; }
+        // No movie is shown; Unity's call returns once the movie is over. The log names the movie.
+        public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode)
+        {
+            Debug.Log("[Handheld] movie played to its end: " + path);
+            return true;
+        }
         public static void Vibrate() { }
     }
 
