@@ -12,7 +12,8 @@ namespace GameServer
     {
         public sealed class Illust { public int Id, CharaId; public string Description; }
 
-        // Condition: the voice's m_chara_voice_condition type (VoiceConditionType name), null for a voice every player has.
+        // Condition: the voice's m_chara_voice_condition type (VoiceConditionType name), null for a voice every player has; the client
+        // explains a locked voice only when its condition has a value.
         public sealed class Voice { public int Id, CharaId; public string Title, Comment, Condition, ConditionValue, ConditionText; }
 
         public sealed class Movie { public int Id; public string Title; public bool Free; }
@@ -53,6 +54,7 @@ namespace GameServer
             switch (request.Name)
             {
                 case "movie/list": return Ok(WithCommon(p, new JsonObject { ["movie_list"] = MovieList(p) }));
+                // The menu's badges: no friend requests or titles are kept here.
                 case "menu/list":
                     return Ok(WithCommon(p, new JsonObject { ["menu_status"] = new JsonObject { ["is_friend_notice"] = false, ["is_glory_notice"] = false } }));
             }
@@ -83,8 +85,8 @@ namespace GameServer
 
     public sealed partial class MasterDatabase
     {
-        // The master rows this area's screens read: the illustrations, the voices (with their characters, conditions and motions in
-        // the home costume) and the movies.
+        // The master rows this area's screens read: the illustrations, the voices (with their characters, conditions and motions)
+        // and the movies.
         static IEnumerable<(string table, Dictionary<string, object> row)> AlbumRows(Player p)
         {
             foreach (var i in Albums.Illusts)
@@ -97,8 +99,12 @@ namespace GameServer
                 if (v.Condition != null)
                     yield return ("m_chara_voice_condition", Row(("m_chara_voice_condition_id", v.Id), ("m_chara_voice_id", v.Id),
                         ("condition_type", v.Condition), ("condition_value", v.ConditionValue), ("description", v.ConditionText)));
-                yield return ("m_voice_motion", Row(("m_voice_motion_id", v.Id), ("m_voice_id", v.Id), ("m_costume_id", p.HomeCostumeId),
-                    ("motion_file_name", Albums.MotionFile(v))));
+                // A motion in each costume the character can wear (the home one, and those of the character area's rows): the voice plays in any.
+                var costumes = new SortedSet<int>(CharaRows(p).Where(r => r.table == "m_costume" && (int)r.row["m_chara_id"] == v.CharaId).Select(r => (int)r.row["m_costume_id"]));
+                if (v.CharaId == p.HomeCharaId) costumes.Add(p.HomeCostumeId);
+                foreach (int costume in costumes)
+                    yield return ("m_voice_motion", Row(("m_voice_motion_id", v.Id * 1000 + costume), ("m_voice_id", v.Id), ("m_costume_id", costume),
+                        ("motion_file_name", Albums.MotionFile(v))));
             }
             foreach (var m in Albums.Movies)
                 yield return ("m_movie", Row(("m_movie_id", m.Id), ("title", m.Title), ("movie_file_name", Albums.MovieFile(m.Id)),
