@@ -104,6 +104,7 @@ namespace Quaritro.Tests
             using var player = AtHome(_server, "\"cards\":[1001],\"movies\":[502]");
             var tree = player.Run("tap MenuButton", "wait 8", "tap MovieButton", "wait 10", "tree");
             Assert.True(HasRoot(tree, "AlbumMovie"), tree);
+            Assert.Contains("titleText \"ムービー\"", tree);
             Assert.Contains("title \"オープニング\"", tree);
             Assert.Contains("title \"第一章 エンディング\"", tree);
             Assert.DoesNotContain("第二章", tree);
