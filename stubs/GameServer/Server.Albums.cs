@@ -54,9 +54,6 @@ namespace GameServer
             switch (request.Name)
             {
                 case "movie/list": return Ok(WithCommon(p, new JsonObject { ["movie_list"] = MovieList(p) }));
-                // The menu's badges: no friend requests or titles are kept here.
-                case "menu/list":
-                    return Ok(WithCommon(p, new JsonObject { ["menu_status"] = new JsonObject { ["is_friend_notice"] = false, ["is_glory_notice"] = false } }));
             }
             return null;
         }

@@ -13,8 +13,10 @@ namespace GameServer
         {
             switch (request.Name)
             {
-                // Stands until the character area's answer: the character detail, as Home tells of the home character, with its album lists.
+                // Both stand until the character area's answers: the character detail, as Home tells of the home character, with its album lists.
                 case "chara/detail": return Ok(CharaDetailForAlbums(p, request.GetInt("m_chara_id")));
+                // The menu, the way to the movie album: no friend requests or titles to tell of here.
+                case "menu/list": return Ok(WithCommon(p, new JsonObject { ["menu_status"] = new JsonObject { ["is_friend_notice"] = false, ["is_glory_notice"] = false } }));
             }
             return null;
         }
