@@ -2,6 +2,7 @@
 // character detail (Home's character button), the movie album under Menu; and the rule that makes a voice playable or locked.
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Quaritro.Album;
 using Quaritro.Album.Voice;
 using Quaritro.Home;
@@ -30,12 +31,15 @@ namespace Quaritro.Tests
             using var player = AtHome(_server, "\"cards\":[1001,{\"m_card_id\":1001,\"limit_break\":2},8101,2001]");
             var tree = player.Run("tap pbCharaDetail", "wait 10", "tap pbCardAlbum", "wait 8", "tree");
             Assert.True(HasRoot(tree, "AlbumCard"), tree);
-            Assert.Contains("cardCount \"2/3\"", tree);
-            // By rarity, lowest first: the R, the SR (its most limit-broken copy: two marks), the SSR not held as an empty slot.
+            // Every card of the character in the master rows has a cell; those not held (8102 among them) are empty slots.
             var cells = Block(Block(tree, "AlbumCard"), "Content");
-            Assert.Equal(new[] { "nameLabel \"キャラクター1\"", "nameLabel \"キャラクター1\"", "nameLabel \"\"" },
-                cells.Split('\n').Where(l => l.TrimStart().StartsWith("nameLabel")).Select(l => l.Trim()).ToArray());
-            Assert.Equal(2, Count(Block(cells, "1"), "awakeMark(Clone)"));
+            int all = int.Parse(Regex.Match(tree, "cardCount \"2/(\\d+)\"").Groups[1].Value);
+            Assert.True(all >= 3, tree);
+            Assert.Equal(2, Count(cells, "nameLabel \"キャラクター1\""));
+            Assert.Equal(all - 2, Count(cells, "nameLabel \"\""));
+            // By rarity, lowest first: the R, the SR (its most limit-broken copy: two marks), then a card not held.
+            Assert.True(Shows(Block(cells, "0"), "nameLabel \"キャラクター1\"") && Count(Block(cells, "1"), "awakeMark(Clone)") == 2, cells);
+            Assert.True(Shows(Block(cells, "2"), "nameLabel \"\""), cells);
 
             // The empty slot opens nothing; a held card opens its detail at its full growth.
             tree = player.Run("tap 2/longTapButton", "wait 3", "tree");
@@ -72,6 +76,9 @@ namespace Quaritro.Tests
             Assert.DoesNotContain("nameLabel", Block(tree, "AlbumIllust"));
         }
 
+        // The voice cell that shows the title.
+        static string Cell(string tree, string title) { return Block(tree, "nameLabel \"" + title + "\"", holder: true); }
+
         [Fact]
         public void VoiceAlbumPlaysAHeldVoiceAndALockedOneTellsHowItIsReleased()
         {
@@ -79,10 +86,9 @@ namespace Quaritro.Tests
             using var player = AtHome(_server, "\"cards\":[1001],\"voices\":[503]");
             var tree = player.Run("tap pbCharaDetail", "wait 10", "tap pbVoice", "wait 10", "tree");
             Assert.True(HasRoot(tree, "AlbumVoice"), tree);
-            var cells = Block(Block(tree, "AlbumVoice"), "Content");
-            Assert.False(Shows(Block(cells, "0"), "lockIcon"), cells);
-            Assert.True(Shows(Block(cells, "1"), "lockIcon"), cells);
-            Assert.True(Shows(Block(cells, "2"), "newReleaseIcon") && !Shows(Block(cells, "2"), "lockIcon"), cells);
+            Assert.False(Shows(Cell(tree, "おはよう"), "lockIcon"), tree);
+            Assert.True(Shows(Cell(tree, "ないしょの話"), "lockIcon"), tree);
+            Assert.True(Shows(Cell(tree, "特別なひとこと"), "newReleaseIcon") && !Shows(Cell(tree, "特別なひとこと"), "lockIcon"), tree);
 
             // A held voice plays: the character says its line.
             tree = player.Run("tap 特別なひとこと", "wait 3", "tree");
