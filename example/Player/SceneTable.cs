@@ -23,6 +23,8 @@ namespace Player
             // CharaDetailController.GetAndRefresh and CharaDressUpController.OnEnterScene: HomeCharacter.Instance.Initialize(...) shows the character.
             { "CharaDetail", new[] { typeof(Quaritro.Home.HomeCharacter) } },
             { "CharaDressUp", new[] { typeof(Quaritro.Home.HomeCharacter) } },
+            // AlbumVoiceListController.OnEnterScene: HomeCharacter.Instance.Initialize(...); AlbumVoiceItemController's voice button: HomeCharacter.Instance.PlayAction(data).
+            { "AlbumVoice", new[] { typeof(Quaritro.Home.HomeCharacter) } },
         };
 
         // The arrays (or lists) a scene or its prefabs hold that the code indexes, "Class._field" -> as many blank entries as the code can index
@@ -181,6 +183,10 @@ namespace Player
                     // RankRewardListCell: Instantiate(_itemPrototype, ...).SetData writes its texts, deeper than the blanks reach.
                     { "RankRewardListCell._itemPrototype", new[] { typeof(Quaritro.MilkHall.RankRewardIcon) } },
                 } },
+            // NavigationController.SetCharaName: _charaName.GetComponentInChildren<Text>() while it is hidden (the albums' header: the character's name).
+            { "AlbumIllust", new Dictionary<string, Type[]> { { "NavigationController._charaName", new[] { typeof(UnityEngine.UI.Text) } } } },
+            // AlbumVoiceItemController.DrawData: _voiceButton.GetComponent<Image>() (greyed when the voice can't play) and GetComponent<CommonButtonAction>() (its sound).
+            { "AlbumVoice", new Dictionary<string, Type[]> { { "AlbumVoiceItemController._voiceButton", new[] { typeof(UnityEngine.UI.Image), typeof(RALDATOR.UI.CommonButtonAction) } } } },
         };
 
         // The components of a scene object's children that the code finds among them (GetComponentsInChildren): "Class._field" -> one child each, in order.
@@ -225,6 +231,8 @@ namespace Player
                 // TalkController.CreateBalloon: Instantiate(prefab, _balloonContainer), one prefab a balloon side.
                 "TalkController._balloonLeft", "TalkController._balloonRight", "TalkController._balloonCenter",
                 "TalkController._balloonBottomLeft", "TalkController._balloonBottomRight", "TalkController._balloonBottomCenter" } },
+            // AlbumVoiceItemController's voice button: CreateAndShow(pfKizunaRankReleaseConditionPopup) for a bond voice, CreateAndShow(_explanFullScreenPopup) for a full-screen one.
+            { "AlbumVoice", new[] { "AlbumVoiceItemController.pfKizunaRankReleaseConditionPopup", "AlbumVoiceItemController._explanFullScreenPopup" } },
         };
 
         // The blank RectTransforms that lie along their parent's top edge from its top-left corner, as the scene lays them out: "Class._field".

@@ -66,6 +66,11 @@ namespace GameServer
         // Decks: quest, battle and favourite, each five card numbers (Server.Decks.cs).
         public Decks Decks = new Decks();
 
+        // Album entries gained, by master id (Server.Albums.cs: Albums): illustrations, voices and movies.
+        public SortedSet<int> Illusts = new SortedSet<int>();
+        public SortedSet<int> Voices = new SortedSet<int>();
+        public SortedSet<int> Movies = new SortedSet<int>();
+
         public bool IsTutorial { get { return TutorialStep != 0; } }
     }
 
@@ -120,6 +125,9 @@ namespace GameServer
             new Card { Id = 5002, CharaId = 3, Rare = "N", Color = "blue", Name = "いつもの帰り道", MinParams = new[] { 40, 40, 60 }, MaxParams = new[] { 200, 200, 300 } },
             // The character screens (8001-8099): the card whose training board gives character 1's festival costume.
             new Card { Id = 8001, CharaId = 1, Rare = "SR", Color = "red", Name = "晴れ着の約束", MinParams = new[] { 110, 100, 90 }, MaxParams = new[] { 550, 500, 450 } },
+            // The card album (8101-8199): two more cards of character 1.
+            new Card { Id = 8101, CharaId = 1, Rare = "R", Color = "green", Name = "木漏れ日の散歩道", MinParams = new[] { 80, 100, 70 }, MaxParams = new[] { 400, 500, 350 } },
+            new Card { Id = 8102, CharaId = 1, Rare = "SSR", Color = "blue", Name = "満月の舞踏会", MinParams = new[] { 140, 150, 170 }, MaxParams = new[] { 700, 750, 850 } },
         };
 
         public static Card Find(int id) { return Array.Find(All, c => c.Id == id); }

@@ -47,6 +47,10 @@ namespace GameServer
                     p.Items[int.Parse(item.Key)] = (int)item.Value;
                 foreach (var id in change["costumes"] as JsonArray ?? new JsonArray()) p.Costumes.Add((int)id);
                 if (change["hakoniwa"] is JsonObject hall) SetHall(p, hall);   // the milk hall's outings and recoveries left
+                // Album entries gained: illustration, voice and movie ids.
+                foreach (var id in change["illusts"] as JsonArray ?? new JsonArray()) p.Illusts.Add((int)id);
+                foreach (var id in change["voices"] as JsonArray ?? new JsonArray()) p.Voices.Add((int)id);
+                foreach (var id in change["movies"] as JsonArray ?? new JsonArray()) p.Movies.Add((int)id);
                 return new JsonObject
                 {
                     ["uid"] = p.Uid, ["tutorial_step"] = p.TutorialStep, ["nickname"] = p.Nickname,
