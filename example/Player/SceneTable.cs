@@ -73,6 +73,8 @@ namespace Player
             { "QuestDeckEdit", new[] { "QuestDeckEditCardController.lbKizunaRank" } },
             // SmallThumbnailItemController.DrawData: levelLabel / awakeMark .transform.parent, as for the big thumbnails.
             { "BattleDeckEdit", new[] { "SmallThumbnailItemController.levelLabel", "SmallThumbnailItemController.awakeMark" } },
+            // ChapterSetCell.DrawData: clears AfterHalfChapterObject's parent of all but it, then adds a copy a second-half route there.
+            { "StorySelect", new[] { "ChapterSetCell.AfterHalfChapterObject" } },
         };
 
         // The components a scene's object ("Class._field", or the scene's name for its root) holds beside its field's own, which the code takes from it or its copies (GetComponent).
@@ -141,6 +143,27 @@ namespace Player
                     // CardDetailLevelUpPopup.Init: gameObject.GetComponent<AnimationEventCommon>().endCallback (on the class's own object).
                     { "CardDetailLevelUpPopup", new[] { typeof(AnimationEventCommon) } },
                 } },
+            { "StorySelect", new Dictionary<string, Type[]>
+                {
+                    // StorySelectSceneController.RefreshStoryPart / OnEnterScene: each tab's panel GetComponent's its StoryPartSelectControllerBase.
+                    { "StorySelectSceneController._storyMain", new[] { typeof(Quaritro.Story.Main.StoryMainSelectController) } },
+                    { "StorySelectSceneController._storyRoman", new[] { typeof(Quaritro.Story.Roman.StoryRomanSelectController) } },
+                    { "StorySelectSceneController._storyCard", new[] { typeof(Quaritro.Story.Card.StoryCardSelectController) } },
+                    { "StorySelectSceneController._storyEvent", new[] { typeof(Quaritro.Story.Events.StoryEventsSelectController) } },
+                    { "StorySelectSceneController._storyCampaign", new[] { typeof(Quaritro.Story.Campaign.StoryCampaignSelectController) } },
+                    // StoryMainSelectController.CoInitialize / OnSelectSeason / OnSelectChapter: the season, chapter and story panels' controllers.
+                    { "StoryMainSelectController.SeasonSelect", new[] { typeof(Quaritro.Story.StorySeasonListController) } },
+                    { "StoryMainSelectController.ChapterSelect", new[] { typeof(Quaritro.Story.Main.ChapterSelect.ChapterSelectController) } },
+                    { "StoryMainSelectController.StorySelect", new[] { typeof(Quaritro.Story.Main.StorySelect.StoryRouteController) } },
+                    // StorySeasonListController.Initialize: a season button's copy GetComponent's its StorySeasonController.
+                    { "StorySeasonListController.SeasonBtn", new[] { typeof(Quaritro.Story.StorySeasonController) } },
+                    // StorySeasonController.Initialize: ButtonImage.transform.parent.GetComponent<Graphic>(), the button's own image (Parents below).
+                    { "StorySeasonController.SeasonButton", new[] { typeof(UnityEngine.UI.Image) } },
+                    // ChapterController.Initialize: gameObject.GetComponent<Button>(), a chapter is its button.
+                    { "ChapterController", new[] { typeof(UnityEngine.UI.Button) } },
+                    // ChapterSetCell.DrawData: a second half's copy GetComponent's its ChapterController.
+                    { "ChapterSetCell.AfterHalfChapterObject", new[] { typeof(Quaritro.Story.Main.ChapterSelect.ChapterController) } },
+                } },
         };
 
         // The components of a scene object's children that the code finds among them (GetComponentsInChildren): "Class._field" -> one child each, in order.
@@ -157,6 +180,11 @@ namespace Player
                 {
                     // BattleDeckEditTabController.Initialize: labelList[0] (tab off) and labelList[1] (tab on).
                     { "BattleDeckEditTabController.TabObject", new[] { typeof(UnityEngine.UI.Text), typeof(UnityEngine.UI.Text) } },
+                } },
+            { "StorySelect", new Dictionary<string, Type[]>
+                {
+                    // ChapterController.Initialize: BadgeGroup.GetComponentInChildren<Text>() shows the chapter's unread count.
+                    { "ChapterController.BadgeGroup", new[] { typeof(UnityEngine.UI.Text) } },
                 } },
         };
 
@@ -193,6 +221,8 @@ namespace Player
                     { "CharaMenuController._LimitBreakButton", "_rootOld" }, { "CharaMenuController._CardListButton", "_rootOld" },
                     { "CharaMenuController._pbDiscard", "_rootOld" }, { "CharaMenuController._pbLevelUp", "_rootOld" },
                 } },
+            // StorySeasonController.Initialize: the season's image sits in its button (Holds above), whose colour it sets.
+            { "StorySelect", new Dictionary<string, string> { { "StorySeasonController.ButtonImage", "SeasonButton" } } },
         };
 
         // The numbers and flags a scene sets on the component of a field, "Class._field._member" -> value.

@@ -43,6 +43,10 @@ namespace GameServer
         // Items held: m_item_id to count.
         public SortedDictionary<int, int> Items = new SortedDictionary<int, int> { [Rules.GemItemId] = Rules.StartGems };
 
+        // Stories: the main (m_story_id) and character (m_sub_story_id) stories read, and those opened with a key.
+        public HashSet<int> ReadStories = new HashSet<int>();
+        public HashSet<int> OpenedStories = new HashSet<int>();
+
         // Login bonus: the days logged in and the last day counted.
         public int LoginCount;
         public DateTime LastLoginDay = DateTime.MinValue;
