@@ -164,6 +164,12 @@ namespace Player
                     // ChapterSetCell.DrawData: a second half's copy GetComponent's its ChapterController.
                     { "ChapterSetCell.AfterHalfChapterObject", new[] { typeof(Quaritro.Story.Main.ChapterSelect.ChapterController) } },
                 } },
+            { "StoryPrepare", new Dictionary<string, Type[]>
+                {
+                    // StoryPrepareSceneController.Awake: _effectRoot.GetComponent<AnimationEventCommon>().endCallback starts the story
+                    // when the title's clip (the mask's tap: FinishTrigger) ends.
+                    { "StoryPrepareSceneController._effectRoot", new[] { typeof(AnimationEventCommon) } },
+                } },
         };
 
         // The components of a scene object's children that the code finds among them (GetComponentsInChildren): "Class._field" -> one child each, in order.
