@@ -53,6 +53,8 @@ namespace Player
                     // SmallThumbnailItemController.DrawData: defaultImages[(int)data.default_image_type], one a DefaultThumbnailType.
                     { "SmallThumbnailItemController.defaultImages", 3 },
                 } },
+            // StoryPartTabController.Initialize: a tab and a badge a StoryPartCategory (5), indexed by the category.
+            { "StorySelect", new Dictionary<string, int> { { "StoryPartTabController._tabs", 5 }, { "StoryPartTabController._badges", 5 } } },
         };
 
         // The objects of a scene that sit in a blank object of their own ("Class._field"): the code shows or hides them through
