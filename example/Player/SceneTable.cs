@@ -193,6 +193,8 @@ namespace Player
                 {
                     // ChapterController.Initialize: BadgeGroup.GetComponentInChildren<Text>() shows the chapter's unread count.
                     { "ChapterController.BadgeGroup", new[] { typeof(UnityEngine.UI.Text) } },
+                    // StoryCharaListController.SetItemList: a character button's label (GetComponentInChildren<Text>()) shows the name.
+                    { "StoryCharaListController._charaButton", new[] { typeof(UnityEngine.UI.Text) } },
                 } },
         };
 
@@ -205,6 +207,8 @@ namespace Player
             { "BattleDeckEdit", new[] { "BattleDeckEditController.pfLinkSkillConfirmPopup", "BattleDeckController.MemberChangePopup", "BattleDeckController.DetailController" } },
             // FavoriteDeckEditController.OnTapCard and the long taps: the card picker and the card detail.
             { "FavoriteDeckEdit", new[] { "FavoriteDeckEditController._memberChangePopup", "FavoriteDeckEditController._detailController" } },
+            // StoryButtonController.ShowPopup: the other tabs' and the character stories' release condition popups.
+            { "StorySelect", new[] { "StoryButtonController._otherReleaseConditionPopup", "StoryButtonController._romanReleaseConditionPopup" } },
         };
 
         // The blank RectTransforms that lie along their parent's top edge from its top-left corner, as the scene lays them out: "Class._field".
