@@ -46,6 +46,7 @@ namespace GameServer
         // Stories: the main (m_story_id) and character (m_sub_story_id) stories read, and those opened with a key.
         public HashSet<int> ReadStories = new HashSet<int>();
         public HashSet<int> OpenedStories = new HashSet<int>();
+        public HashSet<int> SeenRouteEffects = new HashSet<int>();   // the main routes whose opening effect was played
 
         // Login bonus: the days logged in and the last day counted.
         public int LoginCount;

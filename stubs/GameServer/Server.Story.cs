@@ -31,7 +31,7 @@ namespace GameServer
         public static readonly Route[] Routes =
         {
             new Route { Id = 1, StageId = 1, CharaId = 1, Name = "前編" },
-            new Route { Id = 2, StageId = 2, CharaId = 2, ConditionIntimacy = 5, Name = "後編" },
+            new Route { Id = 2, StageId = 2, CharaId = 2, ConditionIntimacy = 1, Name = "後編" },
             new Route { Id = 3, StageId = 3, CharaId = 3, Name = "前編" },
         };
         public static readonly Story[] Main =
@@ -63,8 +63,8 @@ namespace GameServer
             return Main.Where(s => Routes.First(r => r.Id == s.RouteId).StageId == stageId).All(s => p.ReadStories.Contains(s.Id));
         }
 
-        // The player's intimacy with a character: the stand-in keeps none.
-        public static int Intimacy(Player p, int charaId) { return 0; }
+        // The player's bond rank with a character: the first rank with a card of the character held (as home/info sends it), else none.
+        public static int Intimacy(Player p, int charaId) { return IsCharaOpen(p, charaId) ? 1 : 0; }
 
         // A route opens when its stage's condition stage is read through and the character's intimacy is reached.
         public static bool IsRouteOpen(Player p, Route r)
@@ -102,7 +102,7 @@ namespace GameServer
                 case "story/roman_start": return StoryStart(p, request.GetInt("m_sub_story_id"));
                 case "story/main_finish": return StoryFinish(p, request.GetInt("m_story_id"));
                 case "story/roman_finish": return StoryFinish(p, request.GetInt("m_sub_story_id"));
-                case "story/main_read_effect": return Ok(WithCommon(p, new JsonObject()));
+                case "story/main_read_effect": return StoryReadEffect(p, request.Get("m_route_id_list"));
             }
             return null;
         }
@@ -126,7 +126,7 @@ namespace GameServer
                             ["m_chara_id"] = r.CharaId,
                             ["release_flag"] = Stories.IsRouteOpen(p, r),
                             ["is_release"] = Stories.IsRouteOpen(p, r),
-                            ["is_release_effect"] = false,
+                            ["is_release_effect"] = Stories.IsRouteOpen(p, r) && st.ConditionStageId != 0 && !p.SeenRouteEffects.Contains(r.Id),
                             ["badge_count"] = Badges(p, Stories.Main.Where(m => m.RouteId == r.Id)),
                             ["release_condition"] = new JsonArray(
                                 new JsonObject { ["type"] = 0, ["is_clear"] = stageDone },
@@ -213,8 +213,15 @@ namespace GameServer
             p.Items[keyItemId] = keys - 1;
             p.OpenedStories.Add(id);
             var data = WithCommon(p, new JsonObject());
-            data["item_list"] = ItemList(p);
+            data["player_update"] = new JsonObject { ["item_list_update"] = ItemList(p) };
             return Ok(data);
+        }
+
+        // The second halves' opening effects seen (a JSON list of route ids): not played again.
+        JsonObject StoryReadEffect(Player p, string routeIds)
+        {
+            foreach (var id in JsonNode.Parse(routeIds ?? "[]") as JsonArray ?? new JsonArray()) p.SeenRouteEffects.Add((int)id);
+            return Ok(WithCommon(p, new JsonObject()));
         }
 
         JsonObject StoryStart(Player p, int id)
