@@ -59,8 +59,13 @@ namespace Quaritro.Tests
             var tree = player.Run("tap StoryButton", "wait 10", "tap SeasonBtn(Clone)/SeasonButton", "wait 3", "tap AfterHalfChapterObject(Clone)", "wait 3", "tree");
             var popup = HomeSetup.Block(tree, "pfLatterHalfConditionPopup(Clone)");
             Assert.Contains("title \"後編の開放条件\"", popup);
-            Assert.Contains("description \"第1章 はじまりの街の前編をすべて読む\"", popup);
-            Assert.Contains("description \"キャラクター2との親密度ランクを5にする\"", popup);
+            // The first half is still unread (its button leads there); the bond is reached with character 2's card held (cleared).
+            var firstHalf = HomeSetup.Block(popup, "description \"第1章 はじまりの街の前編をすべて読む\"", true);
+            Assert.Contains("button [Button]", firstHalf);
+            Assert.DoesNotContain("clearedMark", firstHalf);
+            var bond = HomeSetup.Block(popup, "description \"キャラクター2との親密度ランクを1にする\"", true);
+            Assert.Contains("clearedMark", bond);
+            Assert.DoesNotContain("button [Button]", bond);
 
             // The second story wants a key, and the player holds none: the shortage popup, and nothing is opened.
             int from = _server.Log().Length;
