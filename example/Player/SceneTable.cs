@@ -207,8 +207,6 @@ namespace Player
             { "BattleDeckEdit", new[] { "BattleDeckEditController.pfLinkSkillConfirmPopup", "BattleDeckController.MemberChangePopup", "BattleDeckController.DetailController" } },
             // FavoriteDeckEditController.OnTapCard and the long taps: the card picker and the card detail.
             { "FavoriteDeckEdit", new[] { "FavoriteDeckEditController._memberChangePopup", "FavoriteDeckEditController._detailController" } },
-            // StoryButtonController.ShowPopup: the other tabs' and the character stories' release condition popups.
-            { "StorySelect", new[] { "StoryButtonController._otherReleaseConditionPopup", "StoryButtonController._romanReleaseConditionPopup" } },
         };
 
         // The blank RectTransforms that lie along their parent's top edge from its top-left corner, as the scene lays them out: "Class._field".

@@ -53,7 +53,7 @@ namespace GameServer
         public static Story Find(int id) { return Main.Concat(Sub).FirstOrDefault(s => s.Id == id); }
 
         // A story is open when it is the first of its route, opened with a key, or read.
-        public static bool IsOpen(Player p, Story s, Story[] list)
+        public static bool IsOpen(Player p, Story s)
         {
             return s.Number == 1 || p.OpenedStories.Contains(s.Id) || p.ReadStories.Contains(s.Id);
         }
@@ -88,7 +88,7 @@ namespace GameServer
         // MStoryStage.StageType and StoryRouteMainDto.ReleaseConditon's types go by their number in the answers.
         static readonly string[] StageTypes = { "prologue", "firstHalf", "secondHalf" };
 
-        const int StoryNotOpen = 1300;   // VCATErrorCode.NoClassCall: no such story for this player
+        const int StoryNotOpen = 1200;   // VCATErrorCode.DataMismatch: the client asked for a story its player cannot have (the client checks first)
 
         // The call's answer, or null when it is not one of this area's.
         JsonObject StoryApi(Player p, ApiRequest request)
@@ -131,7 +131,7 @@ namespace GameServer
                             ["release_condition"] = new JsonArray(
                                 new JsonObject { ["type"] = 0, ["is_clear"] = stageDone },
                                 new JsonObject { ["type"] = 1, ["is_clear"] = Stories.Intimacy(p, r.CharaId) >= r.ConditionIntimacy }),
-                            ["story_list"] = StoryArray(p, Stories.Main.Where(m => m.RouteId == r.Id), "m_story_id"),
+                            ["story_list"] = StoryArray(p, Stories.Main.Where(m => m.RouteId == r.Id)),
                         });
                     }
                     stages.Add(new JsonObject
@@ -156,7 +156,7 @@ namespace GameServer
                     ["m_sub_story_route_id"] = route.Key, ["m_chara_id"] = route.Key,
                     ["release_flag"] = Stories.IsCharaOpen(p, route.Key), ["is_release"] = Stories.IsCharaOpen(p, route.Key),
                     ["badge_count"] = Badges(p, route),
-                    ["story_list"] = StoryArray(p, route, "m_story_id"),
+                    ["story_list"] = StoryArray(p, route),
                 });
             var data = WithCommon(p, new JsonObject());
             data["story"] = new JsonObject
@@ -178,10 +178,10 @@ namespace GameServer
         // The unread stories that are open.
         static int Badges(Player p, IEnumerable<Stories.Story> list)
         {
-            return list.Count(s => Stories.IsOpen(p, s, null) && !p.ReadStories.Contains(s.Id));
+            return list.Count(s => Stories.IsOpen(p, s) && !p.ReadStories.Contains(s.Id));
         }
 
-        static JsonArray StoryArray(Player p, IEnumerable<Stories.Story> list, string idKey)
+        static JsonArray StoryArray(Player p, IEnumerable<Stories.Story> list)
         {
             var array = new JsonArray();
             Stories.Story prev = null;
@@ -189,11 +189,11 @@ namespace GameServer
             {
                 array.Add(new JsonObject
                 {
-                    [idKey] = s.Id,
+                    ["m_story_id"] = s.Id,
                     ["full_voice_flag"] = false,
-                    ["release_flag"] = Stories.IsOpen(p, s, null),
+                    ["release_flag"] = Stories.IsOpen(p, s),
                     ["new_release_flag"] = false,
-                    ["prev_story_release_flag"] = prev == null || Stories.IsOpen(p, prev, null),
+                    ["prev_story_release_flag"] = prev == null || Stories.IsOpen(p, prev),
                     ["read_flag"] = p.ReadStories.Contains(s.Id),
                     ["condition_description"] = "",
                 });
@@ -208,7 +208,7 @@ namespace GameServer
             var s = Stories.Find(id);
             var list = id > 50 ? Stories.Sub : Stories.Main;
             var prev = s == null ? null : list.FirstOrDefault(o => o.RouteId == s.RouteId && o.Number == s.Number - 1);
-            if (s == null || prev != null && !Stories.IsOpen(p, prev, null)) return Error(StoryNotOpen, "このストーリーはまだ開放できません。");
+            if (s == null || prev != null && !Stories.IsOpen(p, prev)) return Error(StoryNotOpen, "このストーリーはまだ開放できません。");
             if (!p.Items.TryGetValue(keyItemId, out int keys) || keys < 1) return Error(StoryNotOpen, "鍵が足りません。");
             p.Items[keyItemId] = keys - 1;
             p.OpenedStories.Add(id);
@@ -227,7 +227,7 @@ namespace GameServer
         JsonObject StoryStart(Player p, int id)
         {
             var s = Stories.Find(id);
-            if (s == null || !Stories.IsOpen(p, s, null)) return Error(StoryNotOpen, "このストーリーはまだ読めません。");
+            if (s == null || !Stories.IsOpen(p, s)) return Error(StoryNotOpen, "このストーリーはまだ読めません。");
             return Ok(WithCommon(p, new JsonObject()));
         }
 
@@ -235,7 +235,7 @@ namespace GameServer
         JsonObject StoryFinish(Player p, int id)
         {
             var s = Stories.Find(id);
-            if (s == null || !Stories.IsOpen(p, s, null)) return Error(StoryNotOpen, "このストーリーはまだ読めません。");
+            if (s == null || !Stories.IsOpen(p, s)) return Error(StoryNotOpen, "このストーリーはまだ読めません。");
             p.ReadStories.Add(id);
             var data = WithCommon(p, new JsonObject());
             data["bonus_list"] = new JsonArray();
