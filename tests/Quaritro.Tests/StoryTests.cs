@@ -1,5 +1,5 @@
 // The stories (StorySelect, StoryPrepare, StoryPlay and the finish) through the Player and the server stand-in: a main story
-// picked by its chapter and read to its end, the locked stories' release conditions, and a character story.
+// picked by its chapter and read to its end and the next opened with a key, the locked stories' release conditions, and a character story.
 using Xunit;
 
 namespace Quaritro.Tests
@@ -30,7 +30,7 @@ namespace Quaritro.Tests
         [Fact]
         public void MainStoryPickedByItsChapterPlaysToItsEndAndShowsReadOnReturn()
         {
-            using var player = HomeSetup.AtHome(_server, Setup);
+            using var player = HomeSetup.AtHome(_server, Setup.Replace("\"2\":3000", "\"2\":3000,\"31\":1"));
             var tree = player.Run("tap StoryButton", "wait 10", "tree");
             Assert.Contains("ComingSoonLabel \"COMING SOON\"", tree);   // the second series waits for the first's first half
             tree = player.Run("tap SeasonBtn(Clone)/SeasonButton", "wait 3", "tree");
@@ -50,6 +50,17 @@ namespace Quaritro.Tests
             // Back on the route's stories: the story read has lost its new mark.
             Assert.DoesNotContain("NewIcon", Story(tree, "出会いの朝"));
             Assert.Contains("LockIcon", Story(tree, "放課後の約束"));
+
+            // The next story opens with the key held: the popup counts it down, the server spends it and the story starts.
+            tree = player.Run("tap 放課後の約束", "wait 3", "tree");
+            var popup = HomeSetup.Block(tree, "pfUseKeyPopup(Clone)");
+            Assert.Contains("itemCountBefore \"1\"", popup);
+            Assert.Contains("itemCountAfter \"0\"", popup);
+            from = _server.Log().Length;
+            tree = player.Run("tap pfUseKeyPopup(Clone)/okButton", "wait 10", "tree");
+            Assert.True(HomeSetup.HasRoot(tree, "StoryPrepare"), tree);
+            Assert.Equal(new[] { "story/main_open", "story/main_start" }, _server.Calls(from));
+            Assert.Equal(0, HomeSetup.Item(HomeSetup.State(_server, player), 31));
         }
 
         [Fact]
