@@ -54,7 +54,9 @@ namespace Player
                     { "SmallThumbnailItemController.defaultImages", 3 },
                 } },
             // StoryPartTabController.Initialize: a tab and a badge a StoryPartCategory (5), indexed by the category.
-            { "StorySelect", new Dictionary<string, int> { { "StoryPartTabController._tabs", 5 }, { "StoryPartTabController._badges", 5 } } },
+            // StoryCardSelectController.InitializeTabs / OnSelectTab: the other tab's small tabs, one a StoryOtherCategory (card, quest).
+            { "StorySelect", new Dictionary<string, int> { { "StoryPartTabController._tabs", 5 }, { "StoryPartTabController._badges", 5 },
+                { "StoryCardSelectController._tabs", 2 } } },
         };
 
         // The objects of a scene that sit in a blank object of their own ("Class._field"): the code shows or hides them through
@@ -76,7 +78,8 @@ namespace Player
             // SmallThumbnailItemController.DrawData: levelLabel / awakeMark .transform.parent, as for the big thumbnails.
             { "BattleDeckEdit", new[] { "SmallThumbnailItemController.levelLabel", "SmallThumbnailItemController.awakeMark" } },
             // ChapterSetCell.DrawData: clears AfterHalfChapterObject's parent of all but it, then adds a copy a second-half route there.
-            { "StorySelect", new[] { "ChapterSetCell.AfterHalfChapterObject" } },
+            // StorySelectSceneController.RefreshStoryKey: the key counter's parent is hidden on the tabs that use no key.
+            { "StorySelect", new[] { "ChapterSetCell.AfterHalfChapterObject", "StorySelectSceneController._keyAmountText" } },
         };
 
         // The components a scene's object ("Class._field", or the scene's name for its root) holds beside its field's own, which the code takes from it or its copies (GetComponent).
