@@ -50,7 +50,7 @@ namespace GameServer
             new Story { Id = 54, RouteId = 4, Number = 1, Title = "月の庭", Script = "sub_0054" },
         };
 
-        public static Story Find(int id) { return Main.Concat(Sub).FirstOrDefault(s => s.Id == id); }
+        public static Story Find(Story[] list, int id) { return list.FirstOrDefault(s => s.Id == id); }
 
         // A story is open when it is the first of its route, opened with a key, or read.
         public static bool IsOpen(Player p, Story s)
@@ -96,12 +96,12 @@ namespace GameServer
             switch (request.Name)
             {
                 case "story/list": return Ok(StoryList(p));
-                case "story/main_open": return StoryOpen(p, request.GetInt("m_story_id"), Stories.MainKeyItemId);
-                case "story/roman_open": return StoryOpen(p, request.GetInt("m_sub_story_id"), Stories.SubKeyItemId);
-                case "story/main_start": return StoryStart(p, request.GetInt("m_story_id"));
-                case "story/roman_start": return StoryStart(p, request.GetInt("m_sub_story_id"));
-                case "story/main_finish": return StoryFinish(p, request.GetInt("m_story_id"));
-                case "story/roman_finish": return StoryFinish(p, request.GetInt("m_sub_story_id"));
+                case "story/main_open": return StoryOpen(p, Stories.Main, request.GetInt("m_story_id"), Stories.MainKeyItemId);
+                case "story/roman_open": return StoryOpen(p, Stories.Sub, request.GetInt("m_sub_story_id"), Stories.SubKeyItemId);
+                case "story/main_start": return StoryStart(p, Stories.Find(Stories.Main, request.GetInt("m_story_id")));
+                case "story/roman_start": return StoryStart(p, Stories.Find(Stories.Sub, request.GetInt("m_sub_story_id")));
+                case "story/main_finish": return StoryFinish(p, Stories.Find(Stories.Main, request.GetInt("m_story_id")));
+                case "story/roman_finish": return StoryFinish(p, Stories.Find(Stories.Sub, request.GetInt("m_sub_story_id")));
                 case "story/main_read_effect": return StoryReadEffect(p, request.Get("m_route_id_list"));
             }
             return null;
@@ -203,10 +203,9 @@ namespace GameServer
         }
 
         // Opening a story with a key: the story must follow an open one; the key is spent.
-        JsonObject StoryOpen(Player p, int id, int keyItemId)
+        JsonObject StoryOpen(Player p, Stories.Story[] list, int id, int keyItemId)
         {
-            var s = Stories.Find(id);
-            var list = id > 50 ? Stories.Sub : Stories.Main;
+            var s = Stories.Find(list, id);
             var prev = s == null ? null : list.FirstOrDefault(o => o.RouteId == s.RouteId && o.Number == s.Number - 1);
             if (s == null || prev != null && !Stories.IsOpen(p, prev)) return Error(StoryNotOpen, "このストーリーはまだ開放できません。");
             if (!p.Items.TryGetValue(keyItemId, out int keys) || keys < 1) return Error(StoryNotOpen, "鍵が足りません。");
@@ -224,19 +223,17 @@ namespace GameServer
             return Ok(WithCommon(p, new JsonObject()));
         }
 
-        JsonObject StoryStart(Player p, int id)
+        JsonObject StoryStart(Player p, Stories.Story s)
         {
-            var s = Stories.Find(id);
             if (s == null || !Stories.IsOpen(p, s)) return Error(StoryNotOpen, "このストーリーはまだ読めません。");
             return Ok(WithCommon(p, new JsonObject()));
         }
 
         // The finish marks the story read.
-        JsonObject StoryFinish(Player p, int id)
+        JsonObject StoryFinish(Player p, Stories.Story s)
         {
-            var s = Stories.Find(id);
             if (s == null || !Stories.IsOpen(p, s)) return Error(StoryNotOpen, "このストーリーはまだ読めません。");
-            p.ReadStories.Add(id);
+            p.ReadStories.Add(s.Id);
             var data = WithCommon(p, new JsonObject());
             data["bonus_list"] = new JsonArray();
             return Ok(data);
