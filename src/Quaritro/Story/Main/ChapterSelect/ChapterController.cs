@@ -123,7 +123,8 @@ namespace Quaritro.Story.Main.ChapterSelect
             BadgeGroup.SetActive(chapterData.release_flag && chapterData.badge_count > 0);
 			if (chapterData.release_flag && chapterData.badge_count > 0)
 			{
-				var text = BadgeGroup.GetComponentInChildren<Text>();
+				// A second half's copy is set up before ChapterSetCell activates it: inactive children count.
+				var text = BadgeGroup.GetComponentInChildren<Text>(true);
 				text.text = chapterData.badge_count.ToString();
 			}
 
