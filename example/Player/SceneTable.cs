@@ -76,6 +76,10 @@ namespace Player
                     // MapUIController.SetData / SetFocus: the talk buttons, one a talk position of the spots (the pair's, the specific one's).
                     { "MapUIController._talkInfos", 2 },
                 } },
+            // StoryPartTabController.Initialize: a tab and a badge a StoryPartCategory (5), indexed by the category.
+            // StoryCardSelectController.InitializeTabs / OnSelectTab: the other tab's small tabs, one a StoryOtherCategory (card, quest).
+            { "StorySelect", new Dictionary<string, int> { { "StoryPartTabController._tabs", 5 }, { "StoryPartTabController._badges", 5 },
+                { "StoryCardSelectController._tabs", 2 } } },
         };
 
         // The objects of a scene that sit in a blank object of their own ("Class._field"): the code shows or hides them through
@@ -96,6 +100,9 @@ namespace Player
             { "QuestDeckEdit", new[] { "QuestDeckEditCardController.lbKizunaRank" } },
             // SmallThumbnailItemController.DrawData: levelLabel / awakeMark .transform.parent, as for the big thumbnails.
             { "BattleDeckEdit", new[] { "SmallThumbnailItemController.levelLabel", "SmallThumbnailItemController.awakeMark" } },
+            // ChapterSetCell.DrawData: clears AfterHalfChapterObject's parent of all but it, then adds a copy a second-half route there.
+            // StorySelectSceneController.RefreshStoryKey: the key counter's parent is hidden on the tabs that use no key.
+            { "StorySelect", new[] { "ChapterSetCell.AfterHalfChapterObject", "StorySelectSceneController._keyAmountText" } },
         };
 
         // The components a scene's object ("Class._field", or the scene's name for its root) holds beside its field's own, which the code takes from it or its copies (GetComponent); its field's own type named: that object is filled as deep as a scene's own, where it lies deeper than the blanks reach.
@@ -187,6 +194,33 @@ namespace Player
             { "AlbumIllust", new Dictionary<string, Type[]> { { "NavigationController._charaName", new[] { typeof(UnityEngine.UI.Text) } } } },
             // AlbumVoiceItemController.DrawData: _voiceButton.GetComponent<Image>() (greyed when the voice can't play) and GetComponent<CommonButtonAction>() (its sound).
             { "AlbumVoice", new Dictionary<string, Type[]> { { "AlbumVoiceItemController._voiceButton", new[] { typeof(UnityEngine.UI.Image), typeof(RALDATOR.UI.CommonButtonAction) } } } },
+            { "StorySelect", new Dictionary<string, Type[]>
+                {
+                    // StorySelectSceneController.RefreshStoryPart / OnEnterScene: each tab's panel GetComponent's its StoryPartSelectControllerBase.
+                    { "StorySelectSceneController._storyMain", new[] { typeof(Quaritro.Story.Main.StoryMainSelectController) } },
+                    { "StorySelectSceneController._storyRoman", new[] { typeof(Quaritro.Story.Roman.StoryRomanSelectController) } },
+                    { "StorySelectSceneController._storyCard", new[] { typeof(Quaritro.Story.Card.StoryCardSelectController) } },
+                    { "StorySelectSceneController._storyEvent", new[] { typeof(Quaritro.Story.Events.StoryEventsSelectController) } },
+                    { "StorySelectSceneController._storyCampaign", new[] { typeof(Quaritro.Story.Campaign.StoryCampaignSelectController) } },
+                    // StoryMainSelectController.CoInitialize / OnSelectSeason / OnSelectChapter: the season, chapter and story panels' controllers.
+                    { "StoryMainSelectController.SeasonSelect", new[] { typeof(Quaritro.Story.StorySeasonListController) } },
+                    { "StoryMainSelectController.ChapterSelect", new[] { typeof(Quaritro.Story.Main.ChapterSelect.ChapterSelectController) } },
+                    { "StoryMainSelectController.StorySelect", new[] { typeof(Quaritro.Story.Main.StorySelect.StoryRouteController) } },
+                    // StorySeasonListController.Initialize: a season button's copy GetComponent's its StorySeasonController.
+                    { "StorySeasonListController.SeasonBtn", new[] { typeof(Quaritro.Story.StorySeasonController) } },
+                    // StorySeasonController.Initialize: ButtonImage.transform.parent.GetComponent<Graphic>(), the button's own image (Parents below).
+                    { "StorySeasonController.SeasonButton", new[] { typeof(UnityEngine.UI.Image) } },
+                    // ChapterController.Initialize: gameObject.GetComponent<Button>(), a chapter is its button.
+                    { "ChapterController", new[] { typeof(UnityEngine.UI.Button) } },
+                    // ChapterSetCell.DrawData: a second half's copy GetComponent's its ChapterController.
+                    { "ChapterSetCell.AfterHalfChapterObject", new[] { typeof(Quaritro.Story.Main.ChapterSelect.ChapterController) } },
+                } },
+            { "StoryPrepare", new Dictionary<string, Type[]>
+                {
+                    // StoryPrepareSceneController.Awake: _effectRoot.GetComponent<AnimationEventCommon>().endCallback starts the story
+                    // when the title's clip (the mask's tap: FinishTrigger) ends.
+                    { "StoryPrepareSceneController._effectRoot", new[] { typeof(AnimationEventCommon) } },
+                } },
         };
 
         // The components of a scene object's children that the code finds among them (GetComponentsInChildren): "Class._field" -> one child each, in order.
@@ -203,6 +237,13 @@ namespace Player
                 {
                     // BattleDeckEditTabController.Initialize: labelList[0] (tab off) and labelList[1] (tab on).
                     { "BattleDeckEditTabController.TabObject", new[] { typeof(UnityEngine.UI.Text), typeof(UnityEngine.UI.Text) } },
+                } },
+            { "StorySelect", new Dictionary<string, Type[]>
+                {
+                    // ChapterController.Initialize: BadgeGroup.GetComponentInChildren<Text>() shows the chapter's unread count.
+                    { "ChapterController.BadgeGroup", new[] { typeof(UnityEngine.UI.Text) } },
+                    // StoryCharaListController.SetItemList: a character button's label (GetComponentInChildren<Text>()) shows the name.
+                    { "StoryCharaListController._charaButton", new[] { typeof(UnityEngine.UI.Text) } },
                 } },
         };
 
@@ -257,6 +298,8 @@ namespace Player
                     { "CharaMenuController._LimitBreakButton", "_rootOld" }, { "CharaMenuController._CardListButton", "_rootOld" },
                     { "CharaMenuController._pbDiscard", "_rootOld" }, { "CharaMenuController._pbLevelUp", "_rootOld" },
                 } },
+            // StorySeasonController.Initialize: the season's image sits in its button (Holds above), whose colour it sets.
+            { "StorySelect", new Dictionary<string, string> { { "StorySeasonController.ButtonImage", "SeasonButton" } } },
         };
 
         // The numbers and flags a scene sets on the component of a field, "Class._field._member" -> value; on each entry of an indexed array
