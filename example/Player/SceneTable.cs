@@ -196,6 +196,9 @@ namespace Player
             { "AlbumVoice", new Dictionary<string, Type[]> { { "AlbumVoiceItemController._voiceButton", new[] { typeof(UnityEngine.UI.Image), typeof(RALDATOR.UI.CommonButtonAction) } } } },
             { "StorySelect", new Dictionary<string, Type[]>
                 {
+                    // StoryButtonController: a locked story's popups (prefabs) lie deeper than the blanks reach on the character tab (their Awake and Initialize read their parts).
+                    { "StoryButtonController._otherReleaseConditionPopup", new[] { typeof(Quaritro.Story.Card.StoryOtherReleaseConditionPopup) } },
+                    { "StoryButtonController._romanReleaseConditionPopup", new[] { typeof(Quaritro.Story.StorySecondReleaseConditonPopup) } },
                     // StorySelectSceneController.RefreshStoryPart / OnEnterScene: each tab's panel GetComponent's its StoryPartSelectControllerBase.
                     { "StorySelectSceneController._storyMain", new[] { typeof(Quaritro.Story.Main.StoryMainSelectController) } },
                     { "StorySelectSceneController._storyRoman", new[] { typeof(Quaritro.Story.Roman.StoryRomanSelectController) } },
@@ -250,6 +253,8 @@ namespace Player
         // The fields that hold a prefab the code copies (CreateAndShow), though their names do not say so: "Class._field".
         public static readonly Dictionary<string, string[]> Prefabs = new Dictionary<string, string[]>
         {
+            // StoryButtonController: a locked story's CreateAndShow(_otherReleaseConditionPopup) (the character and other stories' tabs).
+            { "StorySelect", new[] { "StoryButtonController._otherReleaseConditionPopup" } },
             // QuestDeckController: the name popup; QuestDeckEditCardController.OnTapCard/OnLongTapCard: the card picker and the card detail.
             { "QuestDeckEdit", new[] { "QuestDeckController.pfDeckNameEditPopup", "QuestDeckEditCardController.MemberChangePopup", "QuestDeckEditCardController.DetailController" } },
             // BattleDeckEditController: the link skill popup; BattleDeckController.OnTapCard/OnLongTapCard: the card picker and the card detail.

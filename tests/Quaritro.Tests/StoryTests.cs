@@ -95,6 +95,10 @@ namespace Quaritro.Tests
             Assert.Contains("charaButton(Clone) [Button disabled]", HomeSetup.Block(tree, "Text0 \"4\"", true));
             tree = player.Run("tap charaListController/charaButton(Clone)", "wait 3", "tree");
             Assert.Contains("NewIcon", Story(tree, "ひみつの場所"));
+            // A locked one shows its release conditions.
+            tree = player.Run("tap 雨宿り", "wait 2", "tree");
+            Assert.Contains("title \"キャラクターストーリーの開放条件\"", HomeSetup.Block(tree, "romanReleaseConditionPopup(Clone)"));
+            player.Run("tap romanReleaseConditionPopup(Clone)/closeButton", "wait 2");
 
             int from = _server.Log().Length;
             player.Run("tap ひみつの場所");
