@@ -141,7 +141,8 @@ namespace GameServer
 
             // The rows of each screen area, written beside its answers.
             foreach (var row in GachaRows(p).Concat(CardRows(p)).Concat(GrowthRows(p)).Concat(DeckRows(p))
-                .Concat(CharaRows(p)).Concat(AlbumRows(p)).Concat(StoryRows(p)).Concat(MilkHallRows(p))) yield return row;
+                .Concat(CharaRows(p)).Concat(AlbumRows(p)).Concat(StoryRows(p)).Concat(MilkHallRows(p))
+                .Concat(QuestRows(p)).Concat(BattleRows(p)).Concat(EventRows(p)).Concat(TowerRows(p))) yield return row;
         }
     }
 }
