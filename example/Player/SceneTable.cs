@@ -14,6 +14,8 @@ namespace Player
             { "Home", new[] { "Background" } },
             { "CharaDetail", new[] { "Background" } },
             { "CharaDressUp", new[] { "Background" } },
+            // EventTopSceneController.OnEnterScene: DownloadAndSetBackground(..., FindObjectsOfType<SpriteRenderer>().First(sr => sr.gameObject.name == "Background")).
+            { "EventTop", new[] { "Background" } },
         };
 
         // The objects of a scene's art that the code reaches through their own Instance rather than a field.
@@ -43,6 +45,8 @@ namespace Player
                     { "FullScreenLoadingResourceView._name", 16 },
                     { "FullScreenLoadingResourceView._charaImageList", 16 },
                 } },
+            // EventOverviewSceneController.OnEnterScene: _rewardCard[i], one an appeal card (the server stand-in's event has two).
+            { "EventOverview", new Dictionary<string, int> { { "EventOverviewSceneController._rewardCard", 2 } } },
             { "CardTree", new Dictionary<string, int>
                 {
                     // NodeDetailController.SetStoneData: the stone icon at index (stone colour 1-4) - 1, per size.
@@ -119,6 +123,11 @@ namespace Player
                     { "GachaResultController.GachaButtonSingle", new[] { typeof(RALDATOR.UI.GraphicColorTransition) } },     // SetGachaButton: GetComponent<GraphicColorTransition>()
                     { "GachaResultController.GachaButtonMultiple", new[] { typeof(RALDATOR.UI.GraphicColorTransition) } },
                 } },
+            // BonusIcon.DrawData: _goItemIcon.GetComponent<Image>().enabled (EventTop's next bonus, EventRanking's bonus lists).
+            { "EventTop", new Dictionary<string, Type[]> { { "BonusIcon._goItemIcon", new[] { typeof(UnityEngine.UI.Image) } } } },
+            { "EventRanking", new Dictionary<string, Type[]> { { "BonusIcon._goItemIcon", new[] { typeof(UnityEngine.UI.Image) } } } },
+            // EventOverviewSceneController.OnEnterScene: Instantiate(_specifyCard, _cardLayout).GetComponent<SmallThumbnailItemController>().
+            { "EventOverview", new Dictionary<string, Type[]> { { "EventOverviewSceneController._specifyCard", new[] { typeof(Quaritro.Card.SmallThumbnailItemController) } } } },
             { "CardTree", new Dictionary<string, Type[]>
                 {
                     // CardTreeController.DrawTree: Instantiate(NodeIcon, ...).GetComponent<NodeController>().

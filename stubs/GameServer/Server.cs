@@ -51,6 +51,7 @@ namespace GameServer
                 foreach (var id in change["illusts"] as JsonArray ?? new JsonArray()) p.Illusts.Add((int)id);
                 foreach (var id in change["voices"] as JsonArray ?? new JsonArray()) p.Voices.Add((int)id);
                 foreach (var id in change["movies"] as JsonArray ?? new JsonArray()) p.Movies.Add((int)id);
+                if (change["fes_point"] != null) SetFesPoint(p, (int)change["fes_point"]);   // the running event's points
                 return new JsonObject
                 {
                     ["uid"] = p.Uid, ["tutorial_step"] = p.TutorialStep, ["nickname"] = p.Nickname,
@@ -298,7 +299,7 @@ namespace GameServer
                 ["is_force"] = false,
                 ["information_lists"] = new JsonObject { ["events_list"] = NewsList(p, "events"), ["operation_list"] = NewsList(p, "operation") },
             };
-            data["banner_list"] = new JsonArray();
+            data["banner_list"] = EventBanners();   // the running event's (Server.Events.cs)
             data["popup_list"] = new JsonArray();
             data["mission"] = new JsonObject { ["badge_count"] = 0, ["is_beginner"] = false, ["is_clear_notice"] = false, ["beginner_intro_flag"] = false };
             data["login_bonus_list"] = LoginBonus(p);
