@@ -78,7 +78,7 @@ namespace GameServer
             {
                 ["fes_rank"] = FesRank(p),
                 ["fes_point"] = point,
-                ["next_bonus"] = new JsonObject { ["less_point"] = Math.Max(0, next.need - point), ["m_fes_point_bonus_id"] = next.id },
+                ["next_bonus"] = new JsonObject { ["less_point"] = Math.Max(0, next.need - point), ["fes_point_bonus_id"] = next.id },
             };
             // The encounter battle, once the player has the points it needs.
             if (point >= Fes.BattleOpenPoint)
@@ -125,7 +125,7 @@ namespace GameServer
                 {
                     ["point_bonus_list"] = new JsonArray(Fes.PointBonuses.Select(b => (JsonNode)new JsonObject
                     {
-                        ["m_fes_point_bonus_id"] = b.id, ["need_point"] = b.need, ["get_flag"] = point >= b.need, ["isLast"] = b.id == Fes.PointBonuses.Last().id,
+                        ["fes_point_bonus_id"] = b.id, ["need_point"] = b.need, ["get_flag"] = point >= b.need, ["isLast"] = b.id == Fes.PointBonuses.Last().id,
                     }).ToArray()),
                     ["ranking_bonus_list"] = new JsonArray(Fes.RankingBonuses.Select(b => (JsonNode)new JsonObject
                     {
@@ -171,10 +171,12 @@ namespace GameServer
                 ("appeal_m_card_id_list", string.Join(",", Fes.AppealCards)), ("story_line", Fes.StoryLine), ("prologue_flag", 0),
                 ("start_date", Fes.Start.ToString("yyyy-MM-dd HH:mm:ss")), ("play_start_date", Fes.Start.ToString("yyyy-MM-dd HH:mm:ss")),
                 ("play_end_date", Fes.End.ToString("yyyy-MM-dd HH:mm:ss")), ("end_date", Fes.End.ToString("yyyy-MM-dd HH:mm:ss")), ("isRevival", 0)));
+            // FesPointBonus's id setters (m_fes_point_bonus_id, fes_point_bonus_id, m_revival_fes_point_bonus_id) all write one id, in column order:
+            // each holds the bonus's id, so the last (the revival id column) does not leave it 0.
             foreach (var b in Fes.PointBonuses)
                 yield return ("m_fes_point_bonus", Row(("m_fes_point_bonus_id", b.id), ("m_fes_id", Fes.Id), ("need_point", b.need), ("loop_flag", 0),
                     ("give_type", "item"), ("give_id", b.item), ("give_count", b.count), ("new_flag", 0), ("IsLast", b.id == Fes.PointBonuses.Last().id ? 1 : 0),
-                    ("fes_point_bonus_id", b.id), ("m_revival_fes_point_bonus_id", 0), ("m_revival_fes_id", 0), ("bonus_finish_flag", 0)));
+                    ("fes_point_bonus_id", b.id), ("m_revival_fes_point_bonus_id", b.id), ("m_revival_fes_id", 0), ("bonus_finish_flag", 0)));
             foreach (var b in Fes.RankingBonuses)
                 yield return ("m_fes_ranking_bonus", Row(("m_fes_ranking_bonus_id", b.id), ("m_fes_id", Fes.Id), ("rank_min", b.min), ("rank_max", b.max),
                     ("give_type", "item"), ("give_id", b.item), ("give_count", b.count), ("new_flag", 0), ("IsLast", b.id == Fes.RankingBonuses.Last().id ? 1 : 0)));
