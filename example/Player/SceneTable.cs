@@ -125,7 +125,16 @@ namespace Player
                 } },
             // BonusIcon.DrawData: _goItemIcon.GetComponent<Image>().enabled (EventTop's next bonus, EventRanking's bonus lists).
             { "EventTop", new Dictionary<string, Type[]> { { "BonusIcon._goItemIcon", new[] { typeof(UnityEngine.UI.Image) } } } },
-            { "EventRanking", new Dictionary<string, Type[]> { { "BonusIcon._goItemIcon", new[] { typeof(UnityEngine.UI.Image) } } } },
+            { "EventRanking", new Dictionary<string, Type[]>
+                {
+                    { "BonusIcon._goItemIcon", new[] { typeof(UnityEngine.UI.Image) } },
+                    // EventRankingTab.Initialize: a tab's copy is a Toggle.
+                    { "EventRankingTabController._tab", new[] { typeof(UnityEngine.UI.Toggle) } },
+                    // EventRankingUserCell.DrawData: Instantiate(_cardThumbnail, transform).GetComponent<SmallThumbnailItemController>() and its GetComponent<CommonButtonAction>().
+                    // EventPointBonusCell.DrawData: _goAchievedLabel.GetComponent<Image>().color.
+                    { "EventPointBonusCell._goAchievedLabel", new[] { typeof(UnityEngine.UI.Image) } },
+                    { "EventRankingUserCell._cardThumbnail", new[] { typeof(Quaritro.Card.SmallThumbnailItemController), typeof(RALDATOR.UI.CommonButtonAction) } },
+                } },
             // EventOverviewSceneController.OnEnterScene: Instantiate(_specifyCard, _cardLayout).GetComponent<SmallThumbnailItemController>().
             { "EventOverview", new Dictionary<string, Type[]> { { "EventOverviewSceneController._specifyCard", new[] { typeof(Quaritro.Card.SmallThumbnailItemController) } } } },
             { "CardTree", new Dictionary<string, Type[]>

@@ -158,6 +158,9 @@ namespace GameServer
             {
                 ["dlap_uid"] = p.Id, ["nickname"] = p.Nickname ?? "", ["rank"] = p.Rank,
                 ["fes_rank"] = FesRank(p), ["fes_point"] = FesPoint(p),
+                // No titles set; the leader card is the first card held.
+                ["set_glory_list"] = new JsonArray(0, 0),
+                ["leader_card"] = p.Cards.Count > 0 ? CardJson(p.Cards[0]) : null,
             };
         }
     }
