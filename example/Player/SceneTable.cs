@@ -107,6 +107,8 @@ namespace Player
             // ChapterSetCell.DrawData: clears AfterHalfChapterObject's parent of all but it, then adds a copy a second-half route there.
             // StorySelectSceneController.RefreshStoryKey: the key counter's parent is hidden on the tabs that use no key.
             { "StorySelect", new[] { "ChapterSetCell.AfterHalfChapterObject", "StorySelectSceneController._keyAmountText" } },
+            // EventRankingBonusCell.DrawBonusIcons: clears _bonusIcon's parent of all but it, then adds a copy a ranking bonus there.
+            { "EventRanking", new[] { "EventRankingBonusCell._bonusIcon" } },
         };
 
         // The components a scene's object ("Class._field", or the scene's name for its root) holds beside its field's own, which the code takes from it or its copies (GetComponent); its field's own type named: that object is filled as deep as a scene's own, where it lies deeper than the blanks reach.

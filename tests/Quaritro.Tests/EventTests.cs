@@ -25,6 +25,64 @@ namespace Quaritro.Tests
             _server.Mode("{\"mode\":\"normal\"}");
         }
 
+        [Fact]
+        public void TheBannerOpensTheEventTopItsOverviewAndItsBattle()
+        {
+            using var player = AtHome(_server, "\"cards\":[1001,2001,3001],\"fes_point\":150");
+            int from = _server.Log().Length;
+            var tree = player.Run("tap BannerButton", "wait 10", "tree");
+            Assert.True(HasRoot(tree, "EventTop"), tree);
+            // The player's points, those to the next bonus (500) and the rank; the end of the event; the encounter battle open past 100 points.
+            Assert.Contains("lbTotalEventPoint \"150pt\"", tree);
+            Assert.Contains("lbBonusLessPoint \"350pt\"", tree);
+            Assert.Matches("lbCurrentRanking \"\\d+位\"", tree);
+            Assert.Contains("lbEndDate \"" + DateTime.Today.AddDays(8).ToString("yy/MM/dd") + "\"", tree);
+            Assert.True(Shows(tree, "battleButton"), tree);
+
+            tree = player.Run("tap pbSummary", "wait 10", "tree");
+            Assert.True(HasRoot(tree, "EventOverview"), tree);
+            Assert.Contains("eventStoryLine \"春の祭典が始まった。クエストとバトルでポイントを集めよう。\"", tree);
+            Assert.Equal(2, Count(Block(tree, "cardLayout"), "specifyCard(Clone)"));
+
+            // Back on EventTop, the battle button opens the battle's friend select for the event's battle.
+            tree = player.Run("tap backButton", "wait 10", "tap battleButton", "wait 10", "tree");
+            Assert.True(HasRoot(tree, "BattleFriendSelect"), tree);
+            Assert.Contains(_server.Calls(from), c => c.StartsWith("fes/overview"));
+        }
+
+        [Fact]
+        public void TheRankingShowsThePlayersPointsAndTheBonusListsAndNoBattleBeforeItsPoints()
+        {
+            using var player = AtHome(_server, "\"cards\":[1001,2001,3001]");
+            // No points yet: unranked, and the encounter battle is not open (no battle button).
+            var tree = player.Run("tap BannerButton", "wait 10", "tree");
+            Assert.Contains("lbTotalEventPoint \"0pt\"", tree);
+            Assert.Contains("lbCurrentRanking \"ランク外\"", tree);
+            Assert.False(Shows(tree, "battleButton"), tree);
+
+            // Points kept on the server show on the ranking: the player's line first (the most points here).
+            _server.Admin("player", "{\"uid\":\"" + player.Uid + "\",\"fes_point\":900}");
+            tree = player.Run("tap pbRanking", "wait 10", "tree");
+            Assert.True(HasRoot(tree, "EventRanking"), tree);
+            Assert.Contains("lbCurrentRanking \"現在 1位\"", tree);
+            Assert.Contains("lbCurrentPoint \"獲得 900pt\"", tree);
+            var first = Block(Block(tree, "rankingUserListController"), "0");
+            Assert.Contains("lbPoint \"900pt\"", first);
+            Assert.Contains("lbRanking \"1位\"", first);
+
+            // The point bonuses: two reached of three; the ranking bonuses by band.
+            tree = player.Run("tap tab(Clone)", "wait 5", "tree");
+            var list = Block(tree, "pointBonusListController");
+            Assert.Contains("lbRequirePoint \"1,000pt\"", list);
+            Assert.Contains("lbDescription \"ジェム ×300\"", list);
+            Assert.Equal(2, Count(list, "goAchievedLabel"));
+            Assert.Equal(1, Count(list, "goUnachievedLabel"));
+            tree = player.Run("tap ランキング報酬", "wait 5", "tree");
+            list = Block(tree, "rankingBonusListController");
+            Assert.Contains("lbRankingRange \"2位～10位\"", list);
+            Assert.Contains("lbItemCount \"1000個\"", list);
+        }
+
         // ---- the rules, in-process ----
 
         // A player's master database from the server, where the client reads it, and the event cached as EventTop caches it.
