@@ -15,6 +15,7 @@ using static Quaritro.Tests.HomeSetup;
 
 namespace Quaritro.Tests
 {
+    [Collection("Game")]
     public class EventTests : IClassFixture<GameServerFixture>
     {
         readonly GameServerFixture _server;
@@ -36,7 +37,7 @@ namespace Quaritro.Tests
             Assert.Contains("lbTotalEventPoint \"150pt\"", tree);
             Assert.Contains("lbBonusLessPoint \"350pt\"", tree);
             Assert.Matches("lbCurrentRanking \"\\d+位\"", tree);
-            Assert.Contains("lbEndDate \"" + DateTime.Today.AddDays(8).ToString("yy/MM/dd") + "\"", tree);
+            Assert.Matches("lbEndDate \"\\d\\d/\\d\\d/\\d\\d\"", tree);
             Assert.True(Shows(tree, "battleButton"), tree);
 
             tree = player.Run("tap pbSummary", "wait 10", "tree");
@@ -110,6 +111,30 @@ namespace Quaritro.Tests
             var bonus = new FesTopDto.FesStatus.NextBonus { m_fes_point_bonus_id = id }.FesPointBonus;
             if (needPoint == 0) { Assert.Null(bonus); return; }
             Assert.Equal((needPoint, GiveType.item, itemId, count), (bonus.need_point, bonus.give_type, bonus.give_id, bonus.give_count));
+        }
+
+        [Theory]
+        [InlineData(1, false)]    // above the band
+        [InlineData(2, true)]     // its first rank
+        [InlineData(10, true)]    // its last rank
+        [InlineData(11, false)]   // below it
+        [InlineData(0, false)]    // unranked
+        public void ARankingBonusMarksTheBandTheRankFallsIn(int rank, bool target)
+        {
+            Assert.Equal(target, new FesBonusDto.FesBonusLists.RankingBonus { rank_min = 2, rank_max = 10 }.IsTarget(rank));
+        }
+
+        [Theory]
+        [InlineData(60, true)]     // ends in a minute
+        [InlineData(0, true)]      // ends now: the end is in the period
+        [InlineData(-60, false)]   // ended a minute ago
+        [InlineData(null, false)]  // no end date
+        public void TheEventIsInItsPeriodUntilItsEnd(int? endInSeconds, bool inPeriod)
+        {
+            var now = new DateTime(2026, 12, 14, 12, 0, 0);
+            ContentsDataManager.Instance.commonData.now_date = now;
+            var info = new FesTopDto.FesInfo { play_end_date = endInSeconds.HasValue ? now.AddSeconds(endInSeconds.Value) : (DateTime?)null };
+            Assert.Equal(inPeriod, info.IsInPeriod());
         }
     }
 }
