@@ -132,9 +132,9 @@ namespace Player
                     { "BonusIcon._goItemIcon", new[] { typeof(UnityEngine.UI.Image) } },
                     // EventRankingTab.Initialize: a tab's copy is a Toggle.
                     { "EventRankingTabController._tab", new[] { typeof(UnityEngine.UI.Toggle) } },
-                    // EventRankingUserCell.DrawData: Instantiate(_cardThumbnail, transform).GetComponent<SmallThumbnailItemController>() and its GetComponent<CommonButtonAction>().
                     // EventPointBonusCell.DrawData: _goAchievedLabel.GetComponent<Image>().color.
                     { "EventPointBonusCell._goAchievedLabel", new[] { typeof(UnityEngine.UI.Image) } },
+                    // EventRankingUserCell.DrawData: Instantiate(_cardThumbnail, transform).GetComponent<SmallThumbnailItemController>() and its GetComponent<CommonButtonAction>().
                     { "EventRankingUserCell._cardThumbnail", new[] { typeof(Quaritro.Card.SmallThumbnailItemController), typeof(RALDATOR.UI.CommonButtonAction) } },
                 } },
             // EventOverviewSceneController.OnEnterScene: Instantiate(_specifyCard, _cardLayout).GetComponent<SmallThumbnailItemController>().
