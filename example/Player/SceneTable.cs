@@ -14,6 +14,8 @@ namespace Player
             { "Home", new[] { "Background" } },
             { "CharaDetail", new[] { "Background" } },
             { "CharaDressUp", new[] { "Background" } },
+            // TowerEventTopSceneController.OnEnterScene: FindObjectsOfType<SpriteRenderer>().First(x => x.gameObject.name.Equals("Background")).
+            { "TowerEventTop", new[] { "Background" } },
         };
 
         // The objects of a scene's art that the code reaches through their own Instance rather than a field.

@@ -76,6 +76,11 @@ namespace GameServer
         public SortedSet<int> Voices = new SortedSet<int>();
         public SortedSet<int> Movies = new SortedSet<int>();
 
+        // The tower event's cleared level (and the levels whose clear bonus was given), the revival event's points, opening and point bonuses taken (Server.Tower.cs).
+        public int TowerClearLevel, TowerBonusLevels, RevivalPoints;
+        public bool RevivalOpened;
+        public HashSet<int> RevivalBonusesTaken = new HashSet<int>();
+
         public bool IsTutorial { get { return TutorialStep != 0; } }
     }
 

@@ -47,6 +47,7 @@ namespace GameServer
                     p.Items[int.Parse(item.Key)] = (int)item.Value;
                 foreach (var id in change["costumes"] as JsonArray ?? new JsonArray()) p.Costumes.Add((int)id);
                 if (change["hakoniwa"] is JsonObject hall) SetHall(p, hall);   // the milk hall's outings and recoveries left
+                if (change["tower"] is JsonObject tower) SetTower(p, tower);   // the tower's cleared level, the revival event's points
                 // Album entries gained: illustration, voice and movie ids.
                 foreach (var id in change["illusts"] as JsonArray ?? new JsonArray()) p.Illusts.Add((int)id);
                 foreach (var id in change["voices"] as JsonArray ?? new JsonArray()) p.Voices.Add((int)id);
@@ -58,6 +59,7 @@ namespace GameServer
                     ["decks"] = DeckAdminJson(p),
                     ["home_chara"] = new JsonObject { ["m_chara_id"] = p.HomeCharaId, ["m_costume_id"] = p.HomeCostumeId },
                     ["hakoniwa"] = HallAdminJson(p),
+                    ["tower"] = TowerAdminJson(p),
                 }.ToJsonString(Json.Options);
             }
         }
@@ -299,6 +301,8 @@ namespace GameServer
                 ["information_lists"] = new JsonObject { ["events_list"] = NewsList(p, "events"), ["operation_list"] = NewsList(p, "operation") },
             };
             data["banner_list"] = new JsonArray();
+            ((JsonArray)data["banner_list"]).Add(TowerBannerJson());   // the tower event's banner (Server.Tower.cs)
+            data["revival_fes_button_info"] = RevivalButtonJson();   // the revival list's button
             data["popup_list"] = new JsonArray();
             data["mission"] = new JsonObject { ["badge_count"] = 0, ["is_beginner"] = false, ["is_clear_notice"] = false, ["beginner_intro_flag"] = false };
             data["login_bonus_list"] = LoginBonus(p);
