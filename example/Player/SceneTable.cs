@@ -220,6 +220,18 @@ namespace Player
                     // ChapterSetCell.DrawData: a second half's copy GetComponent's its ChapterController.
                     { "ChapterSetCell.AfterHalfChapterObject", new[] { typeof(Quaritro.Story.Main.ChapterSelect.ChapterController) } },
                 } },
+            { "RevivalList", new Dictionary<string, Type[]>
+                {
+                    // BonusIcon.displayItemIcon: _goItemIcon.GetComponent<Image>().enabled (the appeal bonuses' and the point bonus list's icons).
+                    { "BonusIcon._goItemIcon", new[] { typeof(UnityEngine.UI.Image) } },
+                    // RevivalPointBonusListPopup.Refresh: _pointBonusListController.SetItemListWithData (RecycleGridScroll.Init reads its _itemPrototype), deeper than the blanks reach.
+                    { "RevivalPointBonusListPopup._pointBonusListController", new[] { typeof(Quaritro.EventRanking.EventPointBonusListController) } },
+                    // RevivalAppealBonusListerCell.DrawData / EventPointBonusCell.DrawData: the bonus icon's parts (BonusIcon.DrawData), deeper than the blanks reach.
+                    { "RevivalAppealBonusListerCell._BonusIcon", new[] { typeof(Quaritro.RevivalList.RevivalAppealBonusIcon) } },
+                    { "EventPointBonusCell._bonusIcon", new[] { typeof(Quaritro.Common.BonusIcon) } },
+                    // EventPointBonusCell.DrawData: _goAchievedLabel.GetComponent<Image>().color.
+                    { "EventPointBonusCell._goAchievedLabel", new[] { typeof(UnityEngine.UI.Image) } },
+                } },
             { "StoryPrepare", new Dictionary<string, Type[]>
                 {
                     // StoryPrepareSceneController.Awake: _effectRoot.GetComponent<AnimationEventCommon>().endCallback starts the story
