@@ -56,11 +56,13 @@ namespace GameServer
             return null;
         }
 
-        // The admin route's tower and revival fields: {"clear_level":N} and {"points":N}.
+        // The admin route's "tower" fields: the cleared level, the revival event's points, the battle deck's main squad (card numbers).
         static void SetTower(Player p, JsonObject tower)
         {
             if (tower["clear_level"] != null) p.TowerClearLevel = Math.Clamp((int)tower["clear_level"], 0, Towers.Levels.Length);
             if (tower["revival_points"] != null) p.RevivalPoints = (int)tower["revival_points"];
+            if (tower["battle_deck"] is JsonArray deck)
+                p.Decks.Of("battle", 1).First(d => d.MainSub == "main").Members = deck.Select(n => (int)n).Concat(new int[Decks.Size]).Take(Decks.Size).ToArray();
         }
 
         static JsonObject TowerAdminJson(Player p)
@@ -159,7 +161,7 @@ namespace GameServer
                     ["deck"] = new JsonArray(p.Decks.Of("battle").Where(d => d.Number == 1).Select(d => (JsonNode)new JsonObject
                     {
                         ["deck_category"] = (int)Category.battle, ["deck_number"] = d.Number,
-                        ["main_sub"] = Array.IndexOf(Decks.Squads, d.MainSub), ["card_list"] = DeckCards(p, d),
+                        ["main_sub"] = Array.IndexOf(Decks.Squads, d.MainSub), ["card_list"] = new JsonArray(d.Members.Where(n => n != 0).Select(n => DeckCard(p, n)).ToArray()),
                     }).ToArray()),
                 });
             var data = WithCommon(p, new JsonObject());
