@@ -36,6 +36,8 @@ namespace Player
             // BigThumbnailItemController.DrawData: defaultImages[(int)data.default_image_type], one a DefaultThumbnailType (3);
             // on every scene with big thumbnails (GachaResult, the card lists, the deck screens).
             { "CardList", new Dictionary<string, int> { { "BigThumbnailItemController.defaultImages", 3 } } },
+            // TowerEventRankingDeckPopupController.DrawData: _cardGridList[0..2], one a squad (main, sub1, sub2).
+            { "EventRanking", new Dictionary<string, int> { { "TowerEventRankingDeckPopupController._cardGridList", 3 } } },
             { "GachaPlay", new Dictionary<string, int>
                 {
                     { "GachaEffectController._ripples", 10 },                // SetColor: _ripples[i], one a drawn card (ten at most)
