@@ -12,7 +12,8 @@ namespace GameServer
         public const int FesId = 10;              // the tower event (m_fes, fes_type tower)
         public const int ExchangeItemId = 952;    // the tower's exchange item (its top's item counter)
         public const int BonusItemId = 951;       // what the tower levels and the revival point bonuses give
-        public sealed class Level { public int Id; public string Name; public string StageType; public int ClearCount; public int DropCount; }
+        public const int AreaId = 9251;           // the tower's area (m_area); a level's stage and battle take the ids 9251 on, one a level
+        public sealed class Level { public int Id; public string Name; public string StageType; public int ClearCount; public int DropCount; public int BattleId => AreaId + Id - 1001; }
         public static readonly Level[] Levels =
         {
             new Level { Id = 1001, Name = "1階", StageType = "light", ClearCount = 10, DropCount = 1 },
@@ -96,7 +97,7 @@ namespace GameServer
                 {
                     ["m_fes_tower_level_id"] = l.Id, ["name"] = l.Name, ["stage_type"] = l.StageType,
                     ["is_clear"] = i <= clear, ["is_release"] = i <= clear + 1,
-                    ["url_scheme"] = "LinkType=scene&name=TowerEventBattleDeckSelect&id=" + l.Id,
+                    ["url_scheme"] = "LinkType=scene&name=TowerEventBattleDeckSelect&id=" + l.BattleId,
                     ["unrelease_message"] = Towers.Levels[i - 2 < 0 ? 0 : i - 2].Name + "をクリアすると挑戦できます。",
                     ["clear_bonus_list"] = new JsonArray(Bonus(GiveItem, Towers.BonusItemId, l.ClearCount)),
                     ["drop_bonus_list"] = new JsonArray(Bonus(GiveItem, Towers.ExchangeItemId, l.DropCount)),
@@ -303,6 +304,19 @@ namespace GameServer
                 yield return ("m_fes_tower_level_bonus", Row(("m_fes_tower_level_bonus_id", l.Id), ("m_fes_tower_level_id", l.Id), ("receive_comment", l.Name + "クリア"),
                     ("start_date", Date(today.AddDays(-1))), ("end_date", Date(today.AddDays(8))), ("give_type", "item"), ("give_id", Towers.BonusItemId),
                     ("give_count", l.ClearCount), ("new_flag", 0), ("IsLast", 0)));
+            // A level's battle: the chain m_battle -> m_area_stage -> m_area that UrlSchemeController follows to the tower's deck select.
+            yield return ("m_area", Row(("m_area_id", Towers.AreaId), ("m_fes_id", Towers.FesId), ("m_revival_fes_id", 0), ("area_category", "events"), ("weekly_type", 0),
+                ("area_name", "星の塔"), ("max_none_bonus_battle_count", 0), ("bonus_battle_appear_rate", 0), ("wave_encount_battle_rate", 0),
+                ("start_date", Date(today.AddDays(-1))), ("end_date", Date(today.AddDays(8)))));
+            foreach (var l in Towers.Levels)
+            {
+                yield return ("m_area_stage", Row(("m_area_stage_id", l.BattleId), ("m_area_id", Towers.AreaId), ("stage_type", "normal"), ("stage_name", l.Name),
+                    ("release_rank", 1), ("condition_description", ""), ("stamina_cost", 1), ("icon_file_name", "")));
+                yield return ("m_battle", Row(("m_battle_id", l.BattleId), ("m_area_stage_id", l.BattleId), ("battle_name", l.Name), ("background_file_name", ""),
+                    ("m_card_id", 0), ("display_limit_break_flag", 0), ("comment", ""), ("battle_type", l.StageType == "light" ? "light" : l.StageType == "middle" ? "middle" : l.StageType == "advanced" ? "strong" : "strongest"),
+                    ("intimacy_exp", 0), ("bonus_battle_point_rate", 0), ("play_limit_minutes", 0), ("appeal_m_item_id_list", ""),
+                    ("start_date", Date(today.AddDays(-1))), ("end_date", Date(today.AddDays(8)))));
+            }
             foreach (var (id, name, type) in new[] { (Towers.RevivalTicketItemId, "復刻チケット", "revival_play"), (Towers.BonusItemId, "星のかけら", "ticket"), (Towers.ExchangeItemId, "塔のメダル", "event_medal") })
                 yield return ("m_item", Row(("m_item_id", id), ("item_category", "others"), ("item_type", type), ("event_type", ""),
                     ("item_name", name), ("description", ""), ("effect", 0), ("link_name", ""), ("link_scheme", "")));
