@@ -86,7 +86,12 @@ namespace GameServer
 
         static void Give(Player p, int itemId, int count) { p.Items[itemId] = (p.Items.TryGetValue(itemId, out int held) ? held : 0) + count; }
 
-        static int TotalParam(Player p) { return p.Cards.Take(5).Sum(c => (Cards.Find(c.MCardId)?.MinParams.Sum() ?? 0) + c.AddParams.Sum()); }
+        // The main squad's POWER, TECH and SPEED at level 1 with what the training board added.
+        static int TotalParam(Player p)
+        {
+            var main = p.Decks.Of("battle", 1).First(d => d.MainSub == "main");
+            return p.Cards.Where(c => main.Members.Contains(c.CardNumber)).Sum(c => (Cards.Find(c.MCardId)?.MinParams.Sum() ?? 0) + c.AddParams.Sum());
+        }
 
         JsonObject TowerTop(Player p)
         {
@@ -98,7 +103,7 @@ namespace GameServer
                     ["m_fes_tower_level_id"] = l.Id, ["name"] = l.Name, ["stage_type"] = l.StageType,
                     ["is_clear"] = i <= clear, ["is_release"] = i <= clear + 1,
                     ["url_scheme"] = "LinkType=scene&name=TowerEventBattleDeckSelect&id=" + l.BattleId,
-                    ["unrelease_message"] = Towers.Levels[i - 2 < 0 ? 0 : i - 2].Name + "をクリアすると挑戦できます。",
+                    ["unrelease_message"] = i > 1 ? Towers.Levels[i - 2].Name + "をクリアすると挑戦できます。" : "",
                     ["clear_bonus_list"] = new JsonArray(Bonus(GiveItem, Towers.BonusItemId, l.ClearCount)),
                     ["drop_bonus_list"] = new JsonArray(Bonus(GiveItem, Towers.ExchangeItemId, l.DropCount)),
                 });
@@ -257,7 +262,7 @@ namespace GameServer
         {
             if (request.GetInt("m_revival_fes_id") != Towers.RevivalId) return null;
             if (!p.Items.TryGetValue(Towers.RevivalTicketItemId, out int held) || held < Towers.RevivalCost)
-                return Error(2001, "アイテムが足りません。");
+                return Error(3601, "アイテムが足りません。"); // AppErrorCode.CostInfoNotMatchedError
             p.Items[Towers.RevivalTicketItemId] = held - Towers.RevivalCost;
             p.RevivalOpened = true;
             var data = WithCommon(p, new JsonObject());
