@@ -1,6 +1,7 @@
 // The tower event (Home's banner → TowerEventTop, its ranking) and the revival event (Home's revival button → RevivalList → its overview)
 // through the Player and the server stand-in; and the rules they rest on through the client's code in-process.
 using System.Linq;
+using System.Text.Json.Nodes;
 using LitJson;
 using Quaritro.Fes;
 using Xunit;
@@ -19,7 +20,15 @@ namespace Quaritro.Tests
 
         const string Cards = "\"cards\":[1001,2001,3001]";
 
-        static readonly string[] ToTower = { "tap BannerButton", "wait 15" };
+        // Home's banner to the tower among the banners home/info sent: the first is the main view's, the others the sub view's.
+        static string[] ToTower(PlayerProcess player)
+        {
+            var line = player.All.ToString().Split('\n').Last(l => l.Contains("ResponseParams") && l.Contains("\"banner_list\""));
+            var banners = JsonNode.Parse(line.Substring(line.IndexOf('{')))["data"]["banner_list"].AsArray();
+            int i = banners.Select(b => (string)b["url_scheme"]).ToList().FindIndex(u => u.EndsWith("name=TowerEventTop&id=10"));
+            Assert.True(i >= 0, banners.ToJsonString());
+            return new[] { "tap " + (i == 0 ? "BannerViewMain/carousel/itemContainer/0" : "BannerViewSub/carousel/itemContainer/" + (i - 1)) + "/BannerButton", "wait 15" };
+        }
 
         static readonly string[] ToRevivalList = { "tap revivalEventButton/button", "wait 15" };
 
@@ -27,7 +36,7 @@ namespace Quaritro.Tests
         public void TheTowerShowsItsLevelsAndACleanedLevelsBonusPopupAndRefusesALockedOne()
         {
             using var player = HomeSetup.AtHome(_server, Cards + ",\"tower\":{\"clear_level\":2}");
-            var top = player.Run(ToTower.Append("tree").ToArray());
+            var top = player.Run(ToTower(player).Append("tree").ToArray());
             var levels = HomeSetup.Block(top, "floorLevelGrid");
             Assert.Equal(5, HomeSetup.Count(levels, "floorLevelPrototype(Clone)"));
             Assert.Contains("currentTitleText \"3階\"", levels);
@@ -45,7 +54,7 @@ namespace Quaritro.Tests
         public void TheTowerRankingOpensWithItsDeckAndLevelPopups()
         {
             using var player = HomeSetup.AtHome(_server, Cards + ",\"tower\":{\"clear_level\":2,\"battle_deck\":[1,2,3]}");
-            player.Run(ToTower.Concat(new[] { "tap popupCloseButton", "wait 3" }).ToArray());
+            player.Run(ToTower(player).Concat(new[] { "tap popupCloseButton", "wait 3" }).ToArray());
             var ranking = HomeSetup.Block(player.Run("tap floorRankingButton", "wait 15", "tree"), "towerRankingController");
             Assert.Contains("rankingNumberText \"1位\"", ranking);
             Assert.Equal(1, HomeSetup.Count(ranking, "rankingCellPrototype(Clone)"));
