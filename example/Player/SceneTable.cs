@@ -16,6 +16,8 @@ namespace Player
             { "CharaDressUp", new[] { "Background" } },
             // EventTopSceneController.OnEnterScene: DownloadAndSetBackground(..., FindObjectsOfType<SpriteRenderer>().First(sr => sr.gameObject.name == "Background")).
             { "EventTop", new[] { "Background" } },
+            // TowerEventTopSceneController.OnEnterScene: FindObjectsOfType<SpriteRenderer>().First(x => x.gameObject.name.Equals("Background")).
+            { "TowerEventTop", new[] { "Background" } },
         };
 
         // The objects of a scene's art that the code reaches through their own Instance rather than a field.
@@ -36,6 +38,8 @@ namespace Player
             // BigThumbnailItemController.DrawData: defaultImages[(int)data.default_image_type], one a DefaultThumbnailType (3);
             // on every scene with big thumbnails (GachaResult, the card lists, the deck screens).
             { "CardList", new Dictionary<string, int> { { "BigThumbnailItemController.defaultImages", 3 } } },
+            // TowerEventRankingDeckPopupController.DrawData: _cardGridList[0..2], one a squad (main, sub1, sub2).
+            { "EventRanking", new Dictionary<string, int> { { "TowerEventRankingDeckPopupController._cardGridList", 3 } } },
             { "GachaPlay", new Dictionary<string, int>
                 {
                     { "GachaEffectController._ripples", 10 },                // SetColor: _ripples[i], one a drawn card (ten at most)
@@ -237,6 +241,20 @@ namespace Player
                     { "ChapterController", new[] { typeof(UnityEngine.UI.Button) } },
                     // ChapterSetCell.DrawData: a second half's copy GetComponent's its ChapterController.
                     { "ChapterSetCell.AfterHalfChapterObject", new[] { typeof(Quaritro.Story.Main.ChapterSelect.ChapterController) } },
+                } },
+            // EventRankingTab.Initialize: gameObject.GetComponent<Toggle>(), a tab is its toggle (the tower's ranking tab among them).
+            { "EventRanking", new Dictionary<string, Type[]> { { "EventRankingTabController._tab", new[] { typeof(UnityEngine.UI.Toggle) } } } },
+            { "RevivalList", new Dictionary<string, Type[]>
+                {
+                    // BonusIcon.displayItemIcon: _goItemIcon.GetComponent<Image>().enabled (the appeal bonuses' and the point bonus list's icons).
+                    { "BonusIcon._goItemIcon", new[] { typeof(UnityEngine.UI.Image) } },
+                    // RevivalPointBonusListPopup.Refresh: _pointBonusListController.SetItemListWithData (RecycleGridScroll.Init reads its _itemPrototype), deeper than the blanks reach.
+                    { "RevivalPointBonusListPopup._pointBonusListController", new[] { typeof(Quaritro.EventRanking.EventPointBonusListController) } },
+                    // RevivalAppealBonusListerCell.DrawData / EventPointBonusCell.DrawData: the bonus icon's parts (BonusIcon.DrawData), deeper than the blanks reach.
+                    { "RevivalAppealBonusListerCell._BonusIcon", new[] { typeof(Quaritro.RevivalList.RevivalAppealBonusIcon) } },
+                    { "EventPointBonusCell._bonusIcon", new[] { typeof(Quaritro.Common.BonusIcon) } },
+                    // EventPointBonusCell.DrawData: _goAchievedLabel.GetComponent<Image>().color.
+                    { "EventPointBonusCell._goAchievedLabel", new[] { typeof(UnityEngine.UI.Image) } },
                 } },
             { "StoryPrepare", new Dictionary<string, Type[]>
                 {

@@ -61,9 +61,9 @@ namespace GameServer
         {
             switch (request.Name)
             {
-                case "fes/top": return request.GetInt("Item1") == Fes.Id ? Ok(FesTop(p)) : Error(1300, "開催中のイベントではありません。");
-                case "fes/overview": return request.GetInt("m_fes_id") == Fes.Id ? Ok(FesOverview()) : Error(1300, "開催中のイベントではありません。");
-                case "fes/bonus": return request.GetInt("Item1") == Fes.Id ? Ok(FesBonus(p)) : Error(1300, "開催中のイベントではありません。");
+                case "fes/top": return request.GetInt("Item1") == Fes.Id ? Ok(FesTop(p)) : null;   // another event's (Server.Tower.cs)
+                case "fes/overview": return request.GetInt("m_fes_id") == Fes.Id ? Ok(FesOverview()) : null;   // another event's (Server.Tower.cs)
+                case "fes/bonus": return request.GetInt("Item1") == Fes.Id ? Ok(FesBonus(p)) : null;   // another event's (Server.Tower.cs)
                 case "fes/ranking": return Ok(new JsonObject { ["fes_ranking"] = FesRanking(request.GetInt("Item2", 1)) });
             }
             return null;
