@@ -242,8 +242,6 @@ namespace Player
                     // ChapterSetCell.DrawData: a second half's copy GetComponent's its ChapterController.
                     { "ChapterSetCell.AfterHalfChapterObject", new[] { typeof(Quaritro.Story.Main.ChapterSelect.ChapterController) } },
                 } },
-            // EventRankingTab.Initialize: gameObject.GetComponent<Toggle>(), a tab is its toggle (the tower's ranking tab among them).
-            { "EventRanking", new Dictionary<string, Type[]> { { "EventRankingTabController._tab", new[] { typeof(UnityEngine.UI.Toggle) } } } },
             { "RevivalList", new Dictionary<string, Type[]>
                 {
                     // BonusIcon.displayItemIcon: _goItemIcon.GetComponent<Image>().enabled (the appeal bonuses' and the point bonus list's icons).
