@@ -96,6 +96,8 @@ namespace Player
             // AwakeDetailController.GetAndRefresh: clears AfterBell's parent of all but it on a change of selection; both bells,
             // and those of its AwakeResultPopup (SetData), get a copy a limit break beside them.
             { "AwakeDetail", new[] { "AwakeDetailController.BeforeBell", "AwakeDetailController.AfterBell", "AwakeResultPopup.BeforeBell", "AwakeResultPopup.AfterBell" } },
+            // AreaController.DrawData: LpCost.transform.parent and _weekLabel.transform.parent are the cost and day rows it shows or hides.
+            { "QuestAreaSelect", new[] { "AreaController.LpCost", "AreaController._weekLabel" } },
             // QuestDeckEditCardController.DisplayUpdate: the bond label's parent is shown only for a filled slot.
             { "QuestDeckEdit", new[] { "QuestDeckEditCardController.lbKizunaRank" } },
             // SmallThumbnailItemController.DrawData: levelLabel / awakeMark .transform.parent, as for the big thumbnails.
@@ -157,6 +159,11 @@ namespace Player
                     { "FavoriteDeckZoom", new[] { typeof(UnityEngine.UI.GraphicRaycaster) } },
                     // FavoriteDeckZoomController.OnEnterScene: a card's copy holds its CardImageController.
                     { "FavoriteDeckZoomController.CardObject", new[] { typeof(Quaritro.Card.CardImageController) } },
+                } },
+            { "QuestAreaSelect", new Dictionary<string, Type[]>
+                {
+                    // QuestAreaSelectController's tab callbacks: ListController.GetComponent<ScrollRect>().horizontalNormalizedPosition = 0.
+                    { "QuestAreaSelectController.ListController", new[] { typeof(UnityEngine.UI.ScrollRect) } },
                 } },
             { "Home", new Dictionary<string, Type[]>
                 {

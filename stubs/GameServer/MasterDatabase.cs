@@ -128,6 +128,7 @@ namespace GameServer
             items.ExceptWith(GrowthItemIds);
             items.RemoveWhere(id => id >= 200 && id <= 299); // the card area's items: their rows are in CardRows
             items.RemoveWhere(id => id >= 700 && id <= 799); // the milk hall's items: their rows are in MilkHallRows
+            items.RemoveWhere(id => id >= 800 && id <= 849); // the quests' items: their rows are in QuestRows
             foreach (var id in items)
                 yield return ("m_item", Row(("m_item_id", id), ("item_category", "others"),
                     ("item_type", id == Rules.LoginBonusItemId ? "point" : id == Rules.GemItemId ? "gem_reward" : "ticket"),

@@ -71,6 +71,9 @@ namespace GameServer
         // Decks: quest, battle and favourite, each five card numbers (Server.Decks.cs).
         public Decks Decks = new Decks();
 
+        // Quests: the clears and the one under way (Server.Quest.cs).
+        public QuestState Quest = new QuestState();
+
         // Album entries gained, by master id (Server.Albums.cs: Albums): illustrations, voices and movies.
         public SortedSet<int> Illusts = new SortedSet<int>();
         public SortedSet<int> Voices = new SortedSet<int>();
@@ -133,6 +136,9 @@ namespace GameServer
             // The card album (8101-8199): two more cards of character 1.
             new Card { Id = 8101, CharaId = 1, Rare = "R", Color = "green", Name = "木漏れ日の散歩道", MinParams = new[] { 80, 100, 70 }, MaxParams = new[] { 400, 500, 350 } },
             new Card { Id = 8102, CharaId = 1, Rare = "SSR", Color = "blue", Name = "満月の舞踏会", MinParams = new[] { 140, 150, 170 }, MaxParams = new[] { 700, 750, 850 } },
+            // The quests' partners (9001-9099).
+            new Card { Id = 9001, CharaId = 91, Rare = "R", Color = "red", Name = "駅前の案内人", MinParams = new[] { 80, 80, 80 }, MaxParams = new[] { 400, 400, 400 } },
+            new Card { Id = 9002, CharaId = 92, Rare = "R", Color = "blue", Name = "港の灯台守", MinParams = new[] { 70, 80, 90 }, MaxParams = new[] { 350, 400, 450 } },
         };
 
         public static Card Find(int id) { return Array.Find(All, c => c.Id == id); }
