@@ -76,6 +76,14 @@ namespace Player
                     // MapUIController.SetData / SetFocus: the talk buttons, one a talk position of the spots (the pair's, the specific one's).
                     { "MapUIController._talkInfos", 2 },
                 } },
+            // QuestStageTabCellController.Awake / Initialize: [0] the selected tab's look, [1] the unselected one's, in each list.
+            { "QuestStageSelect", new Dictionary<string, int> { { "QuestStageTabCellController.LabelList", 2 }, { "QuestStageTabCellController.ClearIcon", 2 },
+                { "QuestStageTabCellController.CompleteIcon", 2 }, { "QuestStageTabCellController.MissionInfo", 2 }, { "QuestStageTabCellController.StageName", 2 },
+                { "QuestStageTabCellController.MissionOff", 2 }, { "QuestStageTabCellController.MissionOn", 2 }, { "QuestStageTabCellController.TalkOff", 2 },
+                { "QuestStageTabCellController.TalkOn", 2 }, { "QuestStageTabCellController.ButtonImage", 2 }, { "QuestStageTabCellController.Unlock", 2 },
+                { "QuestStageTabCellController.NoticeBadge", 2 },
+                // QuestStartButtonBalloonController.SetInfo: _balloonSettings.FirstOrDefault(d => d.type == descriptionType), one setting a DescriptionType the server's quests give (None: no item).
+                { "QuestStartButtonBalloonController._balloonSettings", 1 } } },
             // StoryPartTabController.Initialize: a tab and a badge a StoryPartCategory (5), indexed by the category.
             // StoryCardSelectController.InitializeTabs / OnSelectTab: the other tab's small tabs, one a StoryOtherCategory (card, quest).
             { "StorySelect", new Dictionary<string, int> { { "StoryPartTabController._tabs", 5 }, { "StoryPartTabController._badges", 5 },
@@ -164,6 +172,13 @@ namespace Player
                 {
                     // QuestAreaSelectController's tab callbacks: ListController.GetComponent<ScrollRect>().horizontalNormalizedPosition = 0.
                     { "QuestAreaSelectController.ListController", new[] { typeof(UnityEngine.UI.ScrollRect) } },
+                } },
+            { "QuestStageSelect", new Dictionary<string, Type[]>
+                {
+                    // QuestStageSelectTabController.Initialize: a tab's copy holds its QuestStageTabCellController and Toggle.
+                    { "QuestStageSelectTabController.TabObject", new[] { typeof(Quaritro.Quest.StageSelect.QuestStageTabCellController), typeof(UnityEngine.UI.Toggle) } },
+                    // QuestStageSelectController.Refresh: StageLister.GetComponent<CanvasGroup>() hides the stages in battle mode.
+                    { "QuestStageSelectController.StageLister", new[] { typeof(UnityEngine.CanvasGroup) } },
                 } },
             { "Home", new Dictionary<string, Type[]>
                 {

@@ -441,6 +441,10 @@ namespace GameServer
                 yield return ("m_quest", Row(("m_quest_id", q.Id), ("quest_name", q.Name), ("slim_quest_name", q.Name), ("background_file_name", "quest_bg_" + q.AreaId + ".png"),
                     ("display_limit_break_flag", 0), ("card_comment", "よろしくね"), ("m_card_id", q.NpcCardId), ("m_area_stage_id", q.StageId),
                     ("m_quest_building_id", Quests.BuildingId), ("appeal_m_item_id_list", q.DropItemId.ToString())));
+                // One mission a quest: reach fever once (its diamond on the stage tab and the result).
+                yield return ("m_quest_mission", Row(("m_quest_mission_id", q.Id), ("m_area_id", q.AreaId), ("stage_type", "easy"), ("m_quest_id", q.Id),
+                    ("number", 1), ("mission_type", "fever"), ("m_quest_mission_condition_id", 1), ("condition_id", 0), ("condition_value", 1),
+                    ("give_type", "item"), ("give_id", Rules.GemItemId), ("give_count", 1), ("clear_status", "not_clear")));
                 yield return ("m_quest_mission_complete_bonus", Row(("m_quest_id", q.Id), ("give_type", "item"), ("give_id", q.CompleteItemId), ("give_count", q.CompleteCount)));
             }
             yield return ("m_quest_building", Row(("m_quest_building_id", Quests.BuildingId), ("main_type_name", "ueno"), ("sub_type_name", "day"),
