@@ -106,6 +106,10 @@ namespace Player
             { "AwakeDetail", new[] { "AwakeDetailController.BeforeBell", "AwakeDetailController.AfterBell", "AwakeResultPopup.BeforeBell", "AwakeResultPopup.AfterBell" } },
             // AreaController.DrawData: LpCost.transform.parent and _weekLabel.transform.parent are the cost and day rows it shows or hides.
             { "QuestAreaSelect", new[] { "AreaController.LpCost", "AreaController._weekLabel" } },
+            // QuestDeckSelectCardItemContoller.Initialize: lbKizunaRank.transform.parent.parent is the bond panel (TrustObj, Parents below), shown for a filled slot;
+            // BigThumbnailItemController.DrawData: levelLabel / awakeMark / selectCount .transform.parent, as on CardList.
+            { "QuestDeckSelect", new[] { "QuestDeckSelectCardItemContoller.lbKizunaRank", "BigThumbnailItemController.levelLabel", "BigThumbnailItemController.awakeMark",
+                "BigThumbnailItemController.selectCount" } },
             // QuestDeckEditCardController.DisplayUpdate: the bond label's parent is shown only for a filled slot.
             { "QuestDeckEdit", new[] { "QuestDeckEditCardController.lbKizunaRank" } },
             // SmallThumbnailItemController.DrawData: levelLabel / awakeMark .transform.parent, as for the big thumbnails.
@@ -179,6 +183,13 @@ namespace Player
                     { "QuestStageSelectTabController.TabObject", new[] { typeof(Quaritro.Quest.StageSelect.QuestStageTabCellController), typeof(UnityEngine.UI.Toggle) } },
                     // QuestStageSelectController.Refresh: StageLister.GetComponent<CanvasGroup>() hides the stages in battle mode.
                     { "QuestStageSelectController.StageLister", new[] { typeof(UnityEngine.CanvasGroup) } },
+                } },
+            { "QuestDeckSelect", new Dictionary<string, Type[]>
+                {
+                    // QuestDeckSelectCardItemContoller.Initialize: Instantiate(cardThumbnail, transform).GetComponent<BigThumbnailItemController>().
+                    { "QuestDeckSelectCardItemContoller.cardThumbnail", new[] { typeof(Quaritro.Card.BigThumbnailItemController) } },
+                    // QuestDeckSelectController.DisplayMissionData: a mission label's copy GetComponent<Text>().
+                    { "QuestDeckSelectController.MissionLabel", new[] { typeof(UnityEngine.UI.Text) } },
                 } },
             { "Home", new Dictionary<string, Type[]>
                 {
@@ -325,6 +336,8 @@ namespace Player
                     { "CharaMenuController._LimitBreakButton", "_rootOld" }, { "CharaMenuController._CardListButton", "_rootOld" },
                     { "CharaMenuController._pbDiscard", "_rootOld" }, { "CharaMenuController._pbLevelUp", "_rootOld" },
                 } },
+            // QuestDeckSelectCardItemContoller.Initialize: the bond rank label sits in the bond panel, two levels up (Nested above).
+            { "QuestDeckSelect", new Dictionary<string, string> { { "QuestDeckSelectCardItemContoller.lbKizunaRank", "TrustObj" } } },
             // StorySeasonController.Initialize: the season's image sits in its button (Holds above), whose colour it sets.
             { "StorySelect", new Dictionary<string, string> { { "StorySeasonController.ButtonImage", "SeasonButton" } } },
         };

@@ -160,6 +160,7 @@ namespace GameServer
         // members: five card numbers for one deck (or the squad main_sub names), or five for each squad of a battle deck.
         JsonObject DeckOrganize(Player p, ApiRequest request)
         {
+            if (request.Get("deck_category") == null) NameDeckForm(request);   // the recommended quest deck's unnamed values (Server.Quest.cs)
             string category = request.Get("deck_category");
             int number = request.GetInt("deck_number");
             var decks = p.Decks.Of(category, number).ToList();

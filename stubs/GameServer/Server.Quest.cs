@@ -55,6 +55,9 @@ namespace GameServer
         // What one wave's choice adds: the deck's card, or the npc.
         public static readonly (int fever, int talk, int intimacy, int rank, int card) CardScore = (40, 20, 5, 10, 20), NpcScore = (60, 30, 0, 5, 10);
 
+        // The missions of every quest, by number: MissionType name and text.
+        public static readonly (string type, string text)[] Missions = { ("fever", "フィーバーを1回発生させる"), ("talk", "トークを1つ見る"), ("with", "すべてのウェーブでパートナーを選ぶ") };
+
         public static Quest Find(int id) { return Array.Find(All, q => q.Id == id); }
     }
 
@@ -66,6 +69,8 @@ namespace GameServer
         public int DeckNumber;
         public List<int> Selects = new List<int>();   // the branch chosen in each wave played (1: left, 2: right)
         public int Fever, FeverRest, Talk;
+        public bool Fevered;                // a fever was reached in this play
+        public HashSet<int> Missions = new HashSet<int>();   // missions cleared: m_quest_mission_id
     }
 
     public sealed partial class Server
@@ -95,7 +100,7 @@ namespace GameServer
                 ["clear_count"] = p.Quest.Clears.TryGetValue(q.Id, out int n) ? n : 0,
                 ["stamina_m_item_id"] = 0, ["stamina_cost"] = q.Cost,
                 ["talk"] = 0, ["talk_max"] = Quests.TalkExp.Length,
-                ["cleared_mission"] = new JsonArray(),
+                ["cleared_mission"] = ClearedMissions(p, q),
                 ["is_playable"] = true,
                 ["select_flag"] = false,
                 ["activate_item_info"] = new JsonObject { ["is_active"] = false, ["m_item_id"] = 0, ["limit_type"] = "none" },
@@ -104,13 +109,19 @@ namespace GameServer
             };
         }
 
+        // The mission numbers of the quest cleared so far.
+        static JsonArray ClearedMissions(Player p, Quests.Quest q)
+        {
+            return new JsonArray(Enumerable.Range(1, Quests.Missions.Length).Where(n => p.Quest.Missions.Contains(q.Id * 10 + n)).Select(n => (JsonNode)n).ToArray());
+        }
+
         static JsonObject AreaStageJson(Player p, Quests.Area a)
         {
             var quests = Quests.All.Where(q => q.AreaId == a.Id).ToList();
             return new JsonObject
             {
                 ["m_area_stage_id"] = a.StageId, ["m_area_id"] = a.Id, ["remaining_seconds"] = -1,
-                ["talk"] = 0, ["talk_max"] = quests.Count * Quests.TalkExp.Length, ["mission"] = 0, ["mission_max"] = 0, ["weekly_type"] = 0,
+                ["talk"] = 0, ["talk_max"] = quests.Count * Quests.TalkExp.Length, ["mission"] = quests.Sum(q => ClearedMissions(p, q).Count), ["mission_max"] = quests.Count * Quests.Missions.Length, ["weekly_type"] = 0,
                 ["stamina_m_item_id"] = 0, ["stamina_cost"] = quests.Min(q => q.Cost),
                 ["is_enable"] = true, ["is_revival"] = false, ["is_clear"] = quests.All(q => p.Quest.Clears.ContainsKey(q.Id)), ["enemy_level"] = 1,
                 ["quest_list"] = new JsonArray(quests.Select(q => (JsonNode)QuestPlaceJson(p, q)).ToArray()),
@@ -224,7 +235,7 @@ namespace GameServer
                     ["item_id_list"] = new JsonArray(q.DropItemId),
                 }),
             };
-            data["cleared_mission"] = new JsonArray();
+            data["cleared_mission"] = ClearedMissions(p, q);
             data["status_info"] = new JsonObject
             {
                 ["wave"] = p.Quest.Selects.Count,
@@ -246,6 +257,19 @@ namespace GameServer
             return data;
         }
 
+        // CardListUtil.CoSetRecommendedQuestDeck posts the category, deck number and members through a holder whose names the code
+        // does not spell out: they are read by their form and order (a deck category's name, the value after it, the "[n,...]" list).
+        static void NameDeckForm(ApiRequest request)
+        {
+            var values = request.Form.ToList();
+            int at = values.FindIndex(v => Enum.TryParse<Category>(v.Value, out _) && !int.TryParse(v.Value, out _));
+            if (at < 0 || at + 1 >= values.Count) return;
+            request.Form["deck_category"] = values[at].Value;
+            request.Form["deck_number"] = values[at + 1].Value;
+            var list = values.Skip(at + 1).FirstOrDefault(v => v.Value != null && v.Value.StartsWith("[") && v.Value.EndsWith("]")).Value;
+            if (list != null) request.Form["members"] = list;
+        }
+
         // Starts the quest (paying its LP), or carries on with the one under way.
         JsonObject QuestPlay(Player p, ApiRequest request)
         {
@@ -255,7 +279,7 @@ namespace GameServer
             {
                 if (p.Lp < q.Cost) return Error(1200, "LPが足りません。"); // the client checks before it asks
                 p.Lp -= q.Cost;
-                p.Quest = new QuestState { Clears = p.Quest.Clears, Playing = q.Id, DeckNumber = request.GetInt("deck_number", p.Decks.DefaultQuest) };
+                p.Quest = new QuestState { Clears = p.Quest.Clears, Missions = p.Quest.Missions, Playing = q.Id, DeckNumber = request.GetInt("deck_number", p.Decks.DefaultQuest) };
             }
             return Ok(QuestPlayJson(p, q));
         }
@@ -277,7 +301,7 @@ namespace GameServer
             else
             {
                 st.Fever = Math.Min(100, st.Fever + s.fever);
-                if (st.Fever >= 100) st.FeverRest = Quests.FeverWave;
+                if (st.Fever >= 100) { st.FeverRest = Quests.FeverWave; st.Fevered = true; }
             }
             st.Selects.Add(branch);
             return Ok(WithCommon(p, new JsonObject()));
@@ -285,8 +309,7 @@ namespace GameServer
 
         JsonObject QuestRetire(Player p)
         {
-            p.Quest.Playing = 0;
-            p.Quest.Selects.Clear();
+            p.Quest = new QuestState { Clears = p.Quest.Clears, Missions = p.Quest.Missions };
             var data = WithCommon(p, new JsonObject());
             data["result"] = true;
             return Ok(data);
@@ -378,6 +401,16 @@ namespace GameServer
             st.Clears[q.Id] = (first ? 0 : st.Clears[q.Id]) + 1;
             if (first) p.Items[q.CompleteItemId] = (p.Items.TryGetValue(q.CompleteItemId, out int gems) ? gems : 0) + q.CompleteCount;
 
+            // The missions: cleared before, cleared now, or not.
+            var progress = new JsonArray();
+            for (int n = 1; n <= Quests.Missions.Length; n++)
+            {
+                int id = q.Id * 10 + n;
+                bool now = n == 1 ? st.Fevered : n == 2 ? st.Talk >= Quests.TalkExp[0] : st.Selects.All(b => b == 2);
+                progress.Add(st.Missions.Contains(id) ? "cleared" : now ? "clear" : "not_clear");
+                if (now) st.Missions.Add(id);
+            }
+
             data = WithCommon(p, new JsonObject());
             var npc = Cards.Find(q.NpcCardId);
             data["character_info"] = new JsonObject { ["m_card_id"] = npc.Id, ["m_chara_id"] = npc.CharaId, ["comment"] = "おつかれさま！", ["voice_file_name"] = "", ["display_limit_break_flag"] = false };
@@ -396,7 +429,7 @@ namespace GameServer
                 },
                 ["card_list"] = cards,
                 ["intimacy_list"] = intimacies,
-                ["mission_progress"] = new JsonArray(),
+                ["mission_progress"] = progress,
                 ["drop_list"] = new JsonArray(new JsonObject { ["give_type"] = "item", ["give_id"] = q.DropItemId, ["give_count"] = drops }),
             };
             data["player_update"] = new JsonObject
@@ -404,7 +437,7 @@ namespace GameServer
                 ["card_list_update"] = new JsonArray(p.Cards.Select(c => (JsonNode)DeckCardJson(p, c)).ToArray()),
                 ["item_list_update"] = ItemList(p),
             };
-            p.Quest = new QuestState { Clears = st.Clears };
+            p.Quest = new QuestState { Clears = st.Clears, Missions = st.Missions };
             return Ok(data);
         }
 
@@ -441,12 +474,16 @@ namespace GameServer
                 yield return ("m_quest", Row(("m_quest_id", q.Id), ("quest_name", q.Name), ("slim_quest_name", q.Name), ("background_file_name", "quest_bg_" + q.AreaId + ".png"),
                     ("display_limit_break_flag", 0), ("card_comment", "よろしくね"), ("m_card_id", q.NpcCardId), ("m_area_stage_id", q.StageId),
                     ("m_quest_building_id", Quests.BuildingId), ("appeal_m_item_id_list", q.DropItemId.ToString())));
-                // One mission a quest: reach fever once (its diamond on the stage tab and the result).
-                yield return ("m_quest_mission", Row(("m_quest_mission_id", q.Id), ("m_area_id", q.AreaId), ("stage_type", "easy"), ("m_quest_id", q.Id),
-                    ("number", 1), ("mission_type", "fever"), ("m_quest_mission_condition_id", 1), ("condition_id", 0), ("condition_value", 1),
-                    ("give_type", "item"), ("give_id", Rules.GemItemId), ("give_count", 1), ("clear_status", "not_clear")));
+                // Three missions a quest (QuestDeckSelectController.DisplayMissionData shows three): a fever, a talk, the partner chosen in every wave.
+                for (int n = 1; n <= Quests.Missions.Length; n++)
+                    yield return ("m_quest_mission", Row(("m_quest_mission_id", q.Id * 10 + n), ("m_area_id", q.AreaId), ("stage_type", "easy"), ("m_quest_id", q.Id),
+                        ("number", n), ("mission_type", Quests.Missions[n - 1].type), ("m_quest_mission_condition_id", n), ("condition_id", 0), ("condition_value", 1),
+                        ("give_type", "item"), ("give_id", Rules.GemItemId), ("give_count", 1),
+                        ("clear_status", p.Quest.Missions.Contains(q.Id * 10 + n) ? "cleared" : "not_clear")));
                 yield return ("m_quest_mission_complete_bonus", Row(("m_quest_id", q.Id), ("give_type", "item"), ("give_id", q.CompleteItemId), ("give_count", q.CompleteCount)));
             }
+            for (int n = 1; n <= Quests.Missions.Length; n++)
+                yield return ("m_quest_mission_condition", Row(("m_quest_mission_condition_id", n), ("description", Quests.Missions[n - 1].text)));
             yield return ("m_quest_building", Row(("m_quest_building_id", Quests.BuildingId), ("main_type_name", "ueno"), ("sub_type_name", "day"),
                 ("stand_object_flag", 0), ("sidewalk_flag", 0), ("common_ground_flag", 1), ("common_sky_flag", 1)));
             yield return ("m_item", Row(("m_item_id", Quests.LpItemId), ("item_category", "recovery"), ("item_type", "ap"), ("event_type", ""),
