@@ -84,6 +84,17 @@ namespace Player
                 { "QuestStageTabCellController.NoticeBadge", 2 },
                 // QuestStartButtonBalloonController.SetInfo: _balloonSettings.FirstOrDefault(d => d.type == descriptionType), one setting a DescriptionType the server's quests give (None: no item).
                 { "QuestStartButtonBalloonController._balloonSettings", 1 } } },
+            // QuestPlaySelectButtonController.Awake: _buttonSpriteList[0..3], one a DropType (red, blue, green, none);
+            // FesEncountBattleController.Awake: _attributeIcons[0..2], one a CardType (red, blue, green).
+            { "QuestMain", new Dictionary<string, int> { { "QuestPlaySelectButtonController._buttonSpriteList", 4 }, { "FesEncountBattleController._attributeIcons", 3 },
+                // FesEncountBattleController.Awake: _strengthParts[0..3], one a BattleType (light, middle, strong, strongest).
+                { "FesEncountBattleController._strengthParts", 4 },
+                // QuestPlayController.Init / SetCharaInfo: _charaGroupList[i], one a choice of the wave (left, right).
+                { "QuestPlayController._charaGroupList", 2 },
+                // QuestPlayTalkGaugeController.Awake: _talkIconList[0..2] (the marks 10, 50, 100) and _talkGaugeImageList[0..2] (one to three marks).
+                { "QuestPlayTalkGaugeController._talkIconList", 3 }, { "QuestPlayTalkGaugeController._talkGaugeImageList", 3 },
+                // QuestPlayOptionMenuPopup.Init: _missionLabel[i] and _missionIcon[i], one a mission of the quest (three).
+                { "QuestPlayOptionMenuPopup._missionLabel", 3 }, { "QuestPlayOptionMenuPopup._missionIcon", 3 } } },
             // StoryPartTabController.Initialize: a tab and a badge a StoryPartCategory (5), indexed by the category.
             // StoryCardSelectController.InitializeTabs / OnSelectTab: the other tab's small tabs, one a StoryOtherCategory (card, quest).
             { "StorySelect", new Dictionary<string, int> { { "StoryPartTabController._tabs", 5 }, { "StoryPartTabController._badges", 5 },
@@ -190,6 +201,13 @@ namespace Player
                     { "QuestDeckSelectCardItemContoller.cardThumbnail", new[] { typeof(Quaritro.Card.BigThumbnailItemController) } },
                     // QuestDeckSelectController.DisplayMissionData: a mission label's copy GetComponent<Text>().
                     { "QuestDeckSelectController.MissionLabel", new[] { typeof(UnityEngine.UI.Text) } },
+                } },
+            { "QuestMain", new Dictionary<string, Type[]>
+                {
+                    // QuestPlayController.OnEnterScene: _startEffect.GetComponent<AnimationEventCommon>().endCallback, the wave's start effect.
+                    { "QuestPlayController._startEffect", new[] { typeof(AnimationEventCommon) } },
+                    // QuestPlayController.SetCallback: _dragTarget.GetComponent<GraphicCollider>().AddEventListener(EndDrag, ...).
+                    { "QuestPlayController._dragTarget", new[] { typeof(RALDATOR.UI.GraphicCollider) } },
                 } },
             { "Home", new Dictionary<string, Type[]>
                 {

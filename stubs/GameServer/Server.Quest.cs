@@ -51,7 +51,7 @@ namespace GameServer
         public const int JewelItemId = 801;   // the jewel the quests drop
         public const int BuildingId = 1;
         public const int FeverWave = 2;       // fever lasts this many waves
-        public static readonly int[] TalkExp = { 30, 80 };   // the talk gauge's marks (a story each)
+        public static readonly int[] TalkExp = { 50, 100 };   // the talk gauge's marks, a story each (QuestPlayTalkGaugeController: 10, 50 or 100)
         // What one wave's choice adds: the deck's card, or the npc.
         public static readonly (int fever, int talk, int intimacy, int rank, int card) CardScore = (40, 20, 5, 10, 20), NpcScore = (60, 30, 0, 5, 10);
 
@@ -91,6 +91,9 @@ namespace GameServer
             }
             return null;
         }
+
+        // The client reads these enums as numbers: GiveType.item; CharaType card 0, npc 1; DropType red 0; LastBonusType normal 1.
+        const int GiveItem = 1;
 
         static JsonObject QuestPlaceJson(Player p, Quests.Quest q)
         {
@@ -203,9 +206,9 @@ namespace GameServer
                     ["character_info"] = new JsonObject
                     {
                         ["m_card_id"] = cardId, ["m_chara_id"] = charaId, ["comment"] = type == "npc" ? "こっちだよ！" : "一緒に行こう！",
-                        ["voice_file_name"] = "", ["type"] = type, ["display_limit_break_flag"] = false,
+                        ["voice_file_name"] = "", ["type"] = type == "npc" ? 1 : 0, ["display_limit_break_flag"] = false,
                     },
-                    ["bonus_list"] = new JsonArray(new JsonObject { ["give_type"] = "item", ["give_id"] = q.DropItemId, ["give_count"] = count, ["new_flag"] = false, ["box_id"] = 1 }),
+                    ["bonus_list"] = new JsonArray(new JsonObject { ["give_type"] = GiveItem, ["give_id"] = q.DropItemId, ["give_count"] = count, ["new_flag"] = false, ["box_id"] = 1 }),
                 };
                 list.Add(new JsonObject
                 {
@@ -231,7 +234,7 @@ namespace GameServer
                 ["fever_wave"] = Quests.FeverWave,
                 ["drop_list"] = new JsonArray(new JsonObject
                 {
-                    ["image_file_name"] = "jewel_red.png", ["type"] = "red", ["color"] = "#ff0000",
+                    ["image_file_name"] = "jewel_red.png", ["type"] = 0, ["color"] = "#ff0000",
                     ["item_id_list"] = new JsonArray(q.DropItemId),
                 }),
             };
@@ -239,7 +242,8 @@ namespace GameServer
             data["status_info"] = new JsonObject
             {
                 ["wave"] = p.Quest.Selects.Count,
-                ["select_list"] = new JsonArray(p.Quest.Selects.Select(s => (JsonNode)s).ToArray()),
+                // The branch chosen in each wave so far, 0 for the waves to come (QuestPlayBackGroundController keeps one a wave).
+                ["select_list"] = new JsonArray(Enumerable.Range(0, q.Waves).Select(i => (JsonNode)(i < p.Quest.Selects.Count ? p.Quest.Selects[i] : 0)).ToArray()),
                 ["fever_value"] = p.Quest.Fever, ["fever_wave_rest"] = p.Quest.FeverRest, ["talk_exp"] = p.Quest.Talk, ["rank_exp"] = 0,
                 ["card_list"] = new JsonArray(QuestDeck(p).Select(c => c == null ? null : (JsonNode)new JsonObject
                 {
@@ -250,7 +254,7 @@ namespace GameServer
             data["last_bonus_info"] = new JsonObject
             {
                 ["m_quest_last_bonus_id"] = 1,
-                ["last_bonus_info"] = new JsonObject { ["m_quest_last_bonus_id"] = 1, ["type"] = "normal", ["effect_comment"] = "最後のひと押し！", ["effect_file_name"] = "" },
+                ["last_bonus_info"] = new JsonObject { ["m_quest_last_bonus_id"] = 1, ["type"] = 1, ["effect_comment"] = "最後のひと押し！", ["effect_file_name"] = "" },
                 ["add_score_info"] = Score(Quests.NpcScore),
                 ["bonus_list"] = new JsonArray(),
             };
@@ -407,7 +411,7 @@ namespace GameServer
             {
                 int id = q.Id * 10 + n;
                 bool now = n == 1 ? st.Fevered : n == 2 ? st.Talk >= Quests.TalkExp[0] : st.Selects.All(b => b == 2);
-                progress.Add(st.Missions.Contains(id) ? "cleared" : now ? "clear" : "not_clear");
+                progress.Add(st.Missions.Contains(id) ? 2 : now ? 1 : 0);   // MissionStatus: cleared, clear, not_clear
                 if (now) st.Missions.Add(id);
             }
 
@@ -430,7 +434,7 @@ namespace GameServer
                 ["card_list"] = cards,
                 ["intimacy_list"] = intimacies,
                 ["mission_progress"] = progress,
-                ["drop_list"] = new JsonArray(new JsonObject { ["give_type"] = "item", ["give_id"] = q.DropItemId, ["give_count"] = drops }),
+                ["drop_list"] = new JsonArray(new JsonObject { ["give_type"] = GiveItem, ["give_id"] = q.DropItemId, ["give_count"] = drops }),
             };
             data["player_update"] = new JsonObject
             {
