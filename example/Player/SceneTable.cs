@@ -319,6 +319,8 @@ namespace Player
             { "CharaDetail", new[] { "CharaDetailController._charaSelectPopup", "CharaDetailController.pfKizunaRankReleaseConditionPopup", "CharaDetailController.pfTutorialPopup" } },
             // HeaderController: CreateAndShow(_recoverCountConfirmPopup) / (_confirmItemUsePopup); MilkHallSceneController.CoShowTalkListPopup:
             // CreateAndShow(_talkListPopup) / (_charaSelectPopup).
+            // RecoveryItemDialog.SetItemList: Instantiate(_contentPreafab), one an LP item held (the deck select's LP check).
+            { "QuestDeckSelect", new[] { "RecoveryItemDialog._contentPreafab" } },
             { "MilkHall", new[] { "HeaderController._recoverCountConfirmPopup", "HeaderController._confirmItemUsePopup",
                 "MilkHallSceneController._talkListPopup", "MilkHallSceneController._charaSelectPopup",
                 // MilkHallItemUsePopup.InitializeDiaTab / InitializeItemTab: Instantiate(_contentPreafab, _contentParent), one a cost.

@@ -51,6 +51,7 @@ namespace GameServer
         public const int JewelItemId = 801;   // the jewel the quests drop
         public const int BuildingId = 1;
         public const int FeverWave = 2;       // fever lasts this many waves
+        public const float FeverRate = 1.5f;  // an npc's talk in fever (quest_info.fever_rate)
         public static readonly int[] TalkExp = { 50, 100 };   // the talk gauge's marks, a story each (QuestPlayTalkGaugeController: 10, 50 or 100)
         // What one wave's choice adds: the deck's card, or the npc.
         public static readonly (int fever, int talk, int intimacy, int rank, int card) CardScore = (40, 20, 5, 10, 20), NpcScore = (60, 30, 0, 5, 10);
@@ -69,6 +70,7 @@ namespace GameServer
         public int DeckNumber;
         public List<int> Selects = new List<int>();   // the branch chosen in each wave played (1: left, 2: right)
         public int Fever, FeverRest, Talk;
+        public int Drops;                   // jewels dropped so far
         public bool Fevered;                // a fever was reached in this play
         public HashSet<int> Missions = new HashSet<int>();   // missions cleared: m_quest_mission_id
     }
@@ -109,6 +111,17 @@ namespace GameServer
                 ["activate_item_info"] = new JsonObject { ["is_active"] = false, ["m_item_id"] = 0, ["limit_type"] = "none" },
                 ["display_item_list"] = new JsonArray(),
                 ["condition_info"] = new JsonArray(),
+            };
+        }
+
+        // The quests as the admin route shows them: the one under way, its choices, the clears.
+        internal static JsonObject QuestAdminJson(Player p)
+        {
+            return new JsonObject
+            {
+                ["playing"] = p.Quest.Playing,
+                ["selects"] = new JsonArray(p.Quest.Selects.Select(b => (JsonNode)b).ToArray()),
+                ["clears"] = new JsonObject(p.Quest.Clears.Select(c => KeyValuePair.Create(c.Key.ToString(), (JsonNode)c.Value))),
             };
         }
 
@@ -230,7 +243,7 @@ namespace GameServer
                 ["m_quest_building_id"] = Quests.BuildingId,
                 ["talk_exp_list"] = new JsonArray(Quests.TalkExp.Select(t => (JsonNode)t).ToArray()),
                 ["wave_add_score"] = new JsonObject { ["card"] = Score(Quests.CardScore), ["npc"] = Score(Quests.NpcScore) },
-                ["fever_rate"] = "1.5",
+                ["fever_rate"] = Quests.FeverRate.ToString(CultureInfo.InvariantCulture),
                 ["fever_wave"] = Quests.FeverWave,
                 ["drop_list"] = new JsonArray(new JsonObject
                 {
@@ -297,16 +310,18 @@ namespace GameServer
             if (wave != p.Quest.Selects.Count + 1 || wave > q.Waves) return Error(1200, "ウェーブが違います。");
             int branch = request.GetInt("select_branch");
             if (branch != 1 && branch != 2) return Error(1200, "選択が違います。");
-            var s = branch == 1 && QuestDeck(p).Any(c => c != null) ? Quests.CardScore : Quests.NpcScore;
+            // As QuestPlayController's SetFeverValue and SetTalkExpValue: the gauge grows outside fever only (both kept within 0-100);
+            // in fever an npc's talk is raised by the fever rate and the choice's jewels are doubled; the last fever wave empties the gauge.
+            bool npc = branch == 2 || !QuestDeck(p).Any(c => c != null);
+            var s = npc ? Quests.NpcScore : Quests.CardScore;
             var st = p.Quest;
             bool fever = st.FeverRest > 0;
-            st.Talk += (int)(s.talk * (fever ? 1.5 : 1));
+            int feverCount = fever ? Quests.FeverWave - st.FeverRest : 0;
+            st.Fever = Math.Clamp(st.Fever + (feverCount > 0 ? 0 : s.fever), 0, 100);
+            st.Talk = Math.Clamp(st.Talk + (int)(s.talk * (fever && npc ? Quests.FeverRate : 1f)), 0, 100);
+            st.Drops += (npc ? 2 : 1) * (fever ? 2 : 1);
             if (fever) { if (--st.FeverRest == 0) st.Fever = 0; }
-            else
-            {
-                st.Fever = Math.Min(100, st.Fever + s.fever);
-                if (st.Fever >= 100) { st.FeverRest = Quests.FeverWave; st.Fevered = true; }
-            }
+            else if (st.Fever >= 100) { st.FeverRest = Quests.FeverWave; st.Fevered = true; }
             st.Selects.Add(branch);
             return Ok(WithCommon(p, new JsonObject()));
         }
@@ -398,8 +413,7 @@ namespace GameServer
                 });
             }
 
-            // The jewels the choices dropped (doubled in fever, as the client counts them).
-            int drops = st.Selects.Sum(b => b == 1 && QuestDeck(p).Any(c => c != null) ? 1 : 2);
+            int drops = st.Drops;   // the jewels the choices dropped
             p.Items[q.DropItemId] = (p.Items.TryGetValue(q.DropItemId, out int held) ? held : 0) + drops;
             bool first = !st.Clears.ContainsKey(q.Id);
             st.Clears[q.Id] = (first ? 0 : st.Clears[q.Id]) + 1;
@@ -490,7 +504,7 @@ namespace GameServer
                 yield return ("m_quest_mission_condition", Row(("m_quest_mission_condition_id", n), ("description", Quests.Missions[n - 1].text)));
             yield return ("m_quest_building", Row(("m_quest_building_id", Quests.BuildingId), ("main_type_name", "ueno"), ("sub_type_name", "day"),
                 ("stand_object_flag", 0), ("sidewalk_flag", 0), ("common_ground_flag", 1), ("common_sky_flag", 1)));
-            yield return ("m_item", Row(("m_item_id", Quests.LpItemId), ("item_category", "recovery"), ("item_type", "ap"), ("event_type", ""),
+            yield return ("m_item", Row(("m_item_id", Quests.LpItemId), ("item_category", "recovery"), ("item_type", "ap"), ("event_type", "main"),
                 ("item_name", "LP回復ドリンク"), ("description", "LPを" + Quests.LpItemEffect + "回復する"), ("effect", Quests.LpItemEffect), ("link_name", ""), ("link_scheme", "")));
             yield return ("m_item", Row(("m_item_id", Quests.JewelItemId), ("item_category", "others"), ("item_type", "stone_red"), ("event_type", ""),
                 ("item_name", "赤いジュエル"), ("description", "クエストで手に入るジュエル"), ("effect", 0), ("link_name", ""), ("link_scheme", "")));

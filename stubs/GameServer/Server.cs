@@ -26,7 +26,7 @@ namespace GameServer
             _externalText = File.ReadAllBytes(Path.Combine(dataDir, "external_text.json"));
         }
 
-        // The admin switch's change to a player (tutorial_step, cards: m_card_ids given, items: {m_item_id: count}, card_limit, display_evolve,
+        // The admin switch's change to a player (tutorial_step, cards: m_card_ids given, items: {m_item_id: count}, card_limit, display_evolve, lp,
         // costumes: m_costume_ids given, hakoniwa: {rest_count, recoveries});
         // answers the player's state, or null when there is no such player.
         public string SetPlayer(string uid, JsonObject change)
@@ -38,6 +38,7 @@ namespace GameServer
                 if (change["tutorial_step"] != null) p.TutorialStep = (int)change["tutorial_step"];
                 if (change["card_limit"] != null) p.CardLimit = (int)change["card_limit"];
                 if (change["display_evolve"] != null) p.DisplayEvolve = (bool)change["display_evolve"];
+                if (change["lp"] != null) p.Lp = (int)change["lp"];   // the LP left (the quests' LP check)
                 // A card is its m_card_id, or {"m_card_id":N,"limit_break":N,"protected":true} for one already limit broken or protected.
                 foreach (var id in change["cards"] as JsonArray ?? new JsonArray())
                     p.Cards.Add(id is JsonObject card
@@ -58,6 +59,7 @@ namespace GameServer
                     ["decks"] = DeckAdminJson(p),
                     ["home_chara"] = new JsonObject { ["m_chara_id"] = p.HomeCharaId, ["m_costume_id"] = p.HomeCostumeId },
                     ["hakoniwa"] = HallAdminJson(p),
+                    ["lp"] = p.Lp, ["rank"] = p.Rank, ["exp"] = p.Exp, ["quest"] = QuestAdminJson(p),
                 }.ToJsonString(Json.Options);
             }
         }
