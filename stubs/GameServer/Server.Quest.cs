@@ -367,7 +367,6 @@ namespace GameServer
             if (q == null || request.GetInt("m_quest_id", q.Id) != q.Id) return Error(1200, "クエスト中ではありません。");
             if (p.Quest.Selects.Count < q.Waves) return Error(1200, "まだウェーブが残っています。");
             var st = p.Quest;
-            var data = WithCommon(p, new JsonObject());   // filled again below, after the changes
 
             // Player rank.
             int beforeRank = p.Rank, beforeExp = p.Exp;
@@ -429,7 +428,7 @@ namespace GameServer
                 if (now) st.Missions.Add(id);
             }
 
-            data = WithCommon(p, new JsonObject());
+            var data = WithCommon(p, new JsonObject());
             var npc = Cards.Find(q.NpcCardId);
             data["character_info"] = new JsonObject { ["m_card_id"] = npc.Id, ["m_chara_id"] = npc.CharaId, ["comment"] = "おつかれさま！", ["voice_file_name"] = "", ["display_limit_break_flag"] = false };
             data["is_display_replay"] = false;

@@ -4,10 +4,10 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text.Json.Nodes;
 using Quaritro.Quest;
 using Quaritro.Quest.Main;
-using UnityEngine;
 using Xunit;
 
 namespace Quaritro.Tests
@@ -102,9 +102,10 @@ namespace Quaritro.Tests
         }
 
         // A controller holding a quest's scores as quest/play sends them: a card adds fever 40, talk 20; an npc fever 60, talk 25; fever rate 1.5.
+        // Made without a scene (no Awake, nothing left running in the engine): the gauge sums read only these fields.
         static QuestPlayController Controller()
         {
-            var play = new GameObject("QuestMain").AddComponent<QuestPlayController>();
+            var play = (QuestPlayController)RuntimeHelpers.GetUninitializedObject(typeof(QuestPlayController));
             var scores = new Dictionary<CharaType, AddScoreInfo>
             {
                 { CharaType.card, new AddScoreInfo { fever_value = 40, talk_exp = 20 } },
