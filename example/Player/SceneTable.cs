@@ -84,6 +84,25 @@ namespace Player
                     // MapUIController.SetData / SetFocus: the talk buttons, one a talk position of the spots (the pair's, the specific one's).
                     { "MapUIController._talkInfos", 2 },
                 } },
+            // QuestStageTabCellController.Awake / Initialize: [0] the selected tab's look, [1] the unselected one's, in each list.
+            { "QuestStageSelect", new Dictionary<string, int> { { "QuestStageTabCellController.LabelList", 2 }, { "QuestStageTabCellController.ClearIcon", 2 },
+                { "QuestStageTabCellController.CompleteIcon", 2 }, { "QuestStageTabCellController.MissionInfo", 2 }, { "QuestStageTabCellController.StageName", 2 },
+                { "QuestStageTabCellController.MissionOff", 2 }, { "QuestStageTabCellController.MissionOn", 2 }, { "QuestStageTabCellController.TalkOff", 2 },
+                { "QuestStageTabCellController.TalkOn", 2 }, { "QuestStageTabCellController.ButtonImage", 2 }, { "QuestStageTabCellController.Unlock", 2 },
+                { "QuestStageTabCellController.NoticeBadge", 2 },
+                // QuestStartButtonBalloonController.SetInfo: _balloonSettings.FirstOrDefault(d => d.type == descriptionType), one setting a DescriptionType the server's quests give (None: no item).
+                { "QuestStartButtonBalloonController._balloonSettings", 1 } } },
+            // QuestPlaySelectButtonController.Awake: _buttonSpriteList[0..3], one a DropType (red, blue, green, none);
+            // FesEncountBattleController.Awake: _attributeIcons[0..2], one a CardType (red, blue, green).
+            { "QuestMain", new Dictionary<string, int> { { "QuestPlaySelectButtonController._buttonSpriteList", 4 }, { "FesEncountBattleController._attributeIcons", 3 },
+                // FesEncountBattleController.Awake: _strengthParts[0..3], one a BattleType (light, middle, strong, strongest).
+                { "FesEncountBattleController._strengthParts", 4 },
+                // QuestPlayController.Init / SetCharaInfo: _charaGroupList[i], one a choice of the wave (left, right).
+                { "QuestPlayController._charaGroupList", 2 },
+                // QuestPlayTalkGaugeController.Awake: _talkIconList[0..2] (the marks 10, 50, 100) and _talkGaugeImageList[0..2] (one to three marks).
+                { "QuestPlayTalkGaugeController._talkIconList", 3 }, { "QuestPlayTalkGaugeController._talkGaugeImageList", 3 },
+                // QuestPlayOptionMenuPopup.Init: _missionLabel[i] and _missionIcon[i], one a mission of the quest (three).
+                { "QuestPlayOptionMenuPopup._missionLabel", 3 }, { "QuestPlayOptionMenuPopup._missionIcon", 3 } } },
             // StoryPartTabController.Initialize: a tab and a badge a StoryPartCategory (5), indexed by the category.
             // StoryCardSelectController.InitializeTabs / OnSelectTab: the other tab's small tabs, one a StoryOtherCategory (card, quest).
             { "StorySelect", new Dictionary<string, int> { { "StoryPartTabController._tabs", 5 }, { "StoryPartTabController._badges", 5 },
@@ -104,6 +123,12 @@ namespace Player
             // AwakeDetailController.GetAndRefresh: clears AfterBell's parent of all but it on a change of selection; both bells,
             // and those of its AwakeResultPopup (SetData), get a copy a limit break beside them.
             { "AwakeDetail", new[] { "AwakeDetailController.BeforeBell", "AwakeDetailController.AfterBell", "AwakeResultPopup.BeforeBell", "AwakeResultPopup.AfterBell" } },
+            // AreaController.DrawData: LpCost.transform.parent and _weekLabel.transform.parent are the cost and day rows it shows or hides.
+            { "QuestAreaSelect", new[] { "AreaController.LpCost", "AreaController._weekLabel" } },
+            // QuestDeckSelectCardItemContoller.Initialize: lbKizunaRank.transform.parent.parent is the bond panel (TrustObj, Parents below), shown for a filled slot;
+            // BigThumbnailItemController.DrawData: levelLabel / awakeMark / selectCount .transform.parent, as on CardList.
+            { "QuestDeckSelect", new[] { "QuestDeckSelectCardItemContoller.lbKizunaRank", "BigThumbnailItemController.levelLabel", "BigThumbnailItemController.awakeMark",
+                "BigThumbnailItemController.selectCount" } },
             // QuestDeckEditCardController.DisplayUpdate: the bond label's parent is shown only for a filled slot.
             { "QuestDeckEdit", new[] { "QuestDeckEditCardController.lbKizunaRank" } },
             // SmallThumbnailItemController.DrawData: levelLabel / awakeMark .transform.parent, as for the big thumbnails.
@@ -181,6 +206,32 @@ namespace Player
                     { "FavoriteDeckZoom", new[] { typeof(UnityEngine.UI.GraphicRaycaster) } },
                     // FavoriteDeckZoomController.OnEnterScene: a card's copy holds its CardImageController.
                     { "FavoriteDeckZoomController.CardObject", new[] { typeof(Quaritro.Card.CardImageController) } },
+                } },
+            { "QuestAreaSelect", new Dictionary<string, Type[]>
+                {
+                    // QuestAreaSelectController's tab callbacks: ListController.GetComponent<ScrollRect>().horizontalNormalizedPosition = 0.
+                    { "QuestAreaSelectController.ListController", new[] { typeof(UnityEngine.UI.ScrollRect) } },
+                } },
+            { "QuestStageSelect", new Dictionary<string, Type[]>
+                {
+                    // QuestStageSelectTabController.Initialize: a tab's copy holds its QuestStageTabCellController and Toggle.
+                    { "QuestStageSelectTabController.TabObject", new[] { typeof(Quaritro.Quest.StageSelect.QuestStageTabCellController), typeof(UnityEngine.UI.Toggle) } },
+                    // QuestStageSelectController.Refresh: StageLister.GetComponent<CanvasGroup>() hides the stages in battle mode.
+                    { "QuestStageSelectController.StageLister", new[] { typeof(UnityEngine.CanvasGroup) } },
+                } },
+            { "QuestDeckSelect", new Dictionary<string, Type[]>
+                {
+                    // QuestDeckSelectCardItemContoller.Initialize: Instantiate(cardThumbnail, transform).GetComponent<BigThumbnailItemController>().
+                    { "QuestDeckSelectCardItemContoller.cardThumbnail", new[] { typeof(Quaritro.Card.BigThumbnailItemController) } },
+                    // QuestDeckSelectController.DisplayMissionData: a mission label's copy GetComponent<Text>().
+                    { "QuestDeckSelectController.MissionLabel", new[] { typeof(UnityEngine.UI.Text) } },
+                } },
+            { "QuestMain", new Dictionary<string, Type[]>
+                {
+                    // QuestPlayController.OnEnterScene: _startEffect.GetComponent<AnimationEventCommon>().endCallback, the wave's start effect.
+                    { "QuestPlayController._startEffect", new[] { typeof(AnimationEventCommon) } },
+                    // QuestPlayController.SetCallback: _dragTarget.GetComponent<GraphicCollider>().AddEventListener(EndDrag, ...).
+                    { "QuestPlayController._dragTarget", new[] { typeof(RALDATOR.UI.GraphicCollider) } },
                 } },
             { "Home", new Dictionary<string, Type[]>
                 {
@@ -304,6 +355,8 @@ namespace Player
             { "CharaDetail", new[] { "CharaDetailController._charaSelectPopup", "CharaDetailController.pfKizunaRankReleaseConditionPopup", "CharaDetailController.pfTutorialPopup" } },
             // HeaderController: CreateAndShow(_recoverCountConfirmPopup) / (_confirmItemUsePopup); MilkHallSceneController.CoShowTalkListPopup:
             // CreateAndShow(_talkListPopup) / (_charaSelectPopup).
+            // RecoveryItemDialog.SetItemList: Instantiate(_contentPreafab), one an LP item held (the deck select's LP check).
+            { "QuestDeckSelect", new[] { "RecoveryItemDialog._contentPreafab" } },
             { "MilkHall", new[] { "HeaderController._recoverCountConfirmPopup", "HeaderController._confirmItemUsePopup",
                 "MilkHallSceneController._talkListPopup", "MilkHallSceneController._charaSelectPopup",
                 // MilkHallItemUsePopup.InitializeDiaTab / InitializeItemTab: Instantiate(_contentPreafab, _contentParent), one a cost.
@@ -339,6 +392,8 @@ namespace Player
                     { "CharaMenuController._LimitBreakButton", "_rootOld" }, { "CharaMenuController._CardListButton", "_rootOld" },
                     { "CharaMenuController._pbDiscard", "_rootOld" }, { "CharaMenuController._pbLevelUp", "_rootOld" },
                 } },
+            // QuestDeckSelectCardItemContoller.Initialize: the bond rank label sits in the bond panel, two levels up (Nested above).
+            { "QuestDeckSelect", new Dictionary<string, string> { { "QuestDeckSelectCardItemContoller.lbKizunaRank", "TrustObj" } } },
             // StorySeasonController.Initialize: the season's image sits in its button (Holds above), whose colour it sets.
             { "StorySelect", new Dictionary<string, string> { { "StorySeasonController.ButtonImage", "SeasonButton" } } },
         };

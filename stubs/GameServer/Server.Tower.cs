@@ -80,7 +80,7 @@ namespace GameServer
         static JsonObject RevivalButtonJson() { return new JsonObject { ["is_active"] = true, ["is_playable"] = true, ["is_campaign_term"] = false, ["m_revival_fes_id"] = 0 }; }
 
         // The client's GiveType.item and PopupBody.PopupType.bonus, read as numbers.
-        const int GiveItem = 1, PopupBonus = 7;
+        const int PopupBonus = 7;   // GiveItem (1): Server.Quest.cs
 
         static JsonObject Bonus(int type, int id, int count) { return new JsonObject { ["give_type"] = type, ["give_id"] = id, ["give_count"] = count }; }
 
