@@ -103,6 +103,8 @@ namespace Player
             // ChapterSetCell.DrawData: clears AfterHalfChapterObject's parent of all but it, then adds a copy a second-half route there.
             // StorySelectSceneController.RefreshStoryKey: the key counter's parent is hidden on the tabs that use no key.
             { "StorySelect", new[] { "ChapterSetCell.AfterHalfChapterObject", "StorySelectSceneController._keyAmountText" } },
+            // AreaController.DrawData: LpCost / _weekLabel .transform.parent.gameObject.SetActive(...) (the cost row and the day label).
+            { "QuestAreaSelect", new[] { "AreaController.LpCost", "AreaController._weekLabel" } },
         };
 
         // The components a scene's object ("Class._field", or the scene's name for its root) holds beside its field's own, which the code takes from it or its copies (GetComponent); its field's own type named: that object is filled as deep as a scene's own, where it lies deeper than the blanks reach.
@@ -223,6 +225,16 @@ namespace Player
                     // StoryPrepareSceneController.Awake: _effectRoot.GetComponent<AnimationEventCommon>().endCallback starts the story
                     // when the title's clip (the mask's tap: FinishTrigger) ends.
                     { "StoryPrepareSceneController._effectRoot", new[] { typeof(AnimationEventCommon) } },
+                } },
+            { "QuestAreaSelect", new Dictionary<string, Type[]>
+                {
+                    // QuestAreaSelectController.OnEnterScene (the difficulty tab's callback): ListController.GetComponent<ScrollRect>().
+                    { "QuestAreaSelectController.ListController", new[] { typeof(UnityEngine.UI.ScrollRect) } },
+                } },
+            { "QuestStageSelect", new Dictionary<string, Type[]>
+                {
+                    // QuestStageSelectTabController.Initialize: a stage tab's copy holds its QuestStageTabCellController and Toggle.
+                    { "QuestStageSelectTabController.TabObject", new[] { typeof(Quaritro.Quest.StageSelect.QuestStageTabCellController), typeof(UnityEngine.UI.Toggle) } },
                 } },
         };
 

@@ -133,6 +133,9 @@ namespace GameServer
             // The card album (8101-8199): two more cards of character 1.
             new Card { Id = 8101, CharaId = 1, Rare = "R", Color = "green", Name = "木漏れ日の散歩道", MinParams = new[] { 80, 100, 70 }, MaxParams = new[] { 400, 500, 350 } },
             new Card { Id = 8102, CharaId = 1, Rare = "SSR", Color = "blue", Name = "満月の舞踏会", MinParams = new[] { 140, 150, 170 }, MaxParams = new[] { 700, 750, 850 } },
+            // The battles (9101-9199): the cards the helpers lend.
+            new Card { Id = 9101, CharaId = 1, Rare = "SR", Color = "red", Name = "勝負の朝", MinParams = new[] { 130, 100, 90 }, MaxParams = new[] { 650, 500, 450 } },
+            new Card { Id = 9102, CharaId = 2, Rare = "R", Color = "green", Name = "応援の声", MinParams = new[] { 70, 110, 80 }, MaxParams = new[] { 350, 550, 400 } },
         };
 
         public static Card Find(int id) { return Array.Find(All, c => c.Id == id); }
