@@ -80,6 +80,11 @@ namespace Player
             // StoryCardSelectController.InitializeTabs / OnSelectTab: the other tab's small tabs, one a StoryOtherCategory (card, quest).
             { "StorySelect", new Dictionary<string, int> { { "StoryPartTabController._tabs", 5 }, { "StoryPartTabController._badges", 5 },
                 { "StoryCardSelectController._tabs", 2 } } },
+            { "BattleFriendSelect", new Dictionary<string, int>
+                {
+                    { "CooperatorListerCell.attrs2", 3 },                    // DrawData: attrs2[(int)enemyColor - 1], one a CardType (red, green, blue)
+                    { "SmallThumbnailItemController.defaultImages", 3 },     // SmallThumbnailItemController.DrawData: defaultImages[(int)data.default_image_type]
+                } },
         };
 
         // The objects of a scene that sit in a blank object of their own ("Class._field"): the code shows or hides them through
@@ -105,6 +110,8 @@ namespace Player
             { "StorySelect", new[] { "ChapterSetCell.AfterHalfChapterObject", "StorySelectSceneController._keyAmountText" } },
             // AreaController.DrawData: LpCost / _weekLabel .transform.parent.gameObject.SetActive(...) (the cost row and the day label).
             { "QuestAreaSelect", new[] { "AreaController.LpCost", "AreaController._weekLabel" } },
+            // SmallThumbnailItemController.DrawData: levelLabel / awakeMark .transform.parent, as for the big thumbnails (the helpers' cards).
+            { "BattleFriendSelect", new[] { "SmallThumbnailItemController.levelLabel", "SmallThumbnailItemController.awakeMark" } },
         };
 
         // The components a scene's object ("Class._field", or the scene's name for its root) holds beside its field's own, which the code takes from it or its copies (GetComponent); its field's own type named: that object is filled as deep as a scene's own, where it lies deeper than the blanks reach.
@@ -235,6 +242,11 @@ namespace Player
                 {
                     // QuestStageSelectTabController.Initialize: a stage tab's copy holds its QuestStageTabCellController and Toggle.
                     { "QuestStageSelectTabController.TabObject", new[] { typeof(Quaritro.Quest.StageSelect.QuestStageTabCellController), typeof(UnityEngine.UI.Toggle) } },
+                } },
+            { "BattleFriendSelect", new Dictionary<string, Type[]>
+                {
+                    // CooperatorListerCell.DrawData: the thumbnail's copy holds its SmallThumbnailItemController.
+                    { "CooperatorListerCell.thumbnail", new[] { typeof(Quaritro.Card.SmallThumbnailItemController) } },
                 } },
         };
 

@@ -71,12 +71,15 @@ namespace GameServer
             return null;
         }
 
+        // CardType's names in the order of its values (from 1), as the client reads a colour in a number.
+        static readonly string[] Colors = { "red", "green", "blue" };
+
         static JsonObject EnemyJson(Battles.Battle b)
         {
             return new JsonObject
             {
                 ["m_battle_enemy_id"] = b.Id, ["enemy_name"] = b.Name, ["image_file_name"] = "", ["m_card_id"] = b.EnemyCardId,
-                ["color"] = b.Color, ["hardle"] = b.Hurdle, ["progress"] = 0, ["enemy_level"] = "1",
+                ["color"] = Array.IndexOf(Colors, b.Color) + 1, ["hardle"] = b.Hurdle, ["progress"] = 0, ["enemy_level"] = "1",
             };
         }
 
@@ -97,7 +100,7 @@ namespace GameServer
         // The squads (main, sub1, sub2) of the battle deck on the enemy's colour tab.
         static List<Decks.Deck> Squads(Player p, Battles.Battle b)
         {
-            int number = Array.IndexOf(new[] { "red", "green", "blue" }, b.Color) + 1;
+            int number = Array.IndexOf(Colors, b.Color) + 1;
             return p.Decks.Of("battle", number).OrderBy(d => Array.IndexOf(Decks.Squads, d.MainSub)).ToList();
         }
 
@@ -121,7 +124,7 @@ namespace GameServer
                 list.Add(new JsonObject
                 {
                     ["dlap_uid"] = h.uid, ["is_friend"] = false, ["name"] = h.name, ["rank"] = h.rank,
-                    ["point"] = 10, ["total_param"] = CardParam(card), ["card"] = CardJson(card), ["set_glory_list"] = new JsonArray(),
+                    ["point"] = 10, ["total_param"] = CardParam(card), ["card"] = CardJson(card), ["set_glory_list"] = new JsonArray(0, 0),   // two title slots, none set
                 });
             }
             return Ok(WithCommon(p, new JsonObject { ["cooperator"] = list, ["enemy"] = EnemyJson(b) }));
