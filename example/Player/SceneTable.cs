@@ -85,6 +85,12 @@ namespace Player
                     { "CooperatorListerCell.attrs2", 3 },                    // DrawData: attrs2[(int)enemyColor - 1], one a CardType (red, green, blue)
                     { "SmallThumbnailItemController.defaultImages", 3 },     // SmallThumbnailItemController.DrawData: defaultImages[(int)data.default_image_type]
                 } },
+            { "BattleDeckSelect", new Dictionary<string, int>
+                {
+                    { "BattleDeckSelectController._toggleList", 3 },         // Refresh / SetToggleEvent: _toggleList[i], one a squad of the deck (main, sub1, sub2)
+                    { "BattleDeckSelectSetController.DeckControllerList", 3 }, // Initialize: one BattleDeckController a squad, deck_list[index]
+                    { "BattleDeckSelectController._deckList", 3 },           // SetDeckActive: _deckList[i], one a squad
+                } },
         };
 
         // The objects of a scene that sit in a blank object of their own ("Class._field"): the code shows or hides them through
@@ -248,6 +254,13 @@ namespace Player
                     // CooperatorListerCell.DrawData: the thumbnail's copy holds its SmallThumbnailItemController.
                     { "CooperatorListerCell.thumbnail", new[] { typeof(Quaritro.Card.SmallThumbnailItemController) } },
                 } },
+            { "BattleDeckSelect", new Dictionary<string, Type[]>
+                {
+                    // BattleDeckController.CreateCardObject: a slot's copy holds its SmallThumbnailItemController.
+                    { "BattleDeckController.CardObject", new[] { typeof(Quaritro.Card.SmallThumbnailItemController) } },
+                    // BattleDeckSelectController.GetAndRefresh: the helper's thumbnail copy holds its SmallThumbnailItemController.
+                    { "BattleDeckSelectController.cardThumbnail", new[] { typeof(Quaritro.Card.SmallThumbnailItemController) } },
+                } },
         };
 
         // The components of a scene object's children that the code finds among them (GetComponentsInChildren): "Class._field" -> one child each, in order.
@@ -271,6 +284,11 @@ namespace Player
                     { "ChapterController.BadgeGroup", new[] { typeof(UnityEngine.UI.Text) } },
                     // StoryCharaListController.SetItemList: a character button's label (GetComponentInChildren<Text>()) shows the name.
                     { "StoryCharaListController._charaButton", new[] { typeof(UnityEngine.UI.Text) } },
+                } },
+            { "BattleDeckSelect", new Dictionary<string, Type[]>
+                {
+                    // BattleDeckSelectController.Refresh: a squad toggle's GetComponentsInChildren<Text>(true)[0] (off) and [1] (on).
+                    { "BattleDeckSelectController._toggleList", new[] { typeof(UnityEngine.UI.Text), typeof(UnityEngine.UI.Text) } },
                 } },
         };
 
