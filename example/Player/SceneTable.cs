@@ -91,6 +91,20 @@ namespace Player
                     { "BattleDeckSelectSetController.DeckControllerList", 3 }, // Initialize: one BattleDeckController a squad, deck_list[index]
                     { "BattleDeckSelectController._deckList", 3 },           // SetDeckActive: _deckList[i], one a squad
                 } },
+            { "BattlePlay", new Dictionary<string, int>
+                {
+                    // BattlePlayEffectController.Init: _leaderSprite[0] / _friendSprite[0] are laid out as the leader's and the helper's pictures.
+                    { "BattlePlayEffectController._leaderSprite", 1 }, { "BattlePlayEffectController._friendSprite", 1 },
+                    // Init: _charaSprite[i], _charaFinishSprite[i], _cutinCharaRoot[i], _cutinAnimatorController[i], one a card of the main squad (five).
+                    { "BattlePlayEffectController._charaSprite", 5 }, { "BattlePlayEffectController._charaFinishSprite", 5 },
+                    { "BattlePlayEffectController._cutinCharaRoot", 5 }, { "BattlePlayEffectController._cutinAnimatorController", 5 },
+                    // Init: _cutinCharaPrefab[m_chara_id - 1], one a character (the server's go up to 72).
+                    { "BattlePlayEffectController._cutinCharaPrefab", 72 },
+                    // BattlePlayTapButtonGroupController.Init: _buttonControllerList[Random.Range(0, Count)], the bonus round's five buttons.
+                    { "BattlePlayTapButtonGroupController._buttonControllerList", 5 },
+                    // BattlePlayTapButtonController.Initialize: _kanjiNumberList[_buttonNumber - 1], one a button number (1-5).
+                    { "BattlePlayTapButtonController._kanjiNumberList", 5 },
+                } },
         };
 
         // The objects of a scene that sit in a blank object of their own ("Class._field"): the code shows or hides them through
@@ -261,6 +275,13 @@ namespace Player
                     // BattleDeckSelectController.GetAndRefresh: the helper's thumbnail copy holds its SmallThumbnailItemController.
                     { "BattleDeckSelectController.cardThumbnail", new[] { typeof(Quaritro.Card.SmallThumbnailItemController) } },
                 } },
+            { "BattlePlay", new Dictionary<string, Type[]>
+                {
+                    // BattlePlayEffectController.Init: a character's cut-in copy's GetComponent<Animator>() takes its controller.
+                    { "BattlePlayEffectController._cutinCharaPrefab", new[] { typeof(UnityEngine.Animator) } },
+                    // BattlePlayTapController.Init: gameObject.GetComponent<AnimationEventCommon>().endCallback ends the bonus round.
+                    { "BattlePlayTapController", new[] { typeof(AnimationEventCommon) } },
+                } },
         };
 
         // The components of a scene object's children that the code finds among them (GetComponentsInChildren): "Class._field" -> one child each, in order.
@@ -383,6 +404,13 @@ namespace Player
                     { "GetViewTrigger", new[] { "Anim_OnEndGetView" } },                 // GachaEffectController.PlayGetViewAnimation
                     { "CharaDetailTrigger", new[] { "Anim_OnEndCharaDetail" } },         // GachaEffectController.PlayCharaDetailAnimation
                     { "CharaDetailTransition", new[] { "Anim_OnEndDetailTransition" } }, // GachaEffectController.PlayDetailTransitionAnimation
+                } },
+            { "BattlePlay", new Dictionary<string, string[]>
+                {
+                    { "StartTrigger", new[] { "Anim_Battle_Finish" } },          // BattlePlayEffectController.PlayStartAnimation: the battle's clip ends in Anim_Battle_Finish
+                    { "BattleFinishTrigger", new[] { "Anim_Battle_Finish" } },   // BattlePlayEffectController.SkipBattleFinish
+                    { "BonusAppearTrigger", new[] { "Anim_AppearEnd" } },        // BattlePlayTapAnimationController.PlayBonusAppearAnimation
+                    { "isTap", new[] { "Anim_StartEnd" } },                      // BattlePlayTapAnimationController.PlayBonusStartAnimation: SetBool("isTap", true)
                 } },
         };
 

@@ -38,6 +38,7 @@ namespace GameServer
                 if (change["tutorial_step"] != null) p.TutorialStep = (int)change["tutorial_step"];
                 if (change["card_limit"] != null) p.CardLimit = (int)change["card_limit"];
                 if (change["display_evolve"] != null) p.DisplayEvolve = (bool)change["display_evolve"];
+                if (change["sp"] != null) p.Sp = (int)change["sp"];   // BP left (the battles)
                 // A card is its m_card_id, or {"m_card_id":N,"limit_break":N,"protected":true} for one already limit broken or protected.
                 foreach (var id in change["cards"] as JsonArray ?? new JsonArray())
                     p.Cards.Add(id is JsonObject card
@@ -54,6 +55,7 @@ namespace GameServer
                 return new JsonObject
                 {
                     ["uid"] = p.Uid, ["tutorial_step"] = p.TutorialStep, ["nickname"] = p.Nickname,
+                    ["sp"] = p.Sp, ["rank"] = p.Rank, ["exp"] = p.Exp,
                     ["cards"] = new JsonArray(p.Cards.Select(c => (JsonNode)CardJson(c)).ToArray()), ["items"] = ItemList(p),
                     ["decks"] = DeckAdminJson(p),
                     ["home_chara"] = new JsonObject { ["m_chara_id"] = p.HomeCharaId, ["m_costume_id"] = p.HomeCostumeId },
