@@ -21,11 +21,12 @@ namespace GameServer
             public int Point;         // battle points a win gives
             public int Exp;           // player experience a win gives
             public int RewardItemId;  // an item a win gives, once
+            public int BonusRate;     // percent of wins that end in the bonus tap round (m_area.bonus_battle_appear_rate)
         }
 
         public static readonly Battle[] All =
         {
-            new Battle { Id = 901, AreaId = 901, Name = "放課後の決闘", Color = "red", EnemyCardId = 2001, Hurdle = 600, Point = 120, Exp = 30, RewardItemId = BpItemId },
+            new Battle { Id = 901, AreaId = 901, Name = "放課後の決闘", Color = "red", EnemyCardId = 2001, Hurdle = 600, Point = 120, Exp = 30, RewardItemId = BpItemId, BonusRate = 0 },
         };
 
         // Other players who lend a card (dlap_uid, nickname, rank, m_card_id, card level).
@@ -174,7 +175,8 @@ namespace GameServer
             bool clear = Squads(p, b).Take(count).Any(d => Members(p, d).Sum(CardParam) + helperParam >= b.Hurdle);
             var state = _battles.GetOrCreateValue(p);
             state.BattleId = b.Id; state.HelperUid = helperUid; state.Squads = count; state.Clear = clear;
-            return Ok(WithCommon(p, new JsonObject { ["is_clear"] = clear, ["last_bonus"] = clear }));
+            bool bonus = clear && Random.Shared.Next(100) < b.BonusRate;
+            return Ok(WithCommon(p, new JsonObject { ["is_clear"] = clear, ["last_bonus"] = bonus }));
         }
 
         JsonObject BattleAreaList(Player p)
@@ -223,7 +225,8 @@ namespace GameServer
                 if (state.Rewarded.Add(b.Id))
                 {
                     p.Items[b.RewardItemId] = (p.Items.TryGetValue(b.RewardItemId, out int n) ? n : 0) + 1;
-                    drops.Add(new JsonObject { ["give_type"] = "item", ["give_id"] = b.RewardItemId, ["give_count"] = 1, ["new_flag"] = n == 0 });
+                    drops.Add(new JsonObject { ["give_type"] = 1, // GiveType.item, read in a number
+                         ["give_id"] = b.RewardItemId, ["give_count"] = 1, ["new_flag"] = n == 0 });
                 }
             }
             var helper = Battles.Helpers.FirstOrDefault(h => h.uid == state.HelperUid);
@@ -253,7 +256,7 @@ namespace GameServer
             foreach (var b in Battles.All)
             {
                 yield return ("m_area", Row(("m_area_id", b.AreaId), ("m_fes_id", 0), ("m_revival_fes_id", 0), ("area_category", "main"), ("weekly_type", 0),
-                    ("area_name", b.Name), ("start_date", "2000-01-01 00:00:00"), ("end_date", "2099-12-31 23:59:59")));
+                    ("area_name", b.Name), ("bonus_battle_appear_rate", b.BonusRate), ("start_date", "2000-01-01 00:00:00"), ("end_date", "2099-12-31 23:59:59")));
                 yield return ("m_area_stage", Row(("m_area_stage_id", b.AreaId), ("m_area_id", b.AreaId), ("stage_type", "easy"), ("stage_name", b.Name),
                     ("release_rank", 1), ("condition_description", ""), ("stamina_cost", Battles.Cost), ("icon_file_name", "")));
                 // The stage's quest beside its battle (the stage select needs one).
