@@ -282,6 +282,11 @@ namespace Player
                     // BattlePlayTapController.Init: gameObject.GetComponent<AnimationEventCommon>().endCallback ends the bonus round.
                     { "BattlePlayTapController", new[] { typeof(AnimationEventCommon) } },
                 } },
+            { "BattleResult", new Dictionary<string, Type[]>
+                {
+                    // BattleResultController.OnAppearScene: GetComponent<Animator>().SetTrigger("GoNext") on the scene's root.
+                    { "BattleResult", new[] { typeof(UnityEngine.Animator) } },
+                } },
         };
 
         // The components of a scene object's children that the code finds among them (GetComponentsInChildren): "Class._field" -> one child each, in order.
