@@ -276,7 +276,7 @@ namespace GameServer
             yield return ("m_deck_skill", Row(("m_deck_skill_id", Battles.DeckSkillId), ("m_fes_id", 0), ("m_chara_id", Battles.DeckSkillChara), ("count", Battles.DeckSkillCount),
                 ("effect", 10), ("effect_type", "param"), ("skill_name", "おそろい"), ("skill_comment", "キャラ4を2枚"), ("effect_comment", "パラメータ10%アップ"),
                 ("start_date", "2000-01-01 00:00:00"), ("end_date", "2099-12-31 23:59:59")));
-            yield return ("m_item", Row(("m_item_id", Battles.BpItemId), ("item_category", "recovery"), ("item_type", "bp"), ("event_type", ""),
+            yield return ("m_item", Row(("m_item_id", Battles.BpItemId), ("item_category", "recovery"), ("item_type", "bp"), ("event_type", "main"),
                 ("item_name", "BPドリンク"), ("description", "BPを1回復"), ("effect", 1), ("link_name", ""), ("link_scheme", "")));
             int id = 9100000;
             foreach (var chara in Cards.All.Select(c => c.CharaId).Distinct())
