@@ -100,6 +100,10 @@ namespace Player
                     { "BattlePlayEffectController._cutinCharaRoot", 5 }, { "BattlePlayEffectController._cutinAnimatorController", 5 },
                     // Init: _cutinCharaPrefab[m_chara_id - 1], one a character (the server's go up to 72).
                     { "BattlePlayEffectController._cutinCharaPrefab", 72 },
+                    // Init: _linkSkillList[i] (its iconSprite[j], one a character of the skill) and _linkSkillRootPosition[count - 1],
+                    // one a skill of the main squad: its deck skill and its link skills (the server's squads bring two at most).
+                    { "BattlePlayEffectController._linkSkillList", 2 }, { "LinkSkillObject.iconSprite", 2 },
+                    { "BattlePlayEffectController._linkSkillRootPosition", 2 },
                     // BattlePlayTapButtonGroupController.Init: _buttonControllerList[Random.Range(0, Count)], the bonus round's five buttons.
                     { "BattlePlayTapButtonGroupController._buttonControllerList", 5 },
                     // BattlePlayTapButtonController.Initialize: _kanjiNumberList[_buttonNumber - 1], one a button number (1-5).
