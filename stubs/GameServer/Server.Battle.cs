@@ -42,7 +42,8 @@ namespace GameServer
 
         public const int BpItemId = 850;        // a BP recovery drink: one BP
         public const int Cost = 1;              // BP a battle (a squad) costs
-        public const int NoBp = 4600;           // the code the client maps to its BP shortage text (battle_bp_shortage)
+        // Content error codes the client knows (AbstractApi.AppErrorCode): BP already full, a cost that does not match what is held.
+        public const int AlreadySpMax = 3102, CostInfoNotMatched = 3601;
 
         public static Battle Find(int id) { return Array.Find(All, b => b.Id == id); }
     }
@@ -166,7 +167,8 @@ namespace GameServer
             var b = Battles.Find(request.GetInt("m_battle_id"));
             if (b == null) return Error(1300, "バトルがありません。");
             int count = Math.Max(1, request.GetInt("use_deck_count", 1));
-            if (p.Sp < count * Battles.Cost) return Error(Battles.NoBp, "BPが足りません。");
+            // The deck select checks BP first (its recovery dialog); a call that still comes short is refused.
+            if (p.Sp < count * Battles.Cost) return Error(Battles.CostInfoNotMatched, "BPが足りません。");
             p.Sp -= count * Battles.Cost;
             int helperUid = request.GetInt("cooperator_id");
             var helper = Battles.Helpers.FirstOrDefault(h => h.uid == helperUid);
@@ -203,7 +205,8 @@ namespace GameServer
         JsonObject BpRecover(Player p, ApiRequest request)
         {
             int count = Math.Max(1, request.GetInt("use_count", 1));
-            if (!p.Items.TryGetValue(Battles.BpItemId, out int held) || held < count) return Error(1300, "アイテムが足りません。");
+            if (p.Sp >= Rules.MaxSp) return Error(Battles.AlreadySpMax, "BPは満タンです。");
+            if (!p.Items.TryGetValue(Battles.BpItemId, out int held) || held < count) return Error(Battles.CostInfoNotMatched, "アイテムが足りません。");
             p.Items[Battles.BpItemId] = held - count;
             p.Sp = Math.Min(Rules.MaxSp, p.Sp + count);
             return Ok(WithCommon(p, new JsonObject { ["item_list"] = ItemList(p) }));
