@@ -107,6 +107,35 @@ namespace Player
             // StoryCardSelectController.InitializeTabs / OnSelectTab: the other tab's small tabs, one a StoryOtherCategory (card, quest).
             { "StorySelect", new Dictionary<string, int> { { "StoryPartTabController._tabs", 5 }, { "StoryPartTabController._badges", 5 },
                 { "StoryCardSelectController._tabs", 2 } } },
+            { "BattleFriendSelect", new Dictionary<string, int>
+                {
+                    { "CooperatorListerCell.attrs2", 3 },                    // DrawData: attrs2[(int)enemyColor - 1], one a CardType (red, green, blue)
+                    { "SmallThumbnailItemController.defaultImages", 3 },     // SmallThumbnailItemController.DrawData: defaultImages[(int)data.default_image_type]
+                } },
+            { "BattleDeckSelect", new Dictionary<string, int>
+                {
+                    { "BattleDeckSelectController._toggleList", 3 },         // Refresh / SetToggleEvent: _toggleList[i], one a squad of the deck (main, sub1, sub2)
+                    { "BattleDeckSelectSetController.DeckControllerList", 3 }, // Initialize: one BattleDeckController a squad, deck_list[index]
+                    { "BattleDeckSelectController._deckList", 3 },           // SetDeckActive: _deckList[i], one a squad
+                } },
+            { "BattlePlay", new Dictionary<string, int>
+                {
+                    // BattlePlayEffectController.Init: _leaderSprite[0] / _friendSprite[0] are laid out as the leader's and the helper's pictures.
+                    { "BattlePlayEffectController._leaderSprite", 1 }, { "BattlePlayEffectController._friendSprite", 1 },
+                    // Init: _charaSprite[i], _charaFinishSprite[i], _cutinCharaRoot[i], _cutinAnimatorController[i], one a card of the main squad (five).
+                    { "BattlePlayEffectController._charaSprite", 5 }, { "BattlePlayEffectController._charaFinishSprite", 5 },
+                    { "BattlePlayEffectController._cutinCharaRoot", 5 }, { "BattlePlayEffectController._cutinAnimatorController", 5 },
+                    // Init: _cutinCharaPrefab[m_chara_id - 1], one a character (the server's go up to 72).
+                    { "BattlePlayEffectController._cutinCharaPrefab", 72 },
+                    // Init: _linkSkillList[i] (its iconSprite[j], one a character of the skill) and _linkSkillRootPosition[count - 1],
+                    // one a skill of the main squad: its deck skill and its link skills (the server's squads bring two at most).
+                    { "BattlePlayEffectController._linkSkillList", 2 }, { "LinkSkillObject.iconSprite", 2 },
+                    { "BattlePlayEffectController._linkSkillRootPosition", 2 },
+                    // BattlePlayTapButtonGroupController.Init: _buttonControllerList[Random.Range(0, Count)], the bonus round's five buttons.
+                    { "BattlePlayTapButtonGroupController._buttonControllerList", 5 },
+                    // BattlePlayTapButtonController.Initialize: _kanjiNumberList[_buttonNumber - 1], one a button number (1-5).
+                    { "BattlePlayTapButtonController._kanjiNumberList", 5 },
+                } },
         };
 
         // The objects of a scene that sit in a blank object of their own ("Class._field"): the code shows or hides them through
@@ -138,6 +167,8 @@ namespace Player
             { "StorySelect", new[] { "ChapterSetCell.AfterHalfChapterObject", "StorySelectSceneController._keyAmountText" } },
             // EventRankingBonusCell.DrawBonusIcons: clears _bonusIcon's parent of all but it, then adds a copy a ranking bonus there.
             { "EventRanking", new[] { "EventRankingBonusCell._bonusIcon" } },
+            // SmallThumbnailItemController.DrawData: levelLabel / awakeMark .transform.parent, as for the big thumbnails (the helpers' cards).
+            { "BattleFriendSelect", new[] { "SmallThumbnailItemController.levelLabel", "SmallThumbnailItemController.awakeMark" } },
         };
 
         // The components a scene's object ("Class._field", or the scene's name for its root) holds beside its field's own, which the code takes from it or its copies (GetComponent); its field's own type named: that object is filled as deep as a scene's own, where it lies deeper than the blanks reach.
@@ -311,6 +342,30 @@ namespace Player
                     // when the title's clip (the mask's tap: FinishTrigger) ends.
                     { "StoryPrepareSceneController._effectRoot", new[] { typeof(AnimationEventCommon) } },
                 } },
+            { "BattleFriendSelect", new Dictionary<string, Type[]>
+                {
+                    // CooperatorListerCell.DrawData: the thumbnail's copy holds its SmallThumbnailItemController.
+                    { "CooperatorListerCell.thumbnail", new[] { typeof(Quaritro.Card.SmallThumbnailItemController) } },
+                } },
+            { "BattleDeckSelect", new Dictionary<string, Type[]>
+                {
+                    // BattleDeckController.CreateCardObject: a slot's copy holds its SmallThumbnailItemController.
+                    { "BattleDeckController.CardObject", new[] { typeof(Quaritro.Card.SmallThumbnailItemController) } },
+                    // BattleDeckSelectController.GetAndRefresh: the helper's thumbnail copy holds its SmallThumbnailItemController.
+                    { "BattleDeckSelectController.cardThumbnail", new[] { typeof(Quaritro.Card.SmallThumbnailItemController) } },
+                } },
+            { "BattlePlay", new Dictionary<string, Type[]>
+                {
+                    // BattlePlayEffectController.Init: a character's cut-in copy's GetComponent<Animator>() takes its controller.
+                    { "BattlePlayEffectController._cutinCharaPrefab", new[] { typeof(UnityEngine.Animator) } },
+                    // BattlePlayTapController.Init: gameObject.GetComponent<AnimationEventCommon>().endCallback ends the bonus round.
+                    { "BattlePlayTapController", new[] { typeof(AnimationEventCommon) } },
+                } },
+            { "BattleResult", new Dictionary<string, Type[]>
+                {
+                    // BattleResultController.OnAppearScene: GetComponent<Animator>().SetTrigger("GoNext") on the scene's root.
+                    { "BattleResult", new[] { typeof(UnityEngine.Animator) } },
+                } },
         };
 
         // The components of a scene object's children that the code finds among them (GetComponentsInChildren): "Class._field" -> one child each, in order.
@@ -334,6 +389,11 @@ namespace Player
                     { "ChapterController.BadgeGroup", new[] { typeof(UnityEngine.UI.Text) } },
                     // StoryCharaListController.SetItemList: a character button's label (GetComponentInChildren<Text>()) shows the name.
                     { "StoryCharaListController._charaButton", new[] { typeof(UnityEngine.UI.Text) } },
+                } },
+            { "BattleDeckSelect", new Dictionary<string, Type[]>
+                {
+                    // BattleDeckSelectController.Refresh: a squad toggle's GetComponentsInChildren<Text>(true)[0] (off) and [1] (on).
+                    { "BattleDeckSelectController._toggleList", new[] { typeof(UnityEngine.UI.Text), typeof(UnityEngine.UI.Text) } },
                 } },
         };
 
@@ -368,6 +428,8 @@ namespace Player
                 "TalkController._balloonBottomLeft", "TalkController._balloonBottomRight", "TalkController._balloonBottomCenter" } },
             // AlbumVoiceItemController's voice button: CreateAndShow(pfKizunaRankReleaseConditionPopup) for a bond voice, CreateAndShow(_explanFullScreenPopup) for a full-screen one.
             { "AlbumVoice", new[] { "AlbumVoiceItemController.pfKizunaRankReleaseConditionPopup", "AlbumVoiceItemController._explanFullScreenPopup" } },
+            // RecoveryItemDialog.SetItemMultiList: Instantiate(_contentPreafab, _contentParent).GetComponent<RecoveryItemDialogContent>(), one a row (the BP recovery).
+            { "BattleDeckSelect", new[] { "RecoveryItemDialog._contentPreafab" } },
         };
 
         // The blank RectTransforms that lie along their parent's top edge from its top-left corner, as the scene lays them out: "Class._field".
@@ -432,6 +494,13 @@ namespace Player
                     { "GetViewTrigger", new[] { "Anim_OnEndGetView" } },                 // GachaEffectController.PlayGetViewAnimation
                     { "CharaDetailTrigger", new[] { "Anim_OnEndCharaDetail" } },         // GachaEffectController.PlayCharaDetailAnimation
                     { "CharaDetailTransition", new[] { "Anim_OnEndDetailTransition" } }, // GachaEffectController.PlayDetailTransitionAnimation
+                } },
+            { "BattlePlay", new Dictionary<string, string[]>
+                {
+                    { "StartTrigger", new[] { "Anim_Battle_Finish" } },          // BattlePlayEffectController.PlayStartAnimation: the battle's clip ends in Anim_Battle_Finish
+                    { "BattleFinishTrigger", new[] { "Anim_Battle_Finish" } },   // BattlePlayEffectController.SkipBattleFinish
+                    { "BonusAppearTrigger", new[] { "Anim_AppearEnd" } },        // BattlePlayTapAnimationController.PlayBonusAppearAnimation
+                    { "isTap", new[] { "Anim_StartEnd" } },                      // BattlePlayTapAnimationController.PlayBonusStartAnimation: SetBool("isTap", true)
                 } },
         };
 

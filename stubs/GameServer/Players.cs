@@ -144,6 +144,9 @@ namespace GameServer
             // The quests' partners (9001-9099).
             new Card { Id = 9001, CharaId = 91, Rare = "R", Color = "red", Name = "駅前の案内人", MinParams = new[] { 80, 80, 80 }, MaxParams = new[] { 400, 400, 400 } },
             new Card { Id = 9002, CharaId = 92, Rare = "R", Color = "blue", Name = "港の灯台守", MinParams = new[] { 70, 80, 90 }, MaxParams = new[] { 350, 400, 450 } },
+            // The battles (9101-9199): the cards the helpers lend.
+            new Card { Id = 9101, CharaId = 1, Rare = "SR", Color = "red", Name = "勝負の朝", MinParams = new[] { 130, 100, 90 }, MaxParams = new[] { 650, 500, 450 } },
+            new Card { Id = 9102, CharaId = 2, Rare = "R", Color = "green", Name = "応援の声", MinParams = new[] { 70, 110, 80 }, MaxParams = new[] { 350, 550, 400 } },
         };
 
         public static Card Find(int id) { return Array.Find(All, c => c.Id == id); }
