@@ -26,7 +26,7 @@ namespace GameServer
 
         public static readonly Battle[] All =
         {
-            new Battle { Id = 901, AreaId = 901, Name = "放課後の決闘", Color = "red", EnemyCardId = 2001, Hurdle = 600, Point = 120, Exp = 30, RewardItemId = BpItemId, BonusRate = 0 },
+            new Battle { Id = 911, AreaId = 911, Name = "放課後の決闘", Color = "red", EnemyCardId = 2001, Hurdle = 600, Point = 120, Exp = 30, RewardItemId = BpItemId, BonusRate = 0 },
         };
 
         // Other players who lend a card (dlap_uid, nickname, rank, m_card_id, card level).
@@ -67,7 +67,6 @@ namespace GameServer
                     _battles.Remove(p);
                     return Ok(WithCommon(p, new JsonObject()));
                 // The area list with the battles' areas, until the quest screens answer it (QuestApi is asked first).
-                case "area/list": return BattleAreaList(p);
                 case "item/consume" when request.GetInt("m_item_id") == Battles.BpItemId: return BpRecover(p, request);
             }
             return null;
@@ -181,24 +180,15 @@ namespace GameServer
             return Ok(WithCommon(p, new JsonObject { ["is_clear"] = clear, ["last_bonus"] = bonus }));
         }
 
-        JsonObject BattleAreaList(Player p)
+        // A battle's stage as area/list lists it (Server.Quest.cs): a main area of its own whose stage shows its battle first.
+        static JsonObject BattleStageJson(Battles.Battle b)
         {
-            var stages = new JsonArray(Battles.All.Select(b => (JsonNode)new JsonObject
+            return new JsonObject
             {
                 ["m_area_stage_id"] = b.AreaId, ["m_area_id"] = b.AreaId, ["is_enable"] = true, ["is_clear"] = false, ["enemy_level"] = 1,
                 ["stamina_cost"] = Battles.Cost, ["quest_list"] = new JsonArray(new JsonObject { ["m_quest_id"] = b.AreaId, ["display_item_list"] = new JsonArray() }), ["label_list"] = new JsonArray(), ["display_cost_list"] = new JsonArray(),
-                ["battle_list"] = new JsonArray(new JsonObject { ["m_battle_id"] = b.Id, ["display_item_list"] = new JsonArray(), ["select_flag"] = true }),   // the stage shows its battle first
-            }).ToArray());
-            return Ok(WithCommon(p, new JsonObject
-            {
-                ["area"] = new JsonObject
-                {
-                    ["main"] = new JsonObject { ["easy"] = stages, ["normal"] = new JsonArray(), ["hard"] = new JsonArray() },
-                    ["weekly"] = new JsonArray(), ["events"] = new JsonArray(),
-                },
-                ["tab_list"] = new JsonArray(), ["label_list"] = new JsonArray(), ["popup_info"] = new JsonObject(),
-                ["quest_status"] = new JsonObject { ["is_active_quest"] = false },
-            }));
+                ["battle_list"] = new JsonArray(new JsonObject { ["m_battle_id"] = b.Id, ["display_item_list"] = new JsonArray(), ["select_flag"] = true }),
+            };
         }
 
         // The BP drink: each one used gives back one BP, up to the most BP.

@@ -150,7 +150,7 @@ namespace GameServer
             var data = WithCommon(p, new JsonObject());
             var main = new JsonObject
             {
-                ["easy"] = new JsonArray(Quests.Areas.Select(a => (JsonNode)AreaStageJson(p, a)).ToArray()),
+                ["easy"] = new JsonArray(Quests.Areas.Select(a => (JsonNode)AreaStageJson(p, a)).Concat(Battles.All.Select(b => (JsonNode)BattleStageJson(b))).ToArray()),
                 ["normal"] = new JsonArray(), ["hard"] = new JsonArray(),
             };
             data["area"] = new JsonObject { ["main"] = main, ["weekly"] = new JsonArray(), ["events"] = new JsonArray() };
