@@ -19,16 +19,7 @@ namespace Quaritro.Tests
     {
         public CardRuleTests(GameServerFixture server)
         {
-            // A player's master database from the server, where the client reads it (MasterDataRepository: data/sqlite/<master_token>).
-            using var http = new HttpClient();
-            string Post(string api, string uid) { return http.PostAsync(server.Endpoint + api, new FormUrlEncodedContent(new Dictionary<string, string> { ["uid"] = uid })).Result.Content.ReadAsStringAsync().Result; }
-            var uid = (string)JsonNode.Parse(Post("player/create", ""))["data"]["uid"];
-            var token = (string)JsonNode.Parse(Post("resource/init", uid))["data"]["client_master_token"];
-            var path = Path.Combine(Application.persistentDataPath, "data", "sqlite", token);
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            File.WriteAllBytes(path, http.GetByteArrayAsync(server.Endpoint + "appli/data/sqlite/" + token).Result);
-            PlayerPrefs.SetString("master_token", token);
-            MasterDataRepository.ClearCacheAll();
+            HomeSetup.UseMasterDatabase(server);
         }
 
         static CardSummaryDto Card(int number, int mCardId, int level, int limitBreak = 0, int exp = 0)

@@ -89,15 +89,7 @@ namespace Quaritro.Tests
         // A player's master database from the server, where the client reads it, and the event cached as EventTop caches it.
         void LoadMaster()
         {
-            using var http = new HttpClient();
-            string Post(string api, string uid) { return http.PostAsync(_server.Endpoint + api, new FormUrlEncodedContent(new Dictionary<string, string> { ["uid"] = uid })).Result.Content.ReadAsStringAsync().Result; }
-            var uid = (string)JsonNode.Parse(Post("player/create", ""))["data"]["uid"];
-            var token = (string)JsonNode.Parse(Post("resource/init", uid))["data"]["client_master_token"];
-            var path = Path.Combine(Application.persistentDataPath, "data", "sqlite", token);
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            File.WriteAllBytes(path, http.GetByteArrayAsync(_server.Endpoint + "appli/data/sqlite/" + token).Result);
-            PlayerPrefs.SetString("master_token", token);
-            MasterDataRepository.ClearCacheAll();
+            HomeSetup.UseMasterDatabase(_server);
             ContentsDataManager.Instance.CurrentMFes = null;
             ContentsDataManager.Instance.CacheMFesDataIfNull(1);
         }

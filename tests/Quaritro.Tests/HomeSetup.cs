@@ -1,6 +1,9 @@
 // A player set up through the server's admin route (tutorial finished, the cards and items given) and brought to Home as a player gets there.
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Net.Http;
 using System.Text.Json.Nodes;
 using Xunit;
 
@@ -19,6 +22,21 @@ namespace Quaritro.Tests
             var tree = player.Tree();
             Assert.True(tree.Split('\n').Contains("Home"), tree);
             return player;
+        }
+
+        // A new player's master database from the server, put where the client reads it (MasterDataRepository: data/sqlite/<master_token>),
+        // for the in-process rule tests.
+        public static void UseMasterDatabase(GameServerFixture server)
+        {
+            using var http = new HttpClient();
+            string Post(string api, string uid) { return http.PostAsync(server.Endpoint + api, new FormUrlEncodedContent(new Dictionary<string, string> { ["uid"] = uid })).Result.Content.ReadAsStringAsync().Result; }
+            var uid = (string)JsonNode.Parse(Post("player/create", ""))["data"]["uid"];
+            var token = (string)JsonNode.Parse(Post("resource/init", uid))["data"]["client_master_token"];
+            var path = Path.Combine(UnityEngine.Application.persistentDataPath, "data", "sqlite", token);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllBytes(path, http.GetByteArrayAsync(server.Endpoint + "appli/data/sqlite/" + token).Result);
+            UnityEngine.PlayerPrefs.SetString("master_token", token);
+            Quaritro.Model.MasterDataRepository.ClearCacheAll();
         }
 
         // The player's state as the server keeps it (the admin route's answer).
