@@ -213,13 +213,13 @@ namespace GameServer
             var drops = new JsonArray();
             if (state.Clear)
             {
-                p.Exp += b.Exp;
-                while (p.Exp >= p.Rank * Rules.NeedExpPerRank) { p.Exp -= p.Rank * Rules.NeedExpPerRank; p.Rank++; }
+                (p.Rank, p.Exp) = AddRankExp(p.Rank, p.Exp, b.Exp);
                 if (state.Rewarded.Add(b.Id))
                 {
-                    p.Items[b.RewardItemId] = (p.Items.TryGetValue(b.RewardItemId, out int n) ? n : 0) + 1;
+                    bool first = Held(p, b.RewardItemId) == 0;
+                    Give(p, b.RewardItemId, 1);
                     drops.Add(new JsonObject { ["give_type"] = 1, // GiveType.item, read in a number
-                         ["give_id"] = b.RewardItemId, ["give_count"] = 1, ["new_flag"] = n == 0 });
+                         ["give_id"] = b.RewardItemId, ["give_count"] = 1, ["new_flag"] = first });
                 }
             }
             var helper = Battles.Helpers.FirstOrDefault(h => h.uid == state.HelperUid);

@@ -102,8 +102,7 @@ namespace GameServer
             if (cards.Any(c => c.Protected)) return Error(1200, "保護されたカードは売却できません。");
 
             int medals = cards.Sum(c => Growth.Rarity(c).price * (c.LimitBreak + 1)); // CardSummaryDto.SellPrice
-            p.Items.TryGetValue(MedalItemId, out int held);
-            p.Items[MedalItemId] = held + medals;
+            Give(p, MedalItemId, medals);
             p.Cards.RemoveAll(c => cards.Contains(c));
 
             var data = WithCommon(p, new JsonObject());

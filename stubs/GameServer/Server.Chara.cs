@@ -183,8 +183,7 @@ namespace GameServer
             int levels = after.level - before.level;
             if (levels > 0)
             {
-                p.Items.TryGetValue(Rules.GemItemId, out int gems);
-                p.Items[Rules.GemItemId] = gems + levels * Charas.BonusGems;
+                Give(p, Rules.GemItemId, levels * Charas.BonusGems);
                 data["get_intimacy_bonus_list"] = new JsonObject { ["give_type"] = "item", ["give_id"] = Rules.GemItemId, ["give_count"] = levels * Charas.BonusGems };
                 data["player_update"] = new JsonObject { ["item_list_update"] = ItemList(p) };
             }

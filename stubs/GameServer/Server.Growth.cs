@@ -84,7 +84,6 @@ namespace GameServer
 
         static OwnedCard FindCard(Player p, int number) { return p.Cards.Find(c => c.CardNumber == number); }
 
-        static int Held(Player p, int item) { return p.Items.TryGetValue(item, out int n) ? n : 0; }
 
         // Opens a node of the card's board: its parent open, its limit break reached, and its stones taken (or its gems, gem_use 1).
         JsonObject TreeOpen(Player p, ApiRequest request)

@@ -110,7 +110,7 @@ namespace GameServer
             if (s.Finish != null && s.Finish <= DateTime.Now)
             {
                 s.Bonus = MilkHall.Ranks.First(r => r.rank == s.Rank);
-                p.Items[Rules.GemItemId] = p.Items.GetValueOrDefault(Rules.GemItemId) + s.Bonus.Value.gems;
+                Give(p, Rules.GemItemId, s.Bonus.Value.gems);
                 s.Start = s.Finish = s.BaseFinish = null;
                 s.Shuffle = DateTime.Now;
             }

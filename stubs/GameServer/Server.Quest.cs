@@ -413,10 +413,10 @@ namespace GameServer
             }
 
             int drops = st.Drops;   // the jewels the choices dropped
-            p.Items[q.DropItemId] = (p.Items.TryGetValue(q.DropItemId, out int held) ? held : 0) + drops;
+            Give(p, q.DropItemId, drops);
             bool first = !st.Clears.ContainsKey(q.Id);
             st.Clears[q.Id] = (first ? 0 : st.Clears[q.Id]) + 1;
-            if (first) p.Items[q.CompleteItemId] = (p.Items.TryGetValue(q.CompleteItemId, out int gems) ? gems : 0) + q.CompleteCount;
+            if (first) Give(p, q.CompleteItemId, q.CompleteCount);
 
             // The missions: cleared before, cleared now, or not.
             var progress = new JsonArray();

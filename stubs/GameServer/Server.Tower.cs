@@ -84,8 +84,6 @@ namespace GameServer
 
         static JsonObject Bonus(int type, int id, int count) { return new JsonObject { ["give_type"] = type, ["give_id"] = id, ["give_count"] = count }; }
 
-        static void Give(Player p, int itemId, int count) { p.Items[itemId] = (p.Items.TryGetValue(itemId, out int held) ? held : 0) + count; }
-
         // The main squad's POWER, TECH and SPEED at level 1 with what the training board added.
         static int TotalParam(Player p)
         {

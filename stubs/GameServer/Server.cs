@@ -193,6 +193,10 @@ namespace GameServer
             return list;
         }
 
+        // The count of an item the player holds, and items given.
+        static int Held(Player p, int item) { return p.Items.TryGetValue(item, out int n) ? n : 0; }
+        static void Give(Player p, int item, int count) { p.Items[item] = Held(p, item) + count; }
+
         // A held card as the client's CardSummaryDto reads it.
         internal static JsonObject CardJson(OwnedCard c)
         {
