@@ -130,6 +130,7 @@ namespace GameServer
             items.RemoveWhere(id => id >= 700 && id <= 799); // the milk hall's items: their rows are in MilkHallRows
             items.RemoveWhere(id => id >= 950 && id <= 999); // the tower area's items: their rows are in TowerRows
             items.RemoveWhere(id => id >= 800 && id <= 849); // the quests' items: their rows are in QuestRows
+            items.RemoveWhere(id => id >= 300 && id <= 499); // the menu, item, shop, friend and mission areas' items: their rows are in their files
             foreach (var id in items)
                 yield return ("m_item", Row(("m_item_id", id), ("item_category", "others"),
                     ("item_type", id == Rules.LoginBonusItemId ? "point" : id == Rules.GemItemId ? "gem_reward" : "ticket"),
@@ -144,7 +145,8 @@ namespace GameServer
             // The rows of each screen area, written beside its answers.
             foreach (var row in GachaRows(p).Concat(CardRows(p)).Concat(GrowthRows(p)).Concat(DeckRows(p))
                 .Concat(CharaRows(p)).Concat(AlbumRows(p)).Concat(StoryRows(p)).Concat(MilkHallRows(p))
-                .Concat(QuestRows(p)).Concat(BattleRows(p)).Concat(EventRows(p)).Concat(TowerRows(p))) yield return row;
+                .Concat(QuestRows(p)).Concat(BattleRows(p)).Concat(EventRows(p)).Concat(TowerRows(p))
+                .Concat(MenuRows(p)).Concat(ItemRows(p)).Concat(ShopRows(p)).Concat(FriendRows(p)).Concat(MissionRows(p))) yield return row;
         }
     }
 }

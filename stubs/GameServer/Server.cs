@@ -127,7 +127,8 @@ namespace GameServer
                 // The screens' own calls, one file an area.
                 var answer = GachaApi(p, request) ?? CardApi(p, request) ?? GrowthApi(p, request) ?? DeckApi(p, request)
                     ?? CharaApi(p, request) ?? AlbumApi(p, request) ?? StoryApi(p, request) ?? MilkHallApi(p, request)
-                    ?? QuestApi(p, request) ?? BattleApi(p, request) ?? EventApi(p, request) ?? TowerApi(p, request);
+                    ?? QuestApi(p, request) ?? BattleApi(p, request) ?? EventApi(p, request) ?? TowerApi(p, request)
+                    ?? MenuApi(p, request) ?? ItemApi(p, request) ?? ShopApi(p, request) ?? FriendApi(p, request) ?? MissionApi(p, request);
                 if (answer != null) return answer;
             }
             Console.WriteLine("  no answer written for " + request.Name);

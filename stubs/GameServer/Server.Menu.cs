@@ -1,0 +1,27 @@
+// Stand-in for the game's API and download server: the answers for MenuTop, Option, UserDetail, TitleList, News.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+    public sealed partial class Server
+    {
+        JsonObject MenuApi(Player p, ApiRequest request)
+        {
+            switch (request.Name)
+            {
+            }
+            return null;
+        }
+    }
+
+    public sealed partial class MasterDatabase
+    {
+        static IEnumerable<(string table, Dictionary<string, object> row)> MenuRows(Player p)
+        {
+            yield break;
+        }
+    }
+}
