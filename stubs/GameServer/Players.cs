@@ -84,6 +84,12 @@ namespace GameServer
         public bool RevivalOpened;
         public HashSet<int> RevivalBonusesTaken = new HashSet<int>();
 
+        // Friends (Server.Friends.cs): the friends', requests sent's and received's dlap_uids with the time each began, and those not yet listed to the player.
+        public Dictionary<int, DateTime> Friends = new Dictionary<int, DateTime>(), FriendsSent = new Dictionary<int, DateTime>(), FriendsReceived = new Dictionary<int, DateTime>();
+        public HashSet<int> FriendsNew = new HashSet<int>();
+        // Data transfer: the password set (null: none), and the install token of the device the player was transferred from.
+        public string TransferPassword, TransferredToken;
+
         public bool IsTutorial { get { return TutorialStep != 0; } }
     }
 
@@ -265,6 +271,12 @@ namespace GameServer
                 _byUid[p.Uid] = p;
                 return p;
             }
+        }
+
+        // Every player, for the lists of other players (Server.Friends.cs).
+        public List<Player> All()
+        {
+            lock (_byUid) return new List<Player>(_byUid.Values);
         }
 
         public Player Find(string uid)

@@ -36,6 +36,7 @@ namespace GameServer
             lock (p)
             {
                 if (change["tutorial_step"] != null) p.TutorialStep = (int)change["tutorial_step"];
+                if (change["nickname"] != null) p.Nickname = (string)change["nickname"];   // the name other players see (friend lists)
                 if (change["card_limit"] != null) p.CardLimit = (int)change["card_limit"];
                 if (change["display_evolve"] != null) p.DisplayEvolve = (bool)change["display_evolve"];
                 if (change["lp"] != null) p.Lp = (int)change["lp"];   // the LP left (the quests' LP check)
@@ -65,6 +66,7 @@ namespace GameServer
                     ["hakoniwa"] = HallAdminJson(p),
                     ["tower"] = TowerAdminJson(p),
                     ["lp"] = p.Lp, ["rank"] = p.Rank, ["exp"] = p.Exp, ["quest"] = QuestAdminJson(p),
+                    ["friend"] = FriendAdminJson(p),
                 }.ToJsonString(Json.Options);
             }
         }
@@ -101,6 +103,8 @@ namespace GameServer
 
             // Every other call names its player by the uid (dlap_uid) and install token it was given.
             var p = _players.Find(request.Get("uid") ?? request.Get("dlap_uid"));
+            if (p != null && p.TransferredToken != null && request.Get("install_token") == p.TransferredToken)
+                return Error(1003, "このデータは別の端末へ引き継がれています。"); // VCATErrorCode.TransferedUser
             if (p == null || request.Get("install_token") != null && request.Get("install_token") != p.InstallToken)
                 return Error(1001, "ユーザーが見つかりません。"); // VCATErrorCode.NoUser
 
