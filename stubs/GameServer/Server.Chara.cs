@@ -114,7 +114,7 @@ namespace GameServer
                 // The menu, the way to the character list: no friend requests or titles to tell of here.
                 case "menu/list":
                     var menu = WithCommon(p, new JsonObject());
-                    menu["menu_status"] = new JsonObject { ["is_friend_notice"] = false, ["is_glory_notice"] = false };
+                    menu["menu_status"] = new JsonObject { ["is_friend_notice"] = FriendNotice(p), ["is_glory_notice"] = false };
                     return Ok(menu);
             }
             return null;

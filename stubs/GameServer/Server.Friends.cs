@@ -22,6 +22,9 @@ namespace GameServer
         // The friends a player may have: m_player_rank.max_friend of the player's rank (MasterDatabase).
         static int MaxFriends(Player p) { return 10 + p.Rank; }
 
+        // Menu's friend badge (and Home's menu badge): a new friend or request not yet listed to the player.
+        internal static bool FriendNotice(Player p) { lock (FriendLock) return p.FriendsNew.Count > 0; }
+
         JsonObject FriendApi(Player p, ApiRequest request)
         {
             switch (request.Name)

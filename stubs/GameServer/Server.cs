@@ -323,7 +323,7 @@ namespace GameServer
             // The items the bonus changed reach the client's item list.
             if (((JsonArray)data["login_bonus_list"]).Count > 0) data["player_update"] = new JsonObject { ["item_list_update"] = ItemList(p) };
             data["label_list"] = new JsonArray();
-            data["menu_status"] = new JsonObject { ["is_menu_notice"] = false };
+            data["menu_status"] = new JsonObject { ["is_menu_notice"] = FriendNotice(p) };   // a new friend or request (Server.Friends.cs)
             data["navi_menu_banner_info"] = new JsonArray();
             return data;
         }

@@ -110,7 +110,7 @@ namespace Quaritro.BattleFriendSelect
         private void ShowCardDetail()
         {
             FriendCardDetailApi api = new FriendCardDetailApi();
-            api.AddPostParameter(new { dlap_uid = _data.dlap_uid, card_number = _data.card.card_number });
+            api.AddPostParameter(new FriendCardDetailPostParameter(_data.dlap_uid, _data.card.card_number));
             api.Connect<FriendCardDetailDto>((bool suc, FriendCardDetailDto dto) =>
             {
                 if (!suc) return;
