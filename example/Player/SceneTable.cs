@@ -430,14 +430,10 @@ namespace Player
             { "AlbumVoice", new[] { "AlbumVoiceItemController.pfKizunaRankReleaseConditionPopup", "AlbumVoiceItemController._explanFullScreenPopup" } },
             // RecoveryItemDialog.SetItemMultiList: Instantiate(_contentPreafab, _contentParent).GetComponent<RecoveryItemDialogContent>(), one a row (the BP recovery).
             { "BattleDeckSelect", new[] { "RecoveryItemDialog._contentPreafab" } },
-            // FriendListController: pbSort's and pbIdSearch's CreateAndShow; FriendListIdSearchPopup.SearchUser: CreateAndShow(pfFriendListConfirmPopup);
-            // UserListerCell.Refresh: the card detail, deck and confirm popups' CreateAndShow, RefreshLeader's Instantiate(thumbnail);
-            // FriendListConfirmItem.RefreshLeader and FriendListShowDeckPopupCell.Init: Instantiate(thumbnail), the card detail's CreateAndShow;
-            // FriendListShowDeckPopup.Init: Instantiate(ptCell), one a card.
+            // FriendListController: pbSort's and pbIdSearch's CreateAndShow; UserListerCell.Refresh: the card detail, deck and confirm
+            // popups' CreateAndShow, RefreshLeader's Instantiate(thumbnail).GetComponent<SmallThumbnailItemController>().
             { "FriendList", new[] { "FriendListController.pfSortConditionsPopup", "FriendListController.pfIdSearchPopup",
-                "FriendListIdSearchPopup.pfFriendListConfirmPopup", "UserListerCell.pfCardDetailPopup", "UserListerCell.pfFriendListShowDeckPopup",
-                "UserListerCell.pfFriendListConfirmPopup", "UserListerCell.thumbnail", "FriendListConfirmItem.pfCardDetailPopup", "FriendListConfirmItem.thumbnail",
-                "FriendListShowDeckPopupCell.pfCardDetailPopup", "FriendListShowDeckPopupCell.thumbnail", "FriendListShowDeckPopup.ptCell" } },
+                "UserListerCell.pfCardDetailPopup", "UserListerCell.pfFriendListShowDeckPopup", "UserListerCell.pfFriendListConfirmPopup", "UserListerCell.thumbnail" } },
             // DataTransferController.CoGetAndRefresh: the buttons' CreateAndShow(_inputPopup) / (_settingPopup).
             { "DataTransfer", new[] { "DataTransferController._inputPopup", "DataTransferController._settingPopup" } },
         };
