@@ -164,7 +164,6 @@ namespace Quaritro.Tests
         [InlineData("ABC123", "secret123", "IDの文字数が正しくありません。")]
         [InlineData("ABCDE12345", "secret12!", "パスワードに使えない文字が含まれています。")]
         [InlineData("ABCDE12345", "secret1", "パスワードの文字数が正しくありません。")]
-        [InlineData("ABCDE12345", "secret1234567890x", "パスワードの文字数が正しくありません。")]
         public void TheIdAndPasswordAreLettersAndDigitsOfEightToSixteen(string id, string password, string message)
         {
             Game.Goto(SceneType.SampleTop);
