@@ -136,6 +136,8 @@ namespace Player
                     // BattlePlayTapButtonController.Initialize: _kanjiNumberList[_buttonNumber - 1], one a button number (1-5).
                     { "BattlePlayTapButtonController._kanjiNumberList", 5 },
                 } },
+            // ShopUseMedalTabController.Initialize: tabs[0..3], one a TabType (Card, Jewel, BGM, Voice).
+            { "ShopList", new Dictionary<string, int> { { "ShopUseMedalTabController.tabs", 4 } } },
         };
 
         // The objects of a scene that sit in a blank object of their own ("Class._field"): the code shows or hides them through
@@ -366,6 +368,13 @@ namespace Player
                     // BattleResultController.OnAppearScene: GetComponent<Animator>().SetTrigger("GoNext") on the scene's root.
                     { "BattleResult", new[] { typeof(UnityEngine.Animator) } },
                 } },
+            { "ShopList", new Dictionary<string, Type[]>
+                {
+                    // ShopListTabController.Initialize: a tab's copy is a Toggle.
+                    { "ShopListTabController.TabObject", new[] { typeof(UnityEngine.UI.Toggle) } },
+                    // The gem tab's canvas holds ShopChargeGemController (nothing else names it): its Awake lists the gem packs (shop/list).
+                    { "ShopListController._shopChargeGem", new[] { typeof(Quaritro.Shop.ShopChargeGem.ShopChargeGemController) } },
+                } },
         };
 
         // The components of a scene object's children that the code finds among them (GetComponentsInChildren): "Class._field" -> one child each, in order.
@@ -394,6 +403,11 @@ namespace Player
                 {
                     // BattleDeckSelectController.Refresh: a squad toggle's GetComponentsInChildren<Text>(true)[0] (off) and [1] (on).
                     { "BattleDeckSelectController._toggleList", new[] { typeof(UnityEngine.UI.Text), typeof(UnityEngine.UI.Text) } },
+                } },
+            { "ShopList", new Dictionary<string, Type[]>
+                {
+                    // ShopListTabController.Initialize: a tab's copy's GetComponentsInChildren<Text>()[0] (selected) and [1] (not selected).
+                    { "ShopListTabController.TabObject", new[] { typeof(UnityEngine.UI.Text), typeof(UnityEngine.UI.Text) } },
                 } },
         };
 
@@ -430,6 +444,12 @@ namespace Player
             { "AlbumVoice", new[] { "AlbumVoiceItemController.pfKizunaRankReleaseConditionPopup", "AlbumVoiceItemController._explanFullScreenPopup" } },
             // RecoveryItemDialog.SetItemMultiList: Instantiate(_contentPreafab, _contentParent).GetComponent<RecoveryItemDialogContent>(), one a row (the BP recovery).
             { "BattleDeckSelect", new[] { "RecoveryItemDialog._contentPreafab" } },
+            // ShopList: the history buttons' CreateAndShow(pfPopup / _historyPopup / _pfPopup), the birthday popup (ShopListController.OnEnterScene, LimitedItemCell),
+            // the exchange cells' CreateAndShow(_exchangePopup / pfBuyItemsPopup / _cardPopup / pfCardDetailPopup / _limitPopup), the voice filter's CreateAndShow(_charaSelectPopup).
+            { "ShopList", new[] { "ShopChargeGemController.pfPopup", "ShopExchangeGemController._historyPopup", "LimitedItemListerView._pfPopup",
+                "ShopListController._shopBirthdayInputPopup", "LimitedItemCell._shopBirthdayInputPopup",
+                "ShopExchangeItemCell._exchangePopup", "ShopExchangeItemCell._cardPopup", "ShopExchangeItemCell._limitPopup",
+                "CardCell.pfBuyItemsPopup", "CardCell.pfCardDetailPopup", "ItemCell.pfBuyItemsPopup", "BgmCell.pfBuyItemsPopup", "ShopUseMedalController._charaSelectPopup" } },
         };
 
         // The blank RectTransforms that lie along their parent's top edge from its top-left corner, as the scene lays them out: "Class._field".

@@ -84,6 +84,9 @@ namespace GameServer
         public bool RevivalOpened;
         public HashSet<int> RevivalBonusesTaken = new HashSet<int>();
 
+        // The shop: the birthday, the exchanges made, the gems used (Server.Shop.cs).
+        public ShopState Shop = new ShopState();
+
         public bool IsTutorial { get { return TutorialStep != 0; } }
     }
 
@@ -147,6 +150,9 @@ namespace GameServer
             // The battles (9101-9199): the cards the helpers lend.
             new Card { Id = 9101, CharaId = 1, Rare = "SR", Color = "red", Name = "勝負の朝", MinParams = new[] { 130, 100, 90 }, MaxParams = new[] { 650, 500, 450 } },
             new Card { Id = 9102, CharaId = 2, Rare = "R", Color = "green", Name = "応援の声", MinParams = new[] { 70, 110, 80 }, MaxParams = new[] { 350, 550, 400 } },
+            // The shop's exchanges (9351-9399): a card for medals, one for exchange tickets.
+            new Card { Id = 9351, CharaId = 3, Rare = "SR", Color = "blue", Name = "交換所の看板娘", MinParams = new[] { 110, 90, 130 }, MaxParams = new[] { 550, 450, 650 } },
+            new Card { Id = 9352, CharaId = 4, Rare = "R", Color = "red", Name = "交換チケットの一枚", MinParams = new[] { 90, 80, 70 }, MaxParams = new[] { 450, 400, 350 } },
         };
 
         public static Card Find(int id) { return Array.Find(All, c => c.Id == id); }
