@@ -136,8 +136,11 @@ namespace Player
                     // BattlePlayTapButtonController.Initialize: _kanjiNumberList[_buttonNumber - 1], one a button number (1-5).
                     { "BattlePlayTapButtonController._kanjiNumberList", 5 },
                 } },
-            // ShopUseMedalTabController.Initialize: tabs[0..3], one a TabType (Card, Jewel, BGM, Voice).
-            { "ShopList", new Dictionary<string, int> { { "ShopUseMedalTabController.tabs", 4 } } },
+            // ShopUseMedalTabController.Initialize: tabs[0..3], one a TabType (Card, Jewel, BGM, Voice);
+            // ShopListController.OnEnterScene: the gem counters, one label each (_purchaseGemLabel: the paid gems, _freeGemLabel: all gems).
+            // BigThumbnailItemController / SmallThumbnailItemController.DrawData: defaultImages[(int)data.default_image_type] (the card exchanges' thumbnails).
+            { "ShopList", new Dictionary<string, int> { { "ShopUseMedalTabController.tabs", 4 }, { "ShopListController._purchaseGemLabel", 1 }, { "ShopListController._freeGemLabel", 1 },
+                { "BigThumbnailItemController.defaultImages", 3 }, { "SmallThumbnailItemController.defaultImages", 3 } } },
         };
 
         // The objects of a scene that sit in a blank object of their own ("Class._field"): the code shows or hides them through
@@ -171,6 +174,10 @@ namespace Player
             { "EventRanking", new[] { "EventRankingBonusCell._bonusIcon" } },
             // SmallThumbnailItemController.DrawData: levelLabel / awakeMark .transform.parent, as for the big thumbnails (the helpers' cards).
             { "BattleFriendSelect", new[] { "SmallThumbnailItemController.levelLabel", "SmallThumbnailItemController.awakeMark" } },
+            // ShopBuyItemsPopup.Refresh: imgItemIcon.transform.parent.gameObject.SetActive(...), the item icon's frame, hidden for a card;
+            // SmallThumbnailItemController.DrawData: levelLabel / awakeMark .transform.parent, as for the big thumbnails (a card exchange's thumbnail).
+            { "ShopList", new[] { "ShopBuyItemsPopup.imgItemIcon", "SmallThumbnailItemController.levelLabel", "SmallThumbnailItemController.awakeMark",
+                "BigThumbnailItemController.levelLabel", "BigThumbnailItemController.awakeMark", "BigThumbnailItemController.selectCount" } },
         };
 
         // The components a scene's object ("Class._field", or the scene's name for its root) holds beside its field's own, which the code takes from it or its copies (GetComponent); its field's own type named: that object is filled as deep as a scene's own, where it lies deeper than the blanks reach.
@@ -374,6 +381,8 @@ namespace Player
                     { "ShopListTabController.TabObject", new[] { typeof(UnityEngine.UI.Toggle) } },
                     // The gem tab's canvas holds ShopChargeGemController (nothing else names it): its Awake lists the gem packs (shop/list).
                     { "ShopListController._shopChargeGem", new[] { typeof(Quaritro.Shop.ShopChargeGem.ShopChargeGemController) } },
+                    // ShopBuyItemsPopup.Refresh: Instantiate(cardThumb, cardGrid).DrawData reads its images, deeper than the blanks reach (a card exchange's popup).
+                    { "ShopBuyItemsPopup.cardThumb", new[] { typeof(Quaritro.Card.SmallThumbnailItemController) } },
                 } },
         };
 

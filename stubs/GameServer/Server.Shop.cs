@@ -238,7 +238,7 @@ namespace GameServer
             foreach (var item in from)
             {
                 int take = Math.Min(left, Held(p, item));
-                p.Items[item] = Held(p, item) - take;
+                if (take > 0) p.Items[item] = Held(p, item) - take;
                 left -= take;
                 if (item == Shops.PaidGemItemId) paid += take; else free += take;
             }
