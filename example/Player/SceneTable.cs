@@ -383,6 +383,8 @@ namespace Player
                     { "ShopListController._shopChargeGem", new[] { typeof(Quaritro.Shop.ShopChargeGem.ShopChargeGemController) } },
                     // ShopBuyItemsPopup.Refresh: Instantiate(cardThumb, cardGrid).DrawData reads its images, deeper than the blanks reach (a card exchange's popup).
                     { "ShopBuyItemsPopup.cardThumb", new[] { typeof(Quaritro.Card.SmallThumbnailItemController) } },
+                    // ShopExchangeItemPopupController.Initialize: _itemLister.GetComponent<ScrollRect>() scrolls the item exchange's list to its top.
+                    { "ShopExchangeItemPopupController._itemLister", new[] { typeof(UnityEngine.UI.ScrollRect) } },
                 } },
         };
 

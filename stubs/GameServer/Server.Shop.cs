@@ -101,6 +101,17 @@ namespace GameServer
             return null;
         }
 
+        // The player's shop as the admin route shows it.
+        static JsonObject ShopAdminJson(Player p)
+        {
+            return new JsonObject
+            {
+                ["birthday"] = p.Shop.Birthday,
+                ["exchanged"] = new JsonObject(p.Shop.Exchanged.Select(x => KeyValuePair.Create(x.Key.ToString(), (JsonNode)x.Value))),
+                ["gem_uses"] = p.Shop.GemUses.Count, ["purchases_started"] = p.Shop.PurchasesStarted, ["purchases"] = p.Shop.Purchases.Count,
+            };
+        }
+
         static string ShopDate(DateTime time) { return time.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture); }
 
         JsonObject ShopList(Player p)

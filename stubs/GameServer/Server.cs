@@ -65,6 +65,7 @@ namespace GameServer
                     ["hakoniwa"] = HallAdminJson(p),
                     ["tower"] = TowerAdminJson(p),
                     ["lp"] = p.Lp, ["rank"] = p.Rank, ["exp"] = p.Exp, ["quest"] = QuestAdminJson(p),
+                    ["shop"] = ShopAdminJson(p),   // the birthday, exchanges, gem uses and purchases started (Server.Shop.cs)
                 }.ToJsonString(Json.Options);
             }
         }

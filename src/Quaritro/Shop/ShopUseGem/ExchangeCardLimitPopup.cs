@@ -97,7 +97,7 @@ namespace Quaritro.Shop.ShopUseGem
         {
             ExchangeFinishApi exchangeFinishApi = new ExchangeFinishApi();
             // The server receives the set count and the unit cost per set, not a total.
-            exchangeFinishApi.AddPostParameter(new { exchange_id = itemData.m_exchange_shop_id, count = _setsToBuy, cost_type = itemData.cost_type.ToString(), cost_count = itemData.cost_count });
+            exchangeFinishApi.AddPostParameter(new { m_exchange_shop_id = itemData.m_exchange_shop_id, count = _setsToBuy, cost_type = itemData.cost_type.ToString(), cost_count = itemData.cost_count });
             bool succeeded = false;
             yield return exchangeFinishApi.ConnectAndWait<ExchangeFinishDto>((suc, dto) =>
             {
