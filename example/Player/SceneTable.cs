@@ -136,6 +136,11 @@ namespace Player
                     // BattlePlayTapButtonController.Initialize: _kanjiNumberList[_buttonNumber - 1], one a button number (1-5).
                     { "BattlePlayTapButtonController._kanjiNumberList", 5 },
                 } },
+            // ShopUseMedalTabController.Initialize: tabs[0..3], one a TabType (Card, Jewel, BGM, Voice);
+            // ShopListController.OnEnterScene: the gem counters, one label each (_purchaseGemLabel: the paid gems, _freeGemLabel: all gems).
+            // BigThumbnailItemController / SmallThumbnailItemController.DrawData: defaultImages[(int)data.default_image_type] (the card exchanges' thumbnails).
+            { "ShopList", new Dictionary<string, int> { { "ShopUseMedalTabController.tabs", 4 }, { "ShopListController._purchaseGemLabel", 1 }, { "ShopListController._freeGemLabel", 1 },
+                { "BigThumbnailItemController.defaultImages", 3 }, { "SmallThumbnailItemController.defaultImages", 3 } } },
         };
 
         // The objects of a scene that sit in a blank object of their own ("Class._field"): the code shows or hides them through
@@ -169,6 +174,10 @@ namespace Player
             { "EventRanking", new[] { "EventRankingBonusCell._bonusIcon" } },
             // SmallThumbnailItemController.DrawData: levelLabel / awakeMark .transform.parent, as for the big thumbnails (the helpers' cards).
             { "BattleFriendSelect", new[] { "SmallThumbnailItemController.levelLabel", "SmallThumbnailItemController.awakeMark" } },
+            // ShopBuyItemsPopup.Refresh: imgItemIcon.transform.parent.gameObject.SetActive(...), the item icon's frame, hidden for a card;
+            // SmallThumbnailItemController.DrawData: levelLabel / awakeMark .transform.parent, as for the big thumbnails (a card exchange's thumbnail).
+            { "ShopList", new[] { "ShopBuyItemsPopup.imgItemIcon", "SmallThumbnailItemController.levelLabel", "SmallThumbnailItemController.awakeMark",
+                "BigThumbnailItemController.levelLabel", "BigThumbnailItemController.awakeMark", "BigThumbnailItemController.selectCount" } },
         };
 
         // The components a scene's object ("Class._field", or the scene's name for its root) holds beside its field's own, which the code takes from it or its copies (GetComponent); its field's own type named: that object is filled as deep as a scene's own, where it lies deeper than the blanks reach.
@@ -366,6 +375,17 @@ namespace Player
                     // BattleResultController.OnAppearScene: GetComponent<Animator>().SetTrigger("GoNext") on the scene's root.
                     { "BattleResult", new[] { typeof(UnityEngine.Animator) } },
                 } },
+            { "ShopList", new Dictionary<string, Type[]>
+                {
+                    // ShopListTabController.Initialize: a tab's copy is a Toggle.
+                    { "ShopListTabController.TabObject", new[] { typeof(UnityEngine.UI.Toggle) } },
+                    // The gem tab's canvas holds ShopChargeGemController (nothing else names it): its Awake lists the gem packs (shop/list).
+                    { "ShopListController._shopChargeGem", new[] { typeof(Quaritro.Shop.ShopChargeGem.ShopChargeGemController) } },
+                    // ShopBuyItemsPopup.Refresh: Instantiate(cardThumb, cardGrid).DrawData reads its images, deeper than the blanks reach (a card exchange's popup).
+                    { "ShopBuyItemsPopup.cardThumb", new[] { typeof(Quaritro.Card.SmallThumbnailItemController) } },
+                    // ShopExchangeItemPopupController.Initialize: _itemLister.GetComponent<ScrollRect>() scrolls the item exchange's list to its top.
+                    { "ShopExchangeItemPopupController._itemLister", new[] { typeof(UnityEngine.UI.ScrollRect) } },
+                } },
         };
 
         // The components of a scene object's children that the code finds among them (GetComponentsInChildren): "Class._field" -> one child each, in order.
@@ -394,6 +414,11 @@ namespace Player
                 {
                     // BattleDeckSelectController.Refresh: a squad toggle's GetComponentsInChildren<Text>(true)[0] (off) and [1] (on).
                     { "BattleDeckSelectController._toggleList", new[] { typeof(UnityEngine.UI.Text), typeof(UnityEngine.UI.Text) } },
+                } },
+            { "ShopList", new Dictionary<string, Type[]>
+                {
+                    // ShopListTabController.Initialize: a tab's copy's GetComponentsInChildren<Text>()[0] (selected) and [1] (not selected).
+                    { "ShopListTabController.TabObject", new[] { typeof(UnityEngine.UI.Text), typeof(UnityEngine.UI.Text) } },
                 } },
         };
 
@@ -436,6 +461,12 @@ namespace Player
                 "UserListerCell.pfCardDetailPopup", "UserListerCell.pfFriendListShowDeckPopup", "UserListerCell.pfFriendListConfirmPopup", "UserListerCell.thumbnail" } },
             // DataTransferController.CoGetAndRefresh: the buttons' CreateAndShow(_inputPopup) / (_settingPopup).
             { "DataTransfer", new[] { "DataTransferController._inputPopup", "DataTransferController._settingPopup" } },
+            // ShopList: the history buttons' CreateAndShow(pfPopup / _historyPopup / _pfPopup), the birthday popup (ShopListController.OnEnterScene, LimitedItemCell),
+            // the exchange cells' CreateAndShow(_exchangePopup / pfBuyItemsPopup / _cardPopup / pfCardDetailPopup / _limitPopup), the voice filter's CreateAndShow(_charaSelectPopup).
+            { "ShopList", new[] { "ShopChargeGemController.pfPopup", "ShopExchangeGemController._historyPopup", "LimitedItemListerView._pfPopup",
+                "ShopListController._shopBirthdayInputPopup", "LimitedItemCell._shopBirthdayInputPopup",
+                "ShopExchangeItemCell._exchangePopup", "ShopExchangeItemCell._cardPopup", "ShopExchangeItemCell._limitPopup",
+                "CardCell.pfBuyItemsPopup", "CardCell.pfCardDetailPopup", "ItemCell.pfBuyItemsPopup", "BgmCell.pfBuyItemsPopup", "ShopUseMedalController._charaSelectPopup" } },
         };
 
         // The blank RectTransforms that lie along their parent's top edge from its top-left corner, as the scene lays them out: "Class._field".

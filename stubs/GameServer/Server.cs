@@ -67,6 +67,7 @@ namespace GameServer
                     ["tower"] = TowerAdminJson(p),
                     ["lp"] = p.Lp, ["rank"] = p.Rank, ["exp"] = p.Exp, ["quest"] = QuestAdminJson(p),
                     ["friend"] = FriendAdminJson(p),
+                    ["shop"] = ShopAdminJson(p),   // the birthday, exchanges, gem uses and purchases started (Server.Shop.cs)
                 }.ToJsonString(Json.Options);
             }
         }
