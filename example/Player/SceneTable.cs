@@ -136,6 +136,11 @@ namespace Player
                     // BattlePlayTapButtonController.Initialize: _kanjiNumberList[_buttonNumber - 1], one a button number (1-5).
                     { "BattlePlayTapButtonController._kanjiNumberList", 5 },
                 } },
+            // ItemListTabController.Start / SelectTab: tabs[0..2], the recovery, growth and others tabs.
+            { "ItemList", new Dictionary<string, int> { { "ItemListTabController.tabs", 3 } } },
+            // SmallThumbnailItemController.DrawData: defaultImages[(int)data.default_image_type], a present card's thumbnail (PresentItemCell, PresentHistoryCell, ReceivePopup).
+            { "PresentList", new Dictionary<string, int> { { "SmallThumbnailItemController.defaultImages", 3 } } },
+            { "PresentHistory", new Dictionary<string, int> { { "SmallThumbnailItemController.defaultImages", 3 } } },
         };
 
         // The objects of a scene that sit in a blank object of their own ("Class._field"): the code shows or hides them through
@@ -366,6 +371,11 @@ namespace Player
                     // BattleResultController.OnAppearScene: GetComponent<Animator>().SetTrigger("GoNext") on the scene's root.
                     { "BattleResult", new[] { typeof(UnityEngine.Animator) } },
                 } },
+            // The scene's tab bar: ItemListTabController (its tabs switch ItemListController.Refresh's category), beside the controller.
+            { "ItemList", new Dictionary<string, Type[]> { { "ItemList", new[] { typeof(Quaritro.ItemList.ItemListTabController) } } } },
+            // PresentItemCell.DrawData / PresentHistoryCell.DrawData: Instantiate(goCardThumb, transform).GetComponent<SmallThumbnailItemController>(), a card present's thumbnail.
+            { "PresentList", new Dictionary<string, Type[]> { { "PresentItemCell.goCardThumb", new[] { typeof(Quaritro.Card.SmallThumbnailItemController) } } } },
+            { "PresentHistory", new Dictionary<string, Type[]> { { "PresentHistoryCell.goCardThumb", new[] { typeof(Quaritro.Card.SmallThumbnailItemController) } } } },
         };
 
         // The components of a scene object's children that the code finds among them (GetComponentsInChildren): "Class._field" -> one child each, in order.
@@ -428,6 +438,8 @@ namespace Player
                 "TalkController._balloonBottomLeft", "TalkController._balloonBottomRight", "TalkController._balloonBottomCenter" } },
             // AlbumVoiceItemController's voice button: CreateAndShow(pfKizunaRankReleaseConditionPopup) for a bond voice, CreateAndShow(_explanFullScreenPopup) for a full-screen one.
             { "AlbumVoice", new[] { "AlbumVoiceItemController.pfKizunaRankReleaseConditionPopup", "AlbumVoiceItemController._explanFullScreenPopup" } },
+            // RecoveryItemDialog.SetItemList / SetItemMultiList: Instantiate(_contentPreafab).GetComponent<RecoveryItemDialogContent>(), one a row (ItemCell's recovery items).
+            { "ItemList", new[] { "RecoveryItemDialog._contentPreafab" } },
             // RecoveryItemDialog.SetItemMultiList: Instantiate(_contentPreafab, _contentParent).GetComponent<RecoveryItemDialogContent>(), one a row (the BP recovery).
             { "BattleDeckSelect", new[] { "RecoveryItemDialog._contentPreafab" } },
         };
@@ -483,6 +495,13 @@ namespace Player
                     // MapUIController.Awake: each talk button reports its talk position.
                     { "MapUIController._talkInfos.talkPositionId", new[] { 1, 2 } },
                 } },
+        };
+
+        // The buttons whose OnClick the scene or prefab points at a method of the class (a persistent call the code never adds), "Class._field" -> that method.
+        public static readonly Dictionary<string, Dictionary<string, string>> Clicks = new Dictionary<string, Dictionary<string, string>>
+        {
+            // RecoveryItemDialogContent.OnUseButton: the recovery dialog's row's use button opens the confirm dialog (ItemCell's recovery items).
+            { "ItemList", new Dictionary<string, string> { { "RecoveryItemDialogContent._pbUse", "OnUseButton" } } },
         };
 
         // The animation events a scene's clips fire and the code waits for: the clip (its trigger or state, or the bool that starts it) -> the events it carries, sent when it ends.

@@ -84,6 +84,10 @@ namespace GameServer
         public bool RevivalOpened;
         public HashSet<int> RevivalBonusesTaken = new HashSet<int>();
 
+        // The present box, waiting and received, and the campaign codes used (Server.Items.cs).
+        public List<Present> Presents = new List<Present>();
+        public HashSet<string> UsedCodes = new HashSet<string>();
+
         public bool IsTutorial { get { return TutorialStep != 0; } }
     }
 

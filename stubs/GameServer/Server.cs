@@ -55,6 +55,7 @@ namespace GameServer
                 foreach (var id in change["voices"] as JsonArray ?? new JsonArray()) p.Voices.Add((int)id);
                 foreach (var id in change["movies"] as JsonArray ?? new JsonArray()) p.Movies.Add((int)id);
                 if (change["fes_point"] != null) SetFesPoint(p, (int)change["fes_point"]);   // the running event's points
+                if (change["presents"] is JsonArray presents) SetPresents(p, presents);   // presents put into the box (Server.Items.cs)
                 return new JsonObject
                 {
                     ["uid"] = p.Uid, ["tutorial_step"] = p.TutorialStep, ["nickname"] = p.Nickname,
@@ -65,6 +66,7 @@ namespace GameServer
                     ["hakoniwa"] = HallAdminJson(p),
                     ["tower"] = TowerAdminJson(p),
                     ["lp"] = p.Lp, ["rank"] = p.Rank, ["exp"] = p.Exp, ["quest"] = QuestAdminJson(p),
+                    ["stock"] = StockAdminJson(p),
                 }.ToJsonString(Json.Options);
             }
         }
@@ -190,7 +192,7 @@ namespace GameServer
         {
             var list = new JsonArray();
             foreach (var item in p.Items)
-                list.Add(new JsonObject { ["m_item_id"] = item.Key, ["item_count"] = item.Value, ["limit_end_date"] = "" });
+                list.Add(new JsonObject { ["m_item_id"] = item.Key, ["item_count"] = item.Value, ["limit_end_date"] = null });   // no limit: ItemCell parses any text as a date
             return list;
         }
 
@@ -299,7 +301,7 @@ namespace GameServer
         JsonObject Home(Player p)
         {
             var data = WithCommon(p, new JsonObject());
-            data["stock_receivable_count"] = 0;
+            data["stock_receivable_count"] = StockReceivable(p);   // the presents waiting (Server.Items.cs)
             data["new_glory_list"] = new JsonArray();
             // The home character, its voices and its bond with today's gains left (Server.Chara.cs).
             data["home_chara"] = HomeCharaJson(p, p.HomeCharaId);

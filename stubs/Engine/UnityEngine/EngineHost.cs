@@ -36,6 +36,8 @@ namespace UnityEngine
         public static readonly Dictionary<string, string> sceneParents = new Dictionary<string, string>();
         // "Class._field._member" -> a number or flag a scene sets on the component of that field (a selector's capacity).
         public static readonly Dictionary<string, object> sceneValues = new Dictionary<string, object>();
+        // "Class._field" of a Button -> the class's method that the scene's OnClick list calls (a persistent call: copies keep it).
+        public static readonly Dictionary<string, string> sceneClicks = new Dictionary<string, string>();
 
         // Loads a scene at once; beforeObjects runs once the scene is active and before its objects wake.
         public static void LoadSceneNow(string sceneName, bool additive = false, Action beforeObjects = null)

@@ -231,6 +231,9 @@ namespace UnityEngine
             copy.name = srcRoot.name + "(Clone)";
             foreach (var pair in map.ToList())
                 if (pair.Key is Component sc && !(sc is Transform)) CopyFields(sc, pair.Value, map);
+            // The scene's persistent OnClick calls go with the copy (its events start empty).
+            foreach (var pair in map.ToList())
+                if (pair.Value is Component dc && !(dc is Transform)) Placeholders.Wire(dc);
             copy._scene = SceneManager.GetActiveScene();
             if (parent != null) { copy.transform._parent = parent; parent._children.Add(copy.transform); }
             else RegisterRoot(copy);
