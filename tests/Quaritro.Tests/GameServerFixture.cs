@@ -116,6 +116,8 @@ namespace Quaritro.Tests
         int _marks;
         public readonly string DataDir;
         public readonly StringBuilder All = new StringBuilder();
+        // More of the Player's environment on its next start (e.g. URL_SCHEME_CODES: the app opened through its URL scheme).
+        public readonly Dictionary<string, string> Env = new Dictionary<string, string>();
 
         public PlayerProcess(GameServerFixture server, string dataDir = null, string scene = "Boot", string endpoint = null)
         {
@@ -131,7 +133,7 @@ namespace Quaritro.Tests
         {
             var lines = _lines = new BlockingCollection<string>();
             _process = GameServerFixture.Start(GameServerFixture.Built("example/Player", "Player.dll"), _scene,
-                new Dictionary<string, string> { ["API_ENDPOINT"] = _endpoint, ["PLAYER_DATA_DIR"] = DataDir });
+                new Dictionary<string, string>(Env) { ["API_ENDPOINT"] = _endpoint, ["PLAYER_DATA_DIR"] = DataDir });
             _process.OutputDataReceived += (_, e) => { if (e.Data != null) lines.Add(e.Data); };
             _process.ErrorDataReceived += (_, e) => { if (e.Data != null) lines.Add("stderr: " + e.Data); };
             _process.BeginOutputReadLine();

@@ -14,7 +14,13 @@ namespace UnityEngine
             get
             {
                 if (_values == null)
+                {
                     _values = File.Exists(FilePath) ? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(FilePath)) : new Dictionary<string, JsonElement>();
+                    // Opened through the app's URL scheme: the activity keeps the link's campaign codes (URL_SCHEME_CODES, comma separated)
+                    // where CustomUrlSchemeManager reads them.
+                    var codes = System.Environment.GetEnvironmentVariable("URL_SCHEME_CODES");
+                    if (!string.IsNullOrEmpty(codes)) _values["CustomUrlSchemeCodeList"] = JsonSerializer.SerializeToElement(codes);
+                }
                 return _values;
             }
         }
