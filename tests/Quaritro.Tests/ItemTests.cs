@@ -98,10 +98,12 @@ namespace Quaritro.Tests
             Assert.Contains("ItemNameText \"ジェム\"", history);
             Assert.DoesNotContain("いつもの帰り道", history);
 
-            // Home counts the one left; the item list holds the drinks received.
+            // Home counts the one left; the card list holds the card received (character 4's), the item list the drinks.
             tree = player.Run("tap backButton", "wait 10", "tree");
             Assert.Contains("ReceivableCountLabel \"1\"", tree);
-            var list = Scene(player.Run("tap MenuButton", "wait 8", "tap ItemButton", "wait 8", "tree"), "ItemList");
+            var cards = Scene(player.Run("tap CardButton", "wait 6", "tap CardListButton", "wait 8", "tree"), "CardList");
+            Assert.Equal(1, Count(cards, "nameLabel \"キャラクター4\""));
+            var list = Scene(player.Run("tap backButton", "wait 6", "tap backButton", "wait 10", "tap MenuButton", "wait 8", "tap ItemButton", "wait 8", "tree"), "ItemList");
             Assert.Contains("amountText \"2\"", Block(list, "nameText \"BP回復ドリンク(大)\"", true));
         }
 
