@@ -19,13 +19,13 @@ namespace GameServer
         public DateTime? Received;
     }
 
-    // This area's items (300-349), the presents' rules and the campaign codes.
+    // This area's items (321-349: the growth area holds 301, 302 and 311), the presents' rules and the campaign codes.
     public static class Items
     {
         public const int GiveItem = 1, GiveCard = 2;
         public const int PresentDays = 30;          // how long a present waits in the box
-        public const int LpPotionId = 301;          // an LP recovery item (ItemType.ap): its effect is a percentage of the LP max
-        public const int BpDrinkId = 302;           // a BP recovery item (ItemType.bp): its effect is BP
+        public const int LpPotionId = 331;          // an LP recovery item (ItemType.ap): its effect is a percentage of the LP max
+        public const int BpDrinkId = 332;           // a BP recovery item (ItemType.bp): its effect is BP
         public const int MedalId = 321;             // an exchange medal (others tab: to the shop's medal exchange)
 
         // m_item_id, category, type, name, description, effect.

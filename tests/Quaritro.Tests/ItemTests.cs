@@ -31,7 +31,7 @@ namespace Quaritro.Tests
         [Fact]
         public void ARecoveryItemUsedFromTheItemListRecoversLpAndItsCountFalls()
         {
-            using var player = AtHome(_server, "\"cards\":[1001,2001,3001],\"items\":{\"2\":3000,\"301\":2,\"800\":2,\"321\":4},\"lp\":3");
+            using var player = AtHome(_server, "\"cards\":[1001,2001,3001],\"items\":{\"2\":3000,\"331\":2,\"800\":2,\"321\":4},\"lp\":3");
             var list = Scene(player.Run("tap MenuButton", "wait 8", "tap ItemButton", "wait 8", "tree"), "ItemList");
             Assert.Contains("nameText \"LP回復薬\"", list);
             Assert.Contains("amountText \"2\"", Block(list, "nameText \"LP回復薬\"", true));
@@ -45,13 +45,13 @@ namespace Quaritro.Tests
             Assert.Contains("messageText \"LPを回復しました。\"", tree);
             Assert.Contains("amountText \"1\"", Block(Scene(tree, "ItemList"), "nameText \"LP回復薬\"", true));
             var state = State(_server, player);
-            Assert.Equal(1, Item(state, 301));
+            Assert.Equal(1, Item(state, 331));
             Assert.Equal(13, (int)state["lp"]);
 
             // With LP full the cell's own check refuses the next use.
             tree = player.Run("tap OK", "wait 2", "tap 使う", "wait 3", "tree");
             Assert.Contains("messageText \"LPは満タンです。\"", tree);
-            Assert.Equal(1, Item(State(_server, player), 301));
+            Assert.Equal(1, Item(State(_server, player), 331));
 
             // The others tab: the medal leads to the shop.
             list = Scene(player.Run("tap OK", "wait 2", "tap tabs2/tabButton", "wait 3", "tree"), "ItemList");
@@ -63,7 +63,7 @@ namespace Quaritro.Tests
         public void PresentsReceivedOneAndAllShowInTheHistoryAndTheItemList()
         {
             using var player = AtHome(_server, "\"cards\":[1001,2001,3001],\"items\":{\"2\":3000},\"card_limit\":4,\"presents\":["
-                + "{\"give_type\":1,\"give_id\":302,\"count\":2},{\"give_type\":2,\"give_id\":4003},{\"give_type\":2,\"give_id\":4004},{\"give_type\":1,\"give_id\":2,\"count\":50}]");
+                + "{\"give_type\":1,\"give_id\":332,\"count\":2},{\"give_type\":2,\"give_id\":4003},{\"give_type\":2,\"give_id\":4004},{\"give_type\":1,\"give_id\":2,\"count\":50}]");
             Assert.Contains("ReceivableCountLabel \"4\"", player.Tree());
             var box = Scene(player.Run("tap ReceiveBoxButton", "wait 8", "tree"), "PresentList");
             Assert.Equal(4, Count(box, "ReceiveButton [Button]") - 1);
@@ -87,7 +87,7 @@ namespace Quaritro.Tests
             tree = player.Run("tap 0/ReceiveButton", "wait 3", "tree");
             Assert.Contains("messageText \"カードの所持数が上限に達しているため、受け取れません。\"", tree);
             var state = State(_server, player);
-            Assert.Equal(2, Item(state, 302));
+            Assert.Equal(2, Item(state, 332));
             Assert.Equal(3050, Item(state, 2));
             Assert.Equal(new[] { 1001, 2001, 3001, 4003 }, state["cards"].AsArray().Select(c => (int)c["m_card_id"]).ToArray());
             Assert.Equal(1, (int)state["stock"]["receivable"]);
@@ -146,7 +146,7 @@ namespace Quaritro.Tests
             using var http = new HttpClient();
             var uid = (string)JsonNode.Parse(http.PostAsync(_server.Endpoint + "player/create", new FormUrlEncodedContent(new Dictionary<string, string>())).Result.Content.ReadAsStringAsync().Result)["data"]["uid"];
             _server.Admin("player", "{\"uid\":\"" + uid + "\",\"tutorial_step\":0,\"cards\":[1001,2001,3001],\"card_limit\":4,\"presents\":["
-                + "{\"give_type\":1,\"give_id\":302,\"count\":3},{\"give_type\":2,\"give_id\":4003},{\"give_type\":2,\"give_id\":4004}]}");
+                + "{\"give_type\":1,\"give_id\":332,\"count\":3},{\"give_type\":2,\"give_id\":4003},{\"give_type\":2,\"give_id\":4004}]}");
             return uid;
         }
 
