@@ -27,13 +27,15 @@ namespace GameServer
         public const int LpPotionId = 331;          // an LP recovery item (ItemType.ap): its effect is a percentage of the LP max
         public const int BpDrinkId = 332;           // a BP recovery item (ItemType.bp): its effect is BP
         public const int MedalId = 321;             // an exchange medal (others tab: to the shop's medal exchange)
+        public const int InvitationId = 341;        // a gacha invitation: its link (m_item.link_scheme) goes through UrlSchemeController to the gacha
 
-        // m_item_id, category, type, name, description, effect.
-        public static readonly (int id, string category, string type, string name, string description, int effect)[] All =
+        // m_item_id, category, type, name, description, effect, the link's button text and scheme.
+        public static readonly (int id, string category, string type, string name, string description, int effect, string linkName, string linkScheme)[] All =
         {
-            (LpPotionId, "recovery", "ap", "LP回復薬", "LPを全回復する", 100),
-            (BpDrinkId, "recovery", "bp", "BP回復ドリンク(大)", "BPを2回復する", 2),
-            (MedalId, "others", "medal", "交換メダル", "ショップで交換に使う", 0),
+            (LpPotionId, "recovery", "ap", "LP回復薬", "LPを全回復する", 100, "", ""),
+            (BpDrinkId, "recovery", "bp", "BP回復ドリンク(大)", "BPを2回復する", 2, "", ""),
+            (MedalId, "others", "medal", "交換メダル", "ショップで交換に使う", 0, "", ""),
+            (InvitationId, "others", "none", "ガチャ招待状", "ガチャ画面へ案内する", 0, "ガチャを見る", "LinkType=scene&name=GachaTop"),
         };
 
         public static bool Mine(int id) { return All.Any(i => i.id == id); }
@@ -182,7 +184,7 @@ namespace GameServer
         {
             foreach (var i in Items.All)
                 yield return ("m_item", Row(("m_item_id", i.id), ("item_category", i.category), ("item_type", i.type), ("event_type", "main"),
-                    ("item_name", i.name), ("description", i.description), ("effect", i.effect), ("link_name", ""), ("link_scheme", "")));
+                    ("item_name", i.name), ("description", i.description), ("effect", i.effect), ("link_name", i.linkName), ("link_scheme", i.linkScheme)));
         }
     }
 }

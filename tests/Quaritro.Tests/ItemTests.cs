@@ -31,7 +31,7 @@ namespace Quaritro.Tests
         [Fact]
         public void ARecoveryItemUsedFromTheItemListRecoversLpAndItsCountFalls()
         {
-            using var player = AtHome(_server, "\"cards\":[1001,2001,3001],\"items\":{\"2\":3000,\"331\":2,\"800\":2,\"321\":4},\"lp\":3");
+            using var player = AtHome(_server, "\"cards\":[1001,2001,3001],\"items\":{\"2\":3000,\"331\":2,\"800\":2,\"321\":4,\"341\":1},\"lp\":3");
             var list = Scene(player.Run("tap MenuButton", "wait 8", "tap ItemButton", "wait 8", "tree"), "ItemList");
             Assert.Contains("nameText \"LP回復薬\"", list);
             Assert.Contains("amountText \"2\"", Block(list, "nameText \"LP回復薬\"", true));
@@ -53,10 +53,12 @@ namespace Quaritro.Tests
             Assert.Contains("messageText \"LPは満タンです。\"", tree);
             Assert.Equal(1, Item(State(_server, player), 331));
 
-            // The others tab: the medal leads to the shop.
+            // The others tab: the medal leads to the shop; the invitation's link goes through the URL scheme to the gacha.
             list = Scene(player.Run("tap OK", "wait 2", "tap tabs2/tabButton", "wait 3", "tree"), "ItemList");
             Assert.Contains("buttonText \"ショップへ\"", Block(list, "nameText \"交換メダル\"", true));
+            Assert.Contains("buttonText \"ガチャを見る\"", Block(list, "nameText \"ガチャ招待状\"", true));
             Assert.DoesNotContain("LP回復薬", list);
+            Assert.True(HasRoot(player.Run("tap ガチャを見る", "wait 10", "tree"), "GachaTop"));
         }
 
         [Fact]
