@@ -91,6 +91,9 @@ namespace GameServer
         public string TransferPassword, TransferredToken;
         // The shop: the birthday, the exchanges made, the gems used (Server.Shop.cs).
         public ShopState Shop = new ShopState();
+        // The present box, waiting and received, and the campaign codes used (Server.Items.cs).
+        public List<Present> Presents = new List<Present>();
+        public HashSet<string> UsedCodes = new HashSet<string>();
 
         public bool IsTutorial { get { return TutorialStep != 0; } }
     }
