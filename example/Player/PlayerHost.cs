@@ -29,6 +29,7 @@ namespace Player
             foreach (var topLeft in SceneTable.TopLeft.Values.SelectMany(a => a)) EngineHost.sceneTopLeft.Add(topLeft);
             foreach (var parent in SceneTable.Parents.Values.SelectMany(a => a)) EngineHost.sceneParents[parent.Key] = parent.Value;
             foreach (var value in SceneTable.Values.Values.SelectMany(a => a)) EngineHost.sceneValues[value.Key] = value.Value;
+            foreach (var same in SceneTable.Same.Values.SelectMany(a => a)) EngineHost.sceneSame.Add(same);
             // The game's clips end with the Anim_End event that AnimationEventCommon receives.
             if (!EngineHost.blankClipEndEvents.Contains("Anim_End")) EngineHost.blankClipEndEvents.Add("Anim_End");
             EngineHost.LoadSceneNow(firstScene, false, () => RunInitializeMethods(load => load != RuntimeInitializeLoadType.AfterSceneLoad));

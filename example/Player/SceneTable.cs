@@ -1,5 +1,4 @@
 // The host's scene table: a scene is the controller class it holds (null: a scene of art alone).
-// TitleList has no controller in the code, so it is not here.
 using System;
 using System.Collections.Generic;
 
@@ -67,6 +66,8 @@ namespace Player
                     // SmallThumbnailItemController.DrawData: defaultImages[(int)data.default_image_type], one a DefaultThumbnailType.
                     { "SmallThumbnailItemController.defaultImages", 3 },
                 } },
+            // OptionTabController.Start: tabs[0], [1] and [2], one a tab of the option popup (sound, download, other).
+            { "MenuTop", new Dictionary<string, int> { { "OptionTabController.tabs", 3 } } },
             // CharaDetailController.Refresh: _commentButtons[0], [1] and [2], one an intro comment.
             { "CharaDetail", new Dictionary<string, int> { { "CharaDetailController._commentButtons", 3 } } },
             // CharaDressUpController.OnEnterScene / SelectTab: _tabs[(int)TabType], one a TabType (3).
@@ -269,6 +270,15 @@ namespace Player
                     // GaugeLoop.gauge: GetComponent<IGauge>() (its RequireComponent); the bond popup's LevelUpGaugeView (HomeCharacter.OnClickImp).
                     { "LevelUpGaugeView._expGauge", new[] { typeof(RALDATOR.UI.FilledGauge) } },
                 } },
+            { "MenuTop", new Dictionary<string, Type[]>
+                {
+                    // The option popup's tabs (OptionTabController.Start) sit in the popup.
+                    { "OptionPopupController", new[] { typeof(Quaritro.Menu.OptionTabController) } },
+                    // VolumeController.Awake loads each slider from SoundManager and saves its changes (the popup's labels and mute buttons read the sliders).
+                    { "OptionPopupController._bgmSlider", new[] { typeof(Quaritro.Menu.VolumeController) } },
+                    { "OptionPopupController._seSlider", new[] { typeof(Quaritro.Menu.VolumeController) } },
+                    { "OptionPopupController._voiceSlider", new[] { typeof(Quaritro.Menu.VolumeController) } },
+                } },
             { "CharaDressUp", new Dictionary<string, Type[]>
                 {
                     // CostumeItemCell.DrawData: _lockIconGO.GetComponent<Image>().color, the lock icon of a costume not held.
@@ -390,6 +400,12 @@ namespace Player
                     // StoryCharaListController.SetItemList: a character button's label (GetComponentInChildren<Text>()) shows the name.
                     { "StoryCharaListController._charaButton", new[] { typeof(UnityEngine.UI.Text) } },
                 } },
+            { "MenuTop", new Dictionary<string, Type[]>
+                {
+                    // OptionPopupController.SetPushButtonAction: the push toggles' labels (GetComponentInChildren<Text>().color).
+                    { "OptionPopupController._pushOn", new[] { typeof(UnityEngine.UI.Text) } },
+                    { "OptionPopupController._pushOff", new[] { typeof(UnityEngine.UI.Text) } },
+                } },
             { "BattleDeckSelect", new Dictionary<string, Type[]>
                 {
                     // BattleDeckSelectController.Refresh: a squad toggle's GetComponentsInChildren<Text>(true)[0] (off) and [1] (on).
@@ -470,6 +486,17 @@ namespace Player
             { "GachaResult", new Dictionary<string, object> { { "GachaResultDiscardPopup.vu4CardSelector._maxSelectableCount", 10 } } },
             // AwakeCharaSelectorView.IsSelectable stops at the card's limit breaks: the most is the 4 limit breaks of a rarity (one material each).
             { "AwakeDetail", new Dictionary<string, object> { { "AwakeDetailController.Selector._maxSelectableCount", 4 } } },
+            { "MenuTop", new Dictionary<string, object>
+                {
+                    // OptionPopupController's Awake, Cancel, Default and mute buttons: the sound group of each slider.
+                    { "OptionPopupController._soundBGM", RALDATOR.Sound.SoundGroupType.BGM },
+                    { "OptionPopupController._soundSE", RALDATOR.Sound.SoundGroupType.SE },
+                    { "OptionPopupController._soundVOICE", RALDATOR.Sound.SoundGroupType.Voice },
+                    // VolumeController.Awake: the group each slider's controller loads and saves.
+                    { "OptionPopupController._bgmSlider._soundGroup", RALDATOR.Sound.SoundGroupType.BGM },
+                    { "OptionPopupController._seSlider._soundGroup", RALDATOR.Sound.SoundGroupType.SE },
+                    { "OptionPopupController._voiceSlider._soundGroup", RALDATOR.Sound.SoundGroupType.Voice },
+                } },
             { "MilkHall", new Dictionary<string, object>
                 {
                     // SelectMemberGroupView.charaIdList: each member cell stands for one character (its _charaId), one a cell.
@@ -483,6 +510,13 @@ namespace Player
                     // MapUIController.Awake: each talk button reports its talk position.
                     { "MapUIController._talkInfos.talkPositionId", new[] { 1, 2 } },
                 } },
+        };
+
+        // The fields that hold a component on the class's own object, not one of a blank child of it: "Class._field".
+        public static readonly Dictionary<string, string[]> Same = new Dictionary<string, string[]>
+        {
+            // VolumeController.Awake: _volumeSlider is the slider the controller sits on (the option popup's, Holds above).
+            { "MenuTop", new[] { "VolumeController._volumeSlider" } },
         };
 
         // The animation events a scene's clips fire and the code waits for: the clip (its trigger or state, or the bool that starts it) -> the events it carries, sent when it ends.
@@ -534,6 +568,7 @@ namespace Player
             { "AwakeCardList", typeof(Quaritro.Awake.AwakeCardListController) },
             { "AwakeDetail", typeof(Quaritro.Awake.AwakeDetailController) },
             { "MenuTop", typeof(Quaritro.Menu.MenuTopController) },
+            { "TitleList", typeof(Quaritro.TitleList.TitleListController) },
             { "ItemList", typeof(Quaritro.ItemList.ItemListController) },
             { "FavoriteDeckEdit", typeof(Quaritro.Card.DeckEdit.FavoriteDeckEdit.FavoriteDeckEditController) },
             { "FavoriteDeckZoom", typeof(Quaritro.Card.DeckEdit.FavoriteDeckEdit.FavoriteDeckZoomController) },

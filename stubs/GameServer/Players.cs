@@ -84,6 +84,11 @@ namespace GameServer
         public bool RevivalOpened;
         public HashSet<int> RevivalBonusesTaken = new HashSet<int>();
 
+        // Titles (Server.Menu.cs): those held, those Home has shown, those whose bonus was taken, and the main and sub set (0: none).
+        public SortedSet<int> Glories = new SortedSet<int>();
+        public HashSet<int> GloriesShown = new HashSet<int>(), GloryBonusesTaken = new HashSet<int>();
+        public int[] SetGlories = new int[2];
+
         public bool IsTutorial { get { return TutorialStep != 0; } }
     }
 

@@ -111,11 +111,6 @@ namespace GameServer
                 case "chara/detail": return CharaDetail(p, request);
                 case "chara/home_set": return CharaHomeSet(p, request);
                 case "dress/edit": return DressEdit(p, request);
-                // The menu, the way to the character list: no friend requests or titles to tell of here.
-                case "menu/list":
-                    var menu = WithCommon(p, new JsonObject());
-                    menu["menu_status"] = new JsonObject { ["is_friend_notice"] = false, ["is_glory_notice"] = false };
-                    return Ok(menu);
             }
             return null;
         }

@@ -55,6 +55,7 @@ namespace GameServer
                 foreach (var id in change["voices"] as JsonArray ?? new JsonArray()) p.Voices.Add((int)id);
                 foreach (var id in change["movies"] as JsonArray ?? new JsonArray()) p.Movies.Add((int)id);
                 if (change["fes_point"] != null) SetFesPoint(p, (int)change["fes_point"]);   // the running event's points
+                foreach (var id in change["glories"] as JsonArray ?? new JsonArray()) p.Glories.Add((int)id);   // titles gained
                 return new JsonObject
                 {
                     ["uid"] = p.Uid, ["tutorial_step"] = p.TutorialStep, ["nickname"] = p.Nickname,
@@ -65,6 +66,7 @@ namespace GameServer
                     ["hakoniwa"] = HallAdminJson(p),
                     ["tower"] = TowerAdminJson(p),
                     ["lp"] = p.Lp, ["rank"] = p.Rank, ["exp"] = p.Exp, ["quest"] = QuestAdminJson(p),
+                    ["set_glory_list"] = new JsonArray(p.SetGlories[0], p.SetGlories[1]), ["glory_bonuses_taken"] = new JsonArray(p.GloryBonusesTaken.Select(id => (JsonNode)id).ToArray()),
                 }.ToJsonString(Json.Options);
             }
         }
@@ -300,7 +302,7 @@ namespace GameServer
         {
             var data = WithCommon(p, new JsonObject());
             data["stock_receivable_count"] = 0;
-            data["new_glory_list"] = new JsonArray();
+            data["new_glory_list"] = NewGlories(p);   // the titles gained since Home last showed them (Server.Menu.cs)
             // The home character, its voices and its bond with today's gains left (Server.Chara.cs).
             data["home_chara"] = HomeCharaJson(p, p.HomeCharaId);
             data["chara_intimacy"] = IntimacyJson(p, p.HomeCharaId);
@@ -319,7 +321,7 @@ namespace GameServer
             // The items the bonus changed reach the client's item list.
             if (((JsonArray)data["login_bonus_list"]).Count > 0) data["player_update"] = new JsonObject { ["item_list_update"] = ItemList(p) };
             data["label_list"] = new JsonArray();
-            data["menu_status"] = new JsonObject { ["is_menu_notice"] = false };
+            data["menu_status"] = new JsonObject { ["is_menu_notice"] = GloryNotice(p) };
             data["navi_menu_banner_info"] = new JsonArray();
             return data;
         }

@@ -34,8 +34,11 @@ namespace UnityEngine
         public static readonly HashSet<string> sceneTopLeft = new HashSet<string>();
         // "Class._field" -> the class's field whose object holds that field's object in the scene.
         public static readonly Dictionary<string, string> sceneParents = new Dictionary<string, string>();
-        // "Class._field._member" -> a number or flag a scene sets on the component of that field (a selector's capacity).
+        // "Class._field._member" -> a number or flag a scene sets on the component of that field (a selector's capacity), or on a
+        // component the object holds (sceneHolds); "Class._member" -> on the class's own component.
         public static readonly Dictionary<string, object> sceneValues = new Dictionary<string, object>();
+        // "Class._field" -> the field holds the component of its type on the class's own object, not a blank child.
+        public static readonly HashSet<string> sceneSame = new HashSet<string>();
 
         // Loads a scene at once; beforeObjects runs once the scene is active and before its objects wake.
         public static void LoadSceneNow(string sceneName, bool additive = false, Action beforeObjects = null)

@@ -66,7 +66,8 @@ namespace UnityEngine
         }
 
         // ---- components and activation ----
-        public static Component AddComponent(GameObject go, Type type, int fillDepth)
+        // beforeWake: what the scene sets on the component once it is filled, before it wakes.
+        public static Component AddComponent(GameObject go, Type type, int fillDepth, Action<Component> beforeWake = null)
         {
             if (type.IsAbstract || !typeof(Component).IsAssignableFrom(type))
             {
@@ -81,6 +82,7 @@ namespace UnityEngine
             c._go = go;
             go._components.Add(c);
             if (fillDepth > 0) Placeholders.Fill(c, go, fillDepth, go.transform.root.gameObject._isAsset);
+            beforeWake?.Invoke(c);
             if (go.activeInHierarchy) Wake(c);
             return c;
         }
