@@ -110,10 +110,6 @@ namespace Quaritro.Menu
                 SceneTransitionManager.GotoScene(SceneType.FavoriteDeckEdit);
             });
 
-            // The close callback is registered on a newly constructed instance rather than on the
-            // popup that ShowNameRegistPopup creates.
-            var nameRegist = new Quaritro.NameSetting.NameRegistPopupController();
-            nameRegist.SetCloseCallback(CloseCallback);
         }
 
         private IEnumerator CoGetAndShow(System.Action<bool> resultCallback_)
@@ -196,6 +192,7 @@ namespace Quaritro.Menu
             var nameRegistPopup = RALDATOR.UpperView.UpperViewManager.CreateAndShow(this._nameRegistPopupPrefab);
             var nameRegistPopupController = nameRegistPopup.GetComponent<NameRegistPopupController>();
             nameRegistPopupController.Initialize(FirstName, LastName, UserName, isFirstSetting);
+            nameRegistPopupController.SetCloseCallback(CloseCallback);
         }
 
         /// <summary>
