@@ -25,7 +25,7 @@ namespace Quaritro.Tests
         const string Back = "tap NavigationController(Singleton)/backButton";
 
         [Fact]
-        public void EachMenuButtonOpensItsScreenOrPopupAndTitleGoesBackToTheTitle()
+        public void EachMenuButtonOpensItsScreenOrPopup()
         {
             using var player = AtHome(_server, Setup);
             var tree = player.Run("tap MenuButton", "wait 5", "tree");
@@ -49,32 +49,37 @@ namespace Quaritro.Tests
             Assert.Contains("titleCaption \"お問い合わせ\"", output);
             player.Run("tap WebviewPopup(Clone)/closeButton", "wait 2");
 
-            // The screens, each back to the menu.
-            foreach (var (button, scene) in new[] { ("MovieButton", "AlbumMovie"), ("UserInfoButton", "UserDetail"), ("RankButton", "TitleList"), ("DataTransferButton", "DataTransfer") })
+            // The screens, each back to the menu; the data transfer's last (its answers are the friend list's).
+            foreach (var (button, scene) in new[] { ("MovieButton", "AlbumMovie"), ("UserInfoButton", "UserDetail"), ("RankButton", "TitleList") })
             {
                 tree = player.Run("tap " + button, "wait 5", "tree");
                 Assert.True(HasRoot(tree, scene), button + ":\n" + tree);
                 tree = player.Run(Back, "wait 5", "tree");
                 Assert.True(HasRoot(tree, "MenuTop"), tree);
             }
+            tree = player.Run("tap DataTransferButton", "wait 5", "tree");
+            Assert.True(HasRoot(tree, "DataTransfer"), tree);
+        }
 
-            // Back to the title: no stays, yes goes to Top.
-            tree = player.Run("tap TitleBackButton", "wait 2", "tree");
+        [Fact]
+        public void BackToTheTitleAndCacheClearDeletesTheDownloadsAndStartsOverFromNameSetting()
+        {
+            using var player = AtHome(_server, Setup);
+            // Back to the title: no stays, yes goes to Top, whose tap leads to Home again.
+            var tree = player.Run("tap MenuButton", "wait 5", "tap TitleBackButton", "wait 2", "tree");
             Assert.Contains("messageText \"タイトル画面に戻りますか？\"", tree);
             tree = player.Run("tap いいえ", "wait 2", "tree");
             Assert.True(HasRoot(tree, "MenuTop"), tree);
             tree = player.Run("tap TitleBackButton", "wait 2", "tap はい", "wait 10", "tree");
             Assert.True(HasRoot(tree, "Top"), tree);
-        }
+            tree = player.Run("tap tapScreenCollider", "wait 12", "tree");
+            Assert.True(HasRoot(tree, "Home"), tree);
 
-        [Fact]
-        public void CacheClearDeletesTheDownloadsAndStartsOverFromNameSetting()
-        {
-            using var player = AtHome(_server, Setup);
+            // The cache: no keeps the downloads, yes deletes them.
             player.Run("tap MenuButton", "wait 5", "tap ChacheButton", "wait 2", "tap いいえ", "wait 2");
             Assert.True(Directory.Exists(Path.Combine(player.DataDir, "img")));
 
-            var tree = player.Run("tap ChacheButton", "wait 2", "tap はい", "wait 3", "tree");
+            tree = player.Run("tap ChacheButton", "wait 2", "tap はい", "wait 3", "tree");
             Assert.Contains("messageText \"キャッシュを削除しました。タイトル画面に戻ります。\"", tree);
             Assert.False(Directory.Exists(Path.Combine(player.DataDir, "img")));
             Assert.False(Directory.Exists(Path.Combine(player.DataDir, "data")));
