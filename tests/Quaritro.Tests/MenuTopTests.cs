@@ -184,8 +184,10 @@ namespace Quaritro.Tests
             Assert.Equal("[2]", state["glory_bonuses_taken"].ToJsonString());
             Assert.Equal(coins + 100, Item(state, 1));
 
-            // The menu's badge for the bonuses left; the user detail shows the main title.
-            tree = player.Run("tap OK", "wait 1", Back, "wait 5", "tap MenuButton", "wait 5", "tree");
+            // Home's and the menu's badges for the bonuses left; the user detail shows the main title.
+            tree = player.Run("tap OK", "wait 1", Back, "wait 10", "tree");
+            Assert.True(Shows(Block(tree, "Home"), "menuNoticeBadge"), tree);
+            tree = player.Run("tap MenuButton", "wait 5", "tree");
             Assert.True(Shows(Block(tree, "MenuTop"), "badgeTitleNotice"), tree);
             var output = player.Run("tap UserInfoButton", "wait 5", "tree");
             Assert.Contains("\"set_glory_list\":[1,0]", output);

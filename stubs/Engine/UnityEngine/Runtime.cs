@@ -66,8 +66,9 @@ namespace UnityEngine
         }
 
         // ---- components and activation ----
+        public static Component AddComponent(GameObject go, Type type, int fillDepth) { return AddComponentSet(go, type, fillDepth, null); }
         // beforeWake: what the scene sets on the component once it is filled, before it wakes.
-        public static Component AddComponent(GameObject go, Type type, int fillDepth, Action<Component> beforeWake = null)
+        public static Component AddComponentSet(GameObject go, Type type, int fillDepth, Action<Component> beforeWake)
         {
             if (type.IsAbstract || !typeof(Component).IsAssignableFrom(type))
             {
