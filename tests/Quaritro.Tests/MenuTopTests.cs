@@ -148,9 +148,13 @@ namespace Quaritro.Tests
             Assert.Contains("userName \"みどり\"", Block(tree, "UserDetail"));
             Assert.Equal("みどり", (string)State(_server, player)["nickname"]);
 
-            // The favourite deck's link.
+            // The favourite deck's link: its first card, set there, leads the user detail.
             tree = player.Run("tap changeFavoriteButton", "wait 5", "tree");
             Assert.True(HasRoot(tree, "FavoriteDeckEdit"), tree);
+            var output = player.Run("tap favoriteLayoutGroup/FavoriteCardObject(Clone)", "wait 3", "tap キャラクター2", "wait 3", Back, "wait 6", "tree");
+            Assert.True(HasRoot(output, "UserDetail"), output);
+            Assert.Contains("\"leader_card\":{\"card_number\":2,\"m_card_id\":2001", output);
+            Assert.Contains("card_2001.png", output);
         }
 
         [Fact]
