@@ -476,8 +476,8 @@ namespace Player
             { "StorySelect", new Dictionary<string, string> { { "StorySeasonController.ButtonImage", "SeasonButton" } } },
         };
 
-        // The numbers and flags a scene sets on the component of a field, "Class._field._member" -> value; on each entry of an indexed array
-        // (Arrays), one value an entry.
+        // The numbers and flags a scene sets on the component of a field, "Class._field._member" -> value (also on the components Holds gives
+        // that object), or on the class's own component, "Class._member" -> value; on each entry of an indexed array (Arrays), one value an entry.
         public static readonly Dictionary<string, Dictionary<string, object>> Values = new Dictionary<string, Dictionary<string, object>>
         {
             // ItemSelectorBase.OnClickItemCell: "選択可能数が0なら何もしない"; the discard list selects several cards at once.
