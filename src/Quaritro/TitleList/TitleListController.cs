@@ -56,24 +56,24 @@ namespace Quaritro.TitleList
         {
             int main = isMain ? glory.m_glory_id : (_setGloryList[0] == glory.m_glory_id ? 0 : _setGloryList[0]);
             int sub = isMain ? (_setGloryList[1] == glory.m_glory_id ? 0 : _setGloryList[1]) : glory.m_glory_id;
-            StartCoroutine(CoConnectAndRefresh(new GlorySetApi(main, sub), null));
+            StartCoroutine(CoConnectAndRefresh<GlorySetDto>(new GlorySetApi(main, sub), null));
         }
 
         public void GetBonus(MGlory glory)
         {
-            StartCoroutine(CoConnectAndRefresh(new GloryGetBonusApi(glory.m_glory_id), () =>
+            StartCoroutine(CoConnectAndRefresh<GloryGetBonusDto>(new GloryGetBonusApi(glory.m_glory_id), dto =>
             {
-                var bonus = glory.GiveBonus;
+                var bonus = dto.get_glory_bonus_list[0];
                 AlertManager.ShowConfirmAlert(SingletonBehaviour<ExternalTextController>.Instance.GetText("confirm_popup_title"),
                     string.Format(SingletonBehaviour<ExternalTextController>.Instance.GetText("title_list_bonus_get_message"), bonus.MItem.item_name, bonus.give_count));
             }));
         }
 
-        private IEnumerator CoConnectAndRefresh(AbstractApi api, System.Action onSuccess)
+        private IEnumerator CoConnectAndRefresh<T>(AbstractApi api, System.Action<T> onSuccess) where T : BaseDto
         {
-            bool succeeded = false;
-            yield return api.ConnectAndWait<BaseDto>((suc, dto) => succeeded = suc);
-            if (succeeded && onSuccess != null) onSuccess();
+            T answer = null;
+            yield return api.ConnectAndWait<T>((suc, dto) => answer = suc ? dto : null);
+            if (answer != null && onSuccess != null) onSuccess(answer);
             yield return GetAndRefresh();
         }
     }
