@@ -566,6 +566,8 @@ namespace Player
         {
             // RecoveryItemDialogContent.OnUseButton: the recovery dialog's row's use button opens the confirm dialog (ItemCell's recovery items).
             { "ItemList", new Dictionary<string, string> { { "RecoveryItemDialogContent._pbUse", "OnUseButton" } } },
+        };
+
         // The fields that hold a component on the class's own object, not one of a blank child of it: "Class._field".
         public static readonly Dictionary<string, string[]> Same = new Dictionary<string, string[]>
         {
