@@ -366,6 +366,15 @@ namespace Player
                     // BattleResultController.OnAppearScene: GetComponent<Animator>().SetTrigger("GoNext") on the scene's root.
                     { "BattleResult", new[] { typeof(UnityEngine.Animator) } },
                 } },
+            { "MissionList", new Dictionary<string, Type[]>
+                {
+                    // MissionListSceneController.DrawMissionList: a redraw of the same group fades lister.GetComponent<CanvasGroup>().
+                    { "MissionListSceneController.lister", new[] { typeof(UnityEngine.CanvasGroup) } },
+                    // TutorialPopupListerView.Update: _closeButton.GetComponent<CanvasGroup>().DOFade (the tutorial and battle guide popups).
+                    { "TutorialPopupListerView._closeButton", new[] { typeof(UnityEngine.CanvasGroup) } },
+                    // MissionListSceneController.ShowAniamtion: the last received cell's GetComponent<AnimationEventCommon>().endCallback.
+                    { "MissionListerCell", new[] { typeof(AnimationEventCommon) } },
+                } },
         };
 
         // The components of a scene object's children that the code finds among them (GetComponentsInChildren): "Class._field" -> one child each, in order.

@@ -84,6 +84,9 @@ namespace GameServer
         public bool RevivalOpened;
         public HashSet<int> RevivalBonusesTaken = new HashSet<int>();
 
+        // The missions whose reward was received (Server.Missions.cs).
+        public HashSet<int> MissionsReceived = new HashSet<int>();
+
         public bool IsTutorial { get { return TutorialStep != 0; } }
     }
 

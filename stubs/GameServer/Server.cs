@@ -27,7 +27,7 @@ namespace GameServer
         }
 
         // The admin switch's change to a player (tutorial_step, cards: m_card_ids given, items: {m_item_id: count}, card_limit, display_evolve, lp,
-        // costumes: m_costume_ids given, hakoniwa: {rest_count, recoveries});
+        // costumes: m_costume_ids given, hakoniwa: {rest_count, recoveries}, missions_received: m_mission_ids taken);
         // answers the player's state, or null when there is no such player.
         public string SetPlayer(string uid, JsonObject change)
         {
@@ -55,6 +55,7 @@ namespace GameServer
                 foreach (var id in change["voices"] as JsonArray ?? new JsonArray()) p.Voices.Add((int)id);
                 foreach (var id in change["movies"] as JsonArray ?? new JsonArray()) p.Movies.Add((int)id);
                 if (change["fes_point"] != null) SetFesPoint(p, (int)change["fes_point"]);   // the running event's points
+                foreach (var id in change["missions_received"] as JsonArray ?? new JsonArray()) p.MissionsReceived.Add((int)id);   // missions taken (Server.Missions.cs)
                 return new JsonObject
                 {
                     ["uid"] = p.Uid, ["tutorial_step"] = p.TutorialStep, ["nickname"] = p.Nickname,
@@ -65,6 +66,7 @@ namespace GameServer
                     ["hakoniwa"] = HallAdminJson(p),
                     ["tower"] = TowerAdminJson(p),
                     ["lp"] = p.Lp, ["rank"] = p.Rank, ["exp"] = p.Exp, ["quest"] = QuestAdminJson(p),
+                    ["missions_received"] = new JsonArray(p.MissionsReceived.Select(id => (JsonNode)id).ToArray()),
                 }.ToJsonString(Json.Options);
             }
         }
@@ -314,7 +316,7 @@ namespace GameServer
             ((JsonArray)data["banner_list"]).Add(TowerBannerJson());   // the tower event's banner (Server.Tower.cs)
             data["revival_fes_button_info"] = RevivalButtonJson();   // the revival list's button
             data["popup_list"] = new JsonArray();
-            data["mission"] = new JsonObject { ["badge_count"] = 0, ["is_beginner"] = false, ["is_clear_notice"] = false, ["beginner_intro_flag"] = false };
+            data["mission"] = MissionBadgeJson(p);   // Server.Missions.cs
             data["login_bonus_list"] = LoginBonus(p);
             // The items the bonus changed reach the client's item list.
             if (((JsonArray)data["login_bonus_list"]).Count > 0) data["player_update"] = new JsonObject { ["item_list_update"] = ItemList(p) };
