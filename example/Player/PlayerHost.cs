@@ -27,6 +27,8 @@ namespace Player
             foreach (var held in SceneTable.ChildHolds.Values.SelectMany(a => a)) EngineHost.sceneChildHolds[held.Key] = held.Value;
             foreach (var prefab in SceneTable.Prefabs.Values.SelectMany(a => a)) EngineHost.scenePrefabs.Add(prefab);
             foreach (var topLeft in SceneTable.TopLeft.Values.SelectMany(a => a)) EngineHost.sceneTopLeft.Add(topLeft);
+            foreach (var own in SceneTable.Own.Values.SelectMany(a => a)) EngineHost.sceneOwn.Add(own);
+            foreach (var name in SceneTable.Names.Values.SelectMany(a => a)) EngineHost.sceneNames[name.Key] = name.Value;
             foreach (var parent in SceneTable.Parents.Values.SelectMany(a => a)) EngineHost.sceneParents[parent.Key] = parent.Value;
             foreach (var value in SceneTable.Values.Values.SelectMany(a => a)) EngineHost.sceneValues[value.Key] = value.Value;
             // The game's clips end with the Anim_End event that AnimationEventCommon receives.

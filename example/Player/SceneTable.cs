@@ -106,7 +106,9 @@ namespace Player
             // StoryPartTabController.Initialize: a tab and a badge a StoryPartCategory (5), indexed by the category.
             // StoryCardSelectController.InitializeTabs / OnSelectTab: the other tab's small tabs, one a StoryOtherCategory (card, quest).
             { "StorySelect", new Dictionary<string, int> { { "StoryPartTabController._tabs", 5 }, { "StoryPartTabController._badges", 5 },
-                { "StoryCardSelectController._tabs", 2 } } },
+                { "StoryCardSelectController._tabs", 2 },
+                // TutorialFocusView.SetMaskImage: _focusTextures[(int)shape], one a TutorialFocusShape (circle, rectangle); the tutorial's focus on every scene it guides.
+                { "TutorialFocusView._focusTextures", 2 } } },
             { "BattleFriendSelect", new Dictionary<string, int>
                 {
                     { "CooperatorListerCell.attrs2", 3 },                    // DrawData: attrs2[(int)enemyColor - 1], one a CardType (red, green, blue)
@@ -178,12 +180,15 @@ namespace Player
                 {
                     { "GachaTicketButtonController.GachaButton", new[] { typeof(RALDATOR.UI.GraphicColorTransition) } },   // Initialize: GetComponent<GraphicColorTransition>()
                     { "GachaTicketConfirmPopup._ticketCostListerView", new[] { typeof(UnityEngine.UI.ScrollRect) } },        // SetData: GetComponent<ScrollRect>()
+                    { "GachaCellController", new[] { typeof(UnityEngine.UI.HorizontalLayoutGroup) } },   // PlayPointGachaTutorial: the draw button's transform.parent.GetComponent<HorizontalLayoutGroup>()
                 } },
             { "GachaResult", new Dictionary<string, Type[]>
                 {
                     { "GachaResultController.Card", new[] { typeof(Quaritro.Card.BigThumbnailItemController) } },                  // OnAppearScene: clone.GetComponent<BigThumbnailItemController>()
                     { "GachaResultController.GachaButtonSingle", new[] { typeof(RALDATOR.UI.GraphicColorTransition) } },     // SetGachaButton: GetComponent<GraphicColorTransition>()
                     { "GachaResultController.GachaButtonMultiple", new[] { typeof(RALDATOR.UI.GraphicColorTransition) } },
+                    // PlayPointGachaTutorial: EndButton.transform.parent.GetComponent<HorizontalLayoutGroup>(), the scene's button row (the root, in the blank art).
+                    { "GachaResult", new[] { typeof(UnityEngine.UI.HorizontalLayoutGroup) } },
                 } },
             // BonusIcon.DrawData: _goItemIcon.GetComponent<Image>().enabled (EventTop's next bonus, EventRanking's bonus lists).
             { "EventTop", new Dictionary<string, Type[]> { { "BonusIcon._goItemIcon", new[] { typeof(UnityEngine.UI.Image) } } } },
@@ -447,6 +452,24 @@ namespace Player
             // RecycleGridScroll.Update reads the content's position as the lines scrolled past; the deck screens' card picker
             // (DeckEditCardListController's DeckEditSelectorView) starts at its top (CoResetPosition: normalizedPosition (0, 1)).
             { "QuestDeckEdit", new[] { "ScrollRect.m_Content" } },
+        };
+
+        // The fields whose component the scene puts on the class's own object, which the code also takes with GetComponent: "Class._field".
+        public static readonly Dictionary<string, string[]> Own = new Dictionary<string, string[]>
+        {
+            // StoryRouteController.PlayPrologueTutorial / StoryMainSelectController.PlayStoryTutorial wait on a story cell's GetComponent<Button>(),
+            // StoryButtonController.Initialize listens on its SelectButton: one button, the cell's.
+            { "StorySelect", new[] { "StoryButtonController.SelectButton" } },
+            // GachaCellController.SetButtonActivate sets the draw object's GetComponent<Button>(), GachaButtonController listens on its GachaButton: one button;
+            // GachaTopController.PlayPointGachaTutorial waits on it.
+            { "GachaTop", new[] { "GachaButtonController.GachaButton" } },
+        };
+
+        // The names a scene gives its fields' objects where the code finds them by that name (FindObjectsOfType, obj.name): "Class._field" -> name.
+        public static readonly Dictionary<string, Dictionary<string, string>> Names = new Dictionary<string, Dictionary<string, string>>
+        {
+            // GachaTopController.PlayPointGachaTutorial: the active object named "OneButton" is the single draw's button it guides to (Own below), in the cell's layout group.
+            { "GachaTop", new Dictionary<string, string> { { "GachaCellController.SingleButton", "OneButton" } } },
         };
 
         // Where a scene or prefab puts a field's object that the code reaches by another object, "Class._field" -> the class's field

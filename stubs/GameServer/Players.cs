@@ -187,13 +187,16 @@ namespace GameServer
             new Gacha { Id = 11, SeriesId = 10, Tab = "gem", CostType = 0, CostItemId = Rules.GemItemId, CostItemCount = 50, Lineup = new[] { 1001, 2001, 3001, 4001, 4002, 4003, 4004 } },
             new Gacha { Id = 12, SeriesId = 10, Tab = "gem", CostType = 0, CostItemId = Rules.GemItemId, CostItemCount = 500, DropCount = MaxDropCount, Lineup = new[] { 1001, 2001, 3001, 4001, 4002, 4003, 4004 } },
             new Gacha { Id = 13, SeriesId = 10, Tab = "gem", CostType = 1, CostItemId = TicketItemId, CostItemCount = 1, Lineup = new[] { 2001, 3001, 4002, 4003, 4004 } },
+            // The point tab's friend draw (the tutorial's FriendGacha), for friend points (Server.Missions.cs).
+            new Gacha { Id = 21, SeriesId = 20, Tab = "point", CostType = 2, CostItemId = FriendPointItemId, CostItemCount = 100, Lineup = new[] { 4002, 4003, 4004 } },
         };
 
         public const int TicketItemId = 100;  // a gacha ticket
+        public const int FriendPointItemId = 425;   // friend points, the point tab's cost
         public const int MaxDropCount = 10;   // the most cards one draw gives
 
         // The series the tabs list: m_gacha_series_id to its name.
-        public static readonly Dictionary<int, string> SeriesNames = new Dictionary<int, string> { [10] = "スタンダードガチャ" };
+        public static readonly Dictionary<int, string> SeriesNames = new Dictionary<int, string> { [10] = "スタンダードガチャ", [20] = "フレンドガチャ" };
 
         public static Gacha Find(int id) { return Array.Find(All, g => g.Id == id); }
     }

@@ -166,6 +166,27 @@ namespace GameServer
             return Ok(data);
         }
 
+        // The tutorial's steps that end with one of their own calls (the others end with tutorial/step): the step moves on
+        // before the call is answered, so its answer carries the next one.
+        static readonly (int step, string api)[] TutorialStepCalls =
+        {
+            (20, "story/main_finish"),   // PrologueStart_1_2_3: the prologue story read
+            (25, "gacha/play"),          // FriendGacha: the friend draw
+            (30, "story/main_finish"),   // PrologueStart_4_5
+            (40, "quest/play"),          // RoutineSetting: the partner set, the routine quest started
+            (50, "quest/finish"),        // RoutinePlay
+            (51, "tree/open"),           // CardTree1: the board's first node
+            (60, "tree/open"),           // CardTree2: the second
+            (61, "story/main_open"),     // CharaStorySelect: a story opened with its key
+        };
+
+        static void TutorialProgress(Player p, ApiRequest request)
+        {
+            // The first draw brings the friend points the tutorial's friend draw spends (its answer lists the items held).
+            if (p.TutorialStep == Tutorials.FirstGacha && request.Name == "gacha/play") Give(p, Gachas.FriendPointItemId, Gachas.Find(21).CostItemCount);
+            if (TutorialStepCalls.Contains((p.TutorialStep, request.Name))) p.TutorialStep = Tutorials.Next(p.TutorialStep);
+        }
+
         // Home's mission button: the beginner missions until all are received, the count of those ready to receive.
         static JsonObject MissionBadgeJson(Player p)
         {
@@ -183,6 +204,8 @@ namespace GameServer
                 yield return ("m_mission_group", Row(("m_mission_group_id", g.id), ("name", g.name), ("short_name", g.shortName), ("m_card_id", 0),
                     ("display_limit_break_flag", 0), ("chara_name", "キャラクター" + p.HomeCharaId), ("comment", "ミッションをクリアして報酬を受け取ろう！"),
                     ("background_file_name", ""), ("image_file_name", ""), ("start_date", null), ("end_date", null), ("display_type", g.displayType)));
+            yield return ("m_item", Row(("m_item_id", Gachas.FriendPointItemId), ("item_category", "others"), ("item_type", "point"),
+                ("event_type", ""), ("item_name", "フレンドポイント"), ("description", "フレンドガチャを引けます。"), ("effect", 0), ("link_name", ""), ("link_scheme", "")));
             // One condition and one detail a mission, numbered as the mission.
             foreach (var m in Missions.All)
             {

@@ -126,6 +126,7 @@ namespace GameServer
                         Console.WriteLine("  client error report: " + request.Get("message"));
                         return Ok(new JsonObject());
                 }
+                TutorialProgress(p, request);   // a tutorial step ended by the call (Server.Missions.cs)
                 // The screens' own calls, one file an area.
                 var answer = GachaApi(p, request) ?? CardApi(p, request) ?? GrowthApi(p, request) ?? DeckApi(p, request)
                     ?? CharaApi(p, request) ?? AlbumApi(p, request) ?? StoryApi(p, request) ?? MilkHallApi(p, request)

@@ -41,7 +41,7 @@ namespace Quaritro.Tests
             Assert.Contains("CostItemCount \"50\"", tree);
             Assert.Contains("DropCount \"10\"", tree);
 
-            tree = player.Run("tap SingleButton/GachaButton", "wait 2", "tree");
+            tree = player.Run("tap OneButton", "wait 2", "tree");
             Assert.Contains("BeforeItem \"3000個\"", tree);
             Assert.Contains("AfterItem \"2950個\"", tree);
             int from = _server.Log().Length;
@@ -92,7 +92,7 @@ namespace Quaritro.Tests
         {
             using var player = HomeSetup.AtHome(_server, "\"cards\":[1001,2001],\"items\":{\"2\":30},\"card_limit\":100");
             int from = _server.Log().Length;
-            var tree = player.Run("tap GachaButton", "wait 15", "tap SingleButton/GachaButton", "wait 2", "tree");
+            var tree = player.Run("tap GachaButton", "wait 15", "tap OneButton", "wait 2", "tree");
             Assert.Contains("ジェムが足りません。ショップへ移動しますか？", tree);
             Assert.False(HomeSetup.Shows(tree, "ItemConfirmPopup(Clone)"), tree);
             Assert.DoesNotContain("gacha/play", _server.Calls(from));
@@ -106,7 +106,7 @@ namespace Quaritro.Tests
         public void GemsSpentElsewhereAreRefusedByTheServerInTheCodesAlert()
         {
             using var player = HomeSetup.AtHome(_server, "\"cards\":[1001,2001],\"items\":{\"2\":3000},\"card_limit\":100");
-            player.Run("tap GachaButton", "wait 15", "tap SingleButton/GachaButton", "wait 2");
+            player.Run("tap GachaButton", "wait 15", "tap OneButton", "wait 2");
             _server.Admin("player", "{\"uid\":\"" + player.Uid + "\",\"items\":{\"2\":10}}");
             var tree = player.Run("tap ItemConfirmPopup(Clone)/YesButton", "wait 15", "tree");
             // AppErrorCode.CostInfoNotMatchedError
@@ -132,7 +132,7 @@ namespace Quaritro.Tests
         public void TheResultsDrawAgainAlertsWhenTheGemsLeftAreShort()
         {
             using var player = HomeSetup.AtHome(_server, "\"cards\":[1001,2001],\"items\":{\"2\":60},\"card_limit\":100");
-            player.Run("tap GachaButton", "wait 15", "tap SingleButton/GachaButton", "wait 2", "tap ItemConfirmPopup(Clone)/YesButton");
+            player.Run("tap GachaButton", "wait 15", "tap OneButton", "wait 2", "tap ItemConfirmPopup(Clone)/YesButton");
             Reveal(player, 1);
             int from = _server.Log().Length;
             var tree = player.Run("tap GachaButtonSingle", "wait 2", "tree");
@@ -146,7 +146,7 @@ namespace Quaritro.Tests
         public void AFullBoxOffersTheDiscardPopupAfterTheDraw()
         {
             using var player = HomeSetup.AtHome(_server, "\"cards\":[1001,2001,3001],\"items\":{\"2\":3000},\"card_limit\":3");
-            player.Run("tap GachaButton", "wait 15", "tap SingleButton/GachaButton", "wait 2", "tap ItemConfirmPopup(Clone)/YesButton");
+            player.Run("tap GachaButton", "wait 15", "tap OneButton", "wait 2", "tap ItemConfirmPopup(Clone)/YesButton");
             var output = Reveal(player, 1);
             var tree = player.Tree();
             Assert.True(HomeSetup.HasRoot(tree, "GachaResult"), output + tree);

@@ -97,7 +97,7 @@ namespace Quaritro.Top
                             break;
                         case TutorialStep.PrologueStart_1_2_3:
                         case TutorialStep.PrologueStart_4_5:
-                            var param = new Story.Main.StorySelectParam(1, 1, 0);
+                            var param = new Story.Main.StorySelectParam(1, 1, 1);
                             SceneTransitionManager.GotoScene(SceneType.StorySelect, param, TransitionType.BgChange);
                             break;
                         case TutorialStep.FriendGacha:

@@ -32,6 +32,10 @@ namespace UnityEngine
         public static readonly HashSet<string> scenePrefabs = new HashSet<string>();
         // "Class._field" -> a blank RectTransform of that field lies along its parent's top edge from its top-left corner (pivot and anchors at the top).
         public static readonly HashSet<string> sceneTopLeft = new HashSet<string>();
+        // "Class._field" -> the name the scene gives the field's object, where the code finds it by that name.
+        public static readonly Dictionary<string, string> sceneNames = new Dictionary<string, string>();
+        // "Class._field" -> the field's component sits on the class's own object (the scene gives the two one object), not on a blank child.
+        public static readonly HashSet<string> sceneOwn = new HashSet<string>();
         // "Class._field" -> the class's field whose object holds that field's object in the scene.
         public static readonly Dictionary<string, string> sceneParents = new Dictionary<string, string>();
         // "Class._field._member" -> a number or flag a scene sets on the component of that field (a selector's capacity).

@@ -353,7 +353,7 @@ namespace Quaritro.Card.Gacha
                 );
 
             // クエスト１へ移動
-            var sceneParam = new StorySelectParam(1, 1, 0);
+            var sceneParam = new StorySelectParam(1, 1, 1);
             // The scene change is requested before the tutorial is ended, so the end-of-tutorial
             // step runs while the transition is already under way.
             SceneTransitionManager.GotoScene(SceneType.StorySelect, sceneParam, transition: TransitionType.BgChange);
@@ -508,7 +508,7 @@ namespace Quaritro.Card.Gacha
             yield return StartCoroutine(_resourceDownloader.Execute(_resourceUpdateDto));
 
             // クエスト１へ移動
-            var sceneParam = new StorySelectParam(1, 1, 0);
+            var sceneParam = new StorySelectParam(1, 1, 1);
             SceneTransitionManager.GotoScene(SceneType.StorySelect, sceneParam, transition: TransitionType.BgChange);
         }
 
