@@ -182,13 +182,13 @@ namespace GameServer
 
         public static readonly Gacha[] All =
         {
-            new Gacha { Id = TutorialGachaId, SeriesId = 1, CostType = 0, CostItemId = Rules.GemItemId, CostItemCount = 0, Lineup = new[] { 1001, 2001, 3001 } },
+            new Gacha { Id = TutorialGachaId, SeriesId = 1, CostType = 0, CostItemId = Rules.GemItemId, CostItemCount = 0, Lineup = new[] { 1001, 2001, 3001, 4004 } },
             // The gem tab's series: one draw, ten draws, and one draw for a ticket.
             new Gacha { Id = 11, SeriesId = 10, Tab = "gem", CostType = 0, CostItemId = Rules.GemItemId, CostItemCount = 50, Lineup = new[] { 1001, 2001, 3001, 4001, 4002, 4003, 4004 } },
             new Gacha { Id = 12, SeriesId = 10, Tab = "gem", CostType = 0, CostItemId = Rules.GemItemId, CostItemCount = 500, DropCount = MaxDropCount, Lineup = new[] { 1001, 2001, 3001, 4001, 4002, 4003, 4004 } },
             new Gacha { Id = 13, SeriesId = 10, Tab = "gem", CostType = 1, CostItemId = TicketItemId, CostItemCount = 1, Lineup = new[] { 2001, 3001, 4002, 4003, 4004 } },
             // The point tab's friend draw (the tutorial's FriendGacha), for friend points (Server.Missions.cs).
-            new Gacha { Id = 21, SeriesId = 20, Tab = "point", CostType = 2, CostItemId = FriendPointItemId, CostItemCount = 100, Lineup = new[] { 4002, 4003, 4004 } },
+            new Gacha { Id = 21, SeriesId = 20, Tab = "point", CostType = 2, CostItemId = FriendPointItemId, CostItemCount = 100, Lineup = new[] { 4002, 4003 } },
         };
 
         public const int TicketItemId = 100;  // a gacha ticket

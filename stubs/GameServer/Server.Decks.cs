@@ -177,7 +177,8 @@ namespace GameServer
                 var mainSub = request.Get("main_sub");
                 var deck = mainSub == null ? decks[0] : decks.FirstOrDefault(d => d.MainSub == mainSub || Array.IndexOf(Decks.Squads, d.MainSub).ToString() == mainSub);
                 if (deck == null) return Error(1300, "未対応の部隊です: " + mainSub);
-                squads.Add((deck, members.Select(n => (int)n).ToArray()));
+                // The recommended deck sends fewer cards than slots when the player holds fewer (CardListUtil.CoSetRecommendedQuestDeck): the rest stay empty.
+                squads.Add((deck, members.Select(n => (int)n).Concat(Enumerable.Repeat(0, Math.Max(0, Decks.Size - members.Count))).ToArray()));
             }
 
             // The deck after the change: no card twice in it, nor two copies of one card in a squad.

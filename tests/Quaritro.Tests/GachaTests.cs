@@ -172,10 +172,10 @@ namespace Quaritro.Tests
             using var player = new PlayerProcess(_server);
             player.Run("wait 6", "tap ruleToggle", "tap policyToggle", "tap agreeButton", "wait 14", "tap はじめから", "wait 3",
                 "type userNameInput たろう", "tap executeButton", "wait 1", "tap confirmPopup(Clone)/okButton");
-            var output = Reveal(player, 3);
+            var output = Reveal(player, 4);
             var tree = player.Tree();
             Assert.True(HomeSetup.HasRoot(tree, "GachaResult"), output + tree);
-            Assert.Equal(3, HomeSetup.Count(tree, "Card(Clone)"));
+            Assert.Equal(4, HomeSetup.Count(tree, "Card(Clone)"));
             foreach (var name in DrawnNames(HomeSetup.State(_server, player), 0)) Assert.Contains("nameLabel \"" + name + "\"", tree);
             tree = player.Run("tap EndButton", "wait 15", "tap OK", "wait 20", "tree");
             Assert.True(HomeSetup.HasRoot(tree, "StorySelect"), tree);
