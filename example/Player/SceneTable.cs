@@ -95,6 +95,8 @@ namespace Player
             // QuestPlaySelectButtonController.Awake: _buttonSpriteList[0..3], one a DropType (red, blue, green, none);
             // FesEncountBattleController.Awake: _attributeIcons[0..2], one a CardType (red, blue, green).
             { "QuestMain", new Dictionary<string, int> { { "QuestPlaySelectButtonController._buttonSpriteList", 4 }, { "FesEncountBattleController._attributeIcons", 3 },
+                // QuestPlayTutorialController.Awake: _tutorialImage[0] and [1], the slide and tap headers of the routine quest's tutorial.
+                { "QuestPlayTutorialController._tutorialImage", 2 },
                 // FesEncountBattleController.Awake: _strengthParts[0..3], one a BattleType (light, middle, strong, strongest).
                 { "FesEncountBattleController._strengthParts", 4 },
                 // QuestPlayController.Init / SetCharaInfo: _charaGroupList[i], one a choice of the wave (left, right).
