@@ -212,6 +212,8 @@ namespace Player
                     { "CardTreeController.NodeIcon", new[] { typeof(Quaritro.Card.Tree.NodeController) } },
                     // NodeOpenEffectController.Play and Anim_End: _NodeOpenSpecialEffectRoot.GetComponent<GraphicCollider>().
                     { "NodeOpenEffectController._NodeOpenSpecialEffectRoot", new[] { typeof(RALDATOR.UI.GraphicCollider) } },
+                    // CardTreeController.PlayCardTreeTutorial: GetComponentInChildren<ScrollRectEx>().enabled = false, the board's scroll.
+                    { "CardTreeController.Scroll", new[] { typeof(RALDATOR.UI.ScrollRectEx) } },
                 } },
             { "QuestDeckEdit", new Dictionary<string, Type[]>
                 {
@@ -465,6 +467,8 @@ namespace Player
             // GachaCellController.SetButtonActivate sets the draw object's GetComponent<Button>(), GachaButtonController listens on its GachaButton: one button;
             // GachaTopController.PlayPointGachaTutorial waits on it.
             { "GachaTop", new[] { "GachaButtonController.GachaButton" } },
+            // CardTreeController.PlayCardTreeTutorial_NodeSelect waits on a node's GetComponent<Button>(), NodeController.DrawNode listens on its SelectButton: one button, the node's.
+            { "CardTree", new[] { "NodeController.SelectButton" } },
         };
 
         // The names a scene gives its fields' objects where the code finds them by that name (FindObjectsOfType, obj.name): "Class._field" -> name.

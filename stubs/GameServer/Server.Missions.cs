@@ -180,10 +180,15 @@ namespace GameServer
             (61, "story/main_open"),     // CharaStorySelect: a story opened with its key
         };
 
+        static readonly (int item, int count)[] TutorialQuestReward = { (301, 3), (302, 1), (Stories.MainKeyItemId, 1) };
+
         static void TutorialProgress(Player p, ApiRequest request)
         {
             // The first draw brings the friend points the tutorial's friend draw spends (its answer lists the items held).
             if (p.TutorialStep == Tutorials.FirstGacha && request.Name == "gacha/play") Give(p, Gachas.FriendPointItemId, Gachas.Find(21).CostItemCount);
+            // The routine quest brings the stones the training board's two tutorial nodes take and the key the character story opens with.
+            if (p.TutorialStep == 50 && request.Name == "quest/finish")
+                foreach (var (item, count) in TutorialQuestReward) Give(p, item, count);
             if (TutorialStepCalls.Contains((p.TutorialStep, request.Name))) p.TutorialStep = Tutorials.Next(p.TutorialStep);
         }
 

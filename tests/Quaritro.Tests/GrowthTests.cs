@@ -35,7 +35,7 @@ namespace Quaritro.Tests
         public void TrainingBoard_OpensANodeForItsStonesAndRefusesOneWhoseStonesAndGemsAreShort()
         {
             using var player = HomeSetup.AtHome(_server, "\"display_evolve\":true,\"cards\":[1001,2001],\"items\":{\"2\":20,\"301\":1}");
-            player.Run("tap CardButton", "wait 5", "tap TrainingBoardButton", "wait 5", "tap キャラクター1", "wait 5", "tap Node1/SelectButton", "wait 3");
+            player.Run("tap CardButton", "wait 5", "tap TrainingBoardButton", "wait 5", "tap キャラクター1", "wait 5", "tap Node1", "wait 3");
             var tree = player.Tree();
             Assert.Contains("SmallStoneNeedLabel \"1\"", tree);
             Assert.Contains("OwnSmallStoneLabel \"1\"", tree);
@@ -49,7 +49,7 @@ namespace Quaritro.Tests
             Assert.Equal(0, HomeSetup.Item(state, 301));
 
             // The next node takes stones the player lacks, and more gems than he holds: the client's own shortage alert.
-            tree = player.Run("tap Node2/SelectButton", "wait 3", "tree");
+            tree = player.Run("tap Node2", "wait 3", "tree");
             Assert.Contains("ReleaseByStone [Button disabled]", tree);
             Assert.Contains("GemReleaseButtonLabel \"ジェム30個で開放\"", tree);
             tree = player.Run("tap ReleaseByGem", "wait 2", "tree");
