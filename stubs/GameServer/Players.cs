@@ -134,7 +134,7 @@ namespace GameServer
             new Card { Id = 4003, CharaId = 4, Rare = "R", Color = "red", Name = "図書室の窓辺", MinParams = new[] { 90, 70, 80 }, MaxParams = new[] { 450, 350, 400 } },
             new Card { Id = 4004, CharaId = 4, Rare = "N", Color = "blue", Name = "いつもの帰り道", MinParams = new[] { 50, 50, 60 }, MaxParams = new[] { 250, 250, 300 } },
             // The tutorial's card (the friend draw gives it): TreeCardListController.TUTORIAL_FOCUS_MCARDID names m_card_id 6 for the training board's steps.
-            new Card { Id = 6, CharaId = 1, Rare = "R", Color = "red", Name = "はじめての練習", MinParams = new[] { 80, 80, 80 }, MaxParams = new[] { 400, 400, 400 } },
+            new Card { Id = 6, CharaId = 4, Rare = "R", Color = "red", Name = "はじめての練習", MinParams = new[] { 80, 80, 80 }, MaxParams = new[] { 400, 400, 400 } },
             // Decks (7001-7099): more characters, so that a deck of five different cards can be made.
             new Card { Id = 7001, CharaId = 71, Rare = "N", Color = "red", Name = "図書室の午後", MinParams = new[] { 60, 50, 40 }, MaxParams = new[] { 300, 250, 200 } },
             new Card { Id = 7002, CharaId = 72, Rare = "N", Color = "green", Name = "雨上がりの道", MinParams = new[] { 40, 60, 50 }, MaxParams = new[] { 200, 300, 250 } },

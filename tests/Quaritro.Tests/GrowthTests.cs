@@ -42,7 +42,7 @@ namespace Quaritro.Tests
             tree = player.Run("tap ReleaseByStone", "wait 5", "tree");
             Assert.Contains("PowerLabel \"130\"", tree);
             Assert.Contains("OpenedIcon", HomeSetup.Block(tree, "Node1"));
-            Assert.Contains("SelectButton [Button disabled]", HomeSetup.Block(tree, "Node1"));
+            Assert.Contains("Node1 [Button disabled]", HomeSetup.Block(tree, "Node1"));
             var state = HomeSetup.State(_server, player);
             Assert.Equal("1", (string)Card(state, 1)["opened_node_id_list"]);
             Assert.Equal("10,0,0", (string)Card(state, 1)["add_params"]);
