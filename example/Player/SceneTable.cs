@@ -96,6 +96,8 @@ namespace Player
             // QuestPlaySelectButtonController.Awake: _buttonSpriteList[0..3], one a DropType (red, blue, green, none);
             // FesEncountBattleController.Awake: _attributeIcons[0..2], one a CardType (red, blue, green).
             { "QuestMain", new Dictionary<string, int> { { "QuestPlaySelectButtonController._buttonSpriteList", 4 }, { "FesEncountBattleController._attributeIcons", 3 },
+                // QuestPlayTutorialController.Awake: _tutorialImage[0] and [1], the slide and tap headers of the routine quest's tutorial.
+                { "QuestPlayTutorialController._tutorialImage", 2 },
                 // FesEncountBattleController.Awake: _strengthParts[0..3], one a BattleType (light, middle, strong, strongest).
                 { "FesEncountBattleController._strengthParts", 4 },
                 // QuestPlayController.Init / SetCharaInfo: _charaGroupList[i], one a choice of the wave (left, right).
@@ -107,7 +109,9 @@ namespace Player
             // StoryPartTabController.Initialize: a tab and a badge a StoryPartCategory (5), indexed by the category.
             // StoryCardSelectController.InitializeTabs / OnSelectTab: the other tab's small tabs, one a StoryOtherCategory (card, quest).
             { "StorySelect", new Dictionary<string, int> { { "StoryPartTabController._tabs", 5 }, { "StoryPartTabController._badges", 5 },
-                { "StoryCardSelectController._tabs", 2 } } },
+                { "StoryCardSelectController._tabs", 2 },
+                // TutorialFocusView.SetMaskImage: _focusTextures[(int)shape], one a TutorialFocusShape (circle, rectangle); the tutorial's focus on every scene it guides.
+                { "TutorialFocusView._focusTextures", 2 } } },
             { "BattleFriendSelect", new Dictionary<string, int>
                 {
                     { "CooperatorListerCell.attrs2", 3 },                    // DrawData: attrs2[(int)enemyColor - 1], one a CardType (red, green, blue)
@@ -193,12 +197,15 @@ namespace Player
                 {
                     { "GachaTicketButtonController.GachaButton", new[] { typeof(RALDATOR.UI.GraphicColorTransition) } },   // Initialize: GetComponent<GraphicColorTransition>()
                     { "GachaTicketConfirmPopup._ticketCostListerView", new[] { typeof(UnityEngine.UI.ScrollRect) } },        // SetData: GetComponent<ScrollRect>()
+                    { "GachaCellController", new[] { typeof(UnityEngine.UI.HorizontalLayoutGroup) } },   // PlayPointGachaTutorial: the draw button's transform.parent.GetComponent<HorizontalLayoutGroup>()
                 } },
             { "GachaResult", new Dictionary<string, Type[]>
                 {
                     { "GachaResultController.Card", new[] { typeof(Quaritro.Card.BigThumbnailItemController) } },                  // OnAppearScene: clone.GetComponent<BigThumbnailItemController>()
                     { "GachaResultController.GachaButtonSingle", new[] { typeof(RALDATOR.UI.GraphicColorTransition) } },     // SetGachaButton: GetComponent<GraphicColorTransition>()
                     { "GachaResultController.GachaButtonMultiple", new[] { typeof(RALDATOR.UI.GraphicColorTransition) } },
+                    // PlayPointGachaTutorial: EndButton.transform.parent.GetComponent<HorizontalLayoutGroup>(), the scene's button row (the root, in the blank art).
+                    { "GachaResult", new[] { typeof(UnityEngine.UI.HorizontalLayoutGroup) } },
                 } },
             // BonusIcon.DrawData: _goItemIcon.GetComponent<Image>().enabled (EventTop's next bonus, EventRanking's bonus lists).
             { "EventTop", new Dictionary<string, Type[]> { { "BonusIcon._goItemIcon", new[] { typeof(UnityEngine.UI.Image) } } } },
@@ -220,6 +227,8 @@ namespace Player
                     { "CardTreeController.NodeIcon", new[] { typeof(Quaritro.Card.Tree.NodeController) } },
                     // NodeOpenEffectController.Play and Anim_End: _NodeOpenSpecialEffectRoot.GetComponent<GraphicCollider>().
                     { "NodeOpenEffectController._NodeOpenSpecialEffectRoot", new[] { typeof(RALDATOR.UI.GraphicCollider) } },
+                    // CardTreeController.PlayCardTreeTutorial: GetComponentInChildren<ScrollRectEx>().enabled = false, the board's scroll.
+                    { "CardTreeController.Scroll", new[] { typeof(RALDATOR.UI.ScrollRectEx) } },
                 } },
             { "QuestDeckEdit", new Dictionary<string, Type[]>
                 {
@@ -406,6 +415,15 @@ namespace Player
             // PresentItemCell.DrawData / PresentHistoryCell.DrawData: Instantiate(goCardThumb, transform).GetComponent<SmallThumbnailItemController>(), a card present's thumbnail.
             { "PresentList", new Dictionary<string, Type[]> { { "PresentItemCell.goCardThumb", new[] { typeof(Quaritro.Card.SmallThumbnailItemController) } } } },
             { "PresentHistory", new Dictionary<string, Type[]> { { "PresentHistoryCell.goCardThumb", new[] { typeof(Quaritro.Card.SmallThumbnailItemController) } } } },
+            { "MissionList", new Dictionary<string, Type[]>
+                {
+                    // MissionListSceneController.DrawMissionList: a redraw of the same group fades lister.GetComponent<CanvasGroup>().
+                    { "MissionListSceneController.lister", new[] { typeof(UnityEngine.CanvasGroup) } },
+                    // TutorialPopupListerView.Update: _closeButton.GetComponent<CanvasGroup>().DOFade (the tutorial and battle guide popups).
+                    { "TutorialPopupListerView._closeButton", new[] { typeof(UnityEngine.CanvasGroup) } },
+                    // MissionListSceneController.ShowAniamtion: the last received cell's GetComponent<AnimationEventCommon>().endCallback.
+                    { "MissionListerCell", new[] { typeof(AnimationEventCommon) } },
+                } },
         };
 
         // The components of a scene object's children that the code finds among them (GetComponentsInChildren): "Class._field" -> one child each, in order.
@@ -505,6 +523,13 @@ namespace Player
             { "QuestDeckEdit", new[] { "ScrollRect.m_Content" } },
         };
 
+        // The names a scene gives its fields' objects where the code finds them by that name (FindObjectsOfType, obj.name): "Class._field" -> name.
+        public static readonly Dictionary<string, Dictionary<string, string>> Names = new Dictionary<string, Dictionary<string, string>>
+        {
+            // GachaTopController.PlayPointGachaTutorial: the active object named "OneButton" is the single draw's button it guides to (Same below), in the cell's layout group.
+            { "GachaTop", new Dictionary<string, string> { { "GachaCellController.SingleButton", "OneButton" } } },
+        };
+
         // Where a scene or prefab puts a field's object that the code reaches by another object, "Class._field" -> the class's field
         // whose object holds it.
         public static readonly Dictionary<string, Dictionary<string, string>> Parents = new Dictionary<string, Dictionary<string, string>>
@@ -573,6 +598,14 @@ namespace Player
         {
             // VolumeController.Awake: _volumeSlider is the slider the controller sits on (the option popup's, Holds above).
             { "MenuTop", new[] { "VolumeController._volumeSlider" } },
+            // StoryRouteController.PlayPrologueTutorial / StoryMainSelectController.PlayStoryTutorial wait on a story cell's GetComponent<Button>(),
+            // StoryButtonController.Initialize listens on its SelectButton: one button, the cell's.
+            { "StorySelect", new[] { "StoryButtonController.SelectButton" } },
+            // GachaCellController.SetButtonActivate sets the draw object's GetComponent<Button>(), GachaButtonController listens on its GachaButton: one button;
+            // GachaTopController.PlayPointGachaTutorial waits on it.
+            { "GachaTop", new[] { "GachaButtonController.GachaButton" } },
+            // CardTreeController.PlayCardTreeTutorial_NodeSelect waits on a node's GetComponent<Button>(), NodeController.DrawNode listens on its SelectButton: one button, the node's.
+            { "CardTree", new[] { "NodeController.SelectButton" } },
         };
 
         // The animation events a scene's clips fire and the code waits for: the clip (its trigger or state, or the bool that starts it) -> the events it carries, sent when it ends.

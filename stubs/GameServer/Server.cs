@@ -27,7 +27,7 @@ namespace GameServer
         }
 
         // The admin switch's change to a player (tutorial_step, cards: m_card_ids given, items: {m_item_id: count}, card_limit, display_evolve, lp,
-        // costumes: m_costume_ids given, hakoniwa: {rest_count, recoveries});
+        // costumes: m_costume_ids given, hakoniwa: {rest_count, recoveries}, missions_received: m_mission_ids taken);
         // answers the player's state, or null when there is no such player.
         public string SetPlayer(string uid, JsonObject change)
         {
@@ -58,6 +58,7 @@ namespace GameServer
                 if (change["fes_point"] != null) SetFesPoint(p, (int)change["fes_point"]);   // the running event's points
                 if (change["presents"] is JsonArray presents) SetPresents(p, presents);   // presents put into the box (Server.Items.cs)
                 foreach (var id in change["glories"] as JsonArray ?? new JsonArray()) p.Glories.Add((int)id);   // titles gained
+                foreach (var id in change["missions_received"] as JsonArray ?? new JsonArray()) p.MissionsReceived.Add((int)id);   // missions taken (Server.Missions.cs)
                 return new JsonObject
                 {
                     ["uid"] = p.Uid, ["tutorial_step"] = p.TutorialStep, ["nickname"] = p.Nickname,
@@ -72,6 +73,7 @@ namespace GameServer
                     ["shop"] = ShopAdminJson(p),   // the birthday, exchanges, gem uses and purchases started (Server.Shop.cs)
                     ["stock"] = StockAdminJson(p),
                     ["set_glory_list"] = new JsonArray(p.SetGlories[0], p.SetGlories[1]), ["glory_bonuses_taken"] = new JsonArray(p.GloryBonusesTaken.Select(id => (JsonNode)id).ToArray()),
+                    ["missions_received"] = new JsonArray(p.MissionsReceived.Select(id => (JsonNode)id).ToArray()),
                 }.ToJsonString(Json.Options);
             }
         }
@@ -133,6 +135,7 @@ namespace GameServer
                         Console.WriteLine("  client error report: " + request.Get("message"));
                         return Ok(new JsonObject());
                 }
+                TutorialProgress(p, request);   // a tutorial step ended by the call (Server.Missions.cs)
                 // The screens' own calls, one file an area.
                 var answer = GachaApi(p, request) ?? CardApi(p, request) ?? GrowthApi(p, request) ?? DeckApi(p, request)
                     ?? CharaApi(p, request) ?? AlbumApi(p, request) ?? StoryApi(p, request) ?? MilkHallApi(p, request)
@@ -323,7 +326,7 @@ namespace GameServer
             ((JsonArray)data["banner_list"]).Add(TowerBannerJson());   // the tower event's banner (Server.Tower.cs)
             data["revival_fes_button_info"] = RevivalButtonJson();   // the revival list's button
             data["popup_list"] = new JsonArray();
-            data["mission"] = new JsonObject { ["badge_count"] = 0, ["is_beginner"] = false, ["is_clear_notice"] = false, ["beginner_intro_flag"] = false };
+            data["mission"] = MissionBadgeJson(p);   // Server.Missions.cs
             data["login_bonus_list"] = LoginBonus(p);
             // The items the bonus changed reach the client's item list.
             if (((JsonArray)data["login_bonus_list"]).Count > 0) data["player_update"] = new JsonObject { ["item_list_update"] = ItemList(p) };

@@ -35,21 +35,21 @@ namespace Quaritro.Tests
         public void TrainingBoard_OpensANodeForItsStonesAndRefusesOneWhoseStonesAndGemsAreShort()
         {
             using var player = HomeSetup.AtHome(_server, "\"display_evolve\":true,\"cards\":[1001,2001],\"items\":{\"2\":20,\"301\":1}");
-            player.Run("tap CardButton", "wait 5", "tap TrainingBoardButton", "wait 5", "tap キャラクター1", "wait 5", "tap Node1/SelectButton", "wait 3");
+            player.Run("tap CardButton", "wait 5", "tap TrainingBoardButton", "wait 5", "tap キャラクター1", "wait 5", "tap Node1", "wait 3");
             var tree = player.Tree();
             Assert.Contains("SmallStoneNeedLabel \"1\"", tree);
             Assert.Contains("OwnSmallStoneLabel \"1\"", tree);
             tree = player.Run("tap ReleaseByStone", "wait 5", "tree");
             Assert.Contains("PowerLabel \"130\"", tree);
             Assert.Contains("OpenedIcon", HomeSetup.Block(tree, "Node1"));
-            Assert.Contains("SelectButton [Button disabled]", HomeSetup.Block(tree, "Node1"));
+            Assert.Contains("Node1 [Button disabled]", HomeSetup.Block(tree, "Node1"));
             var state = HomeSetup.State(_server, player);
             Assert.Equal("1", (string)Card(state, 1)["opened_node_id_list"]);
             Assert.Equal("10,0,0", (string)Card(state, 1)["add_params"]);
             Assert.Equal(0, HomeSetup.Item(state, 301));
 
             // The next node takes stones the player lacks, and more gems than he holds: the client's own shortage alert.
-            tree = player.Run("tap Node2/SelectButton", "wait 3", "tree");
+            tree = player.Run("tap Node2", "wait 3", "tree");
             Assert.Contains("ReleaseByStone [Button disabled]", tree);
             Assert.Contains("GemReleaseButtonLabel \"ジェム30個で開放\"", tree);
             tree = player.Run("tap ReleaseByGem", "wait 2", "tree");
