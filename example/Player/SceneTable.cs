@@ -259,8 +259,13 @@ namespace Player
                 } },
             { "QuestMain", new Dictionary<string, Type[]>
                 {
-                    // QuestPlayController.OnEnterScene: _startEffect.GetComponent<AnimationEventCommon>().endCallback, the wave's start effect.
-                    { "QuestPlayController._startEffect", new[] { typeof(AnimationEventCommon) } },
+                    // QuestPlayController.OnEnterScene: _startEffect.GetComponent<AnimationEventCommon>().endCallback, the wave's start effect;
+                    // WaveProgress: _startEffect.SetActive(true) plays its animator's clip (ClipEvents below).
+                    { "QuestPlayController._startEffect", new[] { typeof(AnimationEventCommon), typeof(UnityEngine.Animator) } },
+                    // QuestPlayController.CheckTalkExp: _questPlayTalkStartEffect.SetActive(true), then its GetComponent<AnimationEventCommon>().endCallback starts the talk.
+                    { "QuestPlayController._questPlayTalkStartEffect", new[] { typeof(AnimationEventCommon), typeof(UnityEngine.Animator) } },
+                    // QuestJewelDropController.GetJewel: _jewelImage.GetComponent<WiggleEffect>().enabled = false before the jewel flies.
+                    { "QuestJewelDropController._jewelImage", new[] { typeof(Quaritro.WiggleEffect) } },
                     // QuestPlayController.SetCallback: _dragTarget.GetComponent<GraphicCollider>().AddEventListener(EndDrag, ...).
                     { "QuestPlayController._dragTarget", new[] { typeof(RALDATOR.UI.GraphicCollider) } },
                 } },
@@ -470,6 +475,9 @@ namespace Player
             { "GachaResult", new Dictionary<string, object> { { "GachaResultDiscardPopup.vu4CardSelector._maxSelectableCount", 10 } } },
             // AwakeCharaSelectorView.IsSelectable stops at the card's limit breaks: the most is the 4 limit breaks of a rarity (one material each).
             { "AwakeDetail", new Dictionary<string, object> { { "AwakeDetailController.Selector._maxSelectableCount", 4 } } },
+            // QuestPlayController.WaveProgress: _startEffect.gameObject.SetActive(true) shows the start effect, held switched off until then.
+            // CheckTalkExp: _questPlayTalkStartEffect.SetActive(true) shows the talk's start effect, held switched off until then.
+            { "QuestMain", new Dictionary<string, object> { { "QuestPlayController._startEffect._activeSelf", false }, { "QuestPlayController._questPlayTalkStartEffect._activeSelf", false } } },
             { "MilkHall", new Dictionary<string, object>
                 {
                     // SelectMemberGroupView.charaIdList: each member cell stands for one character (its _charaId), one a cell.
@@ -485,7 +493,7 @@ namespace Player
                 } },
         };
 
-        // The animation events a scene's clips fire and the code waits for: the clip (its trigger or state, or the bool that starts it) -> the events it carries, sent when it ends.
+        // The animation events a scene's clips fire and the code waits for: the clip (its trigger or state, or the bool or integer that starts it; an animator's default clip, played as its object is switched on, by the object's name) -> the events it carries, sent when it ends.
         public static readonly Dictionary<string, Dictionary<string, string[]>> ClipEvents = new Dictionary<string, Dictionary<string, string[]>>
         {
             { "GachaPlay", new Dictionary<string, string[]>
@@ -495,6 +503,16 @@ namespace Player
                     { "CharaDetailTrigger", new[] { "Anim_OnEndCharaDetail" } },         // GachaEffectController.PlayCharaDetailAnimation
                     { "CharaDetailTransition", new[] { "Anim_OnEndDetailTransition" } }, // GachaEffectController.PlayDetailTransitionAnimation
                 } },
+            // QuestPlayController.WaveProgress: the start effect's clip, played as its object is switched on; its end (Anim_End) sets _isStartEffectEnd.
+            // CheckTalkExp: the talk's start effect likewise; its Anim_End starts the talk (story/quest_start).
+            { "QuestMain", new Dictionary<string, string[]> { { "startEffect", new string[0] }, { "questPlayTalkStartEffect", new string[0] },
+                // QuestPlayBackGroundController.PlayGoLeft / PlayGoRight: SetInteger("Phase", Left or Right) plays the walk, whose clip calls
+                // OnStartProgress, OnCharaAppear (the drops), OnCharaFade and OnFinished (the turn's end).
+                { "Phase", new[] { "OnStartProgress", "OnCharaAppear", "OnCharaFade", "OnFinished" } },
+                // QuestFeverEffectController.Play: SetTrigger("StartTrigger"), the fever's clip: Anim_GaugeActive, then Anim_OnEnd (ProcessWaveEnd waits for it).
+                { "StartTrigger", new[] { "Anim_GaugeActive", "Anim_OnEnd" } },
+                // QuestPlayLastTurnController.Play: SetInteger("LastBonusType", type), the last turn's clip; Anim_OnEnd goes on to the result.
+                { "LastBonusType", new[] { "Anim_OnEnd" } } } },
             { "BattlePlay", new Dictionary<string, string[]>
                 {
                     { "StartTrigger", new[] { "Anim_Battle_Finish" } },          // BattlePlayEffectController.PlayStartAnimation: the battle's clip ends in Anim_Battle_Finish

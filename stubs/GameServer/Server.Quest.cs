@@ -347,6 +347,22 @@ namespace GameServer
             return Ok(data);
         }
 
+        // A quest's talk (/story/quest_<m_quest_id>_<number>.xml) in the story loader's format: the quest's background and two lines of its partner.
+        internal static byte[] QuestScenario(string path)
+        {
+            var m = System.Text.RegularExpressions.Regex.Match(path, @"^/story/quest_(\d+)_(\d+)\.xml$");
+            var q = m.Success ? Quests.Find(int.Parse(m.Groups[1].Value)) : null;
+            if (q == null) return null;
+            var npc = Cards.Find(q.NpcCardId);
+            string xml =
+                "<story><sheet number=\"1\"><block label=\"s1.t1\">" +
+                "<image name=\"quest_bg_" + q.AreaId + ".png\"><act_fix far=\"BACKGROUND\"/></image>" +
+                "<piece label=\"s1.t1.l1\"><text speaker=\"キャラクター" + npc.CharaId + "\" message=\"" + q.Name + "、いい所だね。\"/></piece>" +
+                "<piece label=\"s1.t1.l2\"><text speaker=\"キャラクター" + npc.CharaId + "\" message=\"お話" + m.Groups[2].Value + "、おしまい。\"/></piece>" +
+                "<act_jump switch=\"END\"/></block></sheet></story>";
+            return System.Text.Encoding.UTF8.GetBytes(xml);
+        }
+
         // The player's rank after gaining experience: need_exp = rank * NeedExpPerRank at each rank.
         internal static (int rank, int exp) AddRankExp(int rank, int exp, int add)
         {

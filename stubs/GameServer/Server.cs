@@ -393,6 +393,7 @@ namespace GameServer
             }
             if (path == "/data/external_text/external_text.txt") return (_externalText, "text/plain; charset=utf-8");
             var scenario = StoryScenario(path);
+            scenario ??= QuestScenario(path);
             if (scenario != null) return (scenario, "text/xml; charset=utf-8");
             var body = Resources.Get(path);
             return body == null ? null : (body, Resources.ContentType(path));

@@ -1139,11 +1139,12 @@ namespace Quaritro.Quest.Main
         /// <returns></returns>
         private IEnumerator CreateDropBonus(List<BonusInfoDto> bonusList, Dictionary<int, int> dicCount)
         {
+            // Each pass counts its drops a box from zero.
+            _dicGetDrop = dicCount.Keys.ToDictionary(boxId => boxId, boxId => 0);
             foreach (var bonusInfo in bonusList)
             {
-                // dicCount has a total for each box, keyed by its 1-based box id. The lookup here
-                // uses powerup_effect as the key, not box_id.
-                var addCount = dicCount[bonusInfo.powerup_effect];
+                // dicCount has a total for each box, keyed by its 1-based box id.
+                var addCount = dicCount[bonusInfo.box_id];
                 CreateDrop(bonusInfo, addCount);
                 yield return new WaitForSeconds(0.2f);
             }
@@ -1175,8 +1176,6 @@ namespace Quaritro.Quest.Main
 
                 var group = _dropLabelGroupList.FirstOrDefault(d => d.boxId == bonusInfo.box_id);
                 var label = group.infoLabel;
-                // _dicGetDrop is never assigned in the code shown, so this increment depends on it
-                // being set up somewhere else first.
                 _dicGetDrop[bonusInfo.box_id]++;
 
                 // isLast is only true when this box's running count lands exactly on addCount.

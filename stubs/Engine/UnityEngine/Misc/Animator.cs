@@ -64,7 +64,8 @@ namespace UnityEngine
         // A bool that the host's table names as a clip (a transition on that bool) starts that clip when set.
         public void SetBool(string name, bool value) { Set(StringToHash(name), value ? 1f : 0f); if (value && CarriedEvents(name) != null) StartBlankClip(name); }
         public bool GetBool(string name) { return Get(StringToHash(name)) != 0f; }
-        public void SetInteger(string name, int value) { Set(StringToHash(name), value); }
+        // So does an integer the table names, set to other than its default 0 (a transition on that integer).
+        public void SetInteger(string name, int value) { Set(StringToHash(name), value); if (value != 0 && CarriedEvents(name) != null) StartBlankClip(name); }
         public int GetInteger(string name) { return (int)Get(StringToHash(name)); }
         public void SetFloat(string name, float value) { Set(StringToHash(name), value); }
         public float GetFloat(string name) { return Get(StringToHash(name)); }
@@ -117,7 +118,8 @@ namespace UnityEngine
         }
 
         void Update() { Update(Time.deltaTime); }
-        // Held switched off by its scene (the host's table): switched on, it plays its default state's clip.
+        // Its object switched on, it plays its default state, where the host's table names that clip by the object's name.
+        void OnEnable() { if (CarriedEvents(gameObject.name) != null) StartBlankClip(gameObject.name); }
         // Like Unity, disabling forgets the state and parameters unless told to keep them.
         void OnDisable() { if (!keepAnimatorControllerStateOnDisable) Rebind(); }
     }
