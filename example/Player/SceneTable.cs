@@ -103,6 +103,8 @@ namespace Player
                 { "QuestPlayTalkGaugeController._talkIconList", 3 }, { "QuestPlayTalkGaugeController._talkGaugeImageList", 3 },
                 // QuestPlayOptionMenuPopup.Init: _missionLabel[i] and _missionIcon[i], one a mission of the quest (three).
                 { "QuestPlayOptionMenuPopup._missionLabel", 3 }, { "QuestPlayOptionMenuPopup._missionIcon", 3 } } },
+            // ResultMissionController.Initialize / StartAnimation: DiamondList[i] and MissionClearEffectList[i], one a mission of the quest (three).
+            { "QuestResultExp", new Dictionary<string, int> { { "ResultMissionController.DiamondList", 3 }, { "ResultMissionController.MissionClearEffectList", 3 } } },
             // StoryPartTabController.Initialize: a tab and a badge a StoryPartCategory (5), indexed by the category.
             // StoryCardSelectController.InitializeTabs / OnSelectTab: the other tab's small tabs, one a StoryOtherCategory (card, quest).
             { "StorySelect", new Dictionary<string, int> { { "StoryPartTabController._tabs", 5 }, { "StoryPartTabController._badges", 5 },
@@ -269,6 +271,15 @@ namespace Player
                     // QuestPlayController.SetCallback: _dragTarget.GetComponent<GraphicCollider>().AddEventListener(EndDrag, ...).
                     { "QuestPlayController._dragTarget", new[] { typeof(RALDATOR.UI.GraphicCollider) } },
                 } },
+            { "QuestResultExp", new Dictionary<string, Type[]>
+                {
+                    // QuestResultExpController.DisplayCardData / DisplayCharaData: a row's copy holds its MemberRankController (a card) or
+                    // MemberKizunaRankController (a bond) and the CanvasGroup it fades in.
+                    { "QuestResultExpController.MemberObject", new[] { typeof(Quaritro.Quest.Result.MemberRankController), typeof(UnityEngine.CanvasGroup) } },
+                    { "QuestResultExpController._ptKizunaGauge", new[] { typeof(Quaritro.Quest.Result.MemberKizunaRankController), typeof(UnityEngine.CanvasGroup) } },
+                    // ResultBonusListController.Initialize: a reward's copy of BonusObject GetComponent's its ResultBonusController (QuestResultExp, BattleResult).
+                    { "ResultBonusListController.BonusObject", new[] { typeof(Quaritro.ResultBonusController) } },
+                } },
             { "Home", new Dictionary<string, Type[]>
                 {
                     // GaugeLoop.gauge: GetComponent<IGauge>() (its RequireComponent); the bond popup's LevelUpGaugeView (HomeCharacter.OnClickImp).
@@ -433,6 +444,12 @@ namespace Player
                 "TalkController._balloonBottomLeft", "TalkController._balloonBottomRight", "TalkController._balloonBottomCenter" } },
             // AlbumVoiceItemController's voice button: CreateAndShow(pfKizunaRankReleaseConditionPopup) for a bond voice, CreateAndShow(_explanFullScreenPopup) for a full-screen one.
             { "AlbumVoice", new[] { "AlbumVoiceItemController.pfKizunaRankReleaseConditionPopup", "AlbumVoiceItemController._explanFullScreenPopup" } },
+            // MemberRankController.Initialize: Instantiate(thumbnail, transform).GetComponent<SmallThumbnailItemController>(), a card row's thumbnail.
+            // ResultTalkExpController.Initialize: Instantiate(PartnerThumbnail, transform).GetComponent<SmallThumbnailItemController>(), the partner's;
+            // QuestResultExpController: CreateAndShow(pfKizunaRankUpPopup) after a bond rank-up.
+            // ResultMissionController.ShowAndWaitPopup / ResultTalkExpController.StartAnimation: CreateAndShow(AllClearPopup) / (pfAllClearPopup), the complete bonuses.
+            { "QuestResultExp", new[] { "MemberRankController.thumbnail", "ResultTalkExpController.PartnerThumbnail", "QuestResultExpController.pfKizunaRankUpPopup",
+                "ResultMissionController.AllClearPopup", "ResultTalkExpController.pfAllClearPopup" } },
             // RecoveryItemDialog.SetItemMultiList: Instantiate(_contentPreafab, _contentParent).GetComponent<RecoveryItemDialogContent>(), one a row (the BP recovery).
             { "BattleDeckSelect", new[] { "RecoveryItemDialog._contentPreafab" } },
         };
@@ -513,6 +530,8 @@ namespace Player
                 { "StartTrigger", new[] { "Anim_GaugeActive", "Anim_OnEnd" } },
                 // QuestPlayLastTurnController.Play: SetInteger("LastBonusType", type), the last turn's clip; Anim_OnEnd goes on to the result.
                 { "LastBonusType", new[] { "Anim_OnEnd" } } } },
+            // RankUpEffectController.PlayStartAnimation: SetTrigger("StartTrigger"), the rank-up's clip, which ends in Anim_OnEnd (the effect hides itself).
+            { "QuestResultExp", new Dictionary<string, string[]> { { "StartTrigger", new[] { "Anim_OnEnd" } } } },
             { "BattlePlay", new Dictionary<string, string[]>
                 {
                     { "StartTrigger", new[] { "Anim_Battle_Finish" } },          // BattlePlayEffectController.PlayStartAnimation: the battle's clip ends in Anim_Battle_Finish

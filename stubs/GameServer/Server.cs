@@ -40,6 +40,7 @@ namespace GameServer
                 if (change["display_evolve"] != null) p.DisplayEvolve = (bool)change["display_evolve"];
                 if (change["lp"] != null) p.Lp = (int)change["lp"];   // the LP left (the quests' LP check)
                 if (change["sp"] != null) p.Sp = (int)change["sp"];   // BP left (the battles)
+                if (change["exp"] != null) p.Exp = (int)change["exp"];   // the player's experience into the rank (a quest's rank-up)
                 // A card is its m_card_id, or {"m_card_id":N,"limit_break":N,"protected":true} for one already limit broken or protected.
                 foreach (var id in change["cards"] as JsonArray ?? new JsonArray())
                     p.Cards.Add(id is JsonObject card
