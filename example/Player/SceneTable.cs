@@ -495,6 +495,8 @@ namespace Player
             // QuestPlayController.WaveProgress: _startEffect.gameObject.SetActive(true) shows the start effect, held switched off until then.
             // CheckTalkExp: _questPlayTalkStartEffect.SetActive(true) shows the talk's start effect, held switched off until then.
             { "QuestMain", new Dictionary<string, object> { { "QuestPlayController._startEffect._activeSelf", false }, { "QuestPlayController._questPlayTalkStartEffect._activeSelf", false } } },
+            // QuestResultExpController.DisplayCardData: _rankUpController.gameObject.SetActive(true) shows the rank-up effect, held switched off until then.
+            { "QuestResultExp", new Dictionary<string, object> { { "QuestResultExpController._rankUpController._activeSelf", false } } },
             { "MilkHall", new Dictionary<string, object>
                 {
                     // SelectMemberGroupView.charaIdList: each member cell stands for one character (its _charaId), one a cell.

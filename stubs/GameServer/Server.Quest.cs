@@ -68,7 +68,7 @@ namespace GameServer
         public Dictionary<int, int> Clears = new Dictionary<int, int>();   // m_quest_id to clear count
         public int Playing;                 // m_quest_id under way, 0 for none
         public int DeckNumber;
-        public List<int> Selects = new List<int>();   // the branch chosen in each wave played (1: left, 2: right)
+        public List<int> Selects = new List<int>();   // the branch chosen in each wave played (1: the deck's card, 2: the npc)
         public int Fever, FeverRest, Talk;
         public int Drops;                   // jewels dropped so far
         public bool Fevered;                // a fever was reached in this play
@@ -205,7 +205,7 @@ namespace GameServer
             return deck == null ? new List<OwnedCard>() : deck.Members.Select(n => p.Cards.FirstOrDefault(c => c.CardNumber == n)).ToList();
         }
 
-        // Wave w (from 1): the left choice is a deck card (in turn), the right the quest's npc; each drops the quest's jewel.
+        // Wave w (from 1): the first choice (SelectStatus.Right) is a deck card (in turn), the second (Left) the quest's npc; each drops the quest's jewel.
         static JsonArray WaveList(Player p, Quests.Quest q)
         {
             var cards = QuestDeck(p).Where(c => c != null).ToList();
@@ -257,7 +257,8 @@ namespace GameServer
                 ["wave"] = p.Quest.Selects.Count,
                 // The branch chosen in each wave so far, 0 for the waves to come (QuestPlayBackGroundController keeps one a wave).
                 ["select_list"] = new JsonArray(Enumerable.Range(0, q.Waves).Select(i => (JsonNode)(i < p.Quest.Selects.Count ? p.Quest.Selects[i] : 0)).ToArray()),
-                ["fever_value"] = p.Quest.Fever, ["fever_wave_rest"] = p.Quest.FeverRest, ["talk_exp"] = p.Quest.Talk, ["rank_exp"] = 0,
+                // The gauges as the quest began: QuestPlayController.Init replays the waves played (select_list) on them.
+                ["fever_value"] = 0, ["fever_wave_rest"] = 0, ["talk_exp"] = 0, ["rank_exp"] = 0,
                 ["card_list"] = new JsonArray(QuestDeck(p).Select(c => c == null ? null : (JsonNode)new JsonObject
                 {
                     ["m_card_id"] = c.MCardId, ["card_exp"] = c.Exp, ["display_limit_break_flag"] = c.DisplayLimitBreak,

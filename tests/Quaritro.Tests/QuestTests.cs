@@ -1,6 +1,6 @@
 // The quests (Home → Quest) through the Player and the server stand-in: an area, a stage and a deck lead into QuestMain,
 // whose menu retires midway; too little LP opens the code's recovery dialog with the LP item held;
-// and the wave rules of QuestPlayController (the fever and talk gauges) in-process.
+// every wave played to the result; and the wave rules of QuestPlayController (the fever and talk gauges) and the result's rank-up in-process.
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -8,6 +8,7 @@ using System.Runtime.CompilerServices;
 using System.Text.Json.Nodes;
 using Quaritro.Quest;
 using Quaritro.Quest.Main;
+using Quaritro.Quest.Result;
 using Xunit;
 
 namespace Quaritro.Tests
@@ -63,6 +64,56 @@ namespace Quaritro.Tests
             state = HomeSetup.State(_server, player);
             Assert.Equal(0, (int)state["quest"]["playing"]);
             Assert.Equal(7, (int)state["lp"]);   // retiring gives no LP back
+        }
+
+        // Every wave to the end: a choice of the npc (two jewels), of a card (the fever and the talk gauge's first mark), whose talk is read
+        // in StoryPrepare/StoryPlay before the quest goes on; the last wave in fever doubles its jewels; the result's experience and rewards.
+        [Fact]
+        public void EveryWavePlayedWithItsTalkEndsInTheResultWithTheExperienceAndRewardsKept()
+        {
+            using var player = HomeSetup.AtHome(_server, "\"exp\":50," + Setup);
+            player.Run(ToDeck);
+            var tree = player.Run("tap QuestDeckSelect/QuestButton", "wait 20", "tap buttonControllerLeft/buttonSelect", "wait 10", "tree");
+            Assert.Contains("dropSumAnimationText \"2\"", tree);
+            Assert.Contains("talkRateTextAnimation \"30\"", tree);
+            Assert.Contains("turnTextAnimation \"2\"", tree);
+
+            int from = _server.Log().Length;
+            tree = player.Run("tap buttonControllerRight/buttonSelect", "wait 15", "tree");
+            Assert.True(HomeSetup.HasRoot(tree, "StoryPrepare"), tree);
+            Assert.Contains("story/quest_start", _server.Calls(from));
+            // The talk's two lines read, the quest goes on where it was (the gauges replayed from the waves played).
+            tree = player.Run("tap mask", "wait 10", "tap StoryPlay", "wait 1", "tap StoryPlay", "wait 20", "tree");
+            Assert.True(HomeSetup.HasRoot(tree, "QuestMain"), tree);
+            Assert.Contains("talkRateTextAnimation \"50\"", tree);
+            Assert.Contains("dropSumAnimationText \"3\"", tree);
+            Assert.Contains("turnTextAnimation \"1\"", tree);
+
+            // The last wave, the last turn and the result: the rank's experience and the rank reached, each card's row.
+            from = _server.Log().Length;
+            tree = player.Run("tap buttonControllerLeft/buttonSelect", "wait 25", "tree");
+            Assert.True(HomeSetup.HasRoot(tree, "QuestResultExp"), tree);
+            Assert.Contains("quest/finish", _server.Calls(from));
+            Assert.Contains("ExpIncrementLabel \"60\"", tree);
+            Assert.Contains("levelText \"2\"", HomeSetup.Block(tree, "LevelGauge"));
+            Assert.Equal(5, HomeSetup.Count(tree, "MemberObject(Clone)"));
+            Assert.Contains("CardNameLabel \"はじまりの一枚\"", tree);
+            // A tap: the bonds' rows; another: the rewards (the talk gauge, two missions cleared, the jewels).
+            tree = player.Run("tap pbOverlay", "wait 5", "tree");
+            Assert.Equal(5, HomeSetup.Count(tree, "ptKizunaGauge(Clone)"));
+            Assert.Contains("CharaNameLabel \"キャラクター 1\"", tree);
+            tree = HomeSetup.Block(player.Run("tap pbOverlay", "wait 10", "tree"), "ResultRewardController");
+            Assert.Contains("talkRateTextAnimation \"95\"", tree);
+            Assert.True(HomeSetup.Shows(tree, "DiamondList1") && !HomeSetup.Shows(tree, "DiamondList2"), tree);
+            Assert.Contains("itemCountLabel \"応援ポイント +7\"", tree);
+
+            var state = HomeSetup.State(_server, player);
+            Assert.Equal(2, (int)state["rank"]);
+            Assert.Equal(10, (int)state["exp"]);
+            Assert.All(state["cards"].AsArray(), c => Assert.Equal(2, (int)c["card_level"]));
+            Assert.Equal(7, HomeSetup.Item(state, 801));
+            Assert.Equal(0, (int)state["quest"]["playing"]);
+            Assert.Equal(1, (int)state["quest"]["clears"]["101"]);
         }
 
         [Fact]
@@ -124,6 +175,43 @@ namespace Quaritro.Tests
         static object Call(object target, string name, params object[] args)
         {
             return target.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, args);
+        }
+    }
+
+    // The result's rank-up (RankUpEffectController.Init): the rank reached is before + add, and each bonus line shows only when it adds something.
+    [Collection("Game")]
+    public class QuestResultRuleTests
+    {
+        [Theory]
+        [InlineData(1, 1, 0, 1, 0)]
+        [InlineData(4, 2, 5, 0, 1)]
+        public void TheRankUpShowsTheRankReachedAndOnlyTheBonusesGained(int before, int add, int lp, int friend, int key)
+        {
+            var go = new UnityEngine.GameObject("rankUp");
+            var effect = go.AddComponent<RankUpEffectController>();
+            UnityEngine.UI.Text Label(string field)
+            {
+                var text = new UnityEngine.GameObject(field).AddComponent<UnityEngine.UI.Text>();
+                text.transform.SetParent(go.transform);
+                Game.SetField(effect, field, text);
+                return text;
+            }
+            var (rankBefore, rankAfter, lpText, keyText, friendText) = (Label("_rankBeforeText"), Label("_rankAfterText"), Label("_lpText"), Label("_storyKeyText"), Label("_friendText"));
+            var keyIcon = go.AddComponent<UnityEngine.CanvasGroup>();
+            Game.SetField(effect, "_keyIconCanvas", keyIcon);
+
+            effect.Init(new RankUpInfo
+            {
+                is_rankup = true,
+                rank = new RankInfo { before = before, add = add },
+                rankup_bonus = new RankUpBonus { add_max_lp = lp, add_max_friend = friend, add_story_key = key },
+            });
+            Assert.Equal(before.ToString(), rankBefore.text);
+            Assert.Equal((before + add).ToString(), rankAfter.text);
+            Assert.Equal("最大LP +" + lp, lpText.text);
+            Assert.Equal(new[] { lp > 0, friend > 0, key > 0 }, new[] { lpText.gameObject.activeSelf, friendText.gameObject.activeSelf, keyText.gameObject.activeSelf });
+            Assert.Equal(key > 0 ? 1f : 0f, keyIcon.alpha);
+            UnityEngine.Object.Destroy(go);
         }
     }
 }
