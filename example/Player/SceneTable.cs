@@ -119,6 +119,8 @@ namespace Player
                     { "BattleDeckSelectController._toggleList", 3 },         // Refresh / SetToggleEvent: _toggleList[i], one a squad of the deck (main, sub1, sub2)
                     { "BattleDeckSelectSetController.DeckControllerList", 3 }, // Initialize: one BattleDeckController a squad, deck_list[index]
                     { "BattleDeckSelectController._deckList", 3 },           // SetDeckActive: _deckList[i], one a squad
+                    // OnEnterScene (an event's battle, the tower's): goEnemyStrengthParts[0..2], one a BattleType shown (middle, strong, strongest).
+                    { "BattleDeckSelectController.goEnemyStrengthParts", 3 },
                 } },
             { "BattlePlay", new Dictionary<string, int>
                 {
@@ -540,6 +542,17 @@ namespace Player
                     { "BattleFinishTrigger", new[] { "Anim_Battle_Finish" } },   // BattlePlayEffectController.SkipBattleFinish
                     { "BonusAppearTrigger", new[] { "Anim_AppearEnd" } },        // BattlePlayTapAnimationController.PlayBonusAppearAnimation
                     { "isTap", new[] { "Anim_StartEnd" } },                      // BattlePlayTapAnimationController.PlayBonusStartAnimation: SetBool("isTap", true)
+                } },
+            // The event's and the tower's battles: the same BattlePlayController scene as BattlePlay, its clips the same.
+            { "EventBattlePlay", new Dictionary<string, string[]>
+                {
+                    { "StartTrigger", new[] { "Anim_Battle_Finish" } }, { "BattleFinishTrigger", new[] { "Anim_Battle_Finish" } },
+                    { "BonusAppearTrigger", new[] { "Anim_AppearEnd" } }, { "isTap", new[] { "Anim_StartEnd" } },
+                } },
+            { "TowerEventBattlePlay", new Dictionary<string, string[]>
+                {
+                    { "StartTrigger", new[] { "Anim_Battle_Finish" } }, { "BattleFinishTrigger", new[] { "Anim_Battle_Finish" } },
+                    { "BonusAppearTrigger", new[] { "Anim_AppearEnd" } }, { "isTap", new[] { "Anim_StartEnd" } },
                 } },
         };
 

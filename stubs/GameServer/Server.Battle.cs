@@ -22,6 +22,8 @@ namespace GameServer
             public int Exp;           // player experience a win gives
             public int RewardItemId;  // an item a win gives, once
             public int BonusRate;     // percent of wins that end in the bonus tap round (m_area.bonus_battle_appear_rate)
+            public int TowerLevel;    // the tower's level it stands on (Server.Tower.cs), 0 for none: a win clears it
+            public bool FesPoint;     // the running event's battle: its points are event points
         }
 
         public static readonly Battle[] All =
@@ -45,7 +47,22 @@ namespace GameServer
         // Content error codes the client knows (AbstractApi.AppErrorCode): BP already full, a cost that does not match what is held.
         public const int AlreadySpMax = 3102, CostInfoNotMatched = 3601;
 
-        public static Battle Find(int id) { return Array.Find(All, b => b.Id == id); }
+        public static Battle Find(int id) { return Array.Find(All, b => b.Id == id) ?? TowerBattle(id) ?? FesBattle(id); }
+
+        // The running event's encounter battle (its master rows in Server.Events.cs): a win's points are the player's event points.
+        static Battle FesBattle(int id)
+        {
+            return id != Fes.BattleId ? null : new Battle { Id = id, AreaId = Fes.AreaId, Name = Fes.Name + "の挑戦者", Color = "red", EnemyCardId = Fes.AppealCards[0],
+                Hurdle = 500, Point = 150, Exp = 20, FesPoint = true };
+        }
+
+        // A tower level's battle (its master rows in Server.Tower.cs): the enemy grows with the level; no reward item.
+        static Battle TowerBattle(int id)
+        {
+            int level = Array.FindIndex(Towers.Levels, l => l.BattleId == id) + 1;
+            return level == 0 ? null : new Battle { Id = id, AreaId = Towers.AreaId, Name = Towers.Levels[level - 1].Name, Color = "red", EnemyCardId = 2001,
+                Hurdle = 200 * level, Point = 50 * level, Exp = 10 * level, TowerLevel = level };
+        }
     }
 
     public sealed partial class Server
@@ -191,6 +208,17 @@ namespace GameServer
             };
         }
 
+        // The running event's stage as area/list lists it among the events: its encounter battle, no quest.
+        static JsonObject FesBattleStageJson()
+        {
+            return new JsonObject
+            {
+                ["m_area_stage_id"] = Fes.StageId, ["m_area_id"] = Fes.AreaId, ["is_enable"] = true, ["is_clear"] = false, ["enemy_level"] = 1,
+                ["stamina_cost"] = Battles.Cost, ["quest_list"] = new JsonArray(), ["label_list"] = new JsonArray(), ["display_cost_list"] = new JsonArray(),
+                ["battle_list"] = new JsonArray(new JsonObject { ["m_battle_id"] = Fes.BattleId, ["display_item_list"] = new JsonArray(), ["select_flag"] = true }),
+            };
+        }
+
         // The BP drink: each one used gives back one BP, up to the most BP.
         JsonObject BpRecover(Player p, ApiRequest request)
         {
@@ -214,7 +242,10 @@ namespace GameServer
             if (state.Clear)
             {
                 (p.Rank, p.Exp) = AddRankExp(p.Rank, p.Exp, b.Exp);
-                if (state.Rewarded.Add(b.Id))
+                // The tower's next level cleared (its clear bonus comes with the tower top's next answer).
+                if (b.TowerLevel == p.TowerClearLevel + 1) p.TowerClearLevel = b.TowerLevel;
+                if (b.FesPoint) SetFesPoint(p, FesPoint(p) + b.Point + bonus);
+                if (b.RewardItemId > 0 && state.Rewarded.Add(b.Id))
                 {
                     bool first = Held(p, b.RewardItemId) == 0;
                     Give(p, b.RewardItemId, 1);
@@ -228,7 +259,8 @@ namespace GameServer
                 ["battle_result"] = state.Clear,
                 ["battle_bonus_info"] = new JsonObject
                 {
-                    ["point"] = new JsonObject { ["battle_point"] = state.Clear ? b.Point : 0, ["bonus_battle_point"] = bonus, ["specific_card_point"] = 0, ["item_bonus_point"] = 0 },
+                    // The event's battle counts event points (battleBonusInfo.IsFes), the others battle points.
+                    [b.FesPoint ? "fes_point" : "point"] = new JsonObject { ["battle_point"] = state.Clear ? b.Point : 0, ["bonus_battle_point"] = bonus, ["specific_card_point"] = 0, ["item_bonus_point"] = 0 },
                     ["drop_list"] = drops,
                 },
                 ["intimacy_list"] = new JsonArray(),

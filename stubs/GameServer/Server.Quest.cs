@@ -153,7 +153,10 @@ namespace GameServer
                 ["easy"] = new JsonArray(Quests.Areas.Select(a => (JsonNode)AreaStageJson(p, a)).Concat(Battles.All.Select(b => (JsonNode)BattleStageJson(b))).ToArray()),
                 ["normal"] = new JsonArray(), ["hard"] = new JsonArray(),
             };
-            data["area"] = new JsonObject { ["main"] = main, ["weekly"] = new JsonArray(), ["events"] = new JsonArray() };
+            // The running event's stage with its encounter battle (BattleFriendSelect finds the event's battle among these).
+            var events = new JsonArray();
+            if (DateTime.Now >= Fes.Start && DateTime.Now <= Fes.End) events.Add(FesBattleStageJson());
+            data["area"] = new JsonObject { ["main"] = main, ["weekly"] = new JsonArray(), ["events"] = events };
             data["tab_list"] = new JsonArray(
                 new JsonObject { ["category_type"] = "main", ["badge_type"] = "none" },
                 new JsonObject { ["category_type"] = "weekly", ["badge_type"] = "none" },
