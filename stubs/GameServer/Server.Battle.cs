@@ -82,6 +82,8 @@ namespace GameServer
                 case "battle/finish": return BattleFinish(p, request);
                 case "battle/retire":
                     _battles.Remove(p);
+                    // The event's encounter battle retired from its deck select (its id in an unnamed holder) is over.
+                    if (request.GetInt("Item1") == Fes.BattleId) EndFesBattle(p);
                     return Ok(WithCommon(p, new JsonObject()));
                 // The area list with the battles' areas, until the quest screens answer it (QuestApi is asked first).
                 case "item/consume" when request.GetInt("m_item_id") == Battles.BpItemId: return BpRecover(p, request);
@@ -239,6 +241,7 @@ namespace GameServer
             int score = Math.Max(0, request.GetInt("score", -1));
             int bonus = state.Clear ? b.Point * score / 10 : 0;
             var drops = new JsonArray();
+            if (b.FesPoint) EndFesBattle(p);   // the encounter is fought once
             if (state.Clear)
             {
                 (p.Rank, p.Exp) = AddRankExp(p.Rank, p.Exp, b.Exp);

@@ -39,6 +39,13 @@ namespace GameServer
 
         int FesPoint(Player p) { lock (_fesPoints) return _fesPoints.TryGetValue(p, out int point) ? point : 0; }
 
+        // The players whose encounter battle is over (fought or retired): EventTop no longer offers it.
+        readonly HashSet<Player> _fesBattlesDone = new HashSet<Player>();
+
+        internal void EndFesBattle(Player p) { lock (_fesBattlesDone) _fesBattlesDone.Add(p); }
+
+        bool FesBattleDone(Player p) { lock (_fesBattlesDone) return _fesBattlesDone.Contains(p); }
+
         internal void SetFesPoint(Player p, int point) { lock (_fesPoints) _fesPoints[p] = point; }
 
         // 1 + the players with more points; 0 (unranked) without points.
@@ -81,7 +88,7 @@ namespace GameServer
                 ["next_bonus"] = new JsonObject { ["less_point"] = Math.Max(0, next.need - point), ["fes_point_bonus_id"] = next.id },
             };
             // The encounter battle, once the player has the points it needs.
-            if (point >= Fes.BattleOpenPoint)
+            if (point >= Fes.BattleOpenPoint && !FesBattleDone(p))
                 status["active_battle"] = new JsonObject
                 {
                     ["m_battle_id"] = Fes.BattleId, ["limit_end_date"] = DateText(DateTime.Now.AddHours(Fes.BattleHours)),

@@ -1,5 +1,5 @@
 // The running event through the Player and the server stand-in, from Home's banner: EventTop and EventOverview, the ranking with
-// the player's points and the bonus lists; and the rules they rest on, through the client's code with the server's master database:
+// the player's points and the bonus lists, its encounter battle played (its points kept) or retired; and the rules they rest on, through the client's code with the server's master database:
 // the next point bonus, the ranking band a rank falls in, the event's period.
 using System;
 using System.Collections.Generic;
@@ -49,6 +49,51 @@ namespace Quaritro.Tests
             tree = player.Run("tap backButton", "wait 10", "tap battleButton", "wait 10", "tree");
             Assert.True(HasRoot(tree, "BattleFriendSelect"), tree);
             Assert.Contains(_server.Calls(from), c => c.StartsWith("fes/overview"));
+        }
+
+        // The battle deck filled on the deck edit screen (whose link skill counts the deck select's squads read), back Home,
+        // then the event's banner and its encounter battle: its helpers and its deck select.
+        static readonly string[] ToEventBattle =
+        {
+            "tap CardButton", "wait 5", "tap DeckEditButton", "wait 5", "tap BattleDeckEditButton", "wait 5", "tap AutoDeckEditButton", "wait 3",
+            "tap backButton", "wait 5", "tap backButton", "wait 5", "tap backButton", "wait 5",
+            "tap BannerButton", "wait 15", "tap battleButton", "wait 15", "tap 0/pbThis", "wait 15",
+        };
+
+        const string BattleCards = "\"cards\":[1001,3001,4001,7001,8001],\"fes_point\":120";
+
+        [Fact]
+        public void TheEncounterBattlePlaysToItsFinishAndItsPointsShowOnTheEventTop()
+        {
+            using var player = AtHome(_server, BattleCards);
+            var deck = player.Run(ToEventBattle.Append("tree").ToArray());
+            Assert.Contains("enemyNameLabel \"春の祭典の挑戦者\"", deck);
+            Assert.Contains("resultExpectLabel \"勝てそう！\"", deck);
+            int from = _server.Log().Length;
+            var tree = player.Run("tap fesStartButton", "wait 30", "tap tapCollider", "wait 20", "tree");
+            Assert.True(HasRoot(tree, "BattleResult"), tree);
+            Assert.Equal(new[] { "battle/play", "battle/finish" }, _server.Calls(from).Where(c => c.StartsWith("battle/")).ToArray());
+            Assert.Equal(4, (int)State(_server, player)["sp"]);
+            // The win's 150 event points on top of the 120; the encounter, fought, is no longer offered.
+            player.Restart();
+            tree = player.Run("wait 35", "tap tapScreenCollider", "wait 12", "tap BannerButton", "wait 15", "tree");
+            Assert.Contains("lbTotalEventPoint \"270pt\"", tree);
+            Assert.False(Shows(tree, "battleButton"), tree);
+        }
+
+        [Fact]
+        public void TheEncounterBattleRetiredFromItsDeckSelectIsOver()
+        {
+            using var player = AtHome(_server, BattleCards);
+            player.Run(ToEventBattle);
+            var alert = Block(player.Run("tap retireButton", "wait 2", "tree"), "TitleAndMessageAlertPopup(Clone)");
+            Assert.Contains("バトルをリタイアしますか？", alert);
+            int from = _server.Log().Length;
+            var tree = player.Run("tap はい", "wait 15", "tree");
+            Assert.Contains("battle/retire", _server.Calls(from));
+            Assert.True(HasRoot(tree, "EventTop"), tree);
+            Assert.False(Shows(tree, "battleButton"), tree);
+            Assert.Equal(5, (int)State(_server, player)["sp"]);
         }
 
         [Fact]
