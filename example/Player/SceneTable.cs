@@ -114,6 +114,10 @@ namespace Player
                     { "CooperatorListerCell.attrs2", 3 },                    // DrawData: attrs2[(int)enemyColor - 1], one a CardType (red, green, blue)
                     { "SmallThumbnailItemController.defaultImages", 3 },     // SmallThumbnailItemController.DrawData: defaultImages[(int)data.default_image_type]
                 } },
+            // TowerEventBattleDeckSelectViewController.AdjustMarginParamText: _paramTexts.Max(...), the parameter texts it lines up (the specify and boost ones).
+            // BattleDeckSelectCommonController.Refresh / SetToggleEvent / SetDeckActive: _toggleList[i] and _deckList[i], one a squad (main, sub1, sub2).
+            { "TowerEventBattleDeckSelect", new Dictionary<string, int> { { "TowerEventBattleDeckSelectViewController._paramTexts", 2 },
+                { "BattleDeckSelectCommonController._toggleList", 3 }, { "BattleDeckSelectCommonController._deckList", 3 } } },
             { "BattleDeckSelect", new Dictionary<string, int>
                 {
                     { "BattleDeckSelectController._toggleList", 3 },         // Refresh / SetToggleEvent: _toggleList[i], one a squad of the deck (main, sub1, sub2)
@@ -365,6 +369,13 @@ namespace Player
                     // CooperatorListerCell.DrawData: the thumbnail's copy holds its SmallThumbnailItemController.
                     { "CooperatorListerCell.thumbnail", new[] { typeof(Quaritro.Card.SmallThumbnailItemController) } },
                 } },
+            // BattleDeckSelectCommonController.GetAndRefresh: _viewController (a BattleDeckSelectViewControllerBase) is the tower's view in its deck select.
+            { "TowerEventBattleDeckSelect", new Dictionary<string, Type[]>
+                {
+                    { "BattleDeckSelectCommonController._viewController", new[] { typeof(Quaritro.Battle.TowerEventBattleDeckSelectViewController) } },
+                    // TowerEventBattleDeckSelectViewController.SetBattleInfo: _successBalloon.GetComponent<Image>().color, the expectation's balloon.
+                    { "TowerEventBattleDeckSelectViewController._successBalloon", new[] { typeof(UnityEngine.UI.Image) } },
+                } },
             { "BattleDeckSelect", new Dictionary<string, Type[]>
                 {
                     // BattleDeckController.CreateCardObject: a slot's copy holds its SmallThumbnailItemController.
@@ -408,6 +419,8 @@ namespace Player
                     // StoryCharaListController.SetItemList: a character button's label (GetComponentInChildren<Text>()) shows the name.
                     { "StoryCharaListController._charaButton", new[] { typeof(UnityEngine.UI.Text) } },
                 } },
+            // BattleDeckSelectCommonController.Refresh: a squad toggle's GetComponentsInChildren<Text>(true)[0] (off) and [1] (on).
+            { "TowerEventBattleDeckSelect", new Dictionary<string, Type[]> { { "BattleDeckSelectCommonController._toggleList", new[] { typeof(UnityEngine.UI.Text), typeof(UnityEngine.UI.Text) } } } },
             { "BattleDeckSelect", new Dictionary<string, Type[]>
                 {
                     // BattleDeckSelectController.Refresh: a squad toggle's GetComponentsInChildren<Text>(true)[0] (off) and [1] (on).
@@ -499,6 +512,9 @@ namespace Player
             { "QuestMain", new Dictionary<string, object> { { "QuestPlayController._startEffect._activeSelf", false }, { "QuestPlayController._questPlayTalkStartEffect._activeSelf", false } } },
             // QuestResultExpController.DisplayCardData: _rankUpController.gameObject.SetActive(true) shows the rank-up effect, held switched off until then.
             { "QuestResultExp", new Dictionary<string, object> { { "QuestResultExpController._rankUpController._activeSelf", false } } },
+            // BattleDeckSelectCommonController.GetAndRefresh: "if (_cardThumbnail != null)", the helper's thumbnail; the tower's deck select holds none
+            // (no helper there): its blank stands as an empty field (== null).
+            { "TowerEventBattleDeckSelect", new Dictionary<string, object> { { "BattleDeckSelectCommonController._cardThumbnail._destroyed", true } } },
             { "MilkHall", new Dictionary<string, object>
                 {
                     // SelectMemberGroupView.charaIdList: each member cell stands for one character (its _charaId), one a cell.
@@ -614,7 +630,8 @@ namespace Player
             { "LevelUpCardList", typeof(Quaritro.Card.Tree.LevelUpCardListController) },
             { "ForceUpdate", typeof(Quaritro.ForceUpdateSceneController) },
             { "TowerEventTop", typeof(Quaritro.TowerEvent.TowerEventTopSceneController) },
-            { "TowerEventBattleDeckSelect", typeof(Quaritro.Battle.BattleDeckSelectController) },
+            // The tower's deck select holds the common controller with the tower's view (TowerEventBattleDeckSelectViewController, its sceneType TowerEventBattlePlay).
+            { "TowerEventBattleDeckSelect", typeof(Quaritro.Battle.BattleDeckSelectCommonController) },
             { "TowerEventBattlePlay", typeof(Quaritro.Battle.Play.BattlePlayController) },
             { "RevivalList", typeof(Quaritro.RevivalList.RevivalListController) },
             { "EvolveCardList", typeof(Quaritro.Evolve.EvolveCardListController) },

@@ -164,8 +164,15 @@ namespace GameServer
                     ["card_list"] = new JsonArray(d.Members.Select(n => p.Cards.FirstOrDefault(c => c.CardNumber == n)).Select(c => c == null ? null : (JsonNode)DeckCardJson(p, c)).ToArray()),
                 });
             int helperParam = helper.uid == 0 ? 0 : CardParam(HelperCard(helper));
+            // A tower level's battle: its level and whether it is cleared (any leader; no bonus challenges).
+            var tower = b.TowerLevel == 0 ? null : new JsonObject
+            {
+                ["leader_chara_id"] = 0, ["is_level_clear"] = b.TowerLevel <= p.TowerClearLevel, ["tower_level"] = b.TowerLevel,
+                ["challenge_count"] = 0, ["max_challenge_count"] = 0,
+            };
             return Ok(WithCommon(p, new JsonObject
             {
+                ["tower_battle_info"] = tower,
                 ["enemy"] = EnemyJson(b),
                 ["battle_info"] = new JsonObject { ["stamina_m_item_id"] = 0, ["stamina_cost"] = Battles.Cost, ["display_cost_list"] = new JsonArray() },
                 ["deck"] = deck,

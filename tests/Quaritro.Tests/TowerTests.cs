@@ -1,4 +1,4 @@
-// The tower event (Home's banner → TowerEventTop, its ranking) and the revival event (Home's revival button → RevivalList → its overview)
+// The tower event (Home's banner → TowerEventTop, its ranking, a level's battle won) and the revival event (Home's revival button → RevivalList → its overview)
 // through the Player and the server stand-in; and the rules they rest on through the client's code in-process.
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -48,6 +48,33 @@ namespace Quaritro.Tests
             // A level not yet released: its own message.
             Assert.Contains("messageText \"4階をクリアすると挑戦できます。\"", player.Run("tap popupCloseButton", "wait 3", "tap 5階", "wait 3", "tree"));
             Assert.Equal(2, (int)HomeSetup.State(_server, player)["tower"]["tower_bonus_levels"]);
+        }
+
+        // A level's battle won from the tower's deck select (the battle deck filled on the deck edit screen first, whose link skill
+        // counts the squads read) clears it: the tower's next answer shows its clear bonus.
+        [Fact]
+        public void ALevelsBattleWonClearsItAndTheTowerGivesItsBonus()
+        {
+            using var player = HomeSetup.AtHome(_server, "\"cards\":[1001,3001,4001,7001,8001],\"tower\":{\"clear_level\":2}");
+            player.Run("tap CardButton", "wait 5", "tap DeckEditButton", "wait 5", "tap BattleDeckEditButton", "wait 5", "tap AutoDeckEditButton", "wait 3",
+                "tap backButton", "wait 5", "tap backButton", "wait 5", "tap backButton", "wait 5");
+            player.Run(ToTower(player).Concat(new[] { "tap popupCloseButton", "wait 3" }).ToArray());
+            var deck = player.Run("tap 3階", "wait 10", "tree");
+            Assert.True(HomeSetup.HasRoot(deck, "TowerEventBattleDeckSelect"), deck);
+            Assert.Contains("stageLabel \"3\"", deck);
+            Assert.Contains("successBalloonLabel \"勝てそう！\"", deck);
+            int from = _server.Log().Length;
+            var tree = player.Run("tap startButton", "wait 30", "tap tapCollider", "wait 20", "tree");
+            Assert.True(HomeSetup.HasRoot(tree, "BattleResult"), tree);
+            Assert.Equal(new[] { "battle/play", "battle/finish" }, _server.Calls(from).Where(c => c.StartsWith("battle/")).ToArray());
+            Assert.Equal(3, (int)HomeSetup.State(_server, player)["tower"]["clear_level"]);
+
+            player.Restart();
+            player.Run("wait 35", "tap tapScreenCollider", "wait 12");
+            var top = player.Run(ToTower(player).Append("tree").ToArray());
+            Assert.Contains("upperMessageText \"3階をクリアしました！\"", HomeSetup.Block(top, "TowerEventBonusPopup(Clone)"));
+            Assert.Contains("currentTitleText \"4階\"", HomeSetup.Block(top, "floorLevelGrid"));
+            Assert.Equal(60, HomeSetup.Item(HomeSetup.State(_server, player), 951));
         }
 
         [Fact]
