@@ -24,6 +24,7 @@ namespace GameServer
             public int BonusRate;     // percent of wins that end in the bonus tap round (m_area.bonus_battle_appear_rate)
             public int TowerLevel;    // the tower's level it stands on (Server.Tower.cs), 0 for none: a win clears it
             public bool FesPoint;     // the running event's battle: its points are event points
+            public bool RevivalPoint; // the revival event's battle: its points are the revival's
         }
 
         public static readonly Battle[] All =
@@ -47,7 +48,14 @@ namespace GameServer
         // Content error codes the client knows (AbstractApi.AppErrorCode): BP already full, a cost that does not match what is held.
         public const int AlreadySpMax = 3102, CostInfoNotMatched = 3601;
 
-        public static Battle Find(int id) { return Array.Find(All, b => b.Id == id) ?? TowerBattle(id) ?? FesBattle(id); }
+        public static Battle Find(int id) { return Array.Find(All, b => b.Id == id) ?? TowerBattle(id) ?? FesBattle(id) ?? RevivalBattle(id); }
+
+        // The revival event's battle (its master rows in Server.Tower.cs): a win's points are the revival's points.
+        static Battle RevivalBattle(int id)
+        {
+            return id != Towers.RevivalAreaId ? null : new Battle { Id = id, AreaId = Towers.RevivalAreaId, Name = "お茶会の客", Color = "red", EnemyCardId = 2001,
+                Hurdle = 500, Point = Towers.RevivalBattlePoint, Exp = 20, RevivalPoint = true };
+        }
 
         // The running event's encounter battle (its master rows in Server.Events.cs): a win's points are the player's event points.
         static Battle FesBattle(int id)
@@ -217,14 +225,14 @@ namespace GameServer
             };
         }
 
-        // The running event's stage as area/list lists it among the events: its encounter battle, no quest.
-        static JsonObject FesBattleStageJson()
+        // An event's stage as area/list lists it among the events (the running event's, the revival's): its battle, no quest.
+        static JsonObject FesBattleStageJson(int stageId = Fes.StageId, int areaId = Fes.AreaId, int battleId = Fes.BattleId, bool revival = false)
         {
             return new JsonObject
             {
-                ["m_area_stage_id"] = Fes.StageId, ["m_area_id"] = Fes.AreaId, ["is_enable"] = true, ["is_clear"] = false, ["enemy_level"] = 1,
+                ["m_area_stage_id"] = stageId, ["m_area_id"] = areaId, ["is_enable"] = true, ["is_clear"] = false, ["enemy_level"] = 1, ["is_revival"] = revival,
                 ["stamina_cost"] = Battles.Cost, ["quest_list"] = new JsonArray(), ["label_list"] = new JsonArray(), ["display_cost_list"] = new JsonArray(),
-                ["battle_list"] = new JsonArray(new JsonObject { ["m_battle_id"] = Fes.BattleId, ["display_item_list"] = new JsonArray(), ["select_flag"] = true }),
+                ["battle_list"] = new JsonArray(new JsonObject { ["m_battle_id"] = battleId, ["display_item_list"] = new JsonArray(), ["select_flag"] = true }),
             };
         }
 
@@ -255,6 +263,7 @@ namespace GameServer
                 // The tower's next level cleared (its clear bonus comes with the tower top's next answer).
                 if (b.TowerLevel == p.TowerClearLevel + 1) p.TowerClearLevel = b.TowerLevel;
                 if (b.FesPoint) SetFesPoint(p, FesPoint(p) + b.Point + bonus);
+                if (b.RevivalPoint) p.RevivalPoints += b.Point + bonus;
                 if (b.RewardItemId > 0 && state.Rewarded.Add(b.Id))
                 {
                     bool first = Held(p, b.RewardItemId) == 0;
@@ -270,7 +279,7 @@ namespace GameServer
                 ["battle_bonus_info"] = new JsonObject
                 {
                     // The event's battle counts event points (battleBonusInfo.IsFes), the others battle points.
-                    [b.FesPoint ? "fes_point" : "point"] = new JsonObject { ["battle_point"] = state.Clear ? b.Point : 0, ["bonus_battle_point"] = bonus, ["specific_card_point"] = 0, ["item_bonus_point"] = 0 },
+                    [b.FesPoint || b.RevivalPoint ? "fes_point" : "point"] = new JsonObject { ["battle_point"] = state.Clear ? b.Point : 0, ["bonus_battle_point"] = bonus, ["specific_card_point"] = 0, ["item_bonus_point"] = 0 },
                     ["drop_list"] = drops,
                 },
                 ["intimacy_list"] = new JsonArray(),

@@ -156,6 +156,7 @@ namespace GameServer
             // The running event's stage with its encounter battle (BattleFriendSelect finds the event's battle among these).
             var events = new JsonArray();
             if (DateTime.Now >= Fes.Start && DateTime.Now <= Fes.End) events.Add(FesBattleStageJson());
+            if (p.RevivalOpened) events.Add(FesBattleStageJson(Towers.RevivalAreaId, Towers.RevivalAreaId, Towers.RevivalAreaId, true));
             data["area"] = new JsonObject { ["main"] = main, ["weekly"] = new JsonArray(), ["events"] = events };
             data["tab_list"] = new JsonArray(
                 new JsonObject { ["category_type"] = "main", ["badge_type"] = "none" },

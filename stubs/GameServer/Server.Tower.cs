@@ -35,6 +35,8 @@ namespace GameServer
             new PointBonus { Id = 102, NeedPoint = 500, Count = 10 },
             new PointBonus { Id = 103, NeedPoint = 1000, Count = 20 },
         };
+        public const int RevivalAreaId = 9261;       // the revival's area, its stage and its battle (one id for the three)
+        public const int RevivalBattlePoint = 120;   // the revival points its battle's win gives
         public static readonly DateTime RevivalOriginalStart = new DateTime(DateTime.Now.Year - 1, 4, 1, 15, 0, 0);
     }
 
@@ -275,7 +277,19 @@ namespace GameServer
             {
                 ["m_revival_fes_id"] = Towers.RevivalId, ["play_end_date"] = DateText(DateTime.Now.AddHours(Towers.RevivalPlayHours)), ["help_image_list"] = new JsonArray(),
             };
-            data["revival_fes_status"] = new JsonObject { ["fes_rank"] = 0, ["fes_point"] = p.RevivalPoints };
+            // The next point bonus (the last once all are reached).
+            var next = Towers.RevivalBonuses.FirstOrDefault(b => b.NeedPoint > p.RevivalPoints) ?? Towers.RevivalBonuses.Last();
+            data["revival_fes_status"] = new JsonObject
+            {
+                ["fes_rank"] = 0, ["fes_point"] = p.RevivalPoints,
+                ["next_bonus"] = new JsonObject { ["less_point"] = Math.Max(0, next.NeedPoint - p.RevivalPoints), ["m_revival_fes_point_bonus_id"] = next.Id },
+            };
+            // Its battle, open once the revival is opened.
+            if (p.RevivalOpened)
+                data["revival_fes_status"]["active_battle"] = new JsonObject
+                {
+                    ["m_battle_id"] = Towers.RevivalAreaId, ["limit_end_date"] = DateText(DateTime.Now.AddHours(Towers.RevivalPlayHours)), ["is_active_effect"] = false, ["label_text"] = "",
+                };
             data["popup_list"] = new JsonArray();
             data["banner_list"] = new JsonArray();
             return data;
@@ -307,6 +321,15 @@ namespace GameServer
                 yield return ("m_fes_tower_level_bonus", Row(("m_fes_tower_level_bonus_id", l.Id), ("m_fes_tower_level_id", l.Id), ("receive_comment", l.Name + "クリア"),
                     ("start_date", Date(today.AddDays(-1))), ("end_date", Date(today.AddDays(8))), ("give_type", "item"), ("give_id", Towers.BonusItemId),
                     ("give_count", l.ClearCount), ("new_flag", 0), ("IsLast", 0)));
+            // The revival's battle, its stage and its area (the original event's, brought back).
+            yield return ("m_area", Row(("m_area_id", Towers.RevivalAreaId), ("m_fes_id", Towers.RevivalOriginalFesId), ("m_revival_fes_id", Towers.RevivalId), ("area_category", "events"),
+                ("weekly_type", 0), ("area_name", "春のお茶会（復刻）"), ("max_none_bonus_battle_count", 0), ("bonus_battle_appear_rate", 0), ("wave_encount_battle_rate", 0),
+                ("start_date", Date(today.AddDays(-30))), ("end_date", Date(today.AddDays(30)))));
+            yield return ("m_area_stage", Row(("m_area_stage_id", Towers.RevivalAreaId), ("m_area_id", Towers.RevivalAreaId), ("stage_type", "normal"), ("stage_name", "お茶会の客"),
+                ("release_rank", 1), ("condition_description", ""), ("stamina_cost", 1), ("icon_file_name", "")));
+            yield return ("m_battle", Row(("m_battle_id", Towers.RevivalAreaId), ("m_area_stage_id", Towers.RevivalAreaId), ("battle_name", "お茶会の客"), ("background_file_name", ""),
+                ("m_card_id", 2001), ("display_limit_break_flag", 0), ("comment", ""), ("battle_type", "middle"), ("intimacy_exp", 0), ("bonus_battle_point_rate", 0),
+                ("play_limit_minutes", 0), ("appeal_m_item_id_list", ""), ("start_date", Date(today.AddDays(-30))), ("end_date", Date(today.AddDays(30)))));
             // A level's battle: the chain m_battle -> m_area_stage -> m_area that UrlSchemeController follows to the tower's deck select.
             yield return ("m_area", Row(("m_area_id", Towers.AreaId), ("m_fes_id", Towers.FesId), ("m_revival_fes_id", 0), ("area_category", "events"), ("weekly_type", 0),
                 ("area_name", "星の塔"), ("max_none_bonus_battle_count", 0), ("bonus_battle_appear_rate", 0), ("wave_encount_battle_rate", 0),

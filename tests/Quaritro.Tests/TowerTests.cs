@@ -1,4 +1,4 @@
-// The tower event (Home's banner → TowerEventTop, its ranking, a level's battle won) and the revival event (Home's revival button → RevivalList → its overview)
+// The tower event (Home's banner → TowerEventTop, its ranking, a level's battle won) and the revival event (Home's revival button → RevivalList → its overview, its battle)
 // through the Player and the server stand-in; and the rules they rest on through the client's code in-process.
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -96,10 +96,18 @@ namespace Quaritro.Tests
             Assert.Equal(0, HomeSetup.Count(third, "rankingCellPrototype(Clone)"));
         }
 
-        [Fact]
-        public void ARevivalOpensFromTheListForItsCostAndItsPointBonusesAreTaken()
+        // The battle deck filled on the deck edit screen (whose link skill counts the deck select's squads read), back Home.
+        static readonly string[] FillBattleDeck =
         {
-            using var player = HomeSetup.AtHome(_server, Cards + ",\"items\":{\"950\":1},\"tower\":{\"revival_points\":600}");
+            "tap CardButton", "wait 5", "tap DeckEditButton", "wait 5", "tap BattleDeckEditButton", "wait 5", "tap AutoDeckEditButton", "wait 3",
+            "tap backButton", "wait 5", "tap backButton", "wait 5", "tap backButton", "wait 5",
+        };
+
+        [Fact]
+        public void ARevivalOpensFromTheListForItsCostIsPlayedAndItsPointBonusesAreTaken()
+        {
+            using var player = HomeSetup.AtHome(_server, "\"cards\":[1001,3001,4001,7001,8001],\"items\":{\"950\":1},\"tower\":{\"revival_points\":900}");
+            player.Run(FillBattleDeck);
             var list = player.Run(ToRevivalList.Append("tree").ToArray());
             Assert.Contains("countText \"1\"", HomeSetup.Block(list, "costCountGrid"));
             // The point bonus list: the two reached are taken.
@@ -113,10 +121,25 @@ namespace Quaritro.Tests
             var confirm = HomeSetup.Block(player.Run("tap reviveButton", "wait 3", "tree"), "revivePopup(Clone)");
             Assert.Contains("popupMessageText \"復刻チケットを1個使って、72時間イベントを開放しますか？\"", confirm);
             Assert.Contains("afterCountText \"0\"", confirm);
-            Assert.True(HomeSetup.HasRoot(player.Run("tap revivePopup(Clone)/popupYesButton", "wait 15", "tree"), "EventTop"));
+            var top = player.Run("tap revivePopup(Clone)/popupYesButton", "wait 15", "tree");
+            Assert.True(HomeSetup.HasRoot(top, "EventTop"), top);
+            Assert.Contains("lbBonusLessPoint \"100pt\"", top);
             state = HomeSetup.State(_server, player);
             Assert.Equal(0, HomeSetup.Item(state, 950));
             Assert.True((bool)state["tower"]["revival_opened"]);
+
+            // Its battle won: the revival's points pass the last bonus, taken from the list on the next start.
+            int from = _server.Log().Length;
+            var tree = player.Run("tap battleButton", "wait 15", "tap 0/pbThis", "wait 15", "tap fesStartButton", "wait 30", "tap tapCollider", "wait 20", "tree");
+            Assert.True(HomeSetup.HasRoot(tree, "BattleResult"), tree);
+            Assert.Contains("battle/finish", _server.Calls(from));
+            Assert.Equal(1020, (int)HomeSetup.State(_server, player)["tower"]["revival_points"]);
+            player.Restart();
+            player.Run("wait 35", "tap tapScreenCollider", "wait 12");
+            player.Run(ToRevivalList.Concat(new[] { "tap revivalListerView/layoutGroup/0/bonusListButton", "wait 5" }).ToArray());
+            state = HomeSetup.State(_server, player);
+            Assert.Equal(35, HomeSetup.Item(state, 951));
+            Assert.Equal("[101,102,103]", state["tower"]["revival_bonuses"].ToJsonString());
         }
 
         [Fact]
