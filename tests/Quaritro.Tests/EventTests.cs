@@ -63,7 +63,7 @@ namespace Quaritro.Tests
         const string BattleCards = "\"cards\":[1001,3001,4001,7001,8001],\"fes_point\":120";
 
         [Fact]
-        public void TheEncounterBattlePlaysToItsFinishAndItsPointsShowOnTheEventTop()
+        public void TheEncounterBattlePlaysToItsFinishAndItsPointsShowOnTheEventTopAndRanking()
         {
             using var player = AtHome(_server, BattleCards);
             var deck = player.Run(ToEventBattle.Append("tree").ToArray());
@@ -79,6 +79,7 @@ namespace Quaritro.Tests
             tree = player.Run("wait 35", "tap tapScreenCollider", "wait 12", "tap BannerButton", "wait 15", "tree");
             Assert.Contains("lbTotalEventPoint \"270pt\"", tree);
             Assert.False(Shows(tree, "battleButton"), tree);
+            Assert.Contains("lbCurrentPoint \"獲得 270pt\"", player.Run("tap pbRanking", "wait 10", "tree"));
         }
 
         [Fact]
