@@ -225,14 +225,17 @@ namespace GameServer
             };
         }
 
-        // An event's stage as area/list lists it among the events (the running event's, the revival's): its battle, no quest.
-        static JsonObject FesBattleStageJson(int stageId = Fes.StageId, int areaId = Fes.AreaId, int battleId = Fes.BattleId, bool revival = false)
+        // An event's stage as area/list lists it among the events (the running event's, the revival's): its battle and its quests.
+        static JsonObject FesBattleStageJson(int stageId = Fes.StageId, int areaId = Fes.AreaId, int battleId = Fes.BattleId, bool revival = false, JsonNode[] quests = null)
         {
             return new JsonObject
             {
                 ["m_area_stage_id"] = stageId, ["m_area_id"] = areaId, ["is_enable"] = true, ["is_clear"] = false, ["enemy_level"] = 1, ["is_revival"] = revival,
-                ["stamina_cost"] = Battles.Cost, ["quest_list"] = new JsonArray(), ["label_list"] = new JsonArray(), ["display_cost_list"] = new JsonArray(),
-                ["battle_list"] = new JsonArray(new JsonObject { ["m_battle_id"] = battleId, ["display_item_list"] = new JsonArray(), ["select_flag"] = true }),
+                // The seconds left to play it (the running event's end; -1: no limit).
+                ["remaining_seconds"] = revival ? -1 : (int)(Fes.End - DateTime.Now).TotalSeconds,
+                ["stamina_cost"] = Battles.Cost, ["quest_list"] = new JsonArray(quests ?? new JsonNode[0]), ["label_list"] = new JsonArray(), ["display_cost_list"] = new JsonArray(),
+                // The stage select opens on its first quest where it has one.
+                ["battle_list"] = new JsonArray(new JsonObject { ["m_battle_id"] = battleId, ["display_item_list"] = new JsonArray(), ["select_flag"] = quests == null || quests.Length == 0 }),
             };
         }
 

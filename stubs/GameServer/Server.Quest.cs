@@ -24,6 +24,7 @@ namespace GameServer
             public int IntimacyExp;   // each deck character's bond experience at the finish
             public int DropItemId;    // the jewel a choice drops
             public int CompleteItemId; public int CompleteCount;   // the missions' complete bonus
+            public int FesPoint;      // event points the finish gives (an event's quest)
         }
 
         public sealed class Area
@@ -44,6 +45,8 @@ namespace GameServer
             new Quest { Id = 101, AreaId = 1, StageId = 11, Name = "駅前の広場", NpcCardId = 9001, Cost = 3, Waves = 3, RankExp = 60, CardExp = 150, IntimacyExp = 30, DropItemId = JewelItemId, CompleteItemId = Rules.GemItemId, CompleteCount = 5 },
             new Quest { Id = 102, AreaId = 1, StageId = 11, Name = "商店街", NpcCardId = 9001, Cost = 4, Waves = 3, RankExp = 80, CardExp = 200, IntimacyExp = 40, DropItemId = JewelItemId, CompleteItemId = Rules.GemItemId, CompleteCount = 5 },
             new Quest { Id = 201, AreaId = 2, StageId = 21, Name = "灯台の下", NpcCardId = 9002, Cost = 5, Waves = 3, RankExp = 100, CardExp = 250, IntimacyExp = 50, DropItemId = JewelItemId, CompleteItemId = Rules.GemItemId, CompleteCount = 10 },
+            // The running event's quest (its area and stage in Server.Events.cs): its finish gives event points.
+            new Quest { Id = 901, AreaId = Fes.AreaId, StageId = Fes.StageId, Name = "祭りの広場", NpcCardId = 9001, Cost = 2, Waves = 3, RankExp = 40, CardExp = 100, IntimacyExp = 20, DropItemId = JewelItemId, CompleteItemId = Rules.GemItemId, CompleteCount = 5, FesPoint = 80 },
         };
 
         public const int LpItemId = 800;      // an LP recovery item (ItemType.ap)
@@ -155,7 +158,8 @@ namespace GameServer
             };
             // The running event's stage with its encounter battle (BattleFriendSelect finds the event's battle among these).
             var events = new JsonArray();
-            if (DateTime.Now >= Fes.Start && DateTime.Now <= Fes.End) events.Add(FesBattleStageJson());
+            if (DateTime.Now >= Fes.Start && DateTime.Now <= Fes.End)
+                events.Add(FesBattleStageJson(quests: Quests.All.Where(q => q.AreaId == Fes.AreaId).Select(q => (JsonNode)QuestPlaceJson(p, q)).ToArray()));
             if (p.RevivalOpened) events.Add(FesBattleStageJson(Towers.RevivalAreaId, Towers.RevivalAreaId, Towers.RevivalAreaId, true));
             data["area"] = new JsonObject { ["main"] = main, ["weekly"] = new JsonArray(), ["events"] = events };
             data["tab_list"] = new JsonArray(
@@ -433,6 +437,7 @@ namespace GameServer
                 });
             }
 
+            if (q.FesPoint > 0) SetFesPoint(p, FesPoint(p) + q.FesPoint);
             int drops = st.Drops;   // the jewels the choices dropped
             Give(p, q.DropItemId, drops);
             bool first = !st.Clears.ContainsKey(q.Id);
