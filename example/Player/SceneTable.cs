@@ -106,6 +106,8 @@ namespace Player
                 { "QuestPlayTalkGaugeController._talkIconList", 3 }, { "QuestPlayTalkGaugeController._talkGaugeImageList", 3 },
                 // QuestPlayOptionMenuPopup.Init: _missionLabel[i] and _missionIcon[i], one a mission of the quest (three).
                 { "QuestPlayOptionMenuPopup._missionLabel", 3 }, { "QuestPlayOptionMenuPopup._missionIcon", 3 } } },
+            // ResultMissionController.Initialize / StartAnimation: DiamondList[i] and MissionClearEffectList[i], one a mission of the quest (three).
+            { "QuestResultExp", new Dictionary<string, int> { { "ResultMissionController.DiamondList", 3 }, { "ResultMissionController.MissionClearEffectList", 3 } } },
             // StoryPartTabController.Initialize: a tab and a badge a StoryPartCategory (5), indexed by the category.
             // StoryCardSelectController.InitializeTabs / OnSelectTab: the other tab's small tabs, one a StoryOtherCategory (card, quest).
             { "StorySelect", new Dictionary<string, int> { { "StoryPartTabController._tabs", 5 }, { "StoryPartTabController._badges", 5 },
@@ -117,11 +119,17 @@ namespace Player
                     { "CooperatorListerCell.attrs2", 3 },                    // DrawData: attrs2[(int)enemyColor - 1], one a CardType (red, green, blue)
                     { "SmallThumbnailItemController.defaultImages", 3 },     // SmallThumbnailItemController.DrawData: defaultImages[(int)data.default_image_type]
                 } },
+            // TowerEventBattleDeckSelectViewController.AdjustMarginParamText: _paramTexts.Max(...), the parameter texts it lines up (the specify and boost ones).
+            // BattleDeckSelectCommonController.Refresh / SetToggleEvent / SetDeckActive: _toggleList[i] and _deckList[i], one a squad (main, sub1, sub2).
+            { "TowerEventBattleDeckSelect", new Dictionary<string, int> { { "TowerEventBattleDeckSelectViewController._paramTexts", 2 },
+                { "BattleDeckSelectCommonController._toggleList", 3 }, { "BattleDeckSelectCommonController._deckList", 3 } } },
             { "BattleDeckSelect", new Dictionary<string, int>
                 {
                     { "BattleDeckSelectController._toggleList", 3 },         // Refresh / SetToggleEvent: _toggleList[i], one a squad of the deck (main, sub1, sub2)
                     { "BattleDeckSelectSetController.DeckControllerList", 3 }, // Initialize: one BattleDeckController a squad, deck_list[index]
                     { "BattleDeckSelectController._deckList", 3 },           // SetDeckActive: _deckList[i], one a squad
+                    // OnEnterScene (an event's battle, the tower's): goEnemyStrengthParts[0..2], one a BattleType shown (middle, strong, strongest).
+                    { "BattleDeckSelectController.goEnemyStrengthParts", 3 },
                 } },
             { "BattlePlay", new Dictionary<string, int>
                 {
@@ -283,10 +291,24 @@ namespace Player
                 } },
             { "QuestMain", new Dictionary<string, Type[]>
                 {
-                    // QuestPlayController.OnEnterScene: _startEffect.GetComponent<AnimationEventCommon>().endCallback, the wave's start effect.
-                    { "QuestPlayController._startEffect", new[] { typeof(AnimationEventCommon) } },
+                    // QuestPlayController.OnEnterScene: _startEffect.GetComponent<AnimationEventCommon>().endCallback, the wave's start effect;
+                    // WaveProgress: _startEffect.SetActive(true) plays its animator's clip (ClipEvents below).
+                    { "QuestPlayController._startEffect", new[] { typeof(AnimationEventCommon), typeof(UnityEngine.Animator) } },
+                    // QuestPlayController.CheckTalkExp: _questPlayTalkStartEffect.SetActive(true), then its GetComponent<AnimationEventCommon>().endCallback starts the talk.
+                    { "QuestPlayController._questPlayTalkStartEffect", new[] { typeof(AnimationEventCommon), typeof(UnityEngine.Animator) } },
+                    // QuestJewelDropController.GetJewel: _jewelImage.GetComponent<WiggleEffect>().enabled = false before the jewel flies.
+                    { "QuestJewelDropController._jewelImage", new[] { typeof(Quaritro.WiggleEffect) } },
                     // QuestPlayController.SetCallback: _dragTarget.GetComponent<GraphicCollider>().AddEventListener(EndDrag, ...).
                     { "QuestPlayController._dragTarget", new[] { typeof(RALDATOR.UI.GraphicCollider) } },
+                } },
+            { "QuestResultExp", new Dictionary<string, Type[]>
+                {
+                    // QuestResultExpController.DisplayCardData / DisplayCharaData: a row's copy holds its MemberRankController (a card) or
+                    // MemberKizunaRankController (a bond) and the CanvasGroup it fades in.
+                    { "QuestResultExpController.MemberObject", new[] { typeof(Quaritro.Quest.Result.MemberRankController), typeof(UnityEngine.CanvasGroup) } },
+                    { "QuestResultExpController._ptKizunaGauge", new[] { typeof(Quaritro.Quest.Result.MemberKizunaRankController), typeof(UnityEngine.CanvasGroup) } },
+                    // ResultBonusListController.Initialize: a reward's copy of BonusObject GetComponent's its ResultBonusController (QuestResultExp, BattleResult).
+                    { "ResultBonusListController.BonusObject", new[] { typeof(Quaritro.ResultBonusController) } },
                 } },
             { "Home", new Dictionary<string, Type[]>
                 {
@@ -380,6 +402,13 @@ namespace Player
                     // CooperatorListerCell.DrawData: the thumbnail's copy holds its SmallThumbnailItemController.
                     { "CooperatorListerCell.thumbnail", new[] { typeof(Quaritro.Card.SmallThumbnailItemController) } },
                 } },
+            // BattleDeckSelectCommonController.GetAndRefresh: _viewController (a BattleDeckSelectViewControllerBase) is the tower's view in its deck select.
+            { "TowerEventBattleDeckSelect", new Dictionary<string, Type[]>
+                {
+                    { "BattleDeckSelectCommonController._viewController", new[] { typeof(Quaritro.Battle.TowerEventBattleDeckSelectViewController) } },
+                    // TowerEventBattleDeckSelectViewController.SetBattleInfo: _successBalloon.GetComponent<Image>().color, the expectation's balloon.
+                    { "TowerEventBattleDeckSelectViewController._successBalloon", new[] { typeof(UnityEngine.UI.Image) } },
+                } },
             { "BattleDeckSelect", new Dictionary<string, Type[]>
                 {
                     // BattleDeckController.CreateCardObject: a slot's copy holds its SmallThumbnailItemController.
@@ -454,6 +483,8 @@ namespace Player
                     { "OptionPopupController._pushOn", new[] { typeof(UnityEngine.UI.Text) } },
                     { "OptionPopupController._pushOff", new[] { typeof(UnityEngine.UI.Text) } },
                 } },
+            // BattleDeckSelectCommonController.Refresh: a squad toggle's GetComponentsInChildren<Text>(true)[0] (off) and [1] (on).
+            { "TowerEventBattleDeckSelect", new Dictionary<string, Type[]> { { "BattleDeckSelectCommonController._toggleList", new[] { typeof(UnityEngine.UI.Text), typeof(UnityEngine.UI.Text) } } } },
             { "BattleDeckSelect", new Dictionary<string, Type[]>
                 {
                     // BattleDeckSelectController.Refresh: a squad toggle's GetComponentsInChildren<Text>(true)[0] (off) and [1] (on).
@@ -499,6 +530,12 @@ namespace Player
             { "AlbumVoice", new[] { "AlbumVoiceItemController.pfKizunaRankReleaseConditionPopup", "AlbumVoiceItemController._explanFullScreenPopup" } },
             // RecoveryItemDialog.SetItemList / SetItemMultiList: Instantiate(_contentPreafab).GetComponent<RecoveryItemDialogContent>(), one a row (ItemCell's recovery items).
             { "ItemList", new[] { "RecoveryItemDialog._contentPreafab" } },
+            // MemberRankController.Initialize: Instantiate(thumbnail, transform).GetComponent<SmallThumbnailItemController>(), a card row's thumbnail.
+            // ResultTalkExpController.Initialize: Instantiate(PartnerThumbnail, transform).GetComponent<SmallThumbnailItemController>(), the partner's;
+            // QuestResultExpController: CreateAndShow(pfKizunaRankUpPopup) after a bond rank-up.
+            // ResultMissionController.ShowAndWaitPopup / ResultTalkExpController.StartAnimation: CreateAndShow(AllClearPopup) / (pfAllClearPopup), the complete bonuses.
+            { "QuestResultExp", new[] { "MemberRankController.thumbnail", "ResultTalkExpController.PartnerThumbnail", "QuestResultExpController.pfKizunaRankUpPopup",
+                "ResultMissionController.AllClearPopup", "ResultTalkExpController.pfAllClearPopup" } },
             // RecoveryItemDialog.SetItemMultiList: Instantiate(_contentPreafab, _contentParent).GetComponent<RecoveryItemDialogContent>(), one a row (the BP recovery).
             { "BattleDeckSelect", new[] { "RecoveryItemDialog._contentPreafab" } },
             // FriendListController: pbSort's and pbIdSearch's CreateAndShow; UserListerCell.Refresh: the card detail, deck and confirm
@@ -571,6 +608,14 @@ namespace Player
                     { "OptionPopupController._seSlider._soundGroup", RALDATOR.Sound.SoundGroupType.SE },
                     { "OptionPopupController._voiceSlider._soundGroup", RALDATOR.Sound.SoundGroupType.Voice },
                 } },
+            // QuestPlayController.WaveProgress: _startEffect.gameObject.SetActive(true) shows the start effect, held switched off until then.
+            // CheckTalkExp: _questPlayTalkStartEffect.SetActive(true) shows the talk's start effect, held switched off until then.
+            { "QuestMain", new Dictionary<string, object> { { "QuestPlayController._startEffect._activeSelf", false }, { "QuestPlayController._questPlayTalkStartEffect._activeSelf", false } } },
+            // QuestResultExpController.DisplayCardData: _rankUpController.gameObject.SetActive(true) shows the rank-up effect, held switched off until then.
+            { "QuestResultExp", new Dictionary<string, object> { { "QuestResultExpController._rankUpController._activeSelf", false } } },
+            // BattleDeckSelectCommonController.GetAndRefresh: "if (_cardThumbnail != null)", the helper's thumbnail; the tower's deck select holds none
+            // (no helper there): its blank stands as an empty field (== null).
+            { "TowerEventBattleDeckSelect", new Dictionary<string, object> { { "BattleDeckSelectCommonController._cardThumbnail._destroyed", true } } },
             { "MilkHall", new Dictionary<string, object>
                 {
                     // SelectMemberGroupView.charaIdList: each member cell stands for one character (its _charaId), one a cell.
@@ -609,6 +654,7 @@ namespace Player
         };
 
         // The animation events a scene's clips fire and the code waits for: the clip (its trigger or state, or the bool that starts it) -> the events it carries, sent when it ends.
+        // The animation events a scene's clips fire and the code waits for: the clip (its trigger or state, or the bool or integer that starts it; an animator's default clip, played as its object is switched on, by the object's name) -> the events it carries, sent when it ends.
         public static readonly Dictionary<string, Dictionary<string, string[]>> ClipEvents = new Dictionary<string, Dictionary<string, string[]>>
         {
             { "GachaPlay", new Dictionary<string, string[]>
@@ -618,12 +664,35 @@ namespace Player
                     { "CharaDetailTrigger", new[] { "Anim_OnEndCharaDetail" } },         // GachaEffectController.PlayCharaDetailAnimation
                     { "CharaDetailTransition", new[] { "Anim_OnEndDetailTransition" } }, // GachaEffectController.PlayDetailTransitionAnimation
                 } },
+            // QuestPlayController.WaveProgress: the start effect's clip, played as its object is switched on; its end (Anim_End) sets _isStartEffectEnd.
+            // CheckTalkExp: the talk's start effect likewise; its Anim_End starts the talk (story/quest_start).
+            { "QuestMain", new Dictionary<string, string[]> { { "startEffect", new string[0] }, { "questPlayTalkStartEffect", new string[0] },
+                // QuestPlayBackGroundController.PlayGoLeft / PlayGoRight: SetInteger("Phase", Left or Right) plays the walk, whose clip calls
+                // OnStartProgress, OnCharaAppear (the drops), OnCharaFade and OnFinished (the turn's end).
+                { "Phase", new[] { "OnStartProgress", "OnCharaAppear", "OnCharaFade", "OnFinished" } },
+                // QuestFeverEffectController.Play: SetTrigger("StartTrigger"), the fever's clip: Anim_GaugeActive, then Anim_OnEnd (ProcessWaveEnd waits for it).
+                { "StartTrigger", new[] { "Anim_GaugeActive", "Anim_OnEnd" } },
+                // QuestPlayLastTurnController.Play: SetInteger("LastBonusType", type), the last turn's clip; Anim_OnEnd goes on to the result.
+                { "LastBonusType", new[] { "Anim_OnEnd" } } } },
+            // RankUpEffectController.PlayStartAnimation: SetTrigger("StartTrigger"), the rank-up's clip, which ends in Anim_OnEnd (the effect hides itself).
+            { "QuestResultExp", new Dictionary<string, string[]> { { "StartTrigger", new[] { "Anim_OnEnd" } } } },
             { "BattlePlay", new Dictionary<string, string[]>
                 {
                     { "StartTrigger", new[] { "Anim_Battle_Finish" } },          // BattlePlayEffectController.PlayStartAnimation: the battle's clip ends in Anim_Battle_Finish
                     { "BattleFinishTrigger", new[] { "Anim_Battle_Finish" } },   // BattlePlayEffectController.SkipBattleFinish
                     { "BonusAppearTrigger", new[] { "Anim_AppearEnd" } },        // BattlePlayTapAnimationController.PlayBonusAppearAnimation
                     { "isTap", new[] { "Anim_StartEnd" } },                      // BattlePlayTapAnimationController.PlayBonusStartAnimation: SetBool("isTap", true)
+                } },
+            // The event's and the tower's battles: the same BattlePlayController scene as BattlePlay, its clips the same.
+            { "EventBattlePlay", new Dictionary<string, string[]>
+                {
+                    { "StartTrigger", new[] { "Anim_Battle_Finish" } }, { "BattleFinishTrigger", new[] { "Anim_Battle_Finish" } },
+                    { "BonusAppearTrigger", new[] { "Anim_AppearEnd" } }, { "isTap", new[] { "Anim_StartEnd" } },
+                } },
+            { "TowerEventBattlePlay", new Dictionary<string, string[]>
+                {
+                    { "StartTrigger", new[] { "Anim_Battle_Finish" } }, { "BattleFinishTrigger", new[] { "Anim_Battle_Finish" } },
+                    { "BonusAppearTrigger", new[] { "Anim_AppearEnd" } }, { "isTap", new[] { "Anim_StartEnd" } },
                 } },
         };
 
@@ -686,7 +755,8 @@ namespace Player
             { "LevelUpCardList", typeof(Quaritro.Card.Tree.LevelUpCardListController) },
             { "ForceUpdate", typeof(Quaritro.ForceUpdateSceneController) },
             { "TowerEventTop", typeof(Quaritro.TowerEvent.TowerEventTopSceneController) },
-            { "TowerEventBattleDeckSelect", typeof(Quaritro.Battle.BattleDeckSelectController) },
+            // The tower's deck select holds the common controller with the tower's view (TowerEventBattleDeckSelectViewController, its sceneType TowerEventBattlePlay).
+            { "TowerEventBattleDeckSelect", typeof(Quaritro.Battle.BattleDeckSelectCommonController) },
             { "TowerEventBattlePlay", typeof(Quaritro.Battle.Play.BattlePlayController) },
             { "RevivalList", typeof(Quaritro.RevivalList.RevivalListController) },
             { "EvolveCardList", typeof(Quaritro.Evolve.EvolveCardListController) },

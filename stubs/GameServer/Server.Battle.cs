@@ -22,6 +22,9 @@ namespace GameServer
             public int Exp;           // player experience a win gives
             public int RewardItemId;  // an item a win gives, once
             public int BonusRate;     // percent of wins that end in the bonus tap round (m_area.bonus_battle_appear_rate)
+            public int TowerLevel;    // the tower's level it stands on (Server.Tower.cs), 0 for none: a win clears it
+            public bool FesPoint;     // the running event's battle: its points are event points
+            public bool RevivalPoint; // the revival event's battle: its points are the revival's
         }
 
         public static readonly Battle[] All =
@@ -45,7 +48,29 @@ namespace GameServer
         // Content error codes the client knows (AbstractApi.AppErrorCode): BP already full, a cost that does not match what is held.
         public const int AlreadySpMax = 3102, CostInfoNotMatched = 3601;
 
-        public static Battle Find(int id) { return Array.Find(All, b => b.Id == id); }
+        public static Battle Find(int id) { return Array.Find(All, b => b.Id == id) ?? TowerBattle(id) ?? FesBattle(id) ?? RevivalBattle(id); }
+
+        // The revival event's battle (its master rows in Server.Tower.cs): a win's points are the revival's points.
+        static Battle RevivalBattle(int id)
+        {
+            return id != Towers.RevivalAreaId ? null : new Battle { Id = id, AreaId = Towers.RevivalAreaId, Name = "お茶会の客", Color = "red", EnemyCardId = 2001,
+                Hurdle = 500, Point = Towers.RevivalBattlePoint, Exp = 20, RevivalPoint = true };
+        }
+
+        // The running event's encounter battle (its master rows in Server.Events.cs): a win's points are the player's event points.
+        static Battle FesBattle(int id)
+        {
+            return id != Fes.BattleId ? null : new Battle { Id = id, AreaId = Fes.AreaId, Name = Fes.Name + "の挑戦者", Color = "red", EnemyCardId = Fes.AppealCards[0],
+                Hurdle = 500, Point = 150, Exp = 20, FesPoint = true };
+        }
+
+        // A tower level's battle (its master rows in Server.Tower.cs): the enemy grows with the level; no reward item.
+        static Battle TowerBattle(int id)
+        {
+            int level = Array.FindIndex(Towers.Levels, l => l.BattleId == id) + 1;
+            return level == 0 ? null : new Battle { Id = id, AreaId = Towers.AreaId, Name = Towers.Levels[level - 1].Name, Color = "red", EnemyCardId = 2001,
+                Hurdle = 200 * level, Point = 50 * level, Exp = 10 * level, TowerLevel = level };
+        }
     }
 
     public sealed partial class Server
@@ -65,6 +90,8 @@ namespace GameServer
                 case "battle/finish": return BattleFinish(p, request);
                 case "battle/retire":
                     _battles.Remove(p);
+                    // The event's encounter battle retired from its deck select (its id in an unnamed holder) is over.
+                    if (request.GetInt("Item1") == Fes.BattleId) EndFesBattle(p);
                     return Ok(WithCommon(p, new JsonObject()));
                 // The area list with the battles' areas, until the quest screens answer it (QuestApi is asked first).
                 case "item/consume" when request.GetInt("m_item_id") == Battles.BpItemId: return BpRecover(p, request);
@@ -145,8 +172,15 @@ namespace GameServer
                     ["card_list"] = new JsonArray(d.Members.Select(n => p.Cards.FirstOrDefault(c => c.CardNumber == n)).Select(c => c == null ? null : (JsonNode)DeckCardJson(p, c)).ToArray()),
                 });
             int helperParam = helper.uid == 0 ? 0 : CardParam(HelperCard(helper));
+            // A tower level's battle: its level and whether it is cleared (any leader; no bonus challenges).
+            var tower = b.TowerLevel == 0 ? null : new JsonObject
+            {
+                ["leader_chara_id"] = 0, ["is_level_clear"] = b.TowerLevel <= p.TowerClearLevel, ["tower_level"] = b.TowerLevel,
+                ["challenge_count"] = 0, ["max_challenge_count"] = 0,
+            };
             return Ok(WithCommon(p, new JsonObject
             {
+                ["tower_battle_info"] = tower,
                 ["enemy"] = EnemyJson(b),
                 ["battle_info"] = new JsonObject { ["stamina_m_item_id"] = 0, ["stamina_cost"] = Battles.Cost, ["display_cost_list"] = new JsonArray() },
                 ["deck"] = deck,
@@ -191,6 +225,20 @@ namespace GameServer
             };
         }
 
+        // An event's stage as area/list lists it among the events (the running event's, the revival's): its battle and its quests.
+        static JsonObject FesBattleStageJson(int stageId = Fes.StageId, int areaId = Fes.AreaId, int battleId = Fes.BattleId, bool revival = false, JsonNode[] quests = null)
+        {
+            return new JsonObject
+            {
+                ["m_area_stage_id"] = stageId, ["m_area_id"] = areaId, ["is_enable"] = true, ["is_clear"] = false, ["enemy_level"] = 1, ["is_revival"] = revival,
+                // The seconds left to play it (the running event's end; -1: no limit).
+                ["remaining_seconds"] = revival ? -1 : (int)(Fes.End - DateTime.Now).TotalSeconds,
+                ["stamina_cost"] = Battles.Cost, ["quest_list"] = new JsonArray(quests ?? new JsonNode[0]), ["label_list"] = new JsonArray(), ["display_cost_list"] = new JsonArray(),
+                // The stage select opens on its first quest where it has one.
+                ["battle_list"] = new JsonArray(new JsonObject { ["m_battle_id"] = battleId, ["display_item_list"] = new JsonArray(), ["select_flag"] = quests == null || quests.Length == 0 }),
+            };
+        }
+
         // The BP drink: each one used gives back one BP, up to the most BP.
         JsonObject BpRecover(Player p, ApiRequest request)
         {
@@ -211,10 +259,15 @@ namespace GameServer
             int score = Math.Max(0, request.GetInt("score", -1));
             int bonus = state.Clear ? b.Point * score / 10 : 0;
             var drops = new JsonArray();
+            if (b.FesPoint) EndFesBattle(p);   // the encounter is fought once
             if (state.Clear)
             {
                 (p.Rank, p.Exp) = AddRankExp(p.Rank, p.Exp, b.Exp);
-                if (state.Rewarded.Add(b.Id))
+                // The tower's next level cleared (its clear bonus comes with the tower top's next answer).
+                if (b.TowerLevel == p.TowerClearLevel + 1) p.TowerClearLevel = b.TowerLevel;
+                if (b.FesPoint) SetFesPoint(p, FesPoint(p) + b.Point + bonus);
+                if (b.RevivalPoint) p.RevivalPoints += b.Point + bonus;
+                if (b.RewardItemId > 0 && state.Rewarded.Add(b.Id))
                 {
                     bool first = Held(p, b.RewardItemId) == 0;
                     Give(p, b.RewardItemId, 1);
@@ -228,7 +281,8 @@ namespace GameServer
                 ["battle_result"] = state.Clear,
                 ["battle_bonus_info"] = new JsonObject
                 {
-                    ["point"] = new JsonObject { ["battle_point"] = state.Clear ? b.Point : 0, ["bonus_battle_point"] = bonus, ["specific_card_point"] = 0, ["item_bonus_point"] = 0 },
+                    // The event's battle counts event points (battleBonusInfo.IsFes), the others battle points.
+                    [b.FesPoint || b.RevivalPoint ? "fes_point" : "point"] = new JsonObject { ["battle_point"] = state.Clear ? b.Point : 0, ["bonus_battle_point"] = bonus, ["specific_card_point"] = 0, ["item_bonus_point"] = 0 },
                     ["drop_list"] = drops,
                 },
                 ["intimacy_list"] = new JsonArray(),

@@ -24,6 +24,7 @@ namespace GameServer
             public int IntimacyExp;   // each deck character's bond experience at the finish
             public int DropItemId;    // the jewel a choice drops
             public int CompleteItemId; public int CompleteCount;   // the missions' complete bonus
+            public int FesPoint;      // event points the finish gives (an event's quest)
         }
 
         public sealed class Area
@@ -44,6 +45,8 @@ namespace GameServer
             new Quest { Id = 101, AreaId = 1, StageId = 11, Name = "駅前の広場", NpcCardId = 9001, Cost = 3, Waves = 3, RankExp = 60, CardExp = 150, IntimacyExp = 30, DropItemId = JewelItemId, CompleteItemId = Rules.GemItemId, CompleteCount = 5 },
             new Quest { Id = 102, AreaId = 1, StageId = 11, Name = "商店街", NpcCardId = 9001, Cost = 4, Waves = 3, RankExp = 80, CardExp = 200, IntimacyExp = 40, DropItemId = JewelItemId, CompleteItemId = Rules.GemItemId, CompleteCount = 5 },
             new Quest { Id = 201, AreaId = 2, StageId = 21, Name = "灯台の下", NpcCardId = 9002, Cost = 5, Waves = 3, RankExp = 100, CardExp = 250, IntimacyExp = 50, DropItemId = JewelItemId, CompleteItemId = Rules.GemItemId, CompleteCount = 10 },
+            // The running event's quest (its area and stage in Server.Events.cs): its finish gives event points.
+            new Quest { Id = 901, AreaId = Fes.AreaId, StageId = Fes.StageId, Name = "祭りの広場", NpcCardId = 9001, Cost = 2, Waves = 3, RankExp = 40, CardExp = 100, IntimacyExp = 20, DropItemId = JewelItemId, CompleteItemId = Rules.GemItemId, CompleteCount = 5, FesPoint = 80 },
         };
 
         public const int LpItemId = 800;      // an LP recovery item (ItemType.ap)
@@ -68,7 +71,7 @@ namespace GameServer
         public Dictionary<int, int> Clears = new Dictionary<int, int>();   // m_quest_id to clear count
         public int Playing;                 // m_quest_id under way, 0 for none
         public int DeckNumber;
-        public List<int> Selects = new List<int>();   // the branch chosen in each wave played (1: left, 2: right)
+        public List<int> Selects = new List<int>();   // the branch chosen in each wave played (1: the deck's card, 2: the npc)
         public int Fever, FeverRest, Talk;
         public int Drops;                   // jewels dropped so far
         public bool Fevered;                // a fever was reached in this play
@@ -153,7 +156,12 @@ namespace GameServer
                 ["easy"] = new JsonArray(Quests.Areas.Select(a => (JsonNode)AreaStageJson(p, a)).Concat(Battles.All.Select(b => (JsonNode)BattleStageJson(b))).ToArray()),
                 ["normal"] = new JsonArray(), ["hard"] = new JsonArray(),
             };
-            data["area"] = new JsonObject { ["main"] = main, ["weekly"] = new JsonArray(), ["events"] = new JsonArray() };
+            // The running event's stage with its encounter battle (BattleFriendSelect finds the event's battle among these).
+            var events = new JsonArray();
+            if (DateTime.Now >= Fes.Start && DateTime.Now <= Fes.End)
+                events.Add(FesBattleStageJson(quests: Quests.All.Where(q => q.AreaId == Fes.AreaId).Select(q => (JsonNode)QuestPlaceJson(p, q)).ToArray()));
+            if (p.RevivalOpened) events.Add(FesBattleStageJson(Towers.RevivalAreaId, Towers.RevivalAreaId, Towers.RevivalAreaId, true));
+            data["area"] = new JsonObject { ["main"] = main, ["weekly"] = new JsonArray(), ["events"] = events };
             data["tab_list"] = new JsonArray(
                 new JsonObject { ["category_type"] = "main", ["badge_type"] = "none" },
                 new JsonObject { ["category_type"] = "weekly", ["badge_type"] = "none" },
@@ -205,7 +213,7 @@ namespace GameServer
             return deck == null ? new List<OwnedCard>() : deck.Members.Select(n => p.Cards.FirstOrDefault(c => c.CardNumber == n)).ToList();
         }
 
-        // Wave w (from 1): the left choice is a deck card (in turn), the right the quest's npc; each drops the quest's jewel.
+        // Wave w (from 1): the first choice (SelectStatus.Right) is a deck card (in turn), the second (Left) the quest's npc; each drops the quest's jewel.
         static JsonArray WaveList(Player p, Quests.Quest q)
         {
             var cards = QuestDeck(p).Where(c => c != null).ToList();
@@ -257,7 +265,8 @@ namespace GameServer
                 ["wave"] = p.Quest.Selects.Count,
                 // The branch chosen in each wave so far, 0 for the waves to come (QuestPlayBackGroundController keeps one a wave).
                 ["select_list"] = new JsonArray(Enumerable.Range(0, q.Waves).Select(i => (JsonNode)(i < p.Quest.Selects.Count ? p.Quest.Selects[i] : 0)).ToArray()),
-                ["fever_value"] = p.Quest.Fever, ["fever_wave_rest"] = p.Quest.FeverRest, ["talk_exp"] = p.Quest.Talk, ["rank_exp"] = 0,
+                // The gauges as the quest began: QuestPlayController.Init replays the waves played (select_list) on them.
+                ["fever_value"] = 0, ["fever_wave_rest"] = 0, ["talk_exp"] = 0, ["rank_exp"] = 0,
                 ["card_list"] = new JsonArray(QuestDeck(p).Select(c => c == null ? null : (JsonNode)new JsonObject
                 {
                     ["m_card_id"] = c.MCardId, ["card_exp"] = c.Exp, ["display_limit_break_flag"] = c.DisplayLimitBreak,
@@ -347,6 +356,22 @@ namespace GameServer
             return Ok(data);
         }
 
+        // A quest's talk (/story/quest_<m_quest_id>_<number>.xml) in the story loader's format: the quest's background and two lines of its partner.
+        internal static byte[] QuestScenario(string path)
+        {
+            var m = System.Text.RegularExpressions.Regex.Match(path, @"^/story/quest_(\d+)_(\d+)\.xml$");
+            var q = m.Success ? Quests.Find(int.Parse(m.Groups[1].Value)) : null;
+            if (q == null) return null;
+            var npc = Cards.Find(q.NpcCardId);
+            string xml =
+                "<story><sheet number=\"1\"><block label=\"s1.t1\">" +
+                "<image name=\"quest_bg_" + q.AreaId + ".png\"><act_fix far=\"BACKGROUND\"/></image>" +
+                "<piece label=\"s1.t1.l1\"><text speaker=\"キャラクター" + npc.CharaId + "\" message=\"" + q.Name + "、いい所だね。\"/></piece>" +
+                "<piece label=\"s1.t1.l2\"><text speaker=\"キャラクター" + npc.CharaId + "\" message=\"お話" + m.Groups[2].Value + "、おしまい。\"/></piece>" +
+                "<act_jump switch=\"END\"/></block></sheet></story>";
+            return System.Text.Encoding.UTF8.GetBytes(xml);
+        }
+
         // The player's rank after gaining experience: need_exp = rank * NeedExpPerRank at each rank.
         internal static (int rank, int exp) AddRankExp(int rank, int exp, int add)
         {
@@ -412,6 +437,7 @@ namespace GameServer
                 });
             }
 
+            if (q.FesPoint > 0) SetFesPoint(p, FesPoint(p) + q.FesPoint);
             int drops = st.Drops;   // the jewels the choices dropped
             Give(p, q.DropItemId, drops);
             bool first = !st.Clears.ContainsKey(q.Id);

@@ -1,4 +1,4 @@
-// The tower event (Home's banner → TowerEventTop, its ranking) and the revival event (Home's revival button → RevivalList → its overview)
+// The tower event (Home's banner → TowerEventTop, its ranking, a level's battle won) and the revival event (Home's revival button → RevivalList → its overview, its battle)
 // through the Player and the server stand-in; and the rules they rest on through the client's code in-process.
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -50,6 +50,33 @@ namespace Quaritro.Tests
             Assert.Equal(2, (int)HomeSetup.State(_server, player)["tower"]["tower_bonus_levels"]);
         }
 
+        // A level's battle won from the tower's deck select (the battle deck filled on the deck edit screen first, whose link skill
+        // counts the squads read) clears it: the tower's next answer shows its clear bonus.
+        [Fact]
+        public void ALevelsBattleWonClearsItAndTheTowerGivesItsBonus()
+        {
+            using var player = HomeSetup.AtHome(_server, "\"cards\":[1001,3001,4001,7001,8001],\"tower\":{\"clear_level\":2}");
+            player.Run("tap CardButton", "wait 5", "tap DeckEditButton", "wait 5", "tap BattleDeckEditButton", "wait 5", "tap AutoDeckEditButton", "wait 3",
+                "tap backButton", "wait 5", "tap backButton", "wait 5", "tap backButton", "wait 5");
+            player.Run(ToTower(player).Concat(new[] { "tap popupCloseButton", "wait 3" }).ToArray());
+            var deck = player.Run("tap 3階", "wait 10", "tree");
+            Assert.True(HomeSetup.HasRoot(deck, "TowerEventBattleDeckSelect"), deck);
+            Assert.Contains("stageLabel \"3\"", deck);
+            Assert.Contains("successBalloonLabel \"勝てそう！\"", deck);
+            int from = _server.Log().Length;
+            var tree = player.Run("tap startButton", "wait 30", "tap tapCollider", "wait 20", "tree");
+            Assert.True(HomeSetup.HasRoot(tree, "BattleResult"), tree);
+            Assert.Equal(new[] { "battle/play", "battle/finish" }, _server.Calls(from).Where(c => c.StartsWith("battle/")).ToArray());
+            Assert.Equal(3, (int)HomeSetup.State(_server, player)["tower"]["clear_level"]);
+
+            player.Restart();
+            player.Run("wait 35", "tap tapScreenCollider", "wait 12");
+            var top = player.Run(ToTower(player).Append("tree").ToArray());
+            Assert.Contains("upperMessageText \"3階をクリアしました！\"", HomeSetup.Block(top, "TowerEventBonusPopup(Clone)"));
+            Assert.Contains("currentTitleText \"4階\"", HomeSetup.Block(top, "floorLevelGrid"));
+            Assert.Equal(60, HomeSetup.Item(HomeSetup.State(_server, player), 951));
+        }
+
         [Fact]
         public void TheTowerRankingOpensWithItsDeckAndLevelPopups()
         {
@@ -69,10 +96,18 @@ namespace Quaritro.Tests
             Assert.Equal(0, HomeSetup.Count(third, "rankingCellPrototype(Clone)"));
         }
 
-        [Fact]
-        public void ARevivalOpensFromTheListForItsCostAndItsPointBonusesAreTaken()
+        // The battle deck filled on the deck edit screen (whose link skill counts the deck select's squads read), back Home.
+        static readonly string[] FillBattleDeck =
         {
-            using var player = HomeSetup.AtHome(_server, Cards + ",\"items\":{\"950\":1},\"tower\":{\"revival_points\":600}");
+            "tap CardButton", "wait 5", "tap DeckEditButton", "wait 5", "tap BattleDeckEditButton", "wait 5", "tap AutoDeckEditButton", "wait 3",
+            "tap backButton", "wait 5", "tap backButton", "wait 5", "tap backButton", "wait 5",
+        };
+
+        [Fact]
+        public void ARevivalOpensFromTheListForItsCostIsPlayedAndItsPointBonusesAreTaken()
+        {
+            using var player = HomeSetup.AtHome(_server, "\"cards\":[1001,3001,4001,7001,8001],\"items\":{\"950\":1},\"tower\":{\"revival_points\":900}");
+            player.Run(FillBattleDeck);
             var list = player.Run(ToRevivalList.Append("tree").ToArray());
             Assert.Contains("countText \"1\"", HomeSetup.Block(list, "costCountGrid"));
             // The point bonus list: the two reached are taken.
@@ -86,10 +121,25 @@ namespace Quaritro.Tests
             var confirm = HomeSetup.Block(player.Run("tap reviveButton", "wait 3", "tree"), "revivePopup(Clone)");
             Assert.Contains("popupMessageText \"復刻チケットを1個使って、72時間イベントを開放しますか？\"", confirm);
             Assert.Contains("afterCountText \"0\"", confirm);
-            Assert.True(HomeSetup.HasRoot(player.Run("tap revivePopup(Clone)/popupYesButton", "wait 15", "tree"), "EventTop"));
+            var top = player.Run("tap revivePopup(Clone)/popupYesButton", "wait 15", "tree");
+            Assert.True(HomeSetup.HasRoot(top, "EventTop"), top);
+            Assert.Contains("lbBonusLessPoint \"100pt\"", top);
             state = HomeSetup.State(_server, player);
             Assert.Equal(0, HomeSetup.Item(state, 950));
             Assert.True((bool)state["tower"]["revival_opened"]);
+
+            // Its battle won: the revival's points pass the last bonus, taken from the list on the next start.
+            int from = _server.Log().Length;
+            var tree = player.Run("tap battleButton", "wait 15", "tap 0/pbThis", "wait 15", "tap fesStartButton", "wait 30", "tap tapCollider", "wait 20", "tree");
+            Assert.True(HomeSetup.HasRoot(tree, "BattleResult"), tree);
+            Assert.Contains("battle/finish", _server.Calls(from));
+            Assert.Equal(1020, (int)HomeSetup.State(_server, player)["tower"]["revival_points"]);
+            player.Restart();
+            player.Run("wait 35", "tap tapScreenCollider", "wait 12");
+            player.Run(ToRevivalList.Concat(new[] { "tap revivalListerView/layoutGroup/0/bonusListButton", "wait 5" }).ToArray());
+            state = HomeSetup.State(_server, player);
+            Assert.Equal(35, HomeSetup.Item(state, 951));
+            Assert.Equal("[101,102,103]", state["tower"]["revival_bonuses"].ToJsonString());
         }
 
         [Fact]
