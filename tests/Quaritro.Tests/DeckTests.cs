@@ -26,21 +26,12 @@ namespace Quaritro.Tests
 
         string Decks(PlayerProcess player) { return _server.Admin("player", "{\"uid\":\"" + player.Uid + "\"}"); }
 
-        // The tree's lines from the scene's root to the next root.
-        static string Scene(string tree, string root)
-        {
-            var lines = tree.Split('\n');
-            int from = System.Array.LastIndexOf(lines, root);
-            Assert.True(from >= 0, tree);
-            return string.Join("\n", lines.Skip(from).TakeWhile((l, i) => i == 0 || l.StartsWith(" ")));
-        }
-
         [Fact]
         public void AQuestDeckFilledByTheAutoButtonIsSavedAndShownOnTheNextVisit()
         {
             using var player = HomeSetup.AtHome(_server, Setup);
             player.Run(To("QuestDeckEditButton"));
-            var deck = Scene(player.Run("tap AutoDeckEditButton", "wait 3", "tree"), "QuestDeckEdit");
+            var deck = HomeSetup.Scene(player.Run("tap AutoDeckEditButton", "wait 3", "tree"), "QuestDeckEdit");
             foreach (var chara in new[] { 1, 2, 3, 71, 72 }) Assert.Contains("nameLabel \"キャラクター" + chara + "\"", deck);
             Assert.Contains("\"deck_category\":\"quest\",\"deck_number\":1,\"main_sub\":\"main\",\"deck_name\":\"デッキ1\",\"members\":[1,2,3,4,5]", Decks(player));
             // Nothing left to change: the code's own notice, and nothing sent.
@@ -51,7 +42,7 @@ namespace Quaritro.Tests
 
             // Back to the deck menu and in again: the deck comes from the server.
             player.Run("tap backButton", "wait 5");
-            deck = Scene(player.Run(new[] { "tap QuestDeckEditButton", "wait 5", "tree" }), "QuestDeckEdit");
+            deck = HomeSetup.Scene(player.Run(new[] { "tap QuestDeckEditButton", "wait 5", "tree" }), "QuestDeckEdit");
             Assert.Equal(5, deck.Split('\n').Count(l => l.Contains("nameLabel \"キャラクター")));
         }
 
@@ -67,7 +58,7 @@ namespace Quaritro.Tests
 
             Assert.Contains("デッキ名は1〜8文字で入力してください", player.Run("tap OK", "wait 1", "type ifDeckName あいうえおかきくけ", "tap pbYes", "wait 1", "tree"));
             tree = player.Run("tap OK", "wait 1", "type ifDeckName はやて", "tap pbYes", "wait 2", "tree");
-            Assert.Contains("DeckNameInput \"はやて\"", Scene(tree, "QuestDeckEdit"));
+            Assert.Contains("DeckNameInput \"はやて\"", HomeSetup.Scene(tree, "QuestDeckEdit"));
             Assert.Contains("\"deck_name\":\"はやて\"", Decks(player));
             player.Run("tap backButton", "wait 5");
             Assert.Contains("DeckNameInput \"はやて\"", player.Run("tap QuestDeckEditButton", "wait 5", "tree"));
@@ -86,7 +77,7 @@ namespace Quaritro.Tests
             player.Run("tap OK", "wait 1", "tap AutoDeckEditButton", "wait 3", "tap SetMainDeckButton", "wait 2");
             Assert.Contains("\"deck_category\":\"quest\",\"deck_number\":2,\"main_sub\":\"main\",\"deck_name\":\"デッキ2\",\"members\":[1,2,3,4,5],\"default\":true", Decks(player));
             player.Run("tap backButton", "wait 5");
-            var deck = Scene(player.Run("tap QuestDeckEditButton", "wait 5", "tree"), "QuestDeckEdit");
+            var deck = HomeSetup.Scene(player.Run("tap QuestDeckEditButton", "wait 5", "tree"), "QuestDeckEdit");
             // The default deck's tab is the one on, and its deck is the one shown, marked main.
             var tabs = deck.Split('\n').Where(l => l.Contains("TabObject(Clone)")).ToList();
             Assert.Equal(new[] { false, true, false, false, false }, tabs.Select(l => l.Contains("[Toggle on]")));
@@ -100,7 +91,7 @@ namespace Quaritro.Tests
             using var player = HomeSetup.AtHome(_server, Setup);
             player.Run(To("BattleDeckEditButton"));
             // The POWER tab's leader: the picker lists the red cards; 7001 (POWER 60) is the first.
-            var tree = Scene(player.Run("tap cardLayout/CardObject(Clone)", "wait 3", "tap キャラクター71", "wait 1",
+            var tree = HomeSetup.Scene(player.Run("tap cardLayout/CardObject(Clone)", "wait 3", "tap キャラクター71", "wait 1",
                 "tap MemberChangePopup(Clone)/okButton", "wait 3", "tree"), "BattleDeckEdit");
             Assert.Contains("TotalValueText \"60\"", tree);
             Assert.Contains("\"deck_category\":\"battle\",\"deck_number\":1,\"main_sub\":\"main\",\"deck_name\":\"\",\"members\":[4,0,0,0,0]", Decks(player));
@@ -117,7 +108,7 @@ namespace Quaritro.Tests
             Assert.DoesNotContain("deck/organize", _server.Calls(from));
 
             player.Run("tap OK", "wait 1", "tap backButton", "wait 5");
-            tree = Scene(player.Run("tap BattleDeckEditButton", "wait 5", "tree"), "BattleDeckEdit");
+            tree = HomeSetup.Scene(player.Run("tap BattleDeckEditButton", "wait 5", "tree"), "BattleDeckEdit");
             Assert.Contains("TotalValueText \"370\"", tree);   // POWER 120 + 70 + 80 + 60 + 40
         }
 
@@ -126,7 +117,7 @@ namespace Quaritro.Tests
         {
             using var player = HomeSetup.AtHome(_server, Setup);
             player.Run(To("FavoriteDeckEditButton"));
-            var tree = Scene(player.Run("tap favoriteLayoutGroup/FavoriteCardObject(Clone)", "wait 3", "tap キャラクター71", "wait 3", "tree"), "FavoriteDeckEdit");
+            var tree = HomeSetup.Scene(player.Run("tap favoriteLayoutGroup/FavoriteCardObject(Clone)", "wait 3", "tap キャラクター71", "wait 3", "tree"), "FavoriteDeckEdit");
             Assert.Contains("nameLabel \"キャラクター71\"", tree);
             Assert.Contains("\"deck_category\":\"favorite\",\"deck_number\":1,\"main_sub\":\"main\",\"deck_name\":\"お気に入り1\",\"members\":[4,0,0,0,0]", Decks(player));
 
@@ -140,12 +131,12 @@ namespace Quaritro.Tests
 
             // The zoom shows the deck's five places and loads the card's picture.
             from = _server.Log().Length;
-            tree = Scene(player.Run("tap ZoomButton", "wait 8", "tree"), "FavoriteDeckZoom");
+            tree = HomeSetup.Scene(player.Run("tap ZoomButton", "wait 8", "tree"), "FavoriteDeckZoom");
             Assert.Equal(5, tree.Split('\n').Count(l => l.Trim() == "CardObject(Clone)"));
             Assert.Contains(_server.Log().Skip(from), l => l.Contains("download /appli/img/card/body/card_7001.png"));
 
             // Back, and the deck comes again from the server.
-            tree = Scene(player.Run("tap backButton", "wait 6", "tree"), "FavoriteDeckEdit");
+            tree = HomeSetup.Scene(player.Run("tap backButton", "wait 6", "tree"), "FavoriteDeckEdit");
             Assert.Contains("nameLabel \"キャラクター71\"", tree);
         }
 

@@ -65,6 +65,15 @@ namespace Quaritro.Tests
             return string.Join("\n", lines.Skip(start).Take(end - start));
         }
 
+        // The lines of the tree's last scene of that root (its root's line and those under it).
+        public static string Scene(string tree, string root)
+        {
+            var lines = tree.Split('\n');
+            int from = Array.LastIndexOf(lines, root);
+            Assert.True(from >= 0, tree);
+            return string.Join("\n", lines.Skip(from).TakeWhile((l, i) => i == 0 || l.StartsWith(" ")));
+        }
+
         public static bool HasRoot(string tree, string name) { return tree.Split('\n').Contains(name); }
 
         // A line of the tree that is the object, with or without its text or state after it.

@@ -19,15 +19,6 @@ namespace Quaritro.Tests
             _server.Mode("{\"mode\":\"normal\"}");
         }
 
-        // The lines of the last tree's scene (its root's line and those under it).
-        static string Scene(string tree, string root)
-        {
-            var lines = tree.Split('\n');
-            int from = System.Array.LastIndexOf(lines, root);
-            Assert.True(from >= 0, tree);
-            return string.Join("\n", lines.Skip(from).TakeWhile((l, i) => i == 0 || l.StartsWith(" ")));
-        }
-
         [Fact]
         public void ARecoveryItemUsedFromTheItemListRecoversLpAndItsCountFalls()
         {
