@@ -349,9 +349,8 @@ namespace Player
                     { "StoryMainSelectController.ChapterSelect", new[] { typeof(Quaritro.Story.Main.ChapterSelect.ChapterSelectController) } },
                     { "StoryMainSelectController.StorySelect", new[] { typeof(Quaritro.Story.Main.StorySelect.StoryRouteController) } },
                     // StorySeasonListController.Initialize: a season button's copy GetComponent's its StorySeasonController.
-                    { "StorySeasonListController.SeasonBtn", new[] { typeof(Quaritro.Story.StorySeasonController) } },
-                    // StorySeasonController.Initialize: ButtonImage.transform.parent.GetComponent<Graphic>(), the button's own image (Parents below).
-                    { "StorySeasonController.SeasonButton", new[] { typeof(UnityEngine.UI.Image) } },
+                    // StorySeasonController.Initialize: ButtonImage.transform.parent.GetComponent<Graphic>(), the image of the season's own button (Same below).
+                    { "StorySeasonListController.SeasonBtn", new[] { typeof(Quaritro.Story.StorySeasonController), typeof(UnityEngine.UI.Image) } },
                     // ChapterController.Initialize: gameObject.GetComponent<Button>(), a chapter is its button.
                     { "ChapterController", new[] { typeof(UnityEngine.UI.Button) } },
                     // ChapterSetCell.DrawData: a second half's copy GetComponent's its ChapterController.
@@ -546,8 +545,6 @@ namespace Player
                 } },
             // QuestDeckSelectCardItemContoller.Initialize: the bond rank label sits in the bond panel, two levels up (Nested above).
             { "QuestDeckSelect", new Dictionary<string, string> { { "QuestDeckSelectCardItemContoller.lbKizunaRank", "TrustObj" } } },
-            // StorySeasonController.Initialize: the season's image sits in its button (Holds above), whose colour it sets.
-            { "StorySelect", new Dictionary<string, string> { { "StorySeasonController.ButtonImage", "SeasonButton" } } },
         };
 
         // The numbers and flags a scene sets on the component of a field, "Class._field._member" -> value (also on the components Holds gives
@@ -600,12 +597,27 @@ namespace Player
             { "MenuTop", new[] { "VolumeController._volumeSlider" } },
             // StoryRouteController.PlayPrologueTutorial / StoryMainSelectController.PlayStoryTutorial wait on a story cell's GetComponent<Button>(),
             // StoryButtonController.Initialize listens on its SelectButton: one button, the cell's.
-            { "StorySelect", new[] { "StoryButtonController.SelectButton" } },
+            // StorySeasonListController.Initialize: AkatsukiBtn is a season copy's GetComponent<Button>(), which StoryMainSelectController.PlayStoryTutorial
+            // waits on; StorySeasonController.Initialize listens on its SeasonButton: one button, the season's (its image under Holds).
+            { "StorySelect", new[] { "StoryButtonController.SelectButton", "StorySeasonController.SeasonButton" } },
             // GachaCellController.SetButtonActivate sets the draw object's GetComponent<Button>(), GachaButtonController listens on its GachaButton: one button;
             // GachaTopController.PlayPointGachaTutorial waits on it.
             { "GachaTop", new[] { "GachaButtonController.GachaButton" } },
             // CardTreeController.PlayCardTreeTutorial_NodeSelect waits on a node's GetComponent<Button>(), NodeController.DrawNode listens on its SelectButton: one button, the node's.
             { "CardTree", new[] { "NodeController.SelectButton" } },
+        };
+
+        // The fields that hold the component of their type that another field's object holds among its children (one object the code
+        // reaches both through that object's own component and directly): "Class._field" -> the class's field whose object holds it.
+        public static readonly Dictionary<string, Dictionary<string, string>> Shared = new Dictionary<string, Dictionary<string, string>>
+        {
+            // StoryMainSelectController.PlayStoryTutorial: ChapterSetListerView.GetCenteredCell() and RouteListerView.GetCenteredCell() are the cells
+            // that the chapter panel's ChapterSelectController and the story panel's StoryRouteController list (SetItemList).
+            { "StorySelect", new Dictionary<string, string>
+                {
+                    { "StoryMainSelectController.ChapterSetListerView", "ChapterSelect" },
+                    { "StoryMainSelectController.RouteListerView", "StorySelect" },
+                } },
         };
 
         // The animation events a scene's clips fire and the code waits for: the clip (its trigger or state, or the bool that starts it) -> the events it carries, sent when it ends.

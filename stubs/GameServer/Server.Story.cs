@@ -15,7 +15,7 @@ namespace GameServer
         public sealed class Series { public int Id; public string Name; public int ConditionSeriesId; }
         public sealed class Stage { public int Id; public int SeriesId; public string Type; public int ConditionStageId; }
         public sealed class Route { public int Id; public int StageId; public int CharaId; public int ConditionIntimacy; public string Name; }
-        public sealed class Story { public int Id; public int RouteId; public int Number; public string Title; public string Script; }
+        public sealed class Story { public int Id; public int RouteId; public int Number; public string Title; public string Script; public bool Key; }
 
         public static readonly Series[] AllSeries =
         {
@@ -27,19 +27,23 @@ namespace GameServer
             new Stage { Id = 1, SeriesId = 1, Type = "firstHalf" },
             new Stage { Id = 2, SeriesId = 1, Type = "secondHalf", ConditionStageId = 1 },
             new Stage { Id = 3, SeriesId = 2, Type = "firstHalf" },
+            new Stage { Id = 4, SeriesId = 2, Type = "secondHalf", ConditionStageId = 3 },
         };
         public static readonly Route[] Routes =
         {
             new Route { Id = 1, StageId = 1, CharaId = 1, Name = "前編" },
             new Route { Id = 2, StageId = 2, CharaId = 2, ConditionIntimacy = 1, Name = "後編" },
             new Route { Id = 3, StageId = 3, CharaId = 3, Name = "前編" },
+            new Route { Id = 4, StageId = 4, CharaId = 4, ConditionIntimacy = 1, Name = "後編" },
         };
         public static readonly Story[] Main =
         {
             new Story { Id = 1, RouteId = 1, Number = 1, Title = "出会いの朝", Script = "main_0001" },
             new Story { Id = 2, RouteId = 1, Number = 2, Title = "放課後の約束", Script = "main_0002" },
             new Story { Id = 3, RouteId = 2, Number = 1, Title = "月夜の誓い", Script = "main_0003" },
-            new Story { Id = 4, RouteId = 3, Number = 1, Title = "海辺の風", Script = "main_0004" },
+            // The tutorial's character story (CharaStorySelect): the second series' first story, opened with a key.
+            new Story { Id = 4, RouteId = 3, Number = 1, Title = "海辺の風", Script = "main_0004", Key = true },
+            new Story { Id = 5, RouteId = 4, Number = 1, Title = "潮騒の約束", Script = "main_0005" },
         };
         // Character stories: a route a character (m_sub_story_route_id = m_chara_id).
         public static readonly Story[] Sub =
@@ -52,10 +56,10 @@ namespace GameServer
 
         public static Story Find(Story[] list, int id) { return list.FirstOrDefault(s => s.Id == id); }
 
-        // A story is open when it is the first of its route, opened with a key, or read.
+        // A story is open when it is the first of its route (and wants no key), opened with a key, or read.
         public static bool IsOpen(Player p, Story s)
         {
-            return s.Number == 1 || p.OpenedStories.Contains(s.Id) || p.ReadStories.Contains(s.Id);
+            return s.Number == 1 && !s.Key || p.OpenedStories.Contains(s.Id) || p.ReadStories.Contains(s.Id);
         }
 
         public static bool IsStageRead(Player p, int stageId)
@@ -73,10 +77,12 @@ namespace GameServer
             return (stage.ConditionStageId == 0 || IsStageRead(p, stage.ConditionStageId)) && Intimacy(p, r.CharaId) >= r.ConditionIntimacy;
         }
 
-        // A series opens when the first stage of its condition series is read through.
+        // A series opens when the first story of its condition series (the prologue the tutorial reads) is read.
         public static bool IsSeriesOpen(Player p, Series s)
         {
-            return s.ConditionSeriesId == 0 || IsStageRead(p, Stages.First(st => st.SeriesId == s.ConditionSeriesId).Id);
+            if (s.ConditionSeriesId == 0) return true;
+            var stage = Stages.First(st => st.SeriesId == s.ConditionSeriesId);
+            return p.ReadStories.Contains(Main.First(m => Routes.First(r => r.Id == m.RouteId).StageId == stage.Id && m.Number == 1).Id);
         }
 
         // A character's stories are offered while the player holds a card of that character.

@@ -32,8 +32,8 @@ namespace Quaritro.Tests
         {
             using var player = HomeSetup.AtHome(_server, Setup.Replace("\"2\":3000", "\"2\":3000,\"31\":1"));
             var tree = player.Run("tap StoryButton", "wait 10", "tree");
-            Assert.Contains("ComingSoonLabel \"COMING SOON\"", tree);   // the second series waits for the first's first half
-            tree = player.Run("tap SeasonBtn(Clone)/SeasonButton", "wait 3", "tree");
+            Assert.Contains("ComingSoonLabel \"COMING SOON\"", tree);   // the second series waits for the first's first story
+            tree = player.Run("tap SeasonBtn(Clone)", "wait 3", "tree");
             Assert.Contains("NameText \"第1章 はじまりの街\"", tree);
             Assert.Contains("NameText \"キャラクター2\"", tree);
             tree = player.Run("tap BeforeHalfChapterController", "wait 3", "tree");
@@ -67,7 +67,7 @@ namespace Quaritro.Tests
         public void LockedStoriesShowTheirReleaseConditions()
         {
             using var player = HomeSetup.AtHome(_server, Setup);
-            var tree = player.Run("tap StoryButton", "wait 10", "tap SeasonBtn(Clone)/SeasonButton", "wait 3", "tap AfterHalfChapterObject(Clone)", "wait 3", "tree");
+            var tree = player.Run("tap StoryButton", "wait 10", "tap SeasonBtn(Clone)", "wait 3", "tap AfterHalfChapterObject(Clone)", "wait 3", "tree");
             var popup = HomeSetup.Block(tree, "pfLatterHalfConditionPopup(Clone)");
             Assert.Contains("title \"後編の開放条件\"", popup);
             // The first half is still unread (its button leads there); the bond is reached with character 2's card held (cleared).

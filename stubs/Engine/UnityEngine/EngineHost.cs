@@ -43,6 +43,8 @@ namespace UnityEngine
         public static readonly Dictionary<string, string> sceneClicks = new Dictionary<string, string>();
         // "Class._field" -> the field holds the component of its type on the class's own object, not a blank child.
         public static readonly HashSet<string> sceneSame = new HashSet<string>();
+        // "Class._field" -> the class's field whose object already holds, among its children, the one component of that field's type both reach.
+        public static readonly Dictionary<string, string> sceneShared = new Dictionary<string, string>();
 
         // Loads a scene at once; beforeObjects runs once the scene is active and before its objects wake.
         public static void LoadSceneNow(string sceneName, bool additive = false, Action beforeObjects = null)
