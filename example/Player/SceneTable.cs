@@ -309,6 +309,8 @@ namespace Player
                     { "QuestResultExpController._ptKizunaGauge", new[] { typeof(Quaritro.Quest.Result.MemberKizunaRankController), typeof(UnityEngine.CanvasGroup) } },
                     // ResultBonusListController.Initialize: a reward's copy of BonusObject GetComponent's its ResultBonusController (QuestResultExp, BattleResult).
                     { "ResultBonusListController.BonusObject", new[] { typeof(Quaritro.ResultBonusController) } },
+                    // QuestResultRewardController.OnTap: the reward screen is the button the scene points at it (Clicks below).
+                    { "QuestResultRewardController", new[] { typeof(UnityEngine.UI.Button) } },
                 } },
             { "Home", new Dictionary<string, Type[]>
                 {
@@ -628,11 +630,14 @@ namespace Player
                 } },
         };
 
-        // The buttons whose OnClick the scene or prefab points at a method of the class (a persistent call the code never adds), "Class._field" -> that method.
+        // The buttons whose OnClick the scene or prefab points at a method of the class (a persistent call the code never adds), "Class._field" -> that method;
+        // "Class" -> the button on the class's own object (Holds gives it).
         public static readonly Dictionary<string, Dictionary<string, string>> Clicks = new Dictionary<string, Dictionary<string, string>>
         {
             // RecoveryItemDialogContent.OnUseButton: the recovery dialog's row's use button opens the confirm dialog (ItemCell's recovery items).
             { "ItemList", new Dictionary<string, string> { { "RecoveryItemDialogContent._pbUse", "OnUseButton" } } },
+            // QuestResultRewardController.OnTap (no code calls it): a tap on the reward screen skips its animations, then calls the finish (Home in the tutorial).
+            { "QuestResultExp", new Dictionary<string, string> { { "QuestResultRewardController", "OnTap" } } },
         };
 
         // The fields that hold a component on the class's own object, not one of a blank child of it: "Class._field".

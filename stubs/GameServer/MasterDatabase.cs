@@ -124,7 +124,8 @@ namespace GameServer
                     ("skill_type", "attack_up"), ("color", c.Color), ("effect", 10), ("description", "攻撃力が10%上がる")));
             }
 
-            var items = new SortedSet<int>(p.Items.Keys) { Rules.LoginBonusItemId };
+            // The story keys too: the tutorial's routine quest gives one after the master is handed out.
+            var items = new SortedSet<int>(p.Items.Keys) { Rules.LoginBonusItemId, Stories.MainKeyItemId, Stories.SubKeyItemId };
             items.ExceptWith(GrowthItemIds);
             items.RemoveWhere(id => id >= 200 && id <= 299); // the card area's items: their rows are in CardRows
             items.RemoveWhere(id => id >= 700 && id <= 799); // the milk hall's items: their rows are in MilkHallRows
