@@ -1,5 +1,5 @@
-// The tutorial (issue 11) through the Player and the server stand-in: a new player's first launch from Boot through its steps, the steps after
-// the routine quest, the step each start resumes at.
+// The tutorial (issue 11) through the Player and the server stand-in: a new player's first launch from Boot through every step to Home,
+// the step each start resumes at.
 using System.Linq;
 using Xunit;
 
@@ -35,41 +35,47 @@ namespace Quaritro.Tests
             return player;
         }
 
+        static string[] Taps(string name, int count, int seconds = 1)
+        {
+            return Enumerable.Repeat(new[] { "tap " + name, "wait " + seconds }, count).SelectMany(c => c).ToArray();
+        }
+
+        // A story read in StoryPrepare and StoryPlay (a tap a line), back to StorySelect.
+        static readonly string[] Read = { "tap mask", "wait 10", "tap StoryPlay", "wait 1", "tap StoryPlay", "wait 1", "tap StoryPlay", "wait 1", "tap StoryPlay" };
+
         [Fact]
-        public void ANewPlayersTutorialGoesFromNamingThroughTheDrawsAndProloguesIntoTheRoutineQuest()
+        public void ANewPlayersTutorialRunsFromNamingThroughEveryStepToHome()
         {
             using var player = new PlayerProcess(_server);
             player.Run("wait 6", "tap ruleToggle", "tap policyToggle", "tap agreeButton", "wait 14", "tap はじめから", "wait 3",
                 "type userNameInput たろう", "tap executeButton", "wait 1", "tap confirmPopup(Clone)/okButton", "wait 15", "tap screenCollider", "wait 4");
             // FirstGacha: the free draw's four cards, then its result's END, guided.
-            player.Run("tap screenCollider", "wait 3", "tap screenCollider", "wait 3", "tap screenCollider", "wait 3", "tap screenCollider", "wait 9");
-            Assert.Contains("EndButton [Button]", Lifted(player.Tree()));
+            player.Run(Taps("screenCollider", 4, 3));
+            Assert.Contains("EndButton [Button]", Lifted(player.Run("wait 6", "tree")));
             Assert.Equal(20, Step(player));
 
             // PrologueStart_1_2_3: StorySelect guides to the first story; read, it goes on to the friend draw.
             var tree = player.Run("tap LiftUpContainer/EndButton", "wait 15", "tap OK", "wait 20", "tree");
             Assert.True(HomeSetup.HasRoot(tree, "StorySelect"), tree);
             Assert.Contains("StoryName \"出会いの朝\"", Lifted(tree));
-            tree = player.Run("tap LiftUpContainer/storyButton(Clone)", "wait 15", "tap mask", "wait 10",
-                "tap StoryPlay", "wait 1", "tap StoryPlay", "wait 1", "tap StoryPlay", "wait 1", "tap StoryPlay", "wait 15", "tree");
+            player.Run("tap LiftUpContainer/storyButton(Clone)", "wait 15");
+            tree = player.Run(Read.Concat(new[] { "wait 15", "tree" }).ToArray());
             Assert.True(HomeSetup.HasRoot(tree, "GachaTop"), tree);
             Assert.Contains("messageText \"次はフレンドガチャを引いてみましょう。\"", Message(tree));
             Assert.Equal(25, Step(player));
 
             // FriendGacha: the point tab, its single draw and Yes, guided; the draw gives the tutorial's card.
-            player.Run(Enumerable.Repeat(new[] { "tap tapScreenTrigger", "wait 1" }, 5).SelectMany(c => c).ToArray());
-            tree = player.Run("tap LiftUpContainer/inactiveButton", "wait 2", "tree");
-            Assert.Contains("OneButton [Button]", Lifted(tree));
+            player.Run(Taps("tapScreenTrigger", 5));
+            Assert.Contains("OneButton [Button]", Lifted(player.Run("tap LiftUpContainer/inactiveButton", "wait 2", "tree")));
             player.Run("tap LiftUpContainer/OneButton", "wait 2", "tap LiftUpContainer/YesButton", "wait 15", "tap screenCollider", "wait 4", "tap screenCollider", "wait 9");
             Assert.Contains(6, HomeSetup.State(_server, player)["cards"].AsArray().Select(c => (int)c["m_card_id"]));
             Assert.Equal(30, Step(player));
 
             // PrologueStart_4_5: the result's END and its message lead to the next prologue story; read, the tutorial goes Home.
-            tree = player.Run("tap LiftUpContainer/EndButton", "wait 2", "tap tapScreenTrigger", "wait 20", "tree");
-            Assert.Contains("StoryName \"出会いの朝\"", Lifted(tree));
-            tree = player.Run("tap LiftUpContainer/storyButton(Clone)", "wait 15", "tap mask", "wait 10",
-                "tap StoryPlay", "wait 1", "tap StoryPlay", "wait 1", "tap StoryPlay", "wait 1", "tap StoryPlay", "wait 20",
-                "tap dailyBonusPrefab(Clone)/tapScreenCollider", "wait 12", "tap tapScreenTrigger", "wait 1", "tap tapScreenTrigger", "wait 1", "tap tapScreenTrigger", "wait 3", "tree");
+            Assert.Contains("StoryName \"出会いの朝\"", Lifted(player.Run("tap LiftUpContainer/EndButton", "wait 2", "tap tapScreenTrigger", "wait 20", "tree")));
+            player.Run("tap LiftUpContainer/storyButton(Clone)", "wait 15");
+            player.Run(Read.Concat(new[] { "wait 20", "tap dailyBonusPrefab(Clone)/tapScreenCollider", "wait 12" }).ToArray());
+            tree = player.Run(Taps("tapScreenTrigger", 3).Concat(new[] { "wait 2", "tree" }).ToArray());
             Assert.Equal(40, Step(player));
 
             // RoutineSetting: Home's quest button, the area, the stage and the recommended deck, guided into the routine quest.
@@ -80,40 +86,51 @@ namespace Quaritro.Tests
             Assert.True(HomeSetup.HasRoot(tree, "QuestDeckSelect"), tree);
             Assert.Contains("QuestButton [Button]", Lifted(tree));
             tree = player.Run("tap LiftUpContainer/QuestButton", "wait 20", "tree");
-
-            // RoutinePlay: the quest's own tutorial opens its first wave (the waves go on past it as QuestMain does; Server.Quest.cs).
             Assert.True(HomeSetup.HasRoot(tree, "QuestMain"), tree);
             Assert.Contains("messageText \"クエストでは進む道を選んで進みます。\"", Message(tree));
             Assert.Equal(50, Step(player));
-        }
 
-        [Fact]
-        public void AfterTheRoutineQuestTheTrainingBoardsTwoStepsOpenTwoNodesAndGoHome()
-        {
-            using var player = At(51);
-            var tree = player.Run("tap LiftUpContainer/CardButton", "wait 12", "tap TrainingBoardButton", "wait 12", "tap 3/longTapButton", "wait 12", "tree");
+            // RoutinePlay: the quest's own tutorial (its messages, the slide and the tap guides), its waves with the talk read between,
+            // the result and its messages, then Home guides to the cards.
+            player.Run("tap tapScreenTrigger", "wait 1", "tap tapScreenTrigger", "wait 3", "tap screenCollider", "wait 3", "tap screenCollider", "wait 3", "tap tapScreenTrigger", "wait 3",
+                "tap buttonControllerLeft/buttonSelect", "wait 10", "tap buttonControllerRight/buttonSelect", "wait 15");
+            tree = player.Run("tap mask", "wait 10", "tap StoryPlay", "wait 1", "tap StoryPlay", "wait 20", "tap buttonControllerLeft/buttonSelect", "wait 25", "tree");
+            Assert.True(HomeSetup.HasRoot(tree, "QuestResultExp"), tree);
+            tree = player.Run("tap pbOverlay", "wait 5", "tap pbOverlay", "wait 10", "tap ResultRewardController", "wait 3", "tree");
+            Assert.Contains("messageText \"クエストクリアです！\"", Message(tree));
+            tree = player.Run(Taps("tapScreenTrigger", 4).Concat(new[] { "wait 14", "tree" }).ToArray());
+            Assert.True(HomeSetup.HasRoot(tree, "Home"), tree);
+            Assert.Contains("CardButton [Button]", Lifted(tree));
+            Assert.Equal(51, Step(player));
+
+            // CardTree1 and CardTree2: the tutorial's card's board, a node each with the quest's stones; then Home guides to the stories.
+            tree = player.Run("tap LiftUpContainer/CardButton", "wait 12", "tap TrainingBoardButton", "wait 12", "tap 3/longTapButton", "wait 12", "tree");
             Assert.True(HomeSetup.HasRoot(tree, "CardTree"), tree);
             Assert.Contains("育成ボードのマスを開くとカードが強くなります。", Message(tree));
-
-            // CardTree1: the first node with its stones; CardTree2: the second; then Home guides to the stories.
             player.Run("tap tapScreenTrigger", "wait 3", "tap Node1", "wait 3", "tap ReleaseByStone", "wait 6");
             Assert.Equal(60, Step(player));
-            tree = player.Run("tap tapScreenTrigger", "wait 3", "tap Node2", "wait 3", "tap ReleaseByStone", "wait 10",
-                "tap tapScreenTrigger", "wait 1", "tap tapScreenTrigger", "wait 1", "tap tapScreenTrigger", "wait 15", "tree");
+            player.Run("tap tapScreenTrigger", "wait 3", "tap Node2", "wait 3", "tap ReleaseByStone", "wait 10");
+            tree = player.Run(Taps("tapScreenTrigger", 3).Concat(new[] { "wait 14", "tree" }).ToArray());
             var state = HomeSetup.State(_server, player);
             Assert.Equal(61, (int)state["tutorial_step"]);
             Assert.Equal("1,2", (string)state["cards"].AsArray().First(c => (int)c["m_card_id"] == 6)["opened_node_id_list"]);
             Assert.True(HomeSetup.HasRoot(tree, "Home"), tree);
             Assert.Contains("StoryButton [Button]", Lifted(tree));
-        }
 
-        [Fact]
-        public void TheSummaryAndTheBeginnerMissionFinishTheTutorialAndTheNextStartGoesHome()
-        {
-            using var player = At(70);
-            // CharaStoryPlay: the story's summary, then the menu's Home button.
-            var tree = player.Run("tap LiftUpContainer/StoryButton", "wait 15", "tap tapScreenTrigger", "wait 1", "tap tapScreenTrigger", "wait 1",
-                "tap tapScreenTrigger", "wait 1", "tap tapScreenTrigger", "wait 3", "tree");
+            // CharaStorySelect: the second series, its first chapter and its first story, opened with the quest's key.
+            tree = player.Run(new[] { "tap LiftUpContainer/StoryButton", "wait 15" }.Concat(Taps("tapScreenTrigger", 3)).Concat(new[] { "wait 2", "tree" }).ToArray());
+            Assert.Contains("SeasonBtn(Clone) [Button]", Lifted(tree));
+            Assert.Contains("BeforeHalfChapterController [Button]", Lifted(player.Run("tap LiftUpContainer/SeasonBtn(Clone)", "wait 3", "tree")));
+            Assert.Contains("StoryName \"海辺の風\"", player.Run("tap LiftUpContainer/BeforeHalfChapterController", "wait 3", "tree"));
+            Assert.Contains("okButton [Button]", Lifted(player.Run("tap storyButton(Clone)", "wait 3", "tree")));
+            tree = player.Run("tap LiftUpContainer/okButton", "wait 15", "tree");
+            Assert.True(HomeSetup.HasRoot(tree, "StoryPrepare"), tree);
+            state = HomeSetup.State(_server, player);
+            Assert.Equal(70, (int)state["tutorial_step"]);
+            Assert.Equal(0, HomeSetup.Item(state, 31));
+
+            // CharaStoryPlay: the story read, the summary, then the menu's Home button.
+            tree = player.Run(Read.Concat(new[] { "wait 15" }).Concat(Taps("tapScreenTrigger", 4)).Concat(new[] { "wait 2", "tree" }).ToArray());
             Assert.True(HomeSetup.HasRoot(tree, "StorySelect"), tree);
             Assert.Contains("OpenButton [Button]", Lifted(tree));
             tree = player.Run("tap LiftUpContainer/OpenButton", "wait 3", "tap LiftUpContainer/HomeButton", "wait 15", "tree");
@@ -125,22 +142,21 @@ namespace Quaritro.Tests
             Assert.True(HomeSetup.HasRoot(tree, "MissionList"), tree);
             Assert.Contains("titleText \"ビギナーミッション\"", tree);
             Assert.Contains("ミッションを達成すると報酬がもらえます。", Message(tree));
-            tree = player.Run("tap tapScreenTrigger", "wait 5", "tap tapScreenTrigger", "wait 1", "tap tapScreenTrigger", "wait 1", "tap tapScreenTrigger", "wait 3", "tree");
+            tree = player.Run(new[] { "tap tapScreenTrigger", "wait 5" }.Concat(Taps("tapScreenTrigger", 3)).Concat(new[] { "wait 2", "tree" }).ToArray());
             Assert.Contains("lbCount \"1/4\"", Lifted(tree));
             tree = player.Run("tap pfTutorialPopup(Clone)/closeButton", "wait 15", "tree");
             Assert.True(HomeSetup.HasRoot(tree, "Top"), tree);
-            var state = HomeSetup.State(_server, player);
+            state = HomeSetup.State(_server, player);
             Assert.Equal(0, (int)state["tutorial_step"]);
             Assert.Contains(3, state["missions_received"].AsArray().Select(n => (int)n));
 
+            // Finished: Home with no guide, and a second start goes Top → Home.
             tree = player.Run("tap tapScreenCollider", "wait 15", "tree");
             Assert.True(HomeSetup.HasRoot(tree, "Home"), tree);
             Assert.False(HomeSetup.Shows(tree, "TutorialFocus(Clone)"), tree);
             player.Restart();
-            tree = player.Run("wait 35", "tree");
-            Assert.True(HomeSetup.HasRoot(tree, "Top"), tree);
-            tree = player.Run("tap tapScreenCollider", "wait 15", "tree");
-            Assert.True(HomeSetup.HasRoot(tree, "Home"), tree);
+            Assert.True(HomeSetup.HasRoot(player.Run("wait 35", "tree"), "Top"));
+            Assert.True(HomeSetup.HasRoot(player.Run("tap tapScreenCollider", "wait 15", "tree"), "Home"));
         }
 
         // A start in the middle of the tutorial: Top's tap goes by the step to its screen, and Home guides to the step's button.
