@@ -309,6 +309,8 @@ namespace Player
                     { "QuestResultExpController._ptKizunaGauge", new[] { typeof(Quaritro.Quest.Result.MemberKizunaRankController), typeof(UnityEngine.CanvasGroup) } },
                     // ResultBonusListController.Initialize: a reward's copy of BonusObject GetComponent's its ResultBonusController (QuestResultExp, BattleResult).
                     { "ResultBonusListController.BonusObject", new[] { typeof(Quaritro.ResultBonusController) } },
+                    // QuestResultRewardController.OnTap: the reward screen is the button the scene points at it (Clicks below).
+                    { "QuestResultRewardController", new[] { typeof(UnityEngine.UI.Button) } },
                 } },
             { "Home", new Dictionary<string, Type[]>
                 {
@@ -371,9 +373,8 @@ namespace Player
                     { "StoryMainSelectController.ChapterSelect", new[] { typeof(Quaritro.Story.Main.ChapterSelect.ChapterSelectController) } },
                     { "StoryMainSelectController.StorySelect", new[] { typeof(Quaritro.Story.Main.StorySelect.StoryRouteController) } },
                     // StorySeasonListController.Initialize: a season button's copy GetComponent's its StorySeasonController.
-                    { "StorySeasonListController.SeasonBtn", new[] { typeof(Quaritro.Story.StorySeasonController) } },
-                    // StorySeasonController.Initialize: ButtonImage.transform.parent.GetComponent<Graphic>(), the button's own image (Parents below).
-                    { "StorySeasonController.SeasonButton", new[] { typeof(UnityEngine.UI.Image) } },
+                    // StorySeasonController.Initialize: ButtonImage.transform.parent.GetComponent<Graphic>(), the image of the season's own button (Same below).
+                    { "StorySeasonListController.SeasonBtn", new[] { typeof(Quaritro.Story.StorySeasonController), typeof(UnityEngine.UI.Image) } },
                     // ChapterController.Initialize: gameObject.GetComponent<Button>(), a chapter is its button.
                     { "ChapterController", new[] { typeof(UnityEngine.UI.Button) } },
                     // ChapterSetCell.DrawData: a second half's copy GetComponent's its ChapterController.
@@ -583,8 +584,6 @@ namespace Player
                 } },
             // QuestDeckSelectCardItemContoller.Initialize: the bond rank label sits in the bond panel, two levels up (Nested above).
             { "QuestDeckSelect", new Dictionary<string, string> { { "QuestDeckSelectCardItemContoller.lbKizunaRank", "TrustObj" } } },
-            // StorySeasonController.Initialize: the season's image sits in its button (Holds above), whose colour it sets.
-            { "StorySelect", new Dictionary<string, string> { { "StorySeasonController.ButtonImage", "SeasonButton" } } },
         };
 
         // The numbers and flags a scene sets on the component of a field, "Class._field._member" -> value (also on the components Holds gives
@@ -631,11 +630,14 @@ namespace Player
                 } },
         };
 
-        // The buttons whose OnClick the scene or prefab points at a method of the class (a persistent call the code never adds), "Class._field" -> that method.
+        // The buttons whose OnClick the scene or prefab points at a method of the class (a persistent call the code never adds), "Class._field" -> that method;
+        // "Class" -> the button on the class's own object (Holds gives it).
         public static readonly Dictionary<string, Dictionary<string, string>> Clicks = new Dictionary<string, Dictionary<string, string>>
         {
             // RecoveryItemDialogContent.OnUseButton: the recovery dialog's row's use button opens the confirm dialog (ItemCell's recovery items).
             { "ItemList", new Dictionary<string, string> { { "RecoveryItemDialogContent._pbUse", "OnUseButton" } } },
+            // QuestResultRewardController.OnTap (no code calls it): a tap on the reward screen skips its animations, then calls the finish (Home in the tutorial).
+            { "QuestResultExp", new Dictionary<string, string> { { "QuestResultRewardController", "OnTap" } } },
         };
 
         // The fields that hold a component on the class's own object, not one of a blank child of it: "Class._field".
@@ -645,7 +647,9 @@ namespace Player
             { "MenuTop", new[] { "VolumeController._volumeSlider" } },
             // StoryRouteController.PlayPrologueTutorial / StoryMainSelectController.PlayStoryTutorial wait on a story cell's GetComponent<Button>(),
             // StoryButtonController.Initialize listens on its SelectButton: one button, the cell's.
-            { "StorySelect", new[] { "StoryButtonController.SelectButton" } },
+            // StorySeasonListController.Initialize: AkatsukiBtn is a season copy's GetComponent<Button>(), which StoryMainSelectController.PlayStoryTutorial
+            // waits on; StorySeasonController.Initialize listens on its SeasonButton: one button, the season's (its image under Holds).
+            { "StorySelect", new[] { "StoryButtonController.SelectButton", "StorySeasonController.SeasonButton" } },
             // GachaCellController.SetButtonActivate sets the draw object's GetComponent<Button>(), GachaButtonController listens on its GachaButton: one button;
             // GachaTopController.PlayPointGachaTutorial waits on it.
             { "GachaTop", new[] { "GachaButtonController.GachaButton" } },
@@ -653,7 +657,19 @@ namespace Player
             { "CardTree", new[] { "NodeController.SelectButton" } },
         };
 
-        // The animation events a scene's clips fire and the code waits for: the clip (its trigger or state, or the bool that starts it) -> the events it carries, sent when it ends.
+        // The fields that hold the component of their type that another field's object holds among its children (one object the code
+        // reaches both through that object's own component and directly): "Class._field" -> the class's field whose object holds it.
+        public static readonly Dictionary<string, Dictionary<string, string>> Shared = new Dictionary<string, Dictionary<string, string>>
+        {
+            // StoryMainSelectController.PlayStoryTutorial: ChapterSetListerView.GetCenteredCell() and RouteListerView.GetCenteredCell() are the cells
+            // that the chapter panel's ChapterSelectController and the story panel's StoryRouteController list (SetItemList).
+            { "StorySelect", new Dictionary<string, string>
+                {
+                    { "StoryMainSelectController.ChapterSetListerView", "ChapterSelect" },
+                    { "StoryMainSelectController.RouteListerView", "StorySelect" },
+                } },
+        };
+
         // The animation events a scene's clips fire and the code waits for: the clip (its trigger or state, or the bool or integer that starts it; an animator's default clip, played as its object is switched on, by the object's name) -> the events it carries, sent when it ends.
         public static readonly Dictionary<string, Dictionary<string, string[]>> ClipEvents = new Dictionary<string, Dictionary<string, string[]>>
         {
