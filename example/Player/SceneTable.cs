@@ -91,8 +91,9 @@ namespace Player
                 { "QuestStageTabCellController.MissionOff", 2 }, { "QuestStageTabCellController.MissionOn", 2 }, { "QuestStageTabCellController.TalkOff", 2 },
                 { "QuestStageTabCellController.TalkOn", 2 }, { "QuestStageTabCellController.ButtonImage", 2 }, { "QuestStageTabCellController.Unlock", 2 },
                 { "QuestStageTabCellController.NoticeBadge", 2 },
-                // QuestStartButtonBalloonController.SetInfo: _balloonSettings.FirstOrDefault(d => d.type == descriptionType), one setting a DescriptionType the server's quests give (None: no item).
-                { "QuestStartButtonBalloonController._balloonSettings", 1 } } },
+                // QuestStartButtonBalloonController.SetInfo: _balloonSettings.FirstOrDefault(d => d.type == descriptionType), one setting a DescriptionType the server's quests give
+                // (None: no item; Notice: a stage an item opens), their types in Values.
+                { "QuestStartButtonBalloonController._balloonSettings", 2 } } },
             // QuestPlaySelectButtonController.Awake: _buttonSpriteList[0..3], one a DropType (red, blue, green, none);
             // FesEncountBattleController.Awake: _attributeIcons[0..2], one a CardType (red, blue, green).
             { "QuestMain", new Dictionary<string, int> { { "QuestPlaySelectButtonController._buttonSpriteList", 4 }, { "FesEncountBattleController._attributeIcons", 3 },
@@ -590,6 +591,8 @@ namespace Player
         // that object), or on the class's own component, "Class._member" -> value; on each entry of an indexed array (Arrays), one value an entry.
         public static readonly Dictionary<string, Dictionary<string, object>> Values = new Dictionary<string, Dictionary<string, object>>
         {
+            // QuestStartButtonBalloonController.SetInfo: the balloon settings' types (Arrays above), one a DescriptionType.
+            { "QuestStageSelect", new Dictionary<string, object> { { "QuestStartButtonBalloonController._balloonSettings.type", new object[] { Quaritro.DescriptionType.None, Quaritro.DescriptionType.Notice } } } },
             // ItemSelectorBase.OnClickItemCell: "選択可能数が0なら何もしない"; the discard list selects several cards at once.
             { "CardDiscard", new Dictionary<string, object> { { "CardDiscardController.vu4CardSelector._maxSelectableCount", 20 } } },
             // GachaResultDiscardPopup.Init lists the drawn cards to convert: as many as a draw gives (ten at most).

@@ -94,6 +94,8 @@ namespace GameServer
         // The present box, waiting and received, and the campaign codes used (Server.Items.cs).
         public List<Present> Presents = new List<Present>();
         public HashSet<string> UsedCodes = new HashSet<string>();
+        // The quests opened with an activation item (Server.Items.cs: item/activate), by m_quest_id.
+        public HashSet<int> ActivatedQuests = new HashSet<int>();
         // Titles (Server.Menu.cs): those held, those Home has shown, those whose bonus was taken, and the main and sub set (0: none).
         public SortedSet<int> Glories = new SortedSet<int>();
         public HashSet<int> GloriesShown = new HashSet<int>(), GloryBonusesTaken = new HashSet<int>();

@@ -28,6 +28,7 @@ namespace GameServer
         public const int BpDrinkId = 332;           // a BP recovery item (ItemType.bp): its effect is BP
         public const int MedalId = 321;             // an exchange medal (others tab: to the shop's medal exchange)
         public const int InvitationId = 341;        // a gacha invitation: its link (m_item.link_scheme) goes through UrlSchemeController to the gacha
+        public const int LighthouseKeyId = 342;     // an activation item: opens a locked quest stage (item/activate)
 
         // m_item_id, category, type, name, description, effect, the link's button text and scheme.
         public static readonly (int id, string category, string type, string name, string description, int effect, string linkName, string linkScheme)[] All =
@@ -36,9 +37,32 @@ namespace GameServer
             (BpDrinkId, "recovery", "bp", "BP回復ドリンク(大)", "BPを2回復する", 2, "", ""),
             (MedalId, "others", "medal", "交換メダル", "ショップで交換に使う", 0, "", ""),
             (InvitationId, "others", "none", "ガチャ招待状", "ガチャ画面へ案内する", 0, "ガチャを見る", "LinkType=scene&name=GachaTop"),
+            (LighthouseKeyId, "others", "key", "灯台の鍵", "灯台の上へのステージを開く", 0, "", ""),
         };
 
         public static bool Mine(int id) { return All.Any(i => i.id == id); }
+
+        // The quests locked until an item opens them: m_quest_id to the item and how many it takes (QuestStageSelectController.ShowItemConsumePopup).
+        public static readonly Dictionary<int, (int item, int cost)> ActivateLocks = new Dictionary<int, (int, int)> { [202] = (LighthouseKeyId, 2) };
+
+        public static bool ActivateLocked(Player p, int questId) { return ActivateLocks.ContainsKey(questId) && !p.ActivatedQuests.Contains(questId); }
+
+        // A quest stage's lock from the player's state (area/list's quest_list): not playable, its item and the condition whose button
+        // opens the item popup; once opened, a plain stage.
+        public static JsonObject WithActivateLock(this JsonObject place, Player p, Quests.Quest q)
+        {
+            if (!ActivateLocked(p, q.Id)) return place;
+            var (item, cost) = ActivateLocks[q.Id];
+            place["is_playable"] = false;
+            place["activate_item_info"] = new JsonObject { ["is_active"] = false, ["m_item_id"] = item, ["limit_type"] = "none" };
+            place["condition_info"] = new JsonArray(new JsonObject
+            {
+                ["is_clear"] = false, ["condition_description"] = $"「{All.First(i => i.id == item).name}」を{cost}個使うと開きます", ["button_text"] = "鍵を使う",
+                ["url_scheme"] = "", ["m_exchange_shop_group_id"] = 0,
+                ["activate_popup_info"] = new JsonObject { ["m_item_id"] = item, ["cost_count"] = cost, ["target_id"] = q.Id },
+            });
+            return place;
+        }
 
         // The campaign codes: each given once a player, its presents put into the box.
         public static readonly Dictionary<string, (int giveType, int giveId, int count)[]> Codes = new Dictionary<string, (int, int, int)[]>
@@ -59,6 +83,7 @@ namespace GameServer
                 case "stock/receive": return StockReceive(p, request);
                 case "codecampaign/input": return CodeCampaign(p, request);
                 case "item/consume" when Items.Mine(request.GetInt("m_item_id")): return RecoveryItemConsume(p, request);
+                case "item/activate" when Items.ActivateLocks.ContainsKey(request.GetInt("target_id")): return ItemActivate(p, request);
             }
             return null;
         }
@@ -160,6 +185,29 @@ namespace GameServer
             else return Error(1200, "使えないアイテムです。");
             p.Items[id] = Held(p, id) - count;
             var data = WithCommon(p, new JsonObject());
+            data["player_update"] = new JsonObject { ["item_list_update"] = ItemList(p) };
+            return Ok(data);
+        }
+
+        // A locked quest opened with its item (ItemActivateHelper: m_item_id, count, target_id the quest): the items taken, the quest kept
+        // open; quest_open carries the area's quests (GetActivatedStage refreshes them all). Too few items are refused.
+        JsonObject ItemActivate(Player p, ApiRequest request)
+        {
+            int questId = request.GetInt("target_id"), id = request.GetInt("m_item_id"), count = request.GetInt("count");
+            var (item, cost) = Items.ActivateLocks[questId];
+            if (id != item || count != cost || !Items.ActivateLocked(p, questId)) return Error(1200, "このステージは開けません。"); // VCATErrorCode.DataMismatch
+            if (Held(p, id) < cost) return Error(1200, "アイテムが足りません。");
+            p.Items[id] = Held(p, id) - cost;
+            p.ActivatedQuests.Add(questId);
+            var q = Quests.Find(questId);
+            var data = WithCommon(p, new JsonObject
+            {
+                ["quest_open"] = new JsonObject
+                {
+                    ["m_quest_id"] = questId,
+                    ["quest_list"] = new JsonArray(Quests.All.Where(x => x.AreaId == q.AreaId).Select(x => (JsonNode)QuestPlaceJson(p, x)).ToArray()),
+                },
+            });
             data["player_update"] = new JsonObject { ["item_list_update"] = ItemList(p) };
             return Ok(data);
         }

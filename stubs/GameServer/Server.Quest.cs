@@ -45,6 +45,8 @@ namespace GameServer
             new Quest { Id = 101, AreaId = 1, StageId = 11, Name = "駅前の広場", NpcCardId = 9001, Cost = 3, Waves = 3, RankExp = 60, CardExp = 150, IntimacyExp = 30, DropItemId = JewelItemId, CompleteItemId = Rules.GemItemId, CompleteCount = 5 },
             new Quest { Id = 102, AreaId = 1, StageId = 11, Name = "商店街", NpcCardId = 9001, Cost = 4, Waves = 3, RankExp = 80, CardExp = 200, IntimacyExp = 40, DropItemId = JewelItemId, CompleteItemId = Rules.GemItemId, CompleteCount = 5 },
             new Quest { Id = 201, AreaId = 2, StageId = 21, Name = "灯台の下", NpcCardId = 9002, Cost = 5, Waves = 3, RankExp = 100, CardExp = 250, IntimacyExp = 50, DropItemId = JewelItemId, CompleteItemId = Rules.GemItemId, CompleteCount = 10 },
+            // Locked until an activation item opens it (Server.Items.cs: Items.ActivateLocks).
+            new Quest { Id = 202, AreaId = 2, StageId = 21, Name = "灯台の上", NpcCardId = 9002, Cost = 5, Waves = 3, RankExp = 120, CardExp = 300, IntimacyExp = 60, DropItemId = JewelItemId, CompleteItemId = Rules.GemItemId, CompleteCount = 10 },
             // The running event's quest (its area and stage in Server.Events.cs): its finish gives event points.
             new Quest { Id = 901, AreaId = Fes.AreaId, StageId = Fes.StageId, Name = "祭りの広場", NpcCardId = 9001, Cost = 2, Waves = 3, RankExp = 40, CardExp = 100, IntimacyExp = 20, DropItemId = JewelItemId, CompleteItemId = Rules.GemItemId, CompleteCount = 5, FesPoint = 80 },
         };
@@ -114,7 +116,7 @@ namespace GameServer
                 ["activate_item_info"] = new JsonObject { ["is_active"] = false, ["m_item_id"] = 0, ["limit_type"] = "none" },
                 ["display_item_list"] = new JsonArray(),
                 ["condition_info"] = new JsonArray(),
-            };
+            }.WithActivateLock(p, q);
         }
 
         // The quests as the admin route shows them: the one under way, its choices, the clears.
@@ -301,6 +303,7 @@ namespace GameServer
         {
             var q = Quests.Find(request.GetInt("m_quest_id"));
             if (q == null) return Error(1200, "クエストがありません。");
+            if (Items.ActivateLocked(p, q.Id)) return Error(1200, "このクエストはまだ開いていません。");
             if (p.Quest.Playing != q.Id)
             {
                 if (p.Lp < q.Cost) return Error(1200, "LPが足りません。"); // the client checks before it asks
