@@ -157,5 +157,33 @@ namespace Quaritro.Tests
             // A present received once is not given again.
             if (given.Length > 0) Assert.False((bool)Receive(uid, given)["data"]["is_received"]);
         }
+
+        [Fact]
+        public void AnActivationItemOpensALockedStageAndTooFewAreRefused()
+        {
+            // Area 2's second stage (quest 202) opens with two keys (342); one held first.
+            using var player = AtHome(_server, "\"cards\":[1001,2001,3001],\"items\":{\"2\":3000,\"342\":1}");
+            var popup = player.Run("tap QuestButton", "wait 15", "tap 1/AreaButton", "wait 15", "tap 灯台の上", "wait 5", "tap inactiveQuestButton", "wait 3", "tree");
+            Assert.Contains("conditionText \"「灯台の鍵」を2個使うと開きます\"", popup);
+            // The client checks nothing first (one held, one short after); the server refuses, and the code's default alert for its
+            // error goes back to the title.
+            var confirm = player.Run("tap 鍵を使う", "wait 3", "tree");
+            Assert.Contains("beforeItem \"1個\"", confirm);
+            Assert.Contains("afterItem \"-1個\"", confirm);
+            Assert.Contains("messageText \"通信に失敗しました。通信環境の良い場所で再度お試しください。\"", Block(player.Run("tap buttonYes", "wait 10", "tree"), "TitleAndMessageAlertPopup(Clone)"));
+            Assert.True(HasRoot(player.Run("tap OK", "wait 20", "tree"), "Top"));
+            Assert.Equal(1, Item(State(_server, player), 342));
+
+            // With three the stage opens: two taken, the start button shown; the stage stays open when the area is read again.
+            _server.Admin("player", "{\"uid\":\"" + player.Uid + "\",\"items\":{\"342\":3}}");
+            player.Run("tap tapScreenCollider", "wait 15", "tap QuestButton", "wait 15", "tap 1/AreaButton", "wait 15", "tap 灯台の上", "wait 5",
+                "tap inactiveQuestButton", "wait 3", "tap 鍵を使う", "wait 3");
+            var stage = Scene(player.Run("tap buttonYes", "wait 10", "tree"), "QuestStageSelect");
+            Assert.True(Shows(stage, "QuestButton"));
+            Assert.False(Shows(stage, "inactiveQuestButton"));
+            Assert.Equal(1, Item(State(_server, player), 342));
+            stage = Scene(player.Run("tap backButton", "wait 15", "tap 1/AreaButton", "wait 15", "tap 灯台の上", "wait 5", "tree"), "QuestStageSelect");
+            Assert.True(Shows(stage, "QuestButton"));
+        }
     }
 }
