@@ -32,6 +32,7 @@ namespace Player
             foreach (var value in SceneTable.Values.Values.SelectMany(a => a)) EngineHost.sceneValues[value.Key] = value.Value;
             foreach (var click in SceneTable.Clicks.Values.SelectMany(a => a)) EngineHost.sceneClicks[click.Key] = click.Value;
             foreach (var same in SceneTable.Same.Values.SelectMany(a => a)) EngineHost.sceneSame.Add(same);
+            foreach (var pair in SceneTable.Steps) EngineHost.sceneSteps[pair.Key] = pair.Value;
             // The game's clips end with the Anim_End event that AnimationEventCommon receives.
             if (!EngineHost.blankClipEndEvents.Contains("Anim_End")) EngineHost.blankClipEndEvents.Add("Anim_End");
             EngineHost.LoadSceneNow(firstScene, false, () => RunInitializeMethods(load => load != RuntimeInitializeLoadType.AfterSceneLoad));

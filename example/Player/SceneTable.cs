@@ -426,7 +426,13 @@ namespace Player
             { "BattleResult", new Dictionary<string, Type[]>
                 {
                     // BattleResultController.OnAppearScene: GetComponent<Animator>().SetTrigger("GoNext") on the scene's root.
-                    { "BattleResult", new[] { typeof(UnityEngine.Animator) } },
+                    // BattleResultGotoStageSelect (no field holds it) sits beside the controller, switched on by the root animation's last step (Steps below).
+                    { "BattleResult", new[] { typeof(UnityEngine.Animator), typeof(Quaritro.Battle.Result.BattleResultGotoStageSelect) } },
+                    // BattleResultExpController.OnScreenTap, BattleResultRewardController.OnTap: the tap screen is a button (Clicks below);
+                    // BattleResultFesPointBonusController.OnTap: its panel's canvas likewise.
+                    { "BattleResultExpController._tapScreen", new[] { typeof(UnityEngine.UI.Button) } },
+                    { "BattleResultRewardController._tapScreen", new[] { typeof(UnityEngine.UI.Button) } },
+                    { "BattleResultFesPointBonusController.canvasGroup", new[] { typeof(UnityEngine.UI.Button) } },
                 } },
             { "ShopList", new Dictionary<string, Type[]>
                 {
@@ -613,6 +619,13 @@ namespace Player
             { "QuestMain", new Dictionary<string, object> { { "QuestPlayController._startEffect._activeSelf", false }, { "QuestPlayController._questPlayTalkStartEffect._activeSelf", false } } },
             // QuestResultExpController.DisplayCardData: _rankUpController.gameObject.SetActive(true) shows the rank-up effect, held switched off until then.
             { "QuestResultExp", new Dictionary<string, object> { { "QuestResultExpController._rankUpController._activeSelf", false } } },
+            // BattleResultController.OnAppearScene: "Their OnEnable handlers read it, so this has to happen before the Animator trigger turns them on":
+            // the panels are held off, and BattleResultGotoStageSelect (its OnEnable leaves the scene) disabled, until the root animation's steps.
+            { "BattleResult", new Dictionary<string, object>
+                {
+                    { "BattleResultController.ExpResultController._activeSelf", false }, { "BattleResultController.ResultRewardController._activeSelf", false },
+                    { "BattleResultController.fesPointBonusController._activeSelf", false }, { "BattleResultGotoStageSelect._enabled", false },
+                } },
             // BattleDeckSelectCommonController.GetAndRefresh: "if (_cardThumbnail != null)", the helper's thumbnail; the tower's deck select holds none
             // (no helper there): its blank stands as an empty field (== null).
             { "TowerEventBattleDeckSelect", new Dictionary<string, object> { { "BattleDeckSelectCommonController._cardThumbnail._destroyed", true } } },
@@ -636,6 +649,17 @@ namespace Player
         {
             // RecoveryItemDialogContent.OnUseButton: the recovery dialog's row's use button opens the confirm dialog (ItemCell's recovery items).
             { "ItemList", new Dictionary<string, string> { { "RecoveryItemDialogContent._pbUse", "OnUseButton" } } },
+            // QuestDeckSelectController.CoOnQuestButtonClick opens the LP recovery dialog when LP is short: its row's use button likewise.
+            { "QuestDeckSelect", new Dictionary<string, string> { { "RecoveryItemDialogContent._pbUse", "OnUseButton" } } },
+            // BattleDeckSelectController.OnStartButtonClick opens the BP recovery dialog when BP is short: its row's use button likewise.
+            { "BattleDeckSelect", new Dictionary<string, string> { { "RecoveryItemDialogContent._pbUse", "OnUseButton" } } },
+            // BattleResultExpController.OnScreenTap, BattleResultRewardController.OnTap and BattleResultFesPointBonusController.OnTap (private or
+            // called by nothing in the code): each panel's tap moves it on, and its last one sets the root animation's GoNext.
+            { "BattleResult", new Dictionary<string, string>
+                {
+                    { "BattleResultExpController._tapScreen", "OnScreenTap" }, { "BattleResultRewardController._tapScreen", "OnTap" },
+                    { "BattleResultFesPointBonusController.canvasGroup", "OnTap" },
+                } },
         };
 
         // The fields that hold a component on the class's own object, not one of a blank child of it: "Class._field".
@@ -651,6 +675,24 @@ namespace Player
             { "GachaTop", new[] { "GachaButtonController.GachaButton" } },
             // CardTreeController.PlayCardTreeTutorial_NodeSelect waits on a node's GetComponent<Button>(), NodeController.DrawNode listens on its SelectButton: one button, the node's.
             { "CardTree", new[] { "NodeController.SelectButton" } },
+            // BattleResultGotoStageSelect.OnEnable reads sceneController.SceneParam: the scene's controller, on the same root object (Holds above).
+            { "BattleResult", new[] { "BattleResultGotoStageSelect.sceneController" } },
+        };
+
+        // What a scene's root animation switches on, in turn, one a time its clip (trigger) ends: scene -> clip -> "Class._field" (that field's
+        // object, switched on) or "Class" (that component, enabled); each time, the first listed still off. None of the tables above keeps a
+        // count of how often a clip has played, which a state machine stepping through its states on one trigger needs.
+        // The code's sceneAnimator fields are that same root animator; here they are blank ones in the scene, whose trigger steps it as well.
+        public static readonly Dictionary<string, Dictionary<string, string[]>> Steps = new Dictionary<string, Dictionary<string, string[]>>
+        {
+            // BattleResultController.OnAppearScene, BattleResultExpController.OnScreenTap, BattleResultRewardController.OnTap,
+            // BattleResultFesPointBonusController.OnEnable/OnTap: SetTrigger("GoNext") shows the experience, the rewards, the event point bonus,
+            // then BattleResultGotoStageSelect leaves for the stage select (or the event's top).
+            { "BattleResult", new Dictionary<string, string[]>
+                {
+                    { "GoNext", new[] { "BattleResultController.ExpResultController", "BattleResultController.ResultRewardController",
+                        "BattleResultController.fesPointBonusController", "BattleResultGotoStageSelect" } },
+                } },
         };
 
         // The animation events a scene's clips fire and the code waits for: the clip (its trigger or state, or the bool that starts it) -> the events it carries, sent when it ends.

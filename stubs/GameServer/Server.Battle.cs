@@ -20,6 +20,7 @@ namespace GameServer
             public int Hurdle;        // the squads' parameters (with the helper's) needed to win
             public int Point;         // battle points a win gives
             public int Exp;           // player experience a win gives
+            public int IntimacyExp = 5;   // bond a win gives each character of the first squad
             public int RewardItemId;  // an item a win gives, once
             public int BonusRate;     // percent of wins that end in the bonus tap round (m_area.bonus_battle_appear_rate)
             public int TowerLevel;    // the tower's level it stands on (Server.Tower.cs), 0 for none: a win clears it
@@ -247,7 +248,9 @@ namespace GameServer
             if (!p.Items.TryGetValue(Battles.BpItemId, out int held) || held < count) return Error(Battles.CostInfoNotMatched, "アイテムが足りません。");
             p.Items[Battles.BpItemId] = held - count;
             p.Sp = Math.Min(Rules.MaxSp, p.Sp + count);
-            return Ok(WithCommon(p, new JsonObject { ["item_list"] = ItemList(p) }));
+            var data = WithCommon(p, new JsonObject());
+            data["player_update"] = new JsonObject { ["item_list_update"] = ItemList(p) };
+            return Ok(data);
         }
 
         JsonObject BattleFinish(Player p, ApiRequest request)
@@ -259,10 +262,13 @@ namespace GameServer
             int score = Math.Max(0, request.GetInt("score", -1));
             int bonus = state.Clear ? b.Point * score / 10 : 0;
             var drops = new JsonArray();
+            var intimacies = new JsonArray();
             if (b.FesPoint) EndFesBattle(p);   // the encounter is fought once
             if (state.Clear)
             {
                 (p.Rank, p.Exp) = AddRankExp(p.Rank, p.Exp, b.Exp);
+                foreach (var chara in Members(p, Squads(p, b).First()).Select(c => Cards.Find(c.MCardId).CharaId).Distinct())
+                    intimacies.Add(AddIntimacy(p, chara, b.IntimacyExp));
                 // The tower's next level cleared (its clear bonus comes with the tower top's next answer).
                 if (b.TowerLevel == p.TowerClearLevel + 1) p.TowerClearLevel = b.TowerLevel;
                 if (b.FesPoint) SetFesPoint(p, FesPoint(p) + b.Point + bonus);
@@ -285,7 +291,7 @@ namespace GameServer
                     [b.FesPoint || b.RevivalPoint ? "fes_point" : "point"] = new JsonObject { ["battle_point"] = state.Clear ? b.Point : 0, ["bonus_battle_point"] = bonus, ["specific_card_point"] = 0, ["item_bonus_point"] = 0 },
                     ["drop_list"] = drops,
                 },
-                ["intimacy_list"] = new JsonArray(),
+                ["intimacy_list"] = intimacies,
                 ["item_list"] = ItemList(p),
             };
             if (helper.uid != 0)

@@ -50,7 +50,7 @@ namespace GameServer
         };
 
         public const int LpItemId = 800;      // an LP recovery item (ItemType.ap)
-        public const int LpItemEffect = 5;    // LP one item gives
+        public const int LpItemEffect = 50;   // LP one item gives: a percentage of the LP max, as the client counts it
         public const int JewelItemId = 801;   // the jewel the quests drop
         public const int BuildingId = 1;
         public const int FeverWave = 2;       // fever lasts this many waves
@@ -386,6 +386,26 @@ namespace GameServer
             return new JsonObject { ["before"] = before, ["add"] = add, ["before_progress"] = before * 100 / beforeNeed, ["after_progress"] = after * 100 / afterNeed };
         }
 
+        // A character's bond raised by add (a quest's or a battle's), as the results read it.
+        static JsonObject AddIntimacy(Player p, int chara, int add)
+        {
+            p.IntimacyExp.TryGetValue(chara, out int before);
+            p.IntimacyExp[chara] = before + add;
+            var (levelBefore, expBefore) = Charas.Level(before);
+            var (levelAfter, expAfter) = Charas.Level(before + add);
+            return new JsonObject
+            {
+                ["m_chara_id"] = chara,
+                ["intimacy"] = new JsonObject { ["before"] = levelBefore, ["after"] = levelAfter, ["max"] = Charas.MaxIntimacy },
+                ["intimacy_exp"] = new JsonObject
+                {
+                    ["before"] = expBefore, ["after"] = expAfter, ["add"] = add,
+                    ["before_progress"] = Charas.Progress(levelBefore, expBefore), ["after_progress"] = Charas.Progress(levelAfter, expAfter),
+                    ["max"] = levelAfter == Charas.MaxIntimacy ? 0 : Charas.NeedExp(levelAfter),
+                },
+            };
+        }
+
         JsonObject QuestFinish(Player p, ApiRequest request)
         {
             var q = Quests.Find(p.Quest.Playing);
@@ -420,21 +440,7 @@ namespace GameServer
                     ["intimacy_exp"] = new JsonObject { ["before"] = bondExp, ["add"] = 0, ["before_progress"] = Charas.Progress(bondLevel, bondExp), ["after_progress"] = Charas.Progress(bondLevel, bondExp) },
                 });
                 if (intimacies.Any(i => (int)i["m_chara_id"] == chara)) continue;
-                p.IntimacyExp.TryGetValue(chara, out int before);
-                p.IntimacyExp[chara] = before + q.IntimacyExp;
-                var (levelBefore, expBefore) = Charas.Level(before);
-                var (levelAfter, expAfter) = Charas.Level(before + q.IntimacyExp);
-                intimacies.Add(new JsonObject
-                {
-                    ["m_chara_id"] = chara,
-                    ["intimacy"] = new JsonObject { ["before"] = levelBefore, ["after"] = levelAfter, ["max"] = Charas.MaxIntimacy },
-                    ["intimacy_exp"] = new JsonObject
-                    {
-                        ["before"] = expBefore, ["after"] = expAfter, ["add"] = q.IntimacyExp,
-                        ["before_progress"] = Charas.Progress(levelBefore, expBefore), ["after_progress"] = Charas.Progress(levelAfter, expAfter),
-                        ["max"] = levelAfter == Charas.MaxIntimacy ? 0 : Charas.NeedExp(levelAfter),
-                    },
-                });
+                intimacies.Add(AddIntimacy(p, chara, q.IntimacyExp));
             }
 
             if (q.FesPoint > 0) SetFesPoint(p, FesPoint(p) + q.FesPoint);
@@ -492,7 +498,7 @@ namespace GameServer
             if (count < 1 || !p.Items.TryGetValue(id, out int held) || held < count) return Error(1200, "アイテムが足りません。");
             if (p.Lp >= Rules.MaxLp) return Error(3101, "LPは満タンです。"); // AppErrorCode.AlreadyLpMax
             p.Items[id] = held - count;
-            p.Lp += count * Quests.LpItemEffect;
+            p.Lp += Rules.MaxLp * Quests.LpItemEffect / 100 * count;
             var data = WithCommon(p, new JsonObject());
             data["player_update"] = new JsonObject { ["item_list_update"] = ItemList(p) };
             return Ok(data);
@@ -530,7 +536,7 @@ namespace GameServer
             yield return ("m_quest_building", Row(("m_quest_building_id", Quests.BuildingId), ("main_type_name", "ueno"), ("sub_type_name", "day"),
                 ("stand_object_flag", 0), ("sidewalk_flag", 0), ("common_ground_flag", 1), ("common_sky_flag", 1)));
             yield return ("m_item", Row(("m_item_id", Quests.LpItemId), ("item_category", "recovery"), ("item_type", "ap"), ("event_type", "main"),
-                ("item_name", "LP回復ドリンク"), ("description", "LPを" + Quests.LpItemEffect + "回復する"), ("effect", Quests.LpItemEffect), ("link_name", ""), ("link_scheme", "")));
+                ("item_name", "LP回復ドリンク"), ("description", "LPを" + Quests.LpItemEffect + "%回復する"), ("effect", Quests.LpItemEffect), ("link_name", ""), ("link_scheme", "")));
             yield return ("m_item", Row(("m_item_id", Quests.JewelItemId), ("item_category", "others"), ("item_type", "stone_red"), ("event_type", ""),
                 ("item_name", "赤いジュエル"), ("description", "クエストで手に入るジュエル"), ("effect", 0), ("link_name", ""), ("link_scheme", "")));
         }

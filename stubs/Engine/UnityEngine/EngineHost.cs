@@ -43,6 +43,9 @@ namespace UnityEngine
         public static readonly Dictionary<string, string> sceneClicks = new Dictionary<string, string>();
         // "Class._field" -> the field holds the component of its type on the class's own object, not a blank child.
         public static readonly HashSet<string> sceneSame = new HashSet<string>();
+        // Scene name -> a clip (trigger) of the scene's animation -> what it switches on, one a time the clip ends, in turn:
+        // "Class._field" (that field's object) or "Class" (that component, held off until then).
+        public static readonly Dictionary<string, Dictionary<string, string[]>> sceneSteps = new Dictionary<string, Dictionary<string, string[]>>();
 
         // Loads a scene at once; beforeObjects runs once the scene is active and before its objects wake.
         public static void LoadSceneNow(string sceneName, bool additive = false, Action beforeObjects = null)

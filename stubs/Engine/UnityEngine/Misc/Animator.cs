@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine's Animator: no state machine runs; parameters are kept, Play records the state, and the current state's
 // normalized time grows by one per simulated second (a one-second state) while the animator is enabled.
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 
 namespace UnityEngine
@@ -99,6 +100,27 @@ namespace UnityEngine
             events.AddRange(CarriedEvents(_clip) ?? new string[0]);
             foreach (var name in events)
                 foreach (var go in receivers) if (go != null && go.activeInHierarchy) go.SendMessage(name, null, SendMessageOptions.DontRequireReceiver);
+            Step(_clip);
+        }
+        // The scene's animation switches on the next of what the host's table lists for the clip that still is off.
+        void Step(string clip)
+        {
+            if (!EngineHost.sceneSteps.TryGetValue(gameObject.scene.name ?? "", out var clips) || !clips.TryGetValue(clip ?? "", out var steps)) return;
+            foreach (var step in steps)
+            {
+                var parts = step.Split('.');
+                var holder = Runtime.AllObjects(true).SelectMany(g => g._components).FirstOrDefault(c => c != null && !c._destroyed && c.GetType().Name == parts[0]);
+                if (holder == null) continue;
+                if (parts.Length == 1)
+                {
+                    if (holder is Behaviour b && !b.enabled) { b.enabled = true; return; }
+                    continue;
+                }
+                var f = holder.GetType().GetField(parts[1], System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+                var o = f?.GetValue(holder);
+                var go = o as GameObject ?? (o as Component)?.gameObject;
+                if (go != null && !go.activeSelf) { go.SetActive(true); return; }
+            }
         }
         string[] CarriedEvents(string clip)
         {
