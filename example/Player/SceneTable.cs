@@ -309,6 +309,8 @@ namespace Player
                     { "QuestResultExpController._ptKizunaGauge", new[] { typeof(Quaritro.Quest.Result.MemberKizunaRankController), typeof(UnityEngine.CanvasGroup) } },
                     // ResultBonusListController.Initialize: a reward's copy of BonusObject GetComponent's its ResultBonusController (QuestResultExp, BattleResult).
                     { "ResultBonusListController.BonusObject", new[] { typeof(Quaritro.ResultBonusController) } },
+                    // QuestResultRewardController.OnTap: its tap prompt's screen is a button (Clicks below).
+                    { "QuestResultRewardController.TapImage", new[] { typeof(UnityEngine.UI.Button) } },
                 } },
             { "Home", new Dictionary<string, Type[]>
                 {
@@ -619,6 +621,13 @@ namespace Player
             { "QuestMain", new Dictionary<string, object> { { "QuestPlayController._startEffect._activeSelf", false }, { "QuestPlayController._questPlayTalkStartEffect._activeSelf", false } } },
             // QuestResultExpController.DisplayCardData: _rankUpController.gameObject.SetActive(true) shows the rank-up effect, held switched off until then.
             { "QuestResultExp", new Dictionary<string, object> { { "QuestResultExpController._rankUpController._activeSelf", false } } },
+            // RecoveryItemConfirmDialog.InitGauge: the before and after gauges show the values it sets (LpSpGaugeController.Update: "if (this.dontUpdate) return;"),
+            // not the player's live LP or BP (the quest's and the battle's recovery dialogs).
+            { "QuestDeckSelect", new Dictionary<string, object>
+                {
+                    { "RecoveryItemConfirmDialog._lpGaugeBefore.dontUpdate", true }, { "RecoveryItemConfirmDialog._lpGaugeAfter.dontUpdate", true },
+                    { "RecoveryItemConfirmDialog._spGaugeBefore.dontUpdate", true }, { "RecoveryItemConfirmDialog._spGaugeAfter.dontUpdate", true },
+                } },
             // BattleResultController.OnAppearScene: "Their OnEnable handlers read it, so this has to happen before the Animator trigger turns them on":
             // the panels are held off, and BattleResultGotoStageSelect (its OnEnable leaves the scene) disabled, until the root animation's steps.
             { "BattleResult", new Dictionary<string, object>
@@ -660,6 +669,9 @@ namespace Player
                     { "BattleResultExpController._tapScreen", "OnScreenTap" }, { "BattleResultRewardController._tapScreen", "OnTap" },
                     { "BattleResultFesPointBonusController.canvasGroup", "OnTap" },
                 } },
+            // QuestResultRewardController.OnTap (called by nothing in the code): each tap skips the rewards' animation a step, the last goes on
+            // (OnFinishResultReward: back to the stage select).
+            { "QuestResultExp", new Dictionary<string, string> { { "QuestResultRewardController.TapImage", "OnTap" } } },
         };
 
         // The fields that hold a component on the class's own object, not one of a blank child of it: "Class._field".

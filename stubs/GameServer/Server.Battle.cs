@@ -263,6 +263,7 @@ namespace GameServer
             int bonus = state.Clear ? b.Point * score / 10 : 0;
             var drops = new JsonArray();
             var intimacies = new JsonArray();
+            JsonArray bonuses = null;
             if (b.FesPoint) EndFesBattle(p);   // the encounter is fought once
             if (state.Clear)
             {
@@ -271,7 +272,7 @@ namespace GameServer
                     intimacies.Add(AddIntimacy(p, chara, b.IntimacyExp));
                 // The tower's next level cleared (its clear bonus comes with the tower top's next answer).
                 if (b.TowerLevel == p.TowerClearLevel + 1) p.TowerClearLevel = b.TowerLevel;
-                if (b.FesPoint) SetFesPoint(p, FesPoint(p) + b.Point + bonus);
+                if (b.FesPoint) { bonuses = ReachFesPointBonuses(p, FesPoint(p), FesPoint(p) + b.Point + bonus); SetFesPoint(p, FesPoint(p) + b.Point + bonus); }
                 if (b.RevivalPoint) p.RevivalPoints += b.Point + bonus;
                 if (b.RewardItemId > 0 && state.Rewarded.Add(b.Id))
                 {
@@ -292,6 +293,7 @@ namespace GameServer
                     ["drop_list"] = drops,
                 },
                 ["intimacy_list"] = intimacies,
+                ["get_fes_point_bonus_list"] = bonuses,
                 ["item_list"] = ItemList(p),
             };
             if (helper.uid != 0)

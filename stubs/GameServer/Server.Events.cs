@@ -48,6 +48,18 @@ namespace GameServer
 
         internal void SetFesPoint(Player p, int point) { lock (_fesPoints) _fesPoints[p] = point; }
 
+        // The point bonuses reached on the way from one point count to another: each one's items given, listed as a result reads them.
+        JsonArray ReachFesPointBonuses(Player p, int before, int after)
+        {
+            var list = new JsonArray();
+            foreach (var b in Fes.PointBonuses.Where(b => before < b.need && b.need <= after))
+            {
+                Give(p, b.item, b.count);
+                list.Add(new JsonObject { ["fes_point_bonus_id"] = b.id, ["need_point"] = b.need, ["get_flag"] = true, ["isLast"] = b.id == Fes.PointBonuses.Last().id });
+            }
+            return list;
+        }
+
         // 1 + the players with more points; 0 (unranked) without points.
         int FesRank(Player p)
         {

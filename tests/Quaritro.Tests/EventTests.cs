@@ -60,7 +60,7 @@ namespace Quaritro.Tests
             "tap BannerButton", "wait 15", "tap battleButton", "wait 15", "tap 0/pbThis", "wait 15",
         };
 
-        const string BattleCards = "\"cards\":[1001,3001,4001,7001,8001],\"fes_point\":120";
+        const string BattleCards = "\"cards\":[1001,3001,4001,7001,8001],\"fes_point\":400";
 
         [Fact]
         public void TheEncounterBattlePlaysToItsFinishAndItsPointsShowOnTheEventTopAndRanking()
@@ -73,13 +73,19 @@ namespace Quaritro.Tests
             var tree = player.Run("tap fesStartButton", "wait 30", "tap tapCollider", "wait 20", "tree");
             Assert.True(HasRoot(tree, "BattleResult"), tree);
             Assert.Equal(new[] { "battle/play", "battle/finish" }, _server.Calls(from).Where(c => c.StartsWith("battle/")).ToArray());
-            Assert.Equal(4, (int)State(_server, player)["sp"]);
-            // The win's 150 event points on top of the 120; the encounter, fought, is no longer offered.
-            player.Restart();
-            tree = player.Run("wait 35", "tap tapScreenCollider", "wait 12", "tap BannerButton", "wait 15", "tree");
-            Assert.Contains("lbTotalEventPoint \"270pt\"", tree);
+            var state = State(_server, player);
+            Assert.Equal(4, (int)state["sp"]);
+            // The result: the bonds, the points, the helper's friend request (declined), then the 500-point bonus reached (its 100 gems given).
+            var popup = Block(player.Run("tap ExpResultController/tapScreen", "wait 3", "tap ExpResultController/tapScreen", "wait 5",
+                "tap ResultRewardController/tapScreen", "wait 5", "tap pfFriendListConfirmPopup(Clone)/pbNo", "wait 5", "tree"), "bonusReceivePopup(Clone)");
+            Assert.Contains("lbItemCount \"100個\"", popup);
+            Assert.Equal(150, Item(state, 2));
+            // The win's 150 event points on top of the 400, on the event's top the result goes back to; the encounter, fought, is no longer offered.
+            tree = player.Run("tap bonusReceivePopup(Clone)/CloseButton", "wait 3", "tap ResultRewardController/tapScreen", "wait 5",
+                "tap fesPointBonusController/canvasGroup", "wait 15", "tree");
+            Assert.Contains("lbTotalEventPoint \"550pt\"", tree);
             Assert.False(Shows(tree, "battleButton"), tree);
-            Assert.Contains("lbCurrentPoint \"獲得 270pt\"", player.Run("tap pbRanking", "wait 10", "tree"));
+            Assert.Contains("lbCurrentPoint \"獲得 550pt\"", player.Run("tap pbRanking", "wait 10", "tree"));
         }
 
         [Fact]

@@ -1,5 +1,5 @@
 // The quests (Home → Quest) through the Player and the server stand-in: an area, a stage and a deck lead into QuestMain,
-// whose menu retires midway; too little LP opens the code's recovery dialog with the LP item held;
+// whose menu retires midway; too little LP opens the code's recovery dialog, whose LP item lets the quest start;
 // every wave played to the result; and the wave rules of QuestPlayController (the fever and talk gauges) and the result's rank-up in-process.
 using System.Collections.Generic;
 using System.Linq;
@@ -114,10 +114,14 @@ namespace Quaritro.Tests
             Assert.Equal(7, HomeSetup.Item(state, 801));
             Assert.Equal(0, (int)state["quest"]["playing"]);
             Assert.Equal(1, (int)state["quest"]["clears"]["101"]);
+            // The reward screen's tap goes back to the stage select.
+            tree = player.Run("tap ResultRewardController/TapImage", "wait 15", "tree");
+            Assert.True(HomeSetup.HasRoot(tree, "QuestStageSelect"), tree);
         }
 
+        // Too little LP: the recovery dialog with the LP item; one used (half the LP max) lets the quest start.
         [Fact]
-        public void TooLittleLpOpensTheRecoveryDialogWithTheLpItemAndStartsNothing()
+        public void TooLittleLpOpensTheRecoveryDialogWhoseItemLetsTheQuestStart()
         {
             using var player = HomeSetup.AtHome(_server, "\"lp\":1," + Setup);
             player.Run(ToDeck);
@@ -127,6 +131,17 @@ namespace Quaritro.Tests
             var state = HomeSetup.State(_server, player);
             Assert.Equal(1, (int)state["lp"]);
             Assert.Equal(0, (int)state["quest"]["playing"]);
+
+            var confirm = HomeSetup.Block(player.Run("tap pbUse", "wait 2", "tree"), "confirmDialogPrefab(Clone)");
+            Assert.Contains("LPを50%回復しますか", confirm);
+            Assert.Contains("vlPoint \"6/10\"", HomeSetup.Block(confirm, "lpGaugeAfter"));
+            player.Run("tap ok", "wait 5");
+            state = HomeSetup.State(_server, player);
+            Assert.Equal(6, (int)state["lp"]);
+            Assert.Equal(1, HomeSetup.Item(state, 800));
+            var main = player.Run("tap QuestDeckSelect/QuestButton", "wait 20", "tree");
+            Assert.True(HomeSetup.HasRoot(main, "QuestMain"), main);
+            Assert.Equal(3, (int)HomeSetup.State(_server, player)["lp"]);
         }
 
         // QuestPlayController's gauges: the fever gauge grows only outside fever and stays within 0-100;
