@@ -310,8 +310,8 @@ namespace Player
                     { "QuestResultExpController._ptKizunaGauge", new[] { typeof(Quaritro.Quest.Result.MemberKizunaRankController), typeof(UnityEngine.CanvasGroup) } },
                     // ResultBonusListController.Initialize: a reward's copy of BonusObject GetComponent's its ResultBonusController (QuestResultExp, BattleResult).
                     { "ResultBonusListController.BonusObject", new[] { typeof(Quaritro.ResultBonusController) } },
-                    // QuestResultRewardController.OnTap: the reward screen is the button the scene points at it (Clicks below).
-                    { "QuestResultRewardController", new[] { typeof(UnityEngine.UI.Button) } },
+                    // QuestResultRewardController.OnTap: its tap prompt's screen is a button (Clicks below).
+                    { "QuestResultRewardController.TapImage", new[] { typeof(UnityEngine.UI.Button) } },
                 } },
             { "Home", new Dictionary<string, Type[]>
                 {
@@ -428,7 +428,13 @@ namespace Player
             { "BattleResult", new Dictionary<string, Type[]>
                 {
                     // BattleResultController.OnAppearScene: GetComponent<Animator>().SetTrigger("GoNext") on the scene's root.
-                    { "BattleResult", new[] { typeof(UnityEngine.Animator) } },
+                    // BattleResultGotoStageSelect (no field holds it) sits beside the controller, switched on by the root animation's last step (Steps below).
+                    { "BattleResult", new[] { typeof(UnityEngine.Animator), typeof(Quaritro.Battle.Result.BattleResultGotoStageSelect) } },
+                    // BattleResultExpController.OnScreenTap, BattleResultRewardController.OnTap: the tap screen is a button (Clicks below);
+                    // BattleResultFesPointBonusController.OnTap: its panel's canvas likewise.
+                    { "BattleResultExpController._tapScreen", new[] { typeof(UnityEngine.UI.Button) } },
+                    { "BattleResultRewardController._tapScreen", new[] { typeof(UnityEngine.UI.Button) } },
+                    { "BattleResultFesPointBonusController.canvasGroup", new[] { typeof(UnityEngine.UI.Button) } },
                 } },
             { "ShopList", new Dictionary<string, Type[]>
                 {
@@ -615,6 +621,20 @@ namespace Player
             { "QuestMain", new Dictionary<string, object> { { "QuestPlayController._startEffect._activeSelf", false }, { "QuestPlayController._questPlayTalkStartEffect._activeSelf", false } } },
             // QuestResultExpController.DisplayCardData: _rankUpController.gameObject.SetActive(true) shows the rank-up effect, held switched off until then.
             { "QuestResultExp", new Dictionary<string, object> { { "QuestResultExpController._rankUpController._activeSelf", false } } },
+            // RecoveryItemConfirmDialog.InitGauge: the before and after gauges show the values it sets (LpSpGaugeController.Update: "if (this.dontUpdate) return;"),
+            // not the player's live LP or BP (the quest's and the battle's recovery dialogs).
+            { "QuestDeckSelect", new Dictionary<string, object>
+                {
+                    { "RecoveryItemConfirmDialog._lpGaugeBefore.dontUpdate", true }, { "RecoveryItemConfirmDialog._lpGaugeAfter.dontUpdate", true },
+                    { "RecoveryItemConfirmDialog._spGaugeBefore.dontUpdate", true }, { "RecoveryItemConfirmDialog._spGaugeAfter.dontUpdate", true },
+                } },
+            // BattleResultController.OnAppearScene: "Their OnEnable handlers read it, so this has to happen before the Animator trigger turns them on":
+            // the panels are held off, and BattleResultGotoStageSelect (its OnEnable leaves the scene) disabled, until the root animation's steps.
+            { "BattleResult", new Dictionary<string, object>
+                {
+                    { "BattleResultController.ExpResultController._activeSelf", false }, { "BattleResultController.ResultRewardController._activeSelf", false },
+                    { "BattleResultController.fesPointBonusController._activeSelf", false }, { "BattleResultGotoStageSelect._enabled", false },
+                } },
             // BattleDeckSelectCommonController.GetAndRefresh: "if (_cardThumbnail != null)", the helper's thumbnail; the tower's deck select holds none
             // (no helper there): its blank stands as an empty field (== null).
             { "TowerEventBattleDeckSelect", new Dictionary<string, object> { { "BattleDeckSelectCommonController._cardThumbnail._destroyed", true } } },
@@ -633,14 +653,25 @@ namespace Player
                 } },
         };
 
-        // The buttons whose OnClick the scene or prefab points at a method of the class (a persistent call the code never adds), "Class._field" -> that method;
-        // "Class" -> the button on the class's own object (Holds gives it).
+        // The buttons whose OnClick the scene or prefab points at a method of the class (a persistent call the code never adds), "Class._field" -> that method.
         public static readonly Dictionary<string, Dictionary<string, string>> Clicks = new Dictionary<string, Dictionary<string, string>>
         {
             // RecoveryItemDialogContent.OnUseButton: the recovery dialog's row's use button opens the confirm dialog (ItemCell's recovery items).
             { "ItemList", new Dictionary<string, string> { { "RecoveryItemDialogContent._pbUse", "OnUseButton" } } },
-            // QuestResultRewardController.OnTap (no code calls it): a tap on the reward screen skips its animations, then calls the finish (Home in the tutorial).
-            { "QuestResultExp", new Dictionary<string, string> { { "QuestResultRewardController", "OnTap" } } },
+            // QuestDeckSelectController.CoOnQuestButtonClick opens the LP recovery dialog when LP is short: its row's use button likewise.
+            { "QuestDeckSelect", new Dictionary<string, string> { { "RecoveryItemDialogContent._pbUse", "OnUseButton" } } },
+            // BattleDeckSelectController.OnStartButtonClick opens the BP recovery dialog when BP is short: its row's use button likewise.
+            { "BattleDeckSelect", new Dictionary<string, string> { { "RecoveryItemDialogContent._pbUse", "OnUseButton" } } },
+            // BattleResultExpController.OnScreenTap, BattleResultRewardController.OnTap and BattleResultFesPointBonusController.OnTap (private or
+            // called by nothing in the code): each panel's tap moves it on, and its last one sets the root animation's GoNext.
+            { "BattleResult", new Dictionary<string, string>
+                {
+                    { "BattleResultExpController._tapScreen", "OnScreenTap" }, { "BattleResultRewardController._tapScreen", "OnTap" },
+                    { "BattleResultFesPointBonusController.canvasGroup", "OnTap" },
+                } },
+            // QuestResultRewardController.OnTap (called by nothing in the code): each tap skips the rewards' animation a step, the last goes on
+            // (OnFinishResultReward: back to the stage select).
+            { "QuestResultExp", new Dictionary<string, string> { { "QuestResultRewardController.TapImage", "OnTap" } } },
         };
 
         // The fields that hold a component on the class's own object, not one of a blank child of it: "Class._field".
@@ -658,6 +689,24 @@ namespace Player
             { "GachaTop", new[] { "GachaButtonController.GachaButton" } },
             // CardTreeController.PlayCardTreeTutorial_NodeSelect waits on a node's GetComponent<Button>(), NodeController.DrawNode listens on its SelectButton: one button, the node's.
             { "CardTree", new[] { "NodeController.SelectButton" } },
+            // BattleResultGotoStageSelect.OnEnable reads sceneController.SceneParam: the scene's controller, on the same root object (Holds above).
+            { "BattleResult", new[] { "BattleResultGotoStageSelect.sceneController" } },
+        };
+
+        // What a scene's root animation switches on, in turn, one a time its clip (trigger) ends: scene -> clip -> "Class._field" (that field's
+        // object, switched on) or "Class" (that component, enabled); each time, the first listed still off. None of the tables above keeps a
+        // count of how often a clip has played, which a state machine stepping through its states on one trigger needs.
+        // The code's sceneAnimator fields are that same root animator; here they are blank ones in the scene, whose trigger steps it as well.
+        public static readonly Dictionary<string, Dictionary<string, string[]>> Steps = new Dictionary<string, Dictionary<string, string[]>>
+        {
+            // BattleResultController.OnAppearScene, BattleResultExpController.OnScreenTap, BattleResultRewardController.OnTap,
+            // BattleResultFesPointBonusController.OnEnable/OnTap: SetTrigger("GoNext") shows the experience, the rewards, the event point bonus,
+            // then BattleResultGotoStageSelect leaves for the stage select (or the event's top).
+            { "BattleResult", new Dictionary<string, string[]>
+                {
+                    { "GoNext", new[] { "BattleResultController.ExpResultController", "BattleResultController.ResultRewardController",
+                        "BattleResultController.fesPointBonusController", "BattleResultGotoStageSelect" } },
+                } },
         };
 
         // The fields that hold the component of their type that another field's object holds among its children (one object the code

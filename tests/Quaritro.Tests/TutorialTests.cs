@@ -96,7 +96,7 @@ namespace Quaritro.Tests
                 "tap buttonControllerLeft/buttonSelect", "wait 10", "tap buttonControllerRight/buttonSelect", "wait 15");
             tree = player.Run("tap mask", "wait 10", "tap StoryPlay", "wait 1", "tap StoryPlay", "wait 20", "tap buttonControllerLeft/buttonSelect", "wait 25", "tree");
             Assert.True(HomeSetup.HasRoot(tree, "QuestResultExp"), tree);
-            tree = player.Run("tap pbOverlay", "wait 5", "tap pbOverlay", "wait 10", "tap ResultRewardController", "wait 3", "tree");
+            tree = player.Run("tap pbOverlay", "wait 5", "tap pbOverlay", "wait 10", "tap ResultRewardController/TapImage", "wait 3", "tree");
             Assert.Contains("messageText \"クエストクリアです！\"", Message(tree));
             tree = player.Run(Taps("tapScreenTrigger", 4).Concat(new[] { "wait 14", "tree" }).ToArray());
             Assert.True(HomeSetup.HasRoot(tree, "Home"), tree);
