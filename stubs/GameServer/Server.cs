@@ -42,6 +42,7 @@ namespace GameServer
                 if (change["lp"] != null) p.Lp = (int)change["lp"];   // the LP left (the quests' LP check)
                 if (change["sp"] != null) p.Sp = (int)change["sp"];   // BP left (the battles)
                 if (change["exp"] != null) p.Exp = (int)change["exp"];   // the player's experience into the rank (a quest's rank-up)
+                if (change["guide_status"] is JsonArray guides) p.GuideStatus = guides.Select(g => (int)g).ToArray();   // the guides' steps (auth/download's guide_status)
                 // A card is its m_card_id, or {"m_card_id":N,"limit_break":N,"protected":true} for one already limit broken or protected.
                 foreach (var id in change["cards"] as JsonArray ?? new JsonArray())
                     p.Cards.Add(id is JsonObject card
@@ -70,6 +71,7 @@ namespace GameServer
                     ["hakoniwa"] = HallAdminJson(p),
                     ["tower"] = TowerAdminJson(p),
                     ["lp"] = p.Lp, ["rank"] = p.Rank, ["exp"] = p.Exp, ["quest"] = QuestAdminJson(p),
+                    ["guide_status"] = new JsonArray(p.GuideStatus.Select(s => (JsonNode)s).ToArray()),
                     ["friend"] = FriendAdminJson(p),
                     ["shop"] = ShopAdminJson(p),   // the birthday, exchanges, gem uses and purchases started (Server.Shop.cs)
                     ["stock"] = StockAdminJson(p),

@@ -236,15 +236,14 @@ namespace Quaritro.Battle.Result
             // only if the request succeeds, so a failure shows the guide again on the next result
             // screen.
             bool succeeded = false;
-            // Sends the current stored status together with the Completed value for the first
-            // quest-and-battle guide.
-            var api = new GuideStepApi(ContentsDataManager.Instance.UserData.guide_status[(int)GuideType.FirstQuestAndBattle], (int)(GuideStep.Finish));
+            // Sends the guide's current stored step and its guide type, as ProceedGuideStep does.
+            var api = new GuideStepApi(ContentsDataManager.Instance.UserData.guide_status[(int)GuideType.FirstQuestAndBattle - 1], (int)GuideType.FirstQuestAndBattle);
             yield return api.ConnectAndWait<BaseDto>((suc, d) => { succeeded = suc; });
             if (!succeeded)
             {
                 yield break;
             }
-            ContentsDataManager.Instance.UserData.guide_status[(int)GuideType.FirstQuestAndBattle] = (int)(GuideStep.NotStart);
+            ContentsDataManager.Instance.UserData.guide_status[(int)GuideType.FirstQuestAndBattle - 1] = (int)(GuideStep.NotStart);
         }
     }
 }
