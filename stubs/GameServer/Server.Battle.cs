@@ -245,8 +245,8 @@ namespace GameServer
         {
             int count = Math.Max(1, request.GetInt("use_count", 1));
             if (p.Sp >= Rules.MaxSp) return Error(Battles.AlreadySpMax, "BPは満タンです。");
-            if (!p.Items.TryGetValue(Battles.BpItemId, out int held) || held < count) return Error(Battles.CostInfoNotMatched, "アイテムが足りません。");
-            p.Items[Battles.BpItemId] = held - count;
+            if (Held(p, Battles.BpItemId) < count) return Error(Battles.CostInfoNotMatched, "アイテムが足りません。");
+            Give(p, Battles.BpItemId, -count);
             p.Sp = Math.Min(Rules.MaxSp, p.Sp + count);
             var data = WithCommon(p, new JsonObject());
             data["player_update"] = new JsonObject { ["item_list_update"] = ItemList(p) };

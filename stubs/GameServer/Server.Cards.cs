@@ -57,10 +57,9 @@ namespace GameServer
             int before = card.Level;
             int after = before + request.GetInt("add_level");
             int cost = NeedExp(before, after) - card.Exp;
-            p.Items.TryGetValue(Rules.LoginBonusItemId, out int coins);
-            if (after <= before || after > Growth.MaxLevel(card) || cost != request.GetInt("cost_count", -1) || coins < cost)
+            if (after <= before || after > Growth.MaxLevel(card) || cost != request.GetInt("cost_count", -1) || Held(p, Rules.LoginBonusItemId) < cost)
                 return Error(3601, "消費する内容が変わりました。"); // AppErrorCode.CostInfoNotMatchedError
-            p.Items[Rules.LoginBonusItemId] = coins - cost;
+            Give(p, Rules.LoginBonusItemId, -cost);
             card.Level = after;
             card.Exp = 0;
 

@@ -191,8 +191,8 @@ namespace GameServer
         {
             yield return ("m_fes", Row(("m_fes_id", Fes.Id), ("m_chara_id", 1), ("fes_type", "exchange"), ("name", Fes.Name),
                 ("appeal_m_card_id_list", string.Join(",", Fes.AppealCards)), ("story_line", Fes.StoryLine), ("prologue_flag", 0),
-                ("start_date", Fes.Start.ToString("yyyy-MM-dd HH:mm:ss")), ("play_start_date", Fes.Start.ToString("yyyy-MM-dd HH:mm:ss")),
-                ("play_end_date", Fes.End.ToString("yyyy-MM-dd HH:mm:ss")), ("end_date", Fes.End.ToString("yyyy-MM-dd HH:mm:ss")), ("isRevival", 0)));
+                ("start_date", Server.DateText(Fes.Start)), ("play_start_date", Server.DateText(Fes.Start)),
+                ("play_end_date", Server.DateText(Fes.End)), ("end_date", Server.DateText(Fes.End)), ("isRevival", 0)));
             // FesPointBonus's id setters (m_fes_point_bonus_id, fes_point_bonus_id, m_revival_fes_point_bonus_id) all write one id, in column order:
             // each holds the bonus's id, so the last (the revival id column) does not leave it 0.
             foreach (var b in Fes.PointBonuses)
@@ -205,13 +205,13 @@ namespace GameServer
             // The event's area, its stage and its encounter battle.
             yield return ("m_area", Row(("m_area_id", Fes.AreaId), ("m_fes_id", Fes.Id), ("m_revival_fes_id", 0), ("area_category", "events"), ("weekly_type", 0),
                 ("area_name", Fes.Name), ("max_none_bonus_battle_count", 0), ("bonus_battle_appear_rate", 0), ("wave_encount_battle_rate", 0),
-                ("start_date", Fes.Start.ToString("yyyy-MM-dd HH:mm:ss")), ("end_date", Fes.End.ToString("yyyy-MM-dd HH:mm:ss"))));
+                ("start_date", Server.DateText(Fes.Start)), ("end_date", Server.DateText(Fes.End))));
             yield return ("m_area_stage", Row(("m_area_stage_id", Fes.StageId), ("m_area_id", Fes.AreaId), ("stage_type", "normal"), ("stage_name", Fes.Name),
                 ("release_rank", 1), ("condition_description", ""), ("stamina_cost", 1), ("icon_file_name", "")));
             yield return ("m_battle", Row(("m_battle_id", Fes.BattleId), ("m_area_stage_id", Fes.StageId), ("battle_name", Fes.Name + "の挑戦者"),
                 ("background_file_name", ""), ("m_card_id", Fes.AppealCards[0]), ("display_limit_break_flag", 0), ("comment", ""), ("battle_type", "middle"),
                 ("intimacy_exp", 0), ("bonus_battle_point_rate", 100), ("play_limit_minutes", Fes.BattleHours * 60), ("appeal_m_item_id_list", ""),
-                ("start_date", Fes.Start.ToString("yyyy-MM-dd HH:mm:ss")), ("end_date", Fes.End.ToString("yyyy-MM-dd HH:mm:ss"))));
+                ("start_date", Server.DateText(Fes.Start)), ("end_date", Server.DateText(Fes.End))));
         }
     }
 }

@@ -80,9 +80,8 @@ namespace GameServer
             if (gacha == null) return Error(1300, "未対応のガチャです: " + request.Get("m_gacha_id"));
             if (gacha.Id == Gachas.TutorialGachaId && p.TutorialStep != Tutorials.FirstGacha)
                 return Error(1300, "チュートリアルのガチャは一度だけ引けます。");
-            p.Items.TryGetValue(gacha.CostItemId, out int held);
-            if (held < gacha.CostItemCount) return Error(CostInfoNotMatched, "アイテムが足りません。");
-            if (gacha.CostItemCount > 0) p.Items[gacha.CostItemId] = held - gacha.CostItemCount;
+            if (Held(p, gacha.CostItemId) < gacha.CostItemCount) return Error(CostInfoNotMatched, "アイテムが足りません。");
+            if (gacha.CostItemCount > 0) Give(p, gacha.CostItemId, -gacha.CostItemCount);
 
             var drawn = gacha.Id == Gachas.TutorialGachaId ? gacha.Lineup
                 : Enumerable.Range(0, gacha.DropCount).Select(_ => gacha.Lineup[Random.Shared.Next(gacha.Lineup.Length)]).ToArray();

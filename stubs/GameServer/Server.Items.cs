@@ -183,7 +183,7 @@ namespace GameServer
                 p.Sp += item.effect * count;
             }
             else return Error(1200, "使えないアイテムです。");
-            p.Items[id] = Held(p, id) - count;
+            Give(p, id, -count);
             var data = WithCommon(p, new JsonObject());
             data["player_update"] = new JsonObject { ["item_list_update"] = ItemList(p) };
             return Ok(data);
@@ -197,7 +197,7 @@ namespace GameServer
             var (item, cost) = Items.ActivateLocks[questId];
             if (id != item || count != cost || !Items.ActivateLocked(p, questId)) return Error(1200, "このステージは開けません。"); // VCATErrorCode.DataMismatch
             if (Held(p, id) < cost) return Error(1200, "アイテムが足りません。");
-            p.Items[id] = Held(p, id) - cost;
+            Give(p, id, -cost);
             p.ActivatedQuests.Add(questId);
             var q = Quests.Find(questId);
             var data = WithCommon(p, new JsonObject

@@ -498,9 +498,9 @@ namespace GameServer
         {
             int id = request.GetInt("m_item_id"), count = request.GetInt("use_count", 1);
             if (id != Quests.LpItemId) return null;
-            if (count < 1 || !p.Items.TryGetValue(id, out int held) || held < count) return Error(1200, "アイテムが足りません。");
+            if (count < 1 || Held(p, id) < count) return Error(1200, "アイテムが足りません。");
             if (p.Lp >= Rules.MaxLp) return Error(3101, "LPは満タンです。"); // AppErrorCode.AlreadyLpMax
-            p.Items[id] = held - count;
+            Give(p, id, -count);
             p.Lp += Rules.MaxLp * Quests.LpItemEffect / 100 * count;
             var data = WithCommon(p, new JsonObject());
             data["player_update"] = new JsonObject { ["item_list_update"] = ItemList(p) };

@@ -112,7 +112,6 @@ namespace GameServer
             };
         }
 
-        static string ShopDate(DateTime time) { return time.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture); }
 
         JsonObject ShopList(Player p)
         {
@@ -168,7 +167,7 @@ namespace GameServer
             return new JsonObject
             {
                 ["m_exchange_shop_group_id"] = g.Id, ["tab_name"] = g.TabName, ["title_comment"] = g.Comment,
-                ["limit_end_date"] = ShopDate(DateTime.Today.AddDays(30)), ["banner_file_name"] = g.Banner ?? "",
+                ["limit_end_date"] = DateText(DateTime.Today.AddDays(30)), ["banner_file_name"] = g.Banner ?? "",
                 ["cost_item_list"] = new JsonArray(g.Costs.Select(c => (JsonNode)new JsonObject { ["cost_type"] = Shops.CostTypeValue(c.type), ["cost_id"] = c.id }).ToArray()),
                 ["item_list"] = items,
             };
@@ -204,7 +203,7 @@ namespace GameServer
                 left -= rest;
                 list.Insert(0, new JsonObject
                 {
-                    ["get_date"] = ShopDate(b.date), ["get_purchase_gem_count"] = b.gems, ["buy_price"] = b.price,
+                    ["get_date"] = DateText(b.date), ["get_purchase_gem_count"] = b.gems, ["buy_price"] = b.price,
                     ["unit_price"] = b.gems == 0 ? 0 : b.price / b.gems, ["rest_count"] = rest, ["rest_price"] = b.gems == 0 ? 0 : rest * b.price / b.gems,
                 });
             }
@@ -215,7 +214,7 @@ namespace GameServer
         {
             return new JsonArray(p.Shop.GemUses.AsEnumerable().Reverse().Select(u => (JsonNode)new JsonObject
             {
-                ["exchange_type"] = u.type, ["exchange_purchase_gem_count"] = u.paid, ["exchange_handout_gem_count"] = u.free, ["exchange_date"] = ShopDate(u.date),
+                ["exchange_type"] = u.type, ["exchange_purchase_gem_count"] = u.paid, ["exchange_handout_gem_count"] = u.free, ["exchange_date"] = DateText(u.date),
             }).ToArray());
         }
 
@@ -249,7 +248,7 @@ namespace GameServer
             foreach (var item in from)
             {
                 int take = Math.Min(left, Held(p, item));
-                if (take > 0) p.Items[item] = Held(p, item) - take;
+                if (take > 0) Give(p, item, -take);
                 left -= take;
                 if (item == Shops.PaidGemItemId) paid += take; else free += take;
             }

@@ -214,8 +214,8 @@ namespace GameServer
             var s = Stories.Find(list, id);
             var prev = s == null ? null : list.FirstOrDefault(o => o.RouteId == s.RouteId && o.Number == s.Number - 1);
             if (s == null || prev != null && !Stories.IsOpen(p, prev)) return Error(StoryNotOpen, "このストーリーはまだ開放できません。");
-            if (!p.Items.TryGetValue(keyItemId, out int keys) || keys < 1) return Error(StoryNotOpen, "鍵が足りません。");
-            p.Items[keyItemId] = keys - 1;
+            if (Held(p, keyItemId) < 1) return Error(StoryNotOpen, "鍵が足りません。");
+            Give(p, keyItemId, -1);
             p.OpenedStories.Add(id);
             var data = WithCommon(p, new JsonObject());
             data["player_update"] = new JsonObject { ["item_list_update"] = ItemList(p) };

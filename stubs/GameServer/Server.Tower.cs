@@ -261,9 +261,9 @@ namespace GameServer
         JsonObject RevivalPlay(Player p, ApiRequest request)
         {
             if (request.GetInt("m_revival_fes_id") != Towers.RevivalId) return null;
-            if (!p.Items.TryGetValue(Towers.RevivalTicketItemId, out int held) || held < Towers.RevivalCost)
+            if (Held(p, Towers.RevivalTicketItemId) < Towers.RevivalCost)
                 return Error(3601, "アイテムが足りません。"); // AppErrorCode.CostInfoNotMatchedError
-            p.Items[Towers.RevivalTicketItemId] = held - Towers.RevivalCost;
+            Give(p, Towers.RevivalTicketItemId, -Towers.RevivalCost);
             p.RevivalOpened = true;
             var data = WithCommon(p, new JsonObject());
             data["player_update"] = new JsonObject { ["item_list_update"] = ItemList(p) };
@@ -301,39 +301,38 @@ namespace GameServer
         // The master rows this area's screens read: the two events, the revival and its point bonuses, the tower's level bonuses and the items they name.
         static IEnumerable<(string table, Dictionary<string, object> row)> TowerRows(Player p)
         {
-            string Date(DateTime t) => t.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
             var today = DateTime.Now.Date;
             yield return ("m_fes", Row(("m_fes_id", Towers.FesId), ("m_chara_id", 1), ("fes_type", "tower"), ("name", "星の塔"), ("appeal_m_card_id_list", ""),
-                ("story_line", ""), ("prologue_flag", 0), ("start_date", Date(today.AddDays(-1))), ("play_start_date", Date(today.AddDays(-1))),
-                ("play_end_date", Date(today.AddDays(7))), ("end_date", Date(today.AddDays(8))), ("isRevival", 0)));
+                ("story_line", ""), ("prologue_flag", 0), ("start_date", Server.DateText(today.AddDays(-1))), ("play_start_date", Server.DateText(today.AddDays(-1))),
+                ("play_end_date", Server.DateText(today.AddDays(7))), ("end_date", Server.DateText(today.AddDays(8))), ("isRevival", 0)));
             var s = Towers.RevivalOriginalStart;
             yield return ("m_fes", Row(("m_fes_id", Towers.RevivalOriginalFesId), ("m_chara_id", 2), ("fes_type", "exchange"), ("name", "春のお茶会"), ("appeal_m_card_id_list", ""),
-                ("story_line", "あの春のお茶会がもう一度。"), ("prologue_flag", 0), ("start_date", Date(s)), ("play_start_date", Date(s)),
-                ("play_end_date", Date(s.AddDays(10))), ("end_date", Date(s.AddDays(11))), ("isRevival", 1)));
+                ("story_line", "あの春のお茶会がもう一度。"), ("prologue_flag", 0), ("start_date", Server.DateText(s)), ("play_start_date", Server.DateText(s)),
+                ("play_end_date", Server.DateText(s.AddDays(10))), ("end_date", Server.DateText(s.AddDays(11))), ("isRevival", 1)));
             yield return ("m_revival_fes", Row(("m_revival_fes_id", Towers.RevivalId), ("original_m_fes_id", Towers.RevivalOriginalFesId), ("appeal_m_card_id_list", ""),
                 ("name", "春のお茶会（復刻）"), ("story_line", "あの春のお茶会がもう一度。"), ("cost_type", "item"), ("cost_id", Towers.RevivalTicketItemId),
-                ("cost_count", Towers.RevivalCost), ("play_limit_hour", Towers.RevivalPlayHours), ("start_date", Date(today.AddDays(-30))), ("end_date", Date(today.AddDays(30)))));
+                ("cost_count", Towers.RevivalCost), ("play_limit_hour", Towers.RevivalPlayHours), ("start_date", Server.DateText(today.AddDays(-30))), ("end_date", Server.DateText(today.AddDays(30)))));
             foreach (var b in Towers.RevivalBonuses)
                 yield return ("m_revival_fes_point_bonus", Row(("fes_point_bonus_id", b.Id), ("m_revival_fes_point_bonus_id", b.Id), ("m_fes_id", Towers.RevivalOriginalFesId),
                     ("m_revival_fes_id", Towers.RevivalId), ("need_point", b.NeedPoint), ("loop_flag", 0), ("bonus_finish_flag", 0), ("give_type", "item"),
                     ("give_id", Towers.BonusItemId), ("give_count", b.Count), ("new_flag", 0), ("IsLast", b == Towers.RevivalBonuses.Last() ? 1 : 0)));
             foreach (var l in Towers.Levels)
                 yield return ("m_fes_tower_level_bonus", Row(("m_fes_tower_level_bonus_id", l.Id), ("m_fes_tower_level_id", l.Id), ("receive_comment", l.Name + "クリア"),
-                    ("start_date", Date(today.AddDays(-1))), ("end_date", Date(today.AddDays(8))), ("give_type", "item"), ("give_id", Towers.BonusItemId),
+                    ("start_date", Server.DateText(today.AddDays(-1))), ("end_date", Server.DateText(today.AddDays(8))), ("give_type", "item"), ("give_id", Towers.BonusItemId),
                     ("give_count", l.ClearCount), ("new_flag", 0), ("IsLast", 0)));
             // The revival's battle, its stage and its area (the original event's, brought back).
             yield return ("m_area", Row(("m_area_id", Towers.RevivalAreaId), ("m_fes_id", Towers.RevivalOriginalFesId), ("m_revival_fes_id", Towers.RevivalId), ("area_category", "events"),
                 ("weekly_type", 0), ("area_name", "春のお茶会（復刻）"), ("max_none_bonus_battle_count", 0), ("bonus_battle_appear_rate", 0), ("wave_encount_battle_rate", 0),
-                ("start_date", Date(today.AddDays(-30))), ("end_date", Date(today.AddDays(30)))));
+                ("start_date", Server.DateText(today.AddDays(-30))), ("end_date", Server.DateText(today.AddDays(30)))));
             yield return ("m_area_stage", Row(("m_area_stage_id", Towers.RevivalAreaId), ("m_area_id", Towers.RevivalAreaId), ("stage_type", "normal"), ("stage_name", "お茶会の客"),
                 ("release_rank", 1), ("condition_description", ""), ("stamina_cost", 1), ("icon_file_name", "")));
             yield return ("m_battle", Row(("m_battle_id", Towers.RevivalAreaId), ("m_area_stage_id", Towers.RevivalAreaId), ("battle_name", "お茶会の客"), ("background_file_name", ""),
                 ("m_card_id", 2001), ("display_limit_break_flag", 0), ("comment", ""), ("battle_type", "middle"), ("intimacy_exp", 0), ("bonus_battle_point_rate", 0),
-                ("play_limit_minutes", 0), ("appeal_m_item_id_list", ""), ("start_date", Date(today.AddDays(-30))), ("end_date", Date(today.AddDays(30)))));
+                ("play_limit_minutes", 0), ("appeal_m_item_id_list", ""), ("start_date", Server.DateText(today.AddDays(-30))), ("end_date", Server.DateText(today.AddDays(30)))));
             // A level's battle: the chain m_battle -> m_area_stage -> m_area that UrlSchemeController follows to the tower's deck select.
             yield return ("m_area", Row(("m_area_id", Towers.AreaId), ("m_fes_id", Towers.FesId), ("m_revival_fes_id", 0), ("area_category", "events"), ("weekly_type", 0),
                 ("area_name", "星の塔"), ("max_none_bonus_battle_count", 0), ("bonus_battle_appear_rate", 0), ("wave_encount_battle_rate", 0),
-                ("start_date", Date(today.AddDays(-1))), ("end_date", Date(today.AddDays(8)))));
+                ("start_date", Server.DateText(today.AddDays(-1))), ("end_date", Server.DateText(today.AddDays(8)))));
             foreach (var l in Towers.Levels)
             {
                 yield return ("m_area_stage", Row(("m_area_stage_id", l.BattleId), ("m_area_id", Towers.AreaId), ("stage_type", "normal"), ("stage_name", l.Name),
@@ -341,7 +340,7 @@ namespace GameServer
                 yield return ("m_battle", Row(("m_battle_id", l.BattleId), ("m_area_stage_id", l.BattleId), ("battle_name", l.Name), ("background_file_name", ""),
                     ("m_card_id", 0), ("display_limit_break_flag", 0), ("comment", ""), ("battle_type", l.StageType == "light" ? "light" : l.StageType == "middle" ? "middle" : l.StageType == "advanced" ? "strong" : "strongest"),
                     ("intimacy_exp", 0), ("bonus_battle_point_rate", 0), ("play_limit_minutes", 0), ("appeal_m_item_id_list", ""),
-                    ("start_date", Date(today.AddDays(-1))), ("end_date", Date(today.AddDays(8)))));
+                    ("start_date", Server.DateText(today.AddDays(-1))), ("end_date", Server.DateText(today.AddDays(8)))));
             }
             foreach (var (id, name, type) in new[] { (Towers.RevivalTicketItemId, "復刻チケット", "revival_play"), (Towers.BonusItemId, "星のかけら", "ticket"), (Towers.ExchangeItemId, "塔のメダル", "event_medal") })
                 yield return ("m_item", Row(("m_item_id", id), ("item_category", "others"), ("item_type", type), ("event_type", ""),

@@ -93,7 +93,7 @@ namespace GameServer
             };
         }
 
-        static string DateText(DateTime time) { return time.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture); }
+        internal static string DateText(DateTime time) { return time.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture); }
 
         public JsonObject Answer(ApiRequest request)
         {
