@@ -33,6 +33,7 @@ namespace Player
             foreach (var click in SceneTable.Clicks.Values.SelectMany(a => a)) EngineHost.sceneClicks[click.Key] = click.Value;
             foreach (var same in SceneTable.Same.Values.SelectMany(a => a)) EngineHost.sceneSame.Add(same);
             foreach (var shared in SceneTable.Shared.Values.SelectMany(a => a)) EngineHost.sceneShared[shared.Key] = shared.Value;
+            foreach (var grouped in SceneTable.ToggleGroups.Values.SelectMany(a => a)) EngineHost.sceneToggleGroups[grouped.Key] = grouped.Value;
             foreach (var pair in SceneTable.Steps) EngineHost.sceneSteps[pair.Key] = pair.Value;
             // The game's clips end with the Anim_End event that AnimationEventCommon receives.
             if (!EngineHost.blankClipEndEvents.Contains("Anim_End")) EngineHost.blankClipEndEvents.Add("Anim_End");

@@ -722,6 +722,30 @@ namespace Player
                 } },
         };
 
+        // The toggles a scene puts in one ToggleGroup (one on at a time; a tap on the one on keeps it on): "Class._field" of the toggle, or of
+        // the object holding it -> the class whose object holds the group; the fields naming one class share its group.
+        public static readonly Dictionary<string, Dictionary<string, Type>> ToggleGroups = new Dictionary<string, Dictionary<string, Type>>
+        {
+            { "QuestAreaSelect", new Dictionary<string, Type>
+                {
+                    // QuestAreaDifficultyTabsController.Initialize copies _ptTab a difficulty (昼, 夕, 夜); QuestAreaDifficultyTabController.Initialize:
+                    // _tgThis.isOn = difficulty == defaultActiveType, its listener's "if(isOn) onActivated(difficulty)" shows that difficulty's areas.
+                    { "QuestAreaDifficultyTabController._tgThis", typeof(Quaritro.Quest.AreaSelect.QuestAreaDifficultyTabsController) },
+                    // QuestAreaSelectTabGroupController.Initialize copies TabPrototype a category; QuestAreaSelectTabController.Initialize:
+                    // _toggle.isOn = isInitArea, its listener's "if (isOn && callback != null) callback()" shows that category's areas.
+                    { "QuestAreaSelectTabController._toggle", typeof(Quaritro.Quest.AreaSelect.QuestAreaSelectTabGroupController) },
+                } },
+            // ShopListTabController.Initialize copies TabObject (its Toggle, Holds above) a ShopDisplayType: toggle.isOn = buttonType == initialShopType,
+            // its listener's "if (isOn && callback != null) callback(_displayType)" opens that tab.
+            { "ShopList", new Dictionary<string, Type> { { "ShopListTabController.TabObject", typeof(Quaritro.Shop.ShopListTabController) } } },
+            // OptionPopupController.LoadPushNotification / SavePushNotification: _pushOn.isOn = setting, _pushOff.isOn = !setting, saved as _pushOn.isOn.
+            { "MenuTop", new Dictionary<string, Type>
+                {
+                    { "OptionPopupController._pushOn", typeof(Quaritro.Menu.OptionPopupController) },
+                    { "OptionPopupController._pushOff", typeof(Quaritro.Menu.OptionPopupController) },
+                } },
+        };
+
         // The animation events a scene's clips fire and the code waits for: the clip (its trigger or state, or the bool or integer that starts it; an animator's default clip, played as its object is switched on, by the object's name) -> the events it carries, sent when it ends.
         public static readonly Dictionary<string, Dictionary<string, string[]>> ClipEvents = new Dictionary<string, Dictionary<string, string[]>>
         {

@@ -104,7 +104,7 @@ namespace Quaritro.Tests
             Assert.False(Shows(Block(popup, "tabs0"), "tabActiveButton"));
 
             // BGM and SE muted and push notices off, kept with OK; the voice muted then cancelled.
-            player.Run("tap bgmMuteInactive", "tap seMuteInactive", "tap pushOn", "wait 1", "tap optionPopupPrefab(Clone)/okButton", "wait 2");
+            player.Run("tap bgmMuteInactive", "tap seMuteInactive", "tap pushOff", "wait 1", "tap optionPopupPrefab(Clone)/okButton", "wait 2");
             popup = Block(player.Run("tap OptionButton", "wait 3", "tap voiceMuteInactive", "wait 1", "tree"), "optionPopupPrefab(Clone)");
             Assert.Contains("voiceVolumeLabel \"0\"", popup);
             player.Run("tap optionPopupPrefab(Clone)/cancelButton", "wait 2");

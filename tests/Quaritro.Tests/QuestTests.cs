@@ -41,6 +41,13 @@ namespace Quaritro.Tests
             var areas = player.Run("tap QuestButton", "wait 15", "tree");
             Assert.Contains("LpCost \"消費LP 3\"", HomeSetup.Block(areas, "0"));
             Assert.Contains("LpCost \"消費LP 5\"", HomeSetup.Block(areas, "1"));
+            // The difficulty and category tabs, one tap each way: 夕 has no areas here, the events tab the event's one.
+            var list = HomeSetup.Block(player.Run("tap 夕", "wait 3", "tree"), "QuestAreaSelect");
+            Assert.Contains("tgThis [Toggle on]", HomeSetup.Block(list, "lbActive \"夕\"", true));
+            Assert.DoesNotContain("AreaButton", list);
+            Assert.Contains("LpCost \"消費LP 3\"", HomeSetup.Block(player.Run("tap 昼", "wait 3", "tree"), "0"));
+            Assert.Equal(1, HomeSetup.Count(HomeSetup.Block(player.Run("tap イベント", "wait 3", "tree"), "ListController"), "AreaButton [Button]"));
+            Assert.Contains("LpCost \"消費LP 3\"", HomeSetup.Block(player.Run("tap メイン", "wait 3", "tree"), "0"));
             var stages = HomeSetup.Block(player.Run("tap 0/AreaButton", "wait 15", "tree"), "TabController");
             Assert.Contains("LabelList0 \"駅前の広場\"", stages);
             Assert.Contains("LabelList0 \"商店街\"", stages);

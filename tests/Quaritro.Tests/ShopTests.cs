@@ -75,6 +75,13 @@ namespace Quaritro.Tests
         {
             using var player = HomeSetup.AtHome(_server, "\"items\":{\"2\":300}");
             player.Run(ToShop);
+            // Each tab with one tap, the one before switched off, and back to the first.
+            foreach (var tab in new[] { "限定", "ジェム交換", "メダル交換", "アイテム交換", "イベント交換", "ジェム購入" })
+            {
+                var tabs = HomeSetup.Block(player.Run("tap " + tab, "wait 10", "tree"), "shopListTabController");
+                Assert.Equal(1, tabs.Split('\n').Count(l => l.Contains("[Toggle on]")));
+                Assert.Contains("[Toggle on]", HomeSetup.Block(tabs, "Text0 \"" + tab + "\"", true));
+            }
             // Nothing was ever paid: the charge history is empty.
             var charges = HomeSetup.Block(player.Run("tap pbBuyHistory", "wait 3", "tree"), "pfPopup(Clone)");
             Assert.True(HomeSetup.Shows(charges, "pnListIsEmpty"), charges);

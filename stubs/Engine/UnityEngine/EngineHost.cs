@@ -45,6 +45,8 @@ namespace UnityEngine
         public static readonly HashSet<string> sceneSame = new HashSet<string>();
         // "Class._field" -> the class's field whose object already holds, among its children, the one component of that field's type both reach.
         public static readonly Dictionary<string, string> sceneShared = new Dictionary<string, string>();
+        // "Class._field" of a Toggle (or of an object holding one) -> the class whose object holds the ToggleGroup the scene puts it in.
+        public static readonly Dictionary<string, Type> sceneToggleGroups = new Dictionary<string, Type>();
         // Scene name -> a clip (trigger) of the scene's animation -> what it switches on, one a time the clip ends, in turn:
         // "Class._field" (that field's object) or "Class" (that component, held off until then).
         public static readonly Dictionary<string, Dictionary<string, string[]>> sceneSteps = new Dictionary<string, Dictionary<string, string[]>>();
