@@ -65,11 +65,16 @@ namespace Player
                 case "tap":
                     if (InputLocked()) return "input is locked\n";
                     return Tap(arg) ? "" : "no active object named or reading '" + arg + "'\n";
+                case "drag":
+                    if (InputLocked()) return "input is locked\n";
+                    var nd = arg.Split(' ');
+                    return nd.Length > 2 && Drag(string.Join(" ", nd.Take(nd.Length - 2)), float.Parse(nd[nd.Length - 2], CultureInfo.InvariantCulture), float.Parse(nd[nd.Length - 1], CultureInfo.InvariantCulture))
+                        ? "" : "no active object with a drag handler named or reading '" + arg + "'\n";
                 case "type":
                     var nt = arg.Split(new[] { ' ' }, 2);
                     return Type(nt[0], nt.Length > 1 ? nt[1] : "") ? "" : "no active InputField named '" + nt[0] + "'\n";
                 case "quit": return null;
-                default: return "unknown command: " + parts[0] + " (wait SECONDS, tree, tap NAME-OR-TEXT, type NAME TEXT, quit)\n";
+                default: return "unknown command: " + parts[0] + " (wait SECONDS, tree, tap NAME-OR-TEXT[#N], drag NAME-OR-TEXT DX DY, type NAME TEXT, quit)\n";
             }
         }
 
@@ -107,10 +112,12 @@ namespace Player
             return sb.ToString();
         }
 
-        // A name may be led by its parents' names, "Parent/Child", where two objects share a name.
+        // A name may be led by its parents' names, "Parent/Child", where two objects share a name; "NAME#N" is the Nth of those that match.
         public static GameObject Find(string nameOrText)
         {
-            return Active().Select(x => x.go).FirstOrDefault(g => g.name == nameOrText || Get<Text>(g)?.text == nameOrText || PathEndsWith(g, nameOrText));
+            int at = nameOrText.LastIndexOf('#'), n = 1;
+            if (at > 0 && int.TryParse(nameOrText.Substring(at + 1), out n)) nameOrText = nameOrText.Substring(0, at); else n = 1;
+            return Active().Select(x => x.go).Where(g => g.name == nameOrText || Get<Text>(g)?.text == nameOrText || PathEndsWith(g, nameOrText)).Skip(n - 1).FirstOrDefault();
         }
 
         static bool PathEndsWith(GameObject go, string path)
@@ -144,6 +151,27 @@ namespace Player
             data.pointerPress = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler) ?? go;
             ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler);
             ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerClickHandler);
+            EngineHost.Frame();
+            return true;
+        }
+
+        // A finger drag by (dx, dy) screen points on the first drag handler up the object's hierarchy (a scroll view): it begins,
+        // moves in one frame, is held still a frame (no glide) and is let go, with no click.
+        public static bool Drag(string nameOrText, float dx, float dy)
+        {
+            var go = ExecuteEvents.GetEventHandler<IDragHandler>(Find(nameOrText));
+            if (go == null) return false;
+            var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, pointerDrag = go, dragging = true };
+            ExecuteEvents.Execute(go, data, ExecuteEvents.initializePotentialDrag);
+            ExecuteEvents.Execute(go, data, ExecuteEvents.beginDragHandler);
+            foreach (var delta in new[] { new Vector2(dx, dy), Vector2.zero })
+            {
+                data.delta = delta;
+                data.position += delta;
+                ExecuteEvents.Execute(go, data, ExecuteEvents.dragHandler);
+                EngineHost.Frame();
+            }
+            ExecuteEvents.Execute(go, data, ExecuteEvents.endDragHandler);
             EngineHost.Frame();
             return true;
         }
