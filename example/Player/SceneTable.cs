@@ -738,6 +738,9 @@ namespace Player
             // ShopListTabController.Initialize copies TabObject (its Toggle, Holds above) a ShopDisplayType: toggle.isOn = buttonType == initialShopType,
             // its listener's "if (isOn && callback != null) callback(_displayType)" opens that tab.
             { "ShopList", new Dictionary<string, Type> { { "ShopListTabController.TabObject", typeof(Quaritro.Shop.ShopListTabController) } } },
+            // QuestDeckEditTabController.Initialize copies TabObject (its Toggle, Holds above) a deck: toggle.isOn = deck_number == default_quest_deck_number,
+            // its listener's "if (isOn && null != callback) callback(deckIndex)" shows that deck.
+            { "QuestDeckEdit", new Dictionary<string, Type> { { "QuestDeckEditTabController.TabObject", typeof(Quaritro.Card.DeckEdit.QuestDeckEdit.QuestDeckEditTabController) } } },
             // OptionPopupController.LoadPushNotification / SavePushNotification: _pushOn.isOn = setting, _pushOff.isOn = !setting, saved as _pushOn.isOn.
             { "MenuTop", new Dictionary<string, Type>
                 {

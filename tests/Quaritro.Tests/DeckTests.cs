@@ -72,6 +72,7 @@ namespace Quaritro.Tests
             // The second tab (its off label is the first one shown), its third slot filled by hand with a card the picker shows once scrolled.
             var tree = player.Run("tap Text0", "wait 1", "tap CardObject(Clone)#3", "wait 3", "drag Selector/recycleGridScroll 0 300", "wait 1", "tap キャラクター3", "wait 3",
                 "tap SetMainDeckButton", "wait 1", "tree");
+            Assert.Equal(new[] { false, true, false, false, false }, HomeSetup.Scene(tree, "QuestDeckEdit").Split('\n').Where(l => l.Contains("TabObject(Clone)")).Select(l => l.Contains("[Toggle on]")));
             Assert.Contains("メンバーがそろっていないデッキはメインに設定できません。", tree);
             Assert.Contains("\"deck_number\":1,\"main_sub\":\"main\",\"deck_name\":\"デッキ1\",\"members\":[0,0,0,0,0],\"default\":true", Decks(player));
             Assert.Contains("\"deck_number\":2,\"main_sub\":\"main\",\"deck_name\":\"デッキ2\",\"members\":[0,0,3,0,0]", Decks(player));
