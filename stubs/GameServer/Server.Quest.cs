@@ -446,7 +446,8 @@ namespace GameServer
                 intimacies.Add(AddIntimacy(p, chara, q.IntimacyExp));
             }
 
-            if (q.FesPoint > 0) SetFesPoint(p, FesPoint(p) + q.FesPoint);
+            // An event's quest: its points, and the point bonuses they reach (their items given), as the event's battle gives them.
+            if (q.FesPoint > 0) { ReachFesPointBonuses(p, FesPoint(p), FesPoint(p) + q.FesPoint); SetFesPoint(p, FesPoint(p) + q.FesPoint); }
             int drops = st.Drops;   // the jewels the choices dropped
             Give(p, q.DropItemId, drops);
             bool first = !st.Clears.ContainsKey(q.Id);

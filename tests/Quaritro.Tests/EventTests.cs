@@ -1,5 +1,5 @@
 // The running event through the Player and the server stand-in, from Home's banner: EventTop and EventOverview, the ranking with
-// the player's points and the bonus lists, its encounter battle played (its points kept) or retired; and the rules they rest on, through the client's code with the server's master database:
+// the player's points and the bonus lists, its encounter battle played (its points kept) or retired, its quest finished past a point bonus; and the rules they rest on, through the client's code with the server's master database:
 // the next point bonus, the ranking band a rank falls in, the event's period.
 using System;
 using System.Collections.Generic;
@@ -86,6 +86,24 @@ namespace Quaritro.Tests
             Assert.Contains("lbTotalEventPoint \"550pt\"", tree);
             Assert.False(Shows(tree, "battleButton"), tree);
             Assert.Contains("lbCurrentPoint \"獲得 550pt\"", player.Run("tap pbRanking", "wait 10", "tree"));
+        }
+
+        // The event's quest from EventTop played to its finish: its 80 points pass the 100-point bonus, whose 50 gems are given.
+        [Fact]
+        public void TheEventsQuestFinishedPastAPointBonusGivesItsReward()
+        {
+            using var player = AtHome(_server, "\"cards\":[1001,2001,3001,4001,7001],\"fes_point\":80");
+            Assert.Contains("lbGem \"50\"", player.Run("tap BannerButton", "wait 10", "tree"));
+            var tree = player.Run("tap pbQuest", "wait 15", "tap QuestStageSelect/QuestButton", "wait 15", "tap pbOrganizeAuto", "wait 10",
+                "tap QuestDeckSelect/QuestButton", "wait 20", "tap buttonControllerLeft/buttonSelect", "wait 10", "tap buttonControllerRight/buttonSelect", "wait 15",
+                "tap mask", "wait 10", "tap StoryPlay", "wait 1", "tap StoryPlay", "wait 20", "tap buttonControllerLeft/buttonSelect", "wait 25", "tree");
+            Assert.True(HasRoot(tree, "QuestResultExp"), tree);
+            // 50 + the first clear's 5 + the bonus's 50, shown on the event's top (back from the stage select the result returns to).
+            Assert.Equal(105, Item(State(_server, player), 2));
+            tree = player.Run("tap pbOverlay", "wait 5", "tap pbOverlay", "wait 10", "tap ResultRewardController/TapImage", "wait 15",
+                "tap backButton", "wait 10", "tap backButton", "wait 10", "tree");
+            Assert.Contains("lbTotalEventPoint \"160pt\"", tree);
+            Assert.Contains("lbGem \"105\"", tree);
         }
 
         [Fact]
