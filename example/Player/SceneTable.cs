@@ -591,6 +591,8 @@ namespace Player
                 } },
             // QuestDeckSelectCardItemContoller.Initialize: the bond rank label sits in the bond panel, two levels up (Nested above).
             { "QuestDeckSelect", new Dictionary<string, string> { { "QuestDeckSelectCardItemContoller.lbKizunaRank", "TrustObj" } } },
+            // EventOverviewSceneController.OnEnterScene: _revivalEventButtonGroup.SetActive(willBeRevived) shows the revive button only while play_popup_info is sent.
+            { "EventOverview", new Dictionary<string, string> { { "EventOverviewSceneController._reviveButton", "_revivalEventButtonGroup" } } },
         };
 
         // The numbers and flags a scene sets on the component of a field, "Class._field._member" -> value (also on the components Holds gives

@@ -245,7 +245,8 @@ namespace GameServer
             data["appeal_card_id_list"] = new JsonArray();
             data["specify_card_list"] = new JsonArray();
             data["revival_fes_status"] = new JsonObject { ["is_clear"] = false };
-            data["play_popup_info"] = new JsonObject
+            // The confirm popup that opens it for its cost, only while it is not open (the overview then shows the ordinary event's buttons).
+            if (!p.RevivalOpened) data["play_popup_info"] = new JsonObject
             {
                 ["playable_hour"] = Towers.RevivalPlayHours, ["is_campaign_term"] = false,
                 ["play_cost_info"] = new JsonObject
@@ -257,13 +258,16 @@ namespace GameServer
             return data;
         }
 
-        // Opening the revival event takes its cost; without it the server refuses as the client's own check does.
+        // Opening the revival event takes its cost, once; without it the server refuses as the client's own check does.
         JsonObject RevivalPlay(Player p, ApiRequest request)
         {
             if (request.GetInt("m_revival_fes_id") != Towers.RevivalId) return null;
-            if (Held(p, Towers.RevivalTicketItemId) < Towers.RevivalCost)
-                return Error(3601, "アイテムが足りません。"); // AppErrorCode.CostInfoNotMatchedError
-            Give(p, Towers.RevivalTicketItemId, -Towers.RevivalCost);
+            if (!p.RevivalOpened)
+            {
+                if (Held(p, Towers.RevivalTicketItemId) < Towers.RevivalCost)
+                    return Error(3601, "アイテムが足りません。"); // AppErrorCode.CostInfoNotMatchedError
+                Give(p, Towers.RevivalTicketItemId, -Towers.RevivalCost);
+            }
             p.RevivalOpened = true;
             var data = WithCommon(p, new JsonObject());
             data["player_update"] = new JsonObject { ["item_list_update"] = ItemList(p) };

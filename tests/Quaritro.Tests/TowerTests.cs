@@ -106,10 +106,10 @@ namespace Quaritro.Tests
         [Fact]
         public void ARevivalOpensFromTheListForItsCostIsPlayedAndItsPointBonusesAreTaken()
         {
-            using var player = HomeSetup.AtHome(_server, "\"cards\":[1001,3001,4001,7001,8001],\"items\":{\"950\":1},\"tower\":{\"revival_points\":900}");
+            using var player = HomeSetup.AtHome(_server, "\"cards\":[1001,3001,4001,7001,8001],\"items\":{\"950\":2},\"tower\":{\"revival_points\":900}");
             player.Run(FillBattleDeck);
             var list = player.Run(ToRevivalList.Append("tree").ToArray());
-            Assert.Contains("countText \"1\"", HomeSetup.Block(list, "costCountGrid"));
+            Assert.Contains("countText \"2\"", HomeSetup.Block(list, "costCountGrid"));
             // The point bonus list: the two reached are taken.
             var bonuses = HomeSetup.Block(player.Run("tap revivalListerView/layoutGroup/0/bonusListButton", "wait 5", "tree"), "bonusListPopup(Clone)");
             Assert.Contains("lbDescription \"星のかけら ×10\"", bonuses);
@@ -120,12 +120,12 @@ namespace Quaritro.Tests
             player.Run("tap bonusListPopup(Clone)/popupCloseButton", "wait 3", "tap revivalListerView/layoutGroup/0/bannerButton", "wait 15");
             var confirm = HomeSetup.Block(player.Run("tap reviveButton", "wait 3", "tree"), "revivePopup(Clone)");
             Assert.Contains("popupMessageText \"復刻チケットを1個使って、72時間イベントを開放しますか？\"", confirm);
-            Assert.Contains("afterCountText \"0\"", confirm);
+            Assert.Contains("afterCountText \"1\"", confirm);
             var top = player.Run("tap revivePopup(Clone)/popupYesButton", "wait 15", "tree");
             Assert.True(HomeSetup.HasRoot(top, "EventTop"), top);
             Assert.Contains("lbBonusLessPoint \"100pt\"", top);
             state = HomeSetup.State(_server, player);
-            Assert.Equal(0, HomeSetup.Item(state, 950));
+            Assert.Equal(1, HomeSetup.Item(state, 950));
             Assert.True((bool)state["tower"]["revival_opened"]);
 
             // Its battle won: the revival's points pass the last bonus, taken from the list on the next start.
@@ -140,6 +140,19 @@ namespace Quaritro.Tests
             state = HomeSetup.State(_server, player);
             Assert.Equal(35, HomeSetup.Item(state, 951));
             Assert.Equal("[101,102,103]", state["tower"]["revival_bonuses"].ToJsonString());
+
+            // Open, its overview no longer offers to open it; its battle is played again from the quest areas' events (after a visit to the battle
+            // deck edit, as every start's first battle), for no second ticket.
+            var overview = player.Run("tap bonusListPopup(Clone)/popupCloseButton", "wait 3", "tap revivalListerView/layoutGroup/0/bannerButton", "wait 15", "tree");
+            Assert.True(HomeSetup.HasRoot(overview, "EventOverview") && !HomeSetup.Shows(overview, "reviveButton"), overview);
+            player.Run("tap backButton", "wait 15", "tap backButton", "wait 15");
+            player.Run(FillBattleDeck);
+            tree = player.Run("tap QuestButton", "wait 15", "tap イベント", "wait 10", "tap 1/AreaButton", "wait 15",
+                "tap QuestStageSelect/QuestButton", "wait 15", "tap 0/pbThis", "wait 15", "tap fesStartButton", "wait 30", "tap tapCollider", "wait 20", "tree");
+            Assert.True(HomeSetup.HasRoot(tree, "BattleResult"), tree);
+            state = HomeSetup.State(_server, player);
+            Assert.Equal(1140, (int)state["tower"]["revival_points"]);
+            Assert.Equal(1, HomeSetup.Item(state, 950));
         }
 
         [Fact]
