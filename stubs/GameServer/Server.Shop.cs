@@ -218,14 +218,15 @@ namespace GameServer
             }).ToArray());
         }
 
-        // The items a cost is paid from, in the order they are spent: gems free first, then paid; "pay" the paid ones alone.
+        // The items a cost is paid from, in the order they are spent: gems free first, then paid; "pay" the paid ones alone;
+        // "medal" every medal-type item, as the client's ItemManager.medal_count sums them (the discards' medals, the item list's exchange medal).
         static int[] CostItems(Shops.Exchange e)
         {
             switch (e.CostType)
             {
                 case "gem": return new[] { Rules.GemItemId, Shops.HandoutGemItemId, Shops.PaidGemItemId };
                 case "pay": return new[] { Shops.PaidGemItemId };
-                case "medal": return new[] { MedalItemId };
+                case "medal": return new[] { MedalItemId, Items.MedalId };
                 default: return new[] { e.CostId };
             }
         }

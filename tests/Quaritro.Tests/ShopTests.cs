@@ -47,7 +47,8 @@ namespace Quaritro.Tests
         [Fact]
         public void MedalsAndTicketsExchangeForACardAndItemsAndTooFewAreRefused()
         {
-            using var player = HomeSetup.AtHome(_server, "\"items\":{\"201\":400,\"353\":5}");
+            // The medals are the item list's exchange medals (321) alone: the shop counts every medal-type item, and the exchange spends them.
+            using var player = HomeSetup.AtHome(_server, "\"items\":{\"321\":400,\"353\":5}");
             player.Run(ToShop);
             var popup = HomeSetup.Block(player.Run("tap メダル交換", "wait 15", "tap 0/exchangeButton", "wait 3", "tree"), "pfBuyItemsPopup(Clone)");
             Assert.Contains("lbItemName \"【交換所の看板娘】キャラクター 3\"", popup);
@@ -56,7 +57,7 @@ namespace Quaritro.Tests
             // 100 medals left: the stone for 200 is refused by the client's own check.
             Assert.Contains("メダルが足りません。", Message(player.Run("tap 閉じる", "wait 5", "tap tabs1/tabButton", "wait 5", "tap 1/exchangeButton", "wait 2", "tree")));
             var state = HomeSetup.State(_server, player);
-            Assert.Equal(100, HomeSetup.Item(state, 201));
+            Assert.Equal(100, HomeSetup.Item(state, 321));
             Assert.Contains(state["cards"].AsArray(), c => (int)c["m_card_id"] == 9351);
 
             // The item exchange's popup: 3 of 5 tickets for two stones; the card for 10 is refused.
