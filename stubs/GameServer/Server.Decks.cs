@@ -118,15 +118,10 @@ namespace GameServer
                             ["deck_number"] = d.Number.ToString(), ["deck_name"] = d.Name, ["deck_category"] = d.Category, ["card_list"] = DeckCards(p, d),
                         });
                     data["default_quest_deck_number"] = p.Decks.DefaultQuest.ToString();
-                    data["active_quest_deck_number"] = "0";   // no quest under way
-                    // The bond with each character held: the first level, nothing gained yet (as home/info sends it).
+                    data["active_quest_deck_number"] = p.Quest.DeckNumber.ToString();   // the deck of the quest under way (0: none)
+                    // The bond with each character held, as home/info sends it (Server.Chara.cs).
                     data["chara_intimacy_list"] = new JsonArray(p.Cards.Select(c => Cards.Find(c.MCardId)?.CharaId ?? 0).Where(id => id != 0).Distinct()
-                        .Select(id => (JsonNode)new JsonObject
-                        {
-                            ["m_chara_id"] = id,
-                            ["intimacy"] = new JsonObject { ["current"] = 1, ["max"] = 10 },
-                            ["intimacy_exp"] = new JsonObject { ["current"] = 0, ["progress"] = 0, ["max"] = 100 },
-                        }).ToArray());
+                        .Select(id => { var bond = IntimacyJson(p, id); bond["m_chara_id"] = id; return (JsonNode)bond; }).ToArray());
                     break;
                 case "battle":
                     foreach (var d in p.Decks.Of("battle"))

@@ -1,5 +1,5 @@
 // The character screens through the Player and the server stand-in, each from Home: Home's character (voices, the bond and
-// its daily count), the character list and detail (the home character), dress-up (a costume held, one not held); then the
+// its daily count, the bond as the quest deck edit shows it), the character list and detail (the home character), dress-up (a costume held, one not held); then the
 // rules they rest on through the client's own code: the bond's rank-up bonuses and the costumes' ownership.
 using System.Collections.Generic;
 using System.IO;
@@ -73,6 +73,10 @@ namespace Quaritro.Tests
             Assert.Contains("GemLabel \"3,010\"", tree);
             player.Run("tap touchObject", "wait 6");
             Assert.Equal(3, Count(_server.Calls(from), "chara/intimacy_home"));
+
+            // The quest deck edit shows the bond Home shows on its character's card.
+            tree = Scene(player.Run("tap CardButton", "wait 5", "tap DeckEditButton", "wait 5", "tap QuestDeckEditButton", "wait 5", "tap AutoDeckEditButton", "wait 3", "tree"), "QuestDeckEdit");
+            Assert.Contains("lbKizunaRank \"2\"", tree.Split("CardObject(Clone)").First(c => c.Contains("nameLabel \"キャラクター1\"")));
         }
 
         [Fact]
