@@ -78,6 +78,7 @@ namespace GameServer
         public int Drops;                   // jewels dropped so far
         public bool Fevered;                // a fever was reached in this play
         public HashSet<int> Missions = new HashSet<int>();   // missions cleared: m_quest_mission_id
+        public HashSet<int> Talks = new HashSet<int>();      // talks seen: m_quest_id * 10 + the talk's number
     }
 
     public sealed partial class Server
@@ -109,7 +110,7 @@ namespace GameServer
                 ["m_quest_id"] = q.Id,
                 ["clear_count"] = p.Quest.Clears.TryGetValue(q.Id, out int n) ? n : 0,
                 ["stamina_m_item_id"] = 0, ["stamina_cost"] = q.Cost,
-                ["talk"] = 0, ["talk_max"] = Quests.TalkExp.Length,
+                ["talk"] = TalksSeen(p, q), ["talk_max"] = Quests.TalkExp.Length,
                 ["cleared_mission"] = ClearedMissions(p, q),
                 ["is_playable"] = true,
                 ["select_flag"] = false,
@@ -136,13 +137,19 @@ namespace GameServer
             return new JsonArray(Enumerable.Range(1, Quests.Missions.Length).Where(n => p.Quest.Missions.Contains(q.Id * 10 + n)).Select(n => (JsonNode)n).ToArray());
         }
 
+        // How many of the quest's talks the player has seen.
+        static int TalksSeen(Player p, Quests.Quest q)
+        {
+            return Enumerable.Range(1, Quests.TalkExp.Length).Count(n => p.Quest.Talks.Contains(q.Id * 10 + n));
+        }
+
         static JsonObject AreaStageJson(Player p, Quests.Area a)
         {
             var quests = Quests.All.Where(q => q.AreaId == a.Id).ToList();
             return new JsonObject
             {
                 ["m_area_stage_id"] = a.StageId, ["m_area_id"] = a.Id, ["remaining_seconds"] = -1,
-                ["talk"] = 0, ["talk_max"] = quests.Count * Quests.TalkExp.Length, ["mission"] = quests.Sum(q => ClearedMissions(p, q).Count), ["mission_max"] = quests.Count * Quests.Missions.Length, ["weekly_type"] = 0,
+                ["talk"] = quests.Sum(q => TalksSeen(p, q)), ["talk_max"] = quests.Count * Quests.TalkExp.Length, ["mission"] = quests.Sum(q => ClearedMissions(p, q).Count), ["mission_max"] = quests.Count * Quests.Missions.Length, ["weekly_type"] = 0,
                 ["stamina_m_item_id"] = 0, ["stamina_cost"] = quests.Min(q => q.Cost),
                 ["is_enable"] = true, ["is_revival"] = false, ["is_clear"] = quests.All(q => p.Quest.Clears.ContainsKey(q.Id)), ["enemy_level"] = 1,
                 ["quest_list"] = new JsonArray(quests.Select(q => (JsonNode)QuestPlaceJson(p, q)).ToArray()),
@@ -308,7 +315,7 @@ namespace GameServer
             {
                 if (p.Lp < q.Cost) return Error(1200, "LPが足りません。"); // the client checks before it asks
                 p.Lp -= q.Cost;
-                p.Quest = new QuestState { Clears = p.Quest.Clears, Missions = p.Quest.Missions, Playing = q.Id, DeckNumber = request.GetInt("deck_number", p.Decks.DefaultQuest) };
+                p.Quest = new QuestState { Clears = p.Quest.Clears, Missions = p.Quest.Missions, Talks = p.Quest.Talks, Playing = q.Id, DeckNumber = request.GetInt("deck_number", p.Decks.DefaultQuest) };
             }
             return Ok(QuestPlayJson(p, q));
         }
@@ -340,7 +347,7 @@ namespace GameServer
 
         JsonObject QuestRetire(Player p)
         {
-            p.Quest = new QuestState { Clears = p.Quest.Clears, Missions = p.Quest.Missions };
+            p.Quest = new QuestState { Clears = p.Quest.Clears, Missions = p.Quest.Missions, Talks = p.Quest.Talks };
             var data = WithCommon(p, new JsonObject());
             data["result"] = true;
             return Ok(data);
@@ -351,6 +358,7 @@ namespace GameServer
             var q = Quests.Find(request.GetInt("m_quest_id"));
             if (q == null) return Error(1200, "クエストがありません。");
             int number = Quests.TalkExp.Count(t => t <= request.GetInt("talk_exp"));
+            if (number > 0) p.Quest.Talks.Add(q.Id * 10 + number);   // the talk seen (area/list counts them)
             var data = WithCommon(p, new JsonObject());
             data["story_info"] = new JsonObject
             {
@@ -490,7 +498,7 @@ namespace GameServer
                 ["card_list_update"] = new JsonArray(p.Cards.Select(c => (JsonNode)DeckCardJson(p, c)).ToArray()),
                 ["item_list_update"] = ItemList(p),
             };
-            p.Quest = new QuestState { Clears = st.Clears, Missions = st.Missions };
+            p.Quest = new QuestState { Clears = st.Clears, Missions = st.Missions, Talks = st.Talks };
             return Ok(data);
         }
 

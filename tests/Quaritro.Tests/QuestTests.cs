@@ -114,9 +114,10 @@ namespace Quaritro.Tests
             Assert.Equal(7, HomeSetup.Item(state, 801));
             Assert.Equal(0, (int)state["quest"]["playing"]);
             Assert.Equal(1, (int)state["quest"]["clears"]["101"]);
-            // The reward screen's tap goes back to the stage select.
+            // The reward screen's tap goes back to the stage select; the area list counts the talk seen.
             tree = player.Run("tap ResultRewardController/TapImage", "wait 15", "tree");
             Assert.True(HomeSetup.HasRoot(tree, "QuestStageSelect"), tree);
+            Assert.Contains("TalkLabel \"1/4\"", HomeSetup.Block(player.Run("tap backButton", "wait 15", "tree"), "0"));
         }
 
         // Too little LP: the recovery dialog with the LP item; one used (half the LP max) lets the quest start.
