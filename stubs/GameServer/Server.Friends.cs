@@ -104,7 +104,7 @@ namespace GameServer
                 ["dlap_uid"] = o.Id,
                 ["nickname"] = o.Nickname ?? "",
                 ["rank"] = o.Rank,
-                ["set_glory_list"] = new JsonArray(0, 0),   // two title slots, none set
+                ["set_glory_list"] = new JsonArray(o.SetGlories[0], o.SetGlories[1]),   // the main and sub titles the player set (0: none)
                 ["last_login_date"] = DateText(LastLogin(o)),
                 ["leader_card"] = DeckCard(o, leader),
                 ["other_decks"] = new JsonObject
