@@ -558,6 +558,8 @@ namespace Player
                 "ShopListController._shopBirthdayInputPopup", "LimitedItemCell._shopBirthdayInputPopup",
                 "ShopExchangeItemCell._exchangePopup", "ShopExchangeItemCell._cardPopup", "ShopExchangeItemCell._limitPopup",
                 "CardCell.pfBuyItemsPopup", "CardCell.pfCardDetailPopup", "ItemCell.pfBuyItemsPopup", "BgmCell.pfBuyItemsPopup", "ShopUseMedalController._charaSelectPopup" } },
+            // FriendListConfirmItem.RefreshLeader: Instantiate(thumbnail, transform).GetComponent<SmallThumbnailItemController>(), the helper's leader in the friend request popup.
+            { "BattleResult", new[] { "FriendListConfirmItem.thumbnail" } },
         };
 
         // The blank RectTransforms that lie along their parent's top edge from its top-left corner, as the scene lays them out: "Class._field".

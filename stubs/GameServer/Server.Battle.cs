@@ -33,7 +33,7 @@ namespace GameServer
             new Battle { Id = 911, AreaId = 911, Name = "放課後の決闘", Color = "red", EnemyCardId = 2001, Hurdle = 600, Point = 120, Exp = 30, RewardItemId = BpItemId, BonusRate = 0 },
         };
 
-        // Other players who lend a card (dlap_uid, nickname, rank, m_card_id, card level).
+        // The helpers offered while no other player is past the tutorial (dlap_uid, nickname, rank, m_card_id, card level).
         public static readonly (int uid, string name, int rank, int cardId, int level)[] Helpers =
         {
             (90001, "ミナト", 12, 9101, 20), (90002, "ユイ", 8, 9102, 10),
@@ -44,6 +44,7 @@ namespace GameServer
         public static readonly int[] LinkSkillCharas = { 1, 2 };
         public const int DeckSkillChara = 4, DeckSkillCount = 2;
 
+        public const int HelperCount = 10;      // the most helpers battle/cooperator offers
         public const int BpItemId = 850;        // a BP recovery drink: one BP
         public const int Cost = 1;              // BP a battle (a squad) costs
         // Content error codes the client knows (AbstractApi.AppErrorCode): BP already full, a cost that does not match what is held.
@@ -117,6 +118,18 @@ namespace GameServer
             return new OwnedCard { CardNumber = 1, MCardId = h.cardId, Level = h.level, New = false };
         }
 
+        // The helpers: the other players past the tutorial with their leader card (Server.Friends.cs), friends first, then the latest
+        // to log in; the fixed helpers only when there are none.
+        List<(int uid, string name, int rank, OwnedCard card, Player player)> Helpers(Player p)
+        {
+            List<(int uid, string name, int rank, OwnedCard card, Player player)> others;
+            lock (FriendLock)
+                others = _players.All().Where(o => o != p && !o.IsTutorial && Leader(o) != null)
+                    .OrderByDescending(o => p.Friends.ContainsKey(o.Id)).ThenByDescending(LastLogin)
+                    .Select(o => (o.Id, o.Nickname ?? "", o.Rank, Leader(o), o)).ToList();
+            return others.Count > 0 ? others : Battles.Helpers.Select(h => (h.uid, h.name, h.rank, HelperCard(h), (Player)null)).ToList();
+        }
+
         // A card's POWER + TECH + SPEED at its level (linear from level 1 to the rarity's max), with what its board gave.
         static int CardParam(OwnedCard c)
         {
@@ -147,15 +160,14 @@ namespace GameServer
             var b = Battles.Find(request.GetInt("m_battle_id"));
             if (b == null) return Error(1300, "バトルがありません。");
             var list = new JsonArray();
-            foreach (var h in Battles.Helpers)
-            {
-                var card = HelperCard(h);
+            foreach (var h in Helpers(p).Take(Battles.HelperCount))
                 list.Add(new JsonObject
                 {
-                    ["dlap_uid"] = h.uid, ["is_friend"] = false, ["name"] = h.name, ["rank"] = h.rank,
-                    ["point"] = 10, ["total_param"] = CardParam(card), ["card"] = CardJson(card), ["set_glory_list"] = new JsonArray(0, 0),   // two title slots, none set
+                    ["dlap_uid"] = h.uid, ["is_friend"] = p.Friends.ContainsKey(h.uid), ["name"] = h.name, ["rank"] = h.rank,
+                    ["point"] = 10, ["total_param"] = CardParam(h.card), ["card"] = CardJson(h.card),
+                    // The main and sub titles the player set (a fixed helper has none).
+                    ["set_glory_list"] = h.player == null ? new JsonArray(0, 0) : new JsonArray(h.player.SetGlories[0], h.player.SetGlories[1]),
                 });
-            }
             return Ok(WithCommon(p, new JsonObject { ["cooperator"] = list, ["enemy"] = EnemyJson(b) }));
         }
 
@@ -163,7 +175,7 @@ namespace GameServer
         {
             var b = Battles.Find(request.GetInt("m_battle_id"));
             if (b == null) return Error(1300, "バトルがありません。");
-            var helper = Battles.Helpers.FirstOrDefault(h => h.uid == request.GetInt("cooperator_id"));
+            var helper = Helpers(p).FirstOrDefault(h => h.uid == request.GetInt("cooperator_id"));
             var squads = Squads(p, b);
             var deck = new JsonArray();
             foreach (var d in squads)
@@ -172,7 +184,7 @@ namespace GameServer
                     ["deck_category"] = 3, ["deck_number"] = d.Number, ["main_sub"] = Array.IndexOf(Decks.Squads, d.MainSub),
                     ["card_list"] = new JsonArray(d.Members.Select(n => p.Cards.FirstOrDefault(c => c.CardNumber == n)).Select(c => c == null ? null : (JsonNode)DeckCardJson(p, c)).ToArray()),
                 });
-            int helperParam = helper.uid == 0 ? 0 : CardParam(HelperCard(helper));
+            int helperParam = helper.card == null ? 0 : CardParam(helper.card);
             // A tower level's battle: its level and whether it is cleared (any leader; no bonus challenges).
             var tower = b.TowerLevel == 0 ? null : new JsonObject
             {
@@ -185,7 +197,7 @@ namespace GameServer
                 ["enemy"] = EnemyJson(b),
                 ["battle_info"] = new JsonObject { ["stamina_m_item_id"] = 0, ["stamina_cost"] = Battles.Cost, ["display_cost_list"] = new JsonArray() },
                 ["deck"] = deck,
-                ["cooperator_card"] = helper.uid == 0 ? null : CardJson(HelperCard(helper)),
+                ["cooperator_card"] = helper.card == null ? null : CardJson(helper.card),
                 ["battle_deck_info"] = new JsonObject
                 {
                     // Each squad's parameters with the helper's, as the deck select's gauge compares them with the hurdle.
@@ -205,8 +217,8 @@ namespace GameServer
             if (p.Sp < count * Battles.Cost) return Error(Battles.CostInfoNotMatched, "BPが足りません。");
             p.Sp -= count * Battles.Cost;
             int helperUid = request.GetInt("cooperator_id");
-            var helper = Battles.Helpers.FirstOrDefault(h => h.uid == helperUid);
-            int helperParam = helper.uid == 0 ? 0 : CardParam(HelperCard(helper));
+            var helper = Helpers(p).FirstOrDefault(h => h.uid == helperUid);
+            int helperParam = helper.card == null ? 0 : CardParam(helper.card);
             // The squads fight in turn; the battle is won when one of them, with the helper, reaches the hurdle.
             bool clear = Squads(p, b).Take(count).Any(d => Members(p, d).Sum(CardParam) + helperParam >= b.Hurdle);
             var state = _battles.GetOrCreateValue(p);
@@ -282,7 +294,7 @@ namespace GameServer
                          ["give_id"] = b.RewardItemId, ["give_count"] = 1, ["new_flag"] = first });
                 }
             }
-            var helper = Battles.Helpers.FirstOrDefault(h => h.uid == state.HelperUid);
+            var helper = Helpers(p).FirstOrDefault(h => h.uid == state.HelperUid);
             var data = new JsonObject
             {
                 ["battle_result"] = state.Clear,
@@ -296,7 +308,9 @@ namespace GameServer
                 ["get_fes_point_bonus_list"] = bonuses,
                 ["item_list"] = ItemList(p),
             };
-            if (helper.uid != 0)
+            // The helper for BattleResult's friend request: another player as the friend lists show it, while the two have no tie yet.
+            if (helper.player != null) { lock (FriendLock) if (!Tied(p, helper.player)) data["cooperator"] = UserJson(p, helper.player); }
+            else if (helper.uid != 0)
                 data["cooperator"] = new JsonObject { ["dlap_uid"] = helper.uid, ["nickname"] = helper.name, ["rank"] = helper.rank, ["set_glory_list"] = new JsonArray() };
             return Ok(WithCommon(p, data));
         }

@@ -93,12 +93,17 @@ namespace GameServer
 
         static DateTime LastLogin(Player o) { return o.LastWakeup > o.CreatedAt ? o.LastWakeup : o.CreatedAt; }
 
-        // Another player as ListUserData reads it: the leader (the favourite deck's first card, or the first card held),
-        // the favourite deck's other cards and the battle decks' leaders.
+        // A player's leader: the favourite deck's first card, or the first card held (null: none).
+        static OwnedCard Leader(Player o)
+        {
+            int first = o.Decks.Of("favorite").First().Members.FirstOrDefault(n => n != 0);
+            return o.Cards.FirstOrDefault(c => first == 0 || c.CardNumber == first);
+        }
+
+        // Another player as ListUserData reads it: the leader, the favourite deck's other cards and the battle decks' leaders.
         JsonObject UserJson(Player p, Player o)
         {
             var favorite = o.Decks.Of("favorite").First().Members.Where(n => n != 0).ToList();
-            var leader = favorite.Count > 0 ? favorite[0] : o.Cards.FirstOrDefault()?.CardNumber ?? 0;
             return new JsonObject
             {
                 ["dlap_uid"] = o.Id,
@@ -106,7 +111,7 @@ namespace GameServer
                 ["rank"] = o.Rank,
                 ["set_glory_list"] = new JsonArray(o.SetGlories[0], o.SetGlories[1]),   // the main and sub titles the player set (0: none)
                 ["last_login_date"] = DateText(LastLogin(o)),
-                ["leader_card"] = DeckCard(o, leader),
+                ["leader_card"] = DeckCard(o, Leader(o)?.CardNumber ?? 0),
                 ["other_decks"] = new JsonObject
                 {
                     ["cooperator_list"] = new JsonArray(o.Decks.Of("battle").Where(d => d.MainSub == "main" && d.Members[0] != 0).Select(d => DeckCard(o, d.Members[0])).Where(c => c != null).ToArray()),
