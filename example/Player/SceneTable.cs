@@ -558,6 +558,8 @@ namespace Player
                 "ShopListController._shopBirthdayInputPopup", "LimitedItemCell._shopBirthdayInputPopup",
                 "ShopExchangeItemCell._exchangePopup", "ShopExchangeItemCell._cardPopup", "ShopExchangeItemCell._limitPopup",
                 "CardCell.pfBuyItemsPopup", "CardCell.pfCardDetailPopup", "ItemCell.pfBuyItemsPopup", "BgmCell.pfBuyItemsPopup", "ShopUseMedalController._charaSelectPopup" } },
+            // FriendListConfirmItem.RefreshLeader: Instantiate(thumbnail, transform).GetComponent<SmallThumbnailItemController>(), the helper's leader in the friend request popup.
+            { "BattleResult", new[] { "FriendListConfirmItem.thumbnail" } },
         };
 
         // The blank RectTransforms that lie along their parent's top edge from its top-left corner, as the scene lays them out: "Class._field".
@@ -591,6 +593,8 @@ namespace Player
                 } },
             // QuestDeckSelectCardItemContoller.Initialize: the bond rank label sits in the bond panel, two levels up (Nested above).
             { "QuestDeckSelect", new Dictionary<string, string> { { "QuestDeckSelectCardItemContoller.lbKizunaRank", "TrustObj" } } },
+            // EventOverviewSceneController.OnEnterScene: _revivalEventButtonGroup.SetActive(willBeRevived) shows the revive button only while play_popup_info is sent.
+            { "EventOverview", new Dictionary<string, string> { { "EventOverviewSceneController._reviveButton", "_revivalEventButtonGroup" } } },
         };
 
         // The numbers and flags a scene sets on the component of a field, "Class._field._member" -> value (also on the components Holds gives
