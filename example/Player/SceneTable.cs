@@ -19,7 +19,8 @@ namespace Player
             { "TowerEventTop", new[] { "Background" } },
         };
 
-        // The objects of a scene's art that the code reaches through their own Instance rather than a field.
+        // The objects of a scene's art that the code reaches through their own Instance rather than a field, or that no field holds and that
+        // run by themselves beside the scene's root (one whose RequireComponent would change the root: its CanvasGroup).
         public static readonly Dictionary<string, Type[]> Objects = new Dictionary<string, Type[]>
         {
             { "Home", new[] { typeof(Quaritro.Home.HomeCharacter) } },
@@ -28,6 +29,8 @@ namespace Player
             { "CharaDressUp", new[] { typeof(Quaritro.Home.HomeCharacter) } },
             // AlbumVoiceListController.OnEnterScene: HomeCharacter.Instance.Initialize(...); AlbumVoiceItemController's voice button: HomeCharacter.Instance.PlayAction(data).
             { "AlbumVoice", new[] { typeof(Quaritro.Home.HomeCharacter) } },
+            // ShowDuringScroll.Awake: fades its own CanvasGroup in and out with its _scrollRect's drags and scrolls (the sample's scroll view).
+            { "Sample9_ScrollRectEx", new[] { typeof(CyviRen.Sample9.ShowDuringScroll) } },
         };
 
         // The arrays (or lists) a scene or its prefabs hold that the code indexes, "Class._field" -> as many blank entries as the code can index
@@ -160,6 +163,20 @@ namespace Player
             // SmallThumbnailItemController.DrawData: defaultImages[(int)data.default_image_type], a present card's thumbnail (PresentItemCell, PresentHistoryCell, ReceivePopup).
             { "PresentList", new Dictionary<string, int> { { "SmallThumbnailItemController.defaultImages", 3 } } },
             { "PresentHistory", new Dictionary<string, int> { { "SmallThumbnailItemController.defaultImages", 3 } } },
+            // TransitionUIController.Awake: each of _transitionUIGroupObjects' ITransitionUIGroup shows and hides with the transition (the sample's one group).
+            { "Sample10_TransitionUIAnimation", new Dictionary<string, int> { { "TransitionUIController._transitionUIGroupObjects", 1 } } },
+            // Sample13Controller.SetCharaData: _levelUpViews[i], one a character of _charaDataJson (Values below: two).
+            { "Sample13_Gauge", new Dictionary<string, int> { { "Sample13Controller._levelUpViews", 2 } } },
+            // CharaSelectorCell.DrawData: _charaTextures[data.chara_id - 1], one a chara_id (Sample16Controller.OnEnterScene: 1 to 5).
+            { "Sample16_CardSelector", new Dictionary<string, int> { { "CharaSelectorCell._charaTextures", 5 } } },
+            // Sample17Controller.OnEnterScene: _carousel.ScrollTo(2, true), "the carousel needs at least 3 items": its own (CarouselBase.Init: SetItemList(_initialItems)).
+            { "Sample17_Carousel", new Dictionary<string, int> { { "Sample17Controller._carousel._initialItems", 3 } } },
+            // ScrollBannerCell.DrawData: _bannerTextures[data.image_id - 1], "_bannerTextures must hold at least 5 textures".
+            { "Sample18_FlickBanner", new Dictionary<string, int> { { "ScrollBannerCell._bannerTextures", 5 } } },
+            // ExpandCarousel.ExecScrollTo enlarges the centred one of the scene's carousel's own items (Holds below), the centre and its two neighbours.
+            { "Sample19_CustomCarousel", new Dictionary<string, int> { { "Sample19_CustomCarousel._initialItems", 3 } } },
+            // NumericStepper.Awake: each _buttonInfoList entry's button adds its gain (Values below): the stepper's plus and minus buttons.
+            { "Sample21_InputComponents", new Dictionary<string, int> { { "Sample21Controller._stepper._buttonInfoList", 2 } } },
         };
 
         // The objects of a scene that sit in a blank object of their own ("Class._field"): the code shows or hides them through
@@ -461,6 +478,40 @@ namespace Player
                     // MissionListSceneController.ShowAniamtion: the last received cell's GetComponent<AnimationEventCommon>().endCallback.
                     { "MissionListerCell", new[] { typeof(AnimationEventCommon) } },
                 } },
+            // The pinch popup's content: DragAndPinchContent (no field names it) drags its _target within its _viewPort (Values below: the larger image).
+            { "Sample7_Input", new Dictionary<string, Type[]> { { "Sample7Controller._pinchInputPopup", new[] { typeof(RALDATOR.UI.DragAndPinchContent) } } } },
+            { "Sample10_TransitionUIAnimation", new Dictionary<string, Type[]>
+                {
+                    // The scene's TransitionUIController (no field holds it), found by SceneTransitionProcess.FindTransitionHandlers, beside the controller.
+                    { "Sample10_TransitionUIAnimation", new[] { typeof(RALDATOR.UI.TransitionUIController) } },
+                    // TransitionUIController.Awake: obj.GetComponents<Component>() that are ITransitionUIGroup.
+                    { "TransitionUIController._transitionUIGroupObjects", new[] { typeof(RALDATOR.UI.MoveAndFadeUIGroup) } },
+                } },
+            { "Sample13_Gauge", new Dictionary<string, Type[]>
+                {
+                    // GaugeLoop.gauge: GetComponent<IGauge>() (its RequireComponent), each level-up view's experience gauge.
+                    { "CharaLevelUpView._expGauge", new[] { typeof(RALDATOR.UI.FilledGauge) } },
+                    // The scene's four gauges (no field holds them): GaugeSetController.Start moves them together, beside the controller.
+                    { "Sample13_Gauge", new[] { typeof(CyviRen.Sample13.GaugeSetController) } },
+                } },
+            // CarouselBase.SetFlickEvent: "FlickInput not found in item!", on each of the carousel's items and each of the lister's cells.
+            { "Sample17_Carousel", new Dictionary<string, Type[]> { { "Sample17Controller._carousel._initialItems", new[] { typeof(RALDATOR.UI.FlickInput) } },
+                { "Sample17Controller._itemListerView._cellPrototype", new[] { typeof(RALDATOR.UI.FlickInput) } } } },
+            // CarouselBase.SetFlickEvent on each banner cell's copy of the prototype.
+            { "Sample18_FlickBanner", new Dictionary<string, Type[]> { { "ScrollBannerCell", new[] { typeof(RALDATOR.UI.FlickInput) } } } },
+            { "Sample19_CustomCarousel", new Dictionary<string, Type[]>
+                {
+                    // The scene's ExpandCarousel (no field holds it), beside the controller; CarouselBase.SetFlickEvent on each of its items.
+                    { "Sample19_CustomCarousel", new[] { typeof(CyviRen.Sample19.ExpandCarousel) } },
+                    { "Sample19_CustomCarousel._initialItems", new[] { typeof(RALDATOR.UI.FlickInput) } },
+                } },
+            { "Sample20_SoundPlayer", new Dictionary<string, Type[]>
+                {
+                    // The scene's volume control (no field holds it): VolumeController.Awake binds its slider and mute toggle to its group (Values below).
+                    { "Sample20_SoundPlayer", new[] { typeof(CyviRen.Sample20.VolumeController) } },
+                    // Its _volumeSlider is a slider of its own, not on its own object as the option popup's (Same: VolumeController._volumeSlider).
+                    { "Sample20_SoundPlayer._volumeSlider", new[] { typeof(UnityEngine.UI.Slider) } },
+                } },
         };
 
         // The components of a scene object's children that the code finds among them (GetComponentsInChildren): "Class._field" -> one child each, in order.
@@ -651,6 +702,31 @@ namespace Player
                     // MapUIController.Awake: each talk button reports its talk position.
                     { "MapUIController._talkInfos.talkPositionId", new[] { 1, 2 } },
                 } },
+            // Sample2Controller.ShowSlideInPopup: "its slide-in look comes from the animation type set on it".
+            { "Sample2_Popup", new Dictionary<string, object> { { "Sample2Controller._inScenePopup2._animationType", RALDATOR.UpperView.PopupBase.AnimationType.SlideFromBottom } } },
+            // ShowDuringScroll: the scroll view whose drags and inertia it follows (ScrollRectEx.Update: onStartScroll / onEndScroll), its content longer than its view (the screen).
+            { "Sample9_ScrollRectEx", new Dictionary<string, object> { { "ShowDuringScroll._scrollRect.m_Content.sizeDelta", new UnityEngine.Vector2(1080, 19200) } } },
+            // DragAndPinchContent.ValidatePosition keeps _target within _viewPort (the screen): the pinch popup's image, larger than its view.
+            { "Sample7_Input", new Dictionary<string, object> { { "Sample7Controller._pinchInputPopup._target.sizeDelta", new UnityEngine.Vector2(2160, 3840) } } },
+            // TypewriterText.Awake: _textCache = targetText.text, the text the typewriter's Text holds.
+            { "Sample8_Text", new Dictionary<string, object> { { "Sample8Controller._typewriterText.m_Text", "タイプライター" } } },
+            // Sample13Controller.OnEnterScene: LitJson.JsonMapper.ToObject<CharaData[]>(_charaDataJson), the scene's TextArea: each character's levels before and after.
+            { "Sample13_Gauge", new Dictionary<string, object> { { "Sample13Controller._charaDataJson", "[{\"max_level\":5,\"before_status\":{\"level\":1,\"exp_percent\":50},\"after_status\":{\"level\":3,\"exp_percent\":25}},"
+                + "{\"max_level\":9,\"before_status\":{\"level\":4,\"exp_percent\":0},\"after_status\":{\"level\":5,\"exp_percent\":80}}]" } } },
+            // Sample14Controller.OnEnterScene: _itemCount items, more than the screen shows.
+            { "Sample14_ItemLister", new Dictionary<string, object> { { "Sample14Controller._itemCount", 30 } } },
+            // Sample15Controller.OnEnterScene: _itemCount items; ItemSelectorBase.OnClickItemCell: "選択可能数が0なら何もしない": view 1 selects one, view 2 several.
+            { "Sample15_ItemSelector", new Dictionary<string, object> { { "Sample15Controller._itemCount", 5 }, { "Sample15Controller._itemSelectorView1._maxSelectableCount", 1 },
+                { "Sample15Controller._itemSelectorView2._maxSelectableCount", 3 } } },
+            // Sample16Controller.OnEnterScene: the selection count "0/{_selector.maxSelectableCount}"; several cards are selected to discard.
+            { "Sample16_CardSelector", new Dictionary<string, object> { { "Sample16Controller._selector._maxSelectableCount", 3 } } },
+            // Sample17Controller.OnEnterScene: _itemCount items in the lister's carousel.
+            { "Sample17_Carousel", new Dictionary<string, object> { { "Sample17Controller._itemCount", 5 } } },
+            // VolumeController.Awake: the group the scene's volume control loads and saves (the sample plays BGM).
+            { "Sample20_SoundPlayer", new Dictionary<string, object> { { "Sample20_SoundPlayer._soundGroup", RALDATOR.Sound.SoundGroupType.BGM } } },
+            // NumericStepper.Awake: currentValue += buttonInfo.gain, one a button (plus, minus), named as the scene names them.
+            { "Sample21_InputComponents", new Dictionary<string, object> { { "Sample21Controller._stepper._buttonInfoList.gain", new[] { 1, -1 } },
+                { "Sample21Controller._stepper._buttonInfoList.button.name", new[] { "plusButton", "minusButton" } } } },
         };
 
         // The buttons whose OnClick the scene or prefab points at a method of the class (a persistent call the code never adds), "Class._field" -> that method.

@@ -129,16 +129,11 @@ namespace Quaritro.Tests
             Game.Wait(1);
         }
 
-        static ItemSelectorView2 SelectorOfFive(uint maximum)
+        // Sample 15's multiple selector: five items, three at most.
+        static ItemSelectorView2 SelectorOfFive()
         {
-            ItemSelectorView2 selector = null;
-            Game.Goto(SceneType.Sample15_ItemSelector, () =>
-            {
-                Game.SetField(Game.Find<Sample15Controller>(), "_itemCount", 5);
-                selector = Game.Find<ItemSelectorView2>();
-                selector.maxSelectableCount = maximum;
-            });
-            return selector;
+            Game.Goto(SceneType.Sample15_ItemSelector);
+            return Game.Find<ItemSelectorView2>();
         }
 
         static void Press(ItemSelectorView2 selector, params int[] indexes)
@@ -154,18 +149,18 @@ namespace Quaritro.Tests
         [Fact]
         public void ItemSelector_AtItsMaximumRefusesMoreUntilOneIsDeselected()
         {
-            var selector = SelectorOfFive(2);
-            Press(selector, 0, 1, 2);
-            Assert.Equal(new[] { 1, 2 }, Selected(selector));
-            Assert.False(Game.Child(selector.GetCellByIndex(2), "selectedMark").activeSelf);
-            Press(selector, 0, 2);
-            Assert.Equal(new[] { 2, 3 }, Selected(selector));
+            var selector = SelectorOfFive();
+            Press(selector, 0, 1, 2, 3);
+            Assert.Equal(new[] { 1, 2, 3 }, Selected(selector));
+            Assert.False(Game.Child(selector.GetCellByIndex(3), "selectedMark").activeSelf);
+            Press(selector, 0, 3);
+            Assert.Equal(new[] { 2, 3, 4 }, Selected(selector));
         }
 
         [Fact]
         public void ItemSelector_LoweringTheMaximumKeepsTheEarliestSelections()
         {
-            var selector = SelectorOfFive(3);
+            var selector = SelectorOfFive();
             Press(selector, 3, 1, 4);
             Assert.Equal(new[] { 4, 2, 5 }, Selected(selector));
             selector.maxSelectableCount = 1;
@@ -177,21 +172,12 @@ namespace Quaritro.Tests
         [Fact]
         public void NumericStepper_ButtonsStopAtTheBoundsAndANarrowerRangeReclampsTheValue()
         {
-            Game.Goto(SceneType.SampleTop);
-            var go = new GameObject("stepper");
-            go.SetActive(false);
-            var stepper = go.AddComponent<NumericStepper>();
-            GameObject Part(string name) { var p = new GameObject(name); p.transform.SetParent(go.transform, false); return p; }
-            var text = Part("text").AddComponent<Text>();
-            var plus = Part("plus").AddComponent<Button>();
-            var minus = Part("minus").AddComponent<Button>();
-            Game.SetField(stepper, "text", text);
-            Game.SetField(stepper, "_buttonInfoList", new[]
-            {
-                new NumericStepper.ButtonInfo { button = plus, gain = 1 },
-                new NumericStepper.ButtonInfo { button = minus, gain = -5 },
-            });
-            go.SetActive(true);
+            // Sample 21's stepper: a plus and a minus button.
+            Game.Goto(SceneType.Sample21_InputComponents);
+            var stepper = Game.Find<NumericStepper>();
+            var text = Game.Child(stepper, "text").GetComponent<Text>();
+            var plus = Game.Child(stepper, "plusButton").GetComponent<Button>();
+            var minus = Game.Child(stepper, "minusButton").GetComponent<Button>();
             var changes = new List<int>();
             stepper.onChangeValue.AddListener(changes.Add);
             stepper.InitValues(9, 0, 10);
@@ -205,21 +191,20 @@ namespace Quaritro.Tests
             stepper.maxValue = 4;
             Assert.Equal(4, stepper.currentValue);
             Assert.True(minus.interactable);
+            stepper.minValue = 3;
             Game.Click(minus.gameObject);
-            Assert.Equal(0, stepper.currentValue);
+            Assert.Equal(3, stepper.currentValue);
             Assert.False(minus.interactable);
             Assert.True(plus.interactable);
-            Assert.Equal(new[] { 10, 4, 0 }, changes);
+            Assert.Equal(new[] { 10, 4, 3 }, changes);
         }
 
         [Fact]
         public void GaugeLoop_StepsThroughEachWholeLevelUpAndDown()
         {
-            Game.Goto(SceneType.SampleTop);
-            var prefab = (GameObject)Resources.Load("Prefabs/LoopGauge");
-            Game.GetField<Image>(prefab.GetComponent<FilledGauge>(), "_currentGauge").type = Image.Type.Filled;
-            prefab.GetComponent<GaugeLoop>();
-            var loop = Object.Instantiate(prefab).GetComponent<GaugeLoop>();
+            // Sample 13's first level-up view's experience gauge.
+            Game.Goto(SceneType.Sample13_Gauge);
+            var loop = Game.GetField<GaugeLoop>(Game.Find<CyviRen.Sample13.CharaLevelUpView>(), "_expGauge");
             var levels = new List<int>();
             var shown = new List<float>();
             loop.onLoopGauge.AddListener(levels.Add);

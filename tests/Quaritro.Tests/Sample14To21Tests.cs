@@ -21,14 +21,6 @@ namespace Quaritro.Tests
             return Game.Child(cell, "nameText").GetComponent<Text>().text;
         }
 
-        static RectTransform Rect(string name, Transform parent, Vector2 size)
-        {
-            var rect = (RectTransform)new GameObject(name).transform;
-            rect.SetParent(parent, false);
-            rect.sizeDelta = size;
-            return rect;
-        }
-
         static void Flick(GameObject target, float dx)
         {
             var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, position = new Vector2(500, 300) };
@@ -42,7 +34,7 @@ namespace Quaritro.Tests
         [Fact]
         public void Sample14_BothListersShowTheSameNumberedItems()
         {
-            Game.Goto(SceneType.Sample14_ItemLister, () => Game.SetField(Game.Find<CyviRen.Sample14.Sample14Controller>(), "_itemCount", 30));
+            Game.Goto(SceneType.Sample14_ItemLister);
             var layout = Game.Find<CyviRen.Sample14.ItemListerView1>();
             Assert.Equal(Enumerable.Range(1, 30).Select(i => "アイテム" + i), layout.GetCellList().Select(Name));
 
@@ -55,16 +47,9 @@ namespace Quaritro.Tests
         [Fact]
         public void Sample15_SingleSelectionReplacesAndMultiSelectionAdds()
         {
-            CyviRen.Sample15.ItemSelectorView1 single = null;
-            CyviRen.Sample15.ItemSelectorView2 multi = null;
-            Game.Goto(SceneType.Sample15_ItemSelector, () =>
-            {
-                Game.SetField(Game.Find<CyviRen.Sample15.Sample15Controller>(), "_itemCount", 5);
-                single = Game.Find<CyviRen.Sample15.ItemSelectorView1>();
-                single.maxSelectableCount = 1;
-                multi = Game.Find<CyviRen.Sample15.ItemSelectorView2>();
-                multi.maxSelectableCount = 3;
-            });
+            Game.Goto(SceneType.Sample15_ItemSelector);
+            var single = Game.Find<CyviRen.Sample15.ItemSelectorView1>();
+            var multi = Game.Find<CyviRen.Sample15.ItemSelectorView2>();
             Game.Logs.Clear();
             bool Marked(Component cell) => Game.Child(cell, "selectedMark").activeSelf;
 
@@ -85,12 +70,8 @@ namespace Quaritro.Tests
         [Fact]
         public void Sample16_CardSelectorFiltersSortsSelectsUpToItsMaximumAndDiscards()
         {
-            CharaSelectorView selector = null;
-            Game.Goto(SceneType.Sample16_CardSelector, () =>
-            {
-                selector = Game.Find<CharaSelectorView>();
-                selector.maxSelectableCount = 3;
-            });
+            Game.Goto(SceneType.Sample16_CardSelector);
+            var selector = Game.Find<CharaSelectorView>();
             Assert.Equal("0/3", Game.TextOf("selectionCountText"));
             Assert.Equal(200, selector.currentDataList.Count);
 
@@ -125,15 +106,8 @@ namespace Quaritro.Tests
         [Fact]
         public void Sample17_CarouselStartsAtItsThirdItemAndTheListerCarouselShowsTheItems()
         {
-            Carousel carousel = null;
-            Game.Goto(SceneType.Sample17_Carousel, () =>
-            {
-                var controller = Game.Find<CyviRen.Sample17.Sample17Controller>();
-                Game.SetField(controller, "_itemCount", 5);
-                carousel = Game.GetField<Carousel>(controller, "_carousel");
-                var items = Enumerable.Range(0, 4).Select(i => { var go = new GameObject("item" + i); go.AddComponent<FlickInput>(); return (RectTransform)go.transform; }).ToArray();
-                carousel.SetItemList(items);
-            });
+            Game.Goto(SceneType.Sample17_Carousel);
+            var carousel = Game.GetField<Carousel>(Game.Find<CyviRen.Sample17.Sample17Controller>(), "_carousel");
             Assert.Equal(2, carousel.currentIndex);
 
             var lister = Game.Find<CyviRen.Sample17.ItemListerView>();
@@ -146,15 +120,7 @@ namespace Quaritro.Tests
         [Fact]
         public void Sample18_BannersMoveOnFlicksAndReportTheirActionWhenTapped()
         {
-            Game.Goto(SceneType.Sample18_FlickBanner, () =>
-            {
-                foreach (var view in Object.FindObjectsOfType<ScrollBannerView>())
-                {
-                    var prototype = Game.GetField<ScrollBannerCell>(view, "_cellPrototype");
-                    prototype.GetComponent<FlickInput>();
-                    Game.SetField(prototype, "_bannerTextures", Enumerable.Range(0, 5).Select(_ => (Texture)new Texture2D(4, 4)).ToArray());
-                }
-            });
+            Game.Goto(SceneType.Sample18_FlickBanner);
             var banner = Player.PlayerHost.Find("scrollBanner2").GetComponent<ScrollBannerView>();
             Assert.Equal(5, banner.GetCellList().Count);
             Assert.Equal(0, banner.carousel.currentIndex);
@@ -175,12 +141,8 @@ namespace Quaritro.Tests
         public void Sample19_ExpandCarouselEnlargesTheCentredItem()
         {
             Game.Goto(SceneType.Sample19_CustomCarousel);
-            var prefab = (GameObject)Resources.Load("Prefabs/ExpandCarousel");
-            prefab.GetComponent<ExpandCarousel>();
-            var carousel = Object.Instantiate(prefab, Game.Find<Sample19Controller>().transform).GetComponent<ExpandCarousel>();
-            var items = Enumerable.Range(0, 3).Select(i => { var go = new GameObject("item" + i); go.AddComponent<FlickInput>(); return (RectTransform)go.transform; }).ToList();
-            carousel.SetItemList(items, 0);
-            Game.Wait(0.1f);
+            var carousel = Game.Find<ExpandCarousel>();
+            var items = carousel.items;
             Assert.Equal(1.25f, items[0].localScale.x, 2);
 
             Flick(items[0].gameObject, -250);
@@ -193,30 +155,19 @@ namespace Quaritro.Tests
         [Fact]
         public void Sample21_StepperStaysWithinItsRangeAndTheDateFollowsTheWheels()
         {
-            // Each wheel's scroll view and its number cell's text are scene content.
-            Game.Goto(SceneType.Sample21_InputComponents, () =>
-            {
-                foreach (var input in Object.FindObjectsOfType<DrumRollNumberInput>())
-                {
-                    var snapper = Game.GetField<ScrollSnapper>(input, "_snapper");
-                    var scroll = snapper.GetComponent<ScrollRect>();
-                    scroll.viewport = Rect("viewport", scroll.transform, new Vector2(100, 300));
-                    scroll.content = Rect("content", scroll.viewport, new Vector2(100, 3000));
-                    // The snapper woke with the scene and took its scroll view then.
-                    Game.SetField(snapper, "_scrollViewPort", scroll.viewport);
-                    Game.SetField(snapper, "_scrollContent", scroll.content);
-                    var cell = Game.GetField<DrumRollNumberCell>(input, "_cellPrototype");
-                    Game.SetField(cell, "_text", Rect("text", cell.transform, new Vector2(100, 100)).gameObject.AddComponent<Text>());
-                }
-            });
+            Game.Goto(SceneType.Sample21_InputComponents);
             var stepper = Game.Find<NumericStepper>();
             var changes = new List<int>();
             stepper.onChangeValue.AddListener(changes.Add);
             Assert.Equal("50", Game.Child(stepper, "text").GetComponent<Text>().text);
+            Game.Tap("plusButton");
+            Game.Tap("minusButton");
+            Game.Tap("minusButton");
+            Assert.Equal("49", Game.Child(stepper, "text").GetComponent<Text>().text);
             stepper.currentValue = 150;
             Assert.Equal(100, stepper.currentValue);
             Assert.Equal("100", Game.Child(stepper, "text").GetComponent<Text>().text);
-            Assert.Equal(new[] { 100 }, changes);
+            Assert.Equal(new[] { 51, 50, 49, 100 }, changes);
 
             Assert.Equal("2000/01/01", Game.TextOf("currentDateText"));
             var date = Game.Find<DrumRollDateInput>();

@@ -32,8 +32,7 @@ namespace Quaritro.Tests
         [Fact]
         public void Sample2_ScenePrefabSlideInAndNestedPopupsOpenAndClose()
         {
-            Game.Goto(SceneType.Sample2_Popup, () =>
-                Game.SetField(SceneObject("inScenePopup2").GetComponent<InScenePopup>(), "_animationType", PopupBase.AnimationType.SlideFromBottom));
+            Game.Goto(SceneType.Sample2_Popup);
             var scenePopup = SceneObject("inScenePopup1");
             var sceneParent = scenePopup.transform.parent;
 

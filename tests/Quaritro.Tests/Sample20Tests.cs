@@ -55,22 +55,13 @@ namespace Quaritro.Tests
                 Game.Wait(0.1f);
                 Assert.Contains("se_01", Playing());
 
-                // The volume controls are scene content: one is built here as the scene holds it.
-                var holder = new GameObject("bgmVolume");
-                holder.SetActive(false);
-                var volume = holder.AddComponent<CyviRen.Sample20.VolumeController>();
-                var slider = new GameObject("slider").AddComponent<Slider>();
-                var mute = new GameObject("mute").AddComponent<Toggle>();
-                Game.SetField(volume, "_soundGroup", SoundGroupType.BGM);
-                Game.SetField(volume, "_volumeSlider", slider);
-                Game.SetField(volume, "_muteToggle", mute);
-                holder.SetActive(true);
-                slider.value = 0.25f;
-                mute.isOn = true;
+                var volume = Game.Find<CyviRen.Sample20.VolumeController>();
+                Game.GetField<Slider>(volume, "_volumeSlider").value = 0.25f;
+                Game.Tap("muteToggle");
                 Assert.Equal(0.25f, SoundManager.GetVolume(SoundGroupType.BGM), 3);
                 Assert.True(SoundManager.GetMute(SoundGroupType.BGM));
-                mute.isOn = false;
-                UnityEngine.Object.Destroy(holder);
+                Game.Tap("muteToggle");
+                Assert.False(SoundManager.GetMute(SoundGroupType.BGM));
                 Game.Back();
             }
             finally

@@ -52,8 +52,6 @@ namespace Quaritro.Tests
         {
             Game.Goto(SceneType.Sample5_Tutorial);
             Assert.True(TutorialManager.isRunning);
-            // The focus prefab holds one mask texture for each focus shape.
-            Game.SetField(Game.Find<TutorialFocusView>(), "_focusTextures", new Texture2D[] { new Texture2D(4, 4), new Texture2D(4, 4) });
             foreach (var start in new[] { "TutorialControllerクラスで", "ShowMessageAndWaitコルーチン", "メッセージの位置を移動", "ShowFocusメソッド", "HideFocusメソッド" })
             {
                 Assert.True(Game.RunUntil(() => Game.TextOf("messageText").StartsWith(start), 2f), "message " + start);
@@ -143,19 +141,12 @@ namespace Quaritro.Tests
         [Fact]
         public void Sample7_DragMovesThePinchContent()
         {
-            // The pinch popup's content is scene content: it is built here as the popup holds it, an image larger than its view.
-            var holder = new GameObject("pinchContent");
-            holder.SetActive(false);
-            var content = holder.AddComponent<DragAndPinchContent>();
-            var view = new GameObject("viewPort").GetComponent<RectTransform>();
-            var target = new GameObject("target").GetComponent<RectTransform>();
-            view.sizeDelta = new Vector2(1000, 1000);
-            target.sizeDelta = new Vector2(3000, 3000);
-            Game.SetField(content, "_camera", new GameObject("camera").AddComponent<Camera>());
-            Game.SetField(content, "_viewPort", view);
-            Game.SetField(content, "_target", target);
-            holder.SetActive(true);
-            Game.Wait(0.1f);
+            Game.Goto(SceneType.Sample7_Input);
+            Game.Tap("showPinchPopupButton");
+            Game.Wait(1);
+            var content = Game.Find<DragAndPinchContent>();
+            var holder = content.gameObject;
+            var target = Game.GetField<RectTransform>(content, "_target");
 
             ExecuteEvents.Execute(holder, Pointer(new Vector2(500, 900)), ExecuteEvents.pointerDownHandler);
             Game.Wait(0.1f);
@@ -164,13 +155,14 @@ namespace Quaritro.Tests
             Assert.True(target.position.x > 0.5f, "dragged to " + target.position);
             ExecuteEvents.Execute(holder, Pointer(new Vector2(692, 900)), ExecuteEvents.pointerUpHandler);
             Game.Wait(0.1f);
-            UnityEngine.Object.Destroy(holder);
+            Game.Tap("tapBlocker");
+            Game.Wait(1);
         }
 
         [Fact]
         public void Sample8_CountdownCountUpTypewriterAndTicker()
         {
-            Game.Goto(SceneType.Sample8_Text, () => Game.SetField(Game.Find<TypewriterText>(), "_textCache", "タイプライター"));
+            Game.Goto(SceneType.Sample8_Text);
             Assert.Equal("イベント終了まであと 00:04", Game.TextOf("timerText"));
             Game.Wait(4.6f);
             Assert.Equal("イベント終了まであと 00:09", Game.TextOf("timerText"));

@@ -15,36 +15,13 @@ namespace Quaritro.Tests
     [Collection("Game")]
     public class Sample9To13Tests
     {
-        // A copy of a blank prefab that holds T, with what the prefab would hold set up by prepare first.
-        static T FromPrefab<T>(string name, Transform parent, System.Action<T> prepare) where T : Component
-        {
-            var prefab = (GameObject)Resources.Load("Prefabs/" + name);
-            prepare(prefab.GetComponent<T>());
-            return Object.Instantiate(prefab, parent).GetComponent<T>();
-        }
-
         [Fact]
         public void Sample9_ShowDuringScrollFadesInOnDragAndOutWhenTheScrollStops()
         {
             Game.Goto(SceneType.Sample9_ScrollRectEx);
-            var root = Game.Find<Sample9Controller>().transform;
-            var scroll = new GameObject("scrollRect").AddComponent<ScrollRectEx>();
-            scroll.transform.SetParent(root, false);
-            scroll.viewport = (RectTransform)new GameObject("viewport").transform;
-            scroll.viewport.SetParent(scroll.transform, false);
-            scroll.viewport.sizeDelta = new Vector2(600, 600);
-            scroll.content = (RectTransform)new GameObject("content").transform;
-            scroll.content.SetParent(scroll.viewport, false);
-            scroll.content.sizeDelta = new Vector2(600, 6000);
-            scroll.horizontal = false;
-            var holder = new GameObject("showDuringScroll");
-            holder.SetActive(false);
-            holder.transform.SetParent(root, false);
-            var show = holder.AddComponent<ShowDuringScroll>();
-            Game.SetField(show, "_scrollRect", scroll);
-            holder.SetActive(true);
-            var group = holder.GetComponent<CanvasGroup>();
-            Game.Wait(0.5f);
+            var show = Game.Find<ShowDuringScroll>();
+            var scroll = Game.GetField<ScrollRectEx>(show, "_scrollRect");
+            var group = show.GetComponent<CanvasGroup>();
             Assert.Equal(0f, group.alpha);
 
             var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
@@ -63,23 +40,11 @@ namespace Quaritro.Tests
         [Fact]
         public void Sample10_TransitionUIControllerShowsItsGroupsOnAppearAndHidesThemBeforeExit()
         {
-            TransitionUIController controller = null;
-            CanvasGroup group = null;
-            Game.Goto(SceneType.Sample10_TransitionUIAnimation, () =>
-            {
-                var root = Game.Find<CyviRen.Sample10.Sample10Controller>().transform;
-                var target = new GameObject("moveAndFadeUIGroup");
-                target.transform.SetParent(root, false);
-                target.AddComponent<MoveAndFadeUIGroup>();
-                group = target.GetComponent<CanvasGroup>();
-                var holder = new GameObject("transitionUIController");
-                holder.SetActive(false);
-                holder.transform.SetParent(root, false);
-                controller = holder.AddComponent<TransitionUIController>();
-                Game.SetField(controller, "_transitionUIGroupObjects", new[] { target });
-                holder.SetActive(true);
-                Assert.Equal(0f, group.alpha);
-            });
+            float alphaOnEnter = -1;
+            Game.Goto(SceneType.Sample10_TransitionUIAnimation, () => alphaOnEnter = Game.Find<MoveAndFadeUIGroup>().GetComponent<CanvasGroup>().alpha);
+            var controller = Game.Find<TransitionUIController>();
+            var group = Game.Find<MoveAndFadeUIGroup>().GetComponent<CanvasGroup>();
+            Assert.Equal(0f, alphaOnEnter);
             Assert.Equal(1f, group.alpha);
             Assert.False(controller.animating);
 
@@ -124,22 +89,11 @@ namespace Quaritro.Tests
             Assert.False(SceneManager.GetSceneByName(background).isLoaded);
         }
 
-        const string CharaJson = "[{\"max_level\":5,\"before_status\":{\"level\":1,\"exp_percent\":50},\"after_status\":{\"level\":3,\"exp_percent\":25}},"
-            + "{\"max_level\":9,\"before_status\":{\"level\":4,\"exp_percent\":0},\"after_status\":{\"level\":5,\"exp_percent\":80}}]";
-
         [Fact]
         public void Sample13_LevelUpGaugesPlayLevelByLevelAndSkipShowsTheResult()
         {
-            CharaLevelUpView[] views = null;
-            Game.Goto(SceneType.Sample13_Gauge, () =>
-            {
-                var controller = Game.Find<Sample13Controller>();
-                // The view prefab's loop gauge sits on a filled image gauge.
-                views = new[] { 0, 1 }.Select(_ => FromPrefab<CharaLevelUpView>("CharaLevelUpView", controller.transform, view =>
-                    Game.GetField<Image>(Game.Child(view, "expGauge").GetComponent<FilledGauge>(), "_currentGauge").type = Image.Type.Filled)).ToArray();
-                Game.SetField(controller, "_levelUpViews", views);
-                Game.SetField(controller, "_charaDataJson", CharaJson);
-            });
+            Game.Goto(SceneType.Sample13_Gauge);
+            var views = Game.GetField<CharaLevelUpView[]>(Game.Find<Sample13Controller>(), "_levelUpViews");
             string Level(int i) => Game.Child(views[i], "levelText").GetComponent<Text>().text;
             string Exp(int i) => Game.Child(views[i], "expText").GetComponent<Text>().text;
             Assert.Equal(new[] { "1/5", "50%", "4/9", "0%" }, new[] { Level(0), Exp(0), Level(1), Exp(1) });
