@@ -12,7 +12,7 @@ namespace UnityEngine
         public static readonly Dictionary<string, Type> sceneTable = new Dictionary<string, Type>();
         // Scene name -> the names of the sprites of its art that the code looks up by name.
         public static readonly Dictionary<string, string[]> sceneSprites = new Dictionary<string, string[]>();
-        // Scene name -> the components of its other objects that the code reaches without a field (through their own Instance).
+        // Scene name -> the components of its other objects that the code reaches without a field (through their own Instance), or that no field holds.
         public static readonly Dictionary<string, Type[]> sceneObjects = new Dictionary<string, Type[]>();
         public static bool quitRequested { get; internal set; }
         // The animation events a blank clip sends when it ends (the game's clips are art the host lacks).
