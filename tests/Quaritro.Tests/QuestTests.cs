@@ -47,7 +47,9 @@ namespace Quaritro.Tests
             Assert.DoesNotContain("AreaButton", list);
             Assert.Contains("LpCost \"消費LP 3\"", HomeSetup.Block(player.Run("tap 昼", "wait 3", "tree"), "0"));
             Assert.Equal(1, HomeSetup.Count(HomeSetup.Block(player.Run("tap イベント", "wait 3", "tree"), "ListController"), "AreaButton [Button]"));
-            Assert.Contains("LpCost \"消費LP 3\"", HomeSetup.Block(player.Run("tap メイン", "wait 3", "tree"), "0"));
+            var mainTab = player.Run("tap メイン", "wait 3", "tree");
+            Assert.Contains("LpCost \"消費LP 3\"", HomeSetup.Block(mainTab, "0"));
+            Assert.DoesNotContain("[Button disabled]", HomeSetup.Block(mainTab, "ListController"));    // the battle area has no time limit
             var stages = HomeSetup.Block(player.Run("tap 0/AreaButton", "wait 15", "tree"), "TabController");
             Assert.Contains("LabelList0 \"駅前の広場\"", stages);
             Assert.Contains("LabelList0 \"商店街\"", stages);
