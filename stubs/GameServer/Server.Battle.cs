@@ -233,7 +233,7 @@ namespace GameServer
             return new JsonObject
             {
                 ["m_area_stage_id"] = b.AreaId, ["m_area_id"] = b.AreaId, ["remaining_seconds"] = -1, ["is_enable"] = true, ["is_clear"] = false, ["enemy_level"] = 1,
-                ["stamina_cost"] = Battles.Cost, ["quest_list"] = new JsonArray(new JsonObject { ["m_quest_id"] = b.AreaId, ["display_item_list"] = new JsonArray() }), ["label_list"] = new JsonArray(), ["display_cost_list"] = new JsonArray(),
+                ["stamina_cost"] = Battles.Cost, ["quest_list"] = new JsonArray(new JsonObject { ["m_quest_id"] = b.AreaId, ["cleared_mission"] = new JsonArray(), ["display_item_list"] = new JsonArray() }), ["label_list"] = new JsonArray(), ["display_cost_list"] = new JsonArray(),
                 ["battle_list"] = new JsonArray(new JsonObject { ["m_battle_id"] = b.Id, ["display_item_list"] = new JsonArray(), ["select_flag"] = true }),
             };
         }
