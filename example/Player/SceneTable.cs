@@ -363,6 +363,9 @@ namespace Player
                     // StoryButtonController: a locked story's popups (prefabs) lie deeper than the blanks reach on the character tab (their Awake and Initialize read their parts).
                     { "StoryButtonController._otherReleaseConditionPopup", new[] { typeof(Quaritro.Story.Card.StoryOtherReleaseConditionPopup) } },
                     { "StoryButtonController._romanReleaseConditionPopup", new[] { typeof(Quaritro.Story.StorySecondReleaseConditonPopup) } },
+                    // StoryButtonController.ShowPopup: a character story's key popups, whose Initialize reads their parts (StoryUseKeyConfirmPopup.cs:46, StoryReleaseConditionPopup.cs:25).
+                    { "StoryButtonController._pfUseKeyPopup", new[] { typeof(Quaritro.Story.StoryUseKeyConfirmPopup) } },
+                    { "StoryButtonController._pfKeyShortagePopup", new[] { typeof(Quaritro.Story.StoryReleaseConditionPopup) } },
                     // StorySelectSceneController.RefreshStoryPart / OnEnterScene: each tab's panel GetComponent's its StoryPartSelectControllerBase.
                     { "StorySelectSceneController._storyMain", new[] { typeof(Quaritro.Story.Main.StoryMainSelectController) } },
                     { "StorySelectSceneController._storyRoman", new[] { typeof(Quaritro.Story.Roman.StoryRomanSelectController) } },
@@ -638,6 +641,12 @@ namespace Player
             // BattleDeckSelectCommonController.GetAndRefresh: "if (_cardThumbnail != null)", the helper's thumbnail; the tower's deck select holds none
             // (no helper there): its blank stands as an empty field (== null).
             { "TowerEventBattleDeckSelect", new Dictionary<string, object> { { "BattleDeckSelectCommonController._cardThumbnail._destroyed", true } } },
+            // BattleDeckController.Initialize: "if( pbLinkSkill != null )" and "if( badgeLinkSkillCount != null && lbLinkSkillCount != null )" (BattleDeckController.cs:170, 178):
+            // the deck selects' squads (BattleDeckSelectSetController.DeckControllerList) hold none of the deck edit's link-skill parts (the scene's
+            // controller holds its own badge and button), so they stay empty there, one an entry (the tower's deck select holds the same squads).
+            { "BattleDeckSelect", new Dictionary<string, object> { { "BattleDeckSelectSetController.DeckControllerList.pbLinkSkill", new UnityEngine.UI.Button[3] },
+                { "BattleDeckSelectSetController.DeckControllerList.badgeLinkSkillCount", new UnityEngine.GameObject[3] },
+                { "BattleDeckSelectSetController.DeckControllerList.lbLinkSkillCount", new UnityEngine.UI.Text[3] } } },
             { "MilkHall", new Dictionary<string, object>
                 {
                     // SelectMemberGroupView.charaIdList: each member cell stands for one character (its _charaId), one a cell.

@@ -1,5 +1,7 @@
 // The stories (StorySelect, StoryPrepare, StoryPlay and the finish) through the Player and the server stand-in: a main story
-// picked by its chapter and read to its end and the next opened with a key, the locked stories' release conditions, and a character story.
+// picked by its chapter and read to its end and the next opened with a key (then a character story with its own), the locked stories' release
+// conditions, and a character story.
+using System.Linq;
 using Xunit;
 
 namespace Quaritro.Tests
@@ -30,7 +32,7 @@ namespace Quaritro.Tests
         [Fact]
         public void MainStoryPickedByItsChapterPlaysToItsEndAndShowsReadOnReturn()
         {
-            using var player = HomeSetup.AtHome(_server, Setup.Replace("\"2\":3000", "\"2\":3000,\"31\":1"));
+            using var player = HomeSetup.AtHome(_server, Setup.Replace("\"2\":3000", "\"2\":3000,\"31\":1,\"32\":1"));
             var tree = player.Run("tap StoryButton", "wait 10", "tree");
             Assert.Contains("ComingSoonLabel \"COMING SOON\"", tree);   // the second series waits for the first's first story
             tree = player.Run("tap SeasonBtn(Clone)", "wait 3", "tree");
@@ -61,6 +63,20 @@ namespace Quaritro.Tests
             Assert.True(HomeSetup.HasRoot(tree, "StoryPrepare"), tree);
             Assert.Equal(new[] { "story/main_open", "story/main_start" }, _server.Calls(from));
             Assert.Equal(0, HomeSetup.Item(HomeSetup.State(_server, player), 31));
+
+            // The route read through, its character's second story opens with the character stories' key, starts and is read.
+            Play(player);
+            tree = player.Run("tap tabs1/button", "wait 3", "tap charaListController/charaButton(Clone)", "wait 3", "tap 雨宿り", "wait 3", "tree");
+            popup = HomeSetup.Block(tree, "pfUseKeyPopup(Clone)");
+            Assert.Contains("itemCountBefore \"1\"", popup);
+            Assert.Contains("itemCountAfter \"0\"", popup);
+            from = _server.Log().Length;
+            player.Run("tap pfUseKeyPopup(Clone)/okButton");
+            tree = Play(player);
+            Assert.Equal(new[] { "story/roman_open", "story/roman_start", "story/roman_finish" }, _server.Calls(from).Where(c => c.StartsWith("story/roman")).ToArray());
+            Assert.Equal(0, HomeSetup.Item(HomeSetup.State(_server, player), 32));
+            Assert.DoesNotContain("LockIcon", Story(tree, "雨宿り"));
+            Assert.DoesNotContain("NewIcon", Story(tree, "雨宿り"));
         }
 
         [Fact]
