@@ -30,6 +30,7 @@ namespace Player
             foreach (var name in SceneTable.Names.Values.SelectMany(a => a)) EngineHost.sceneNames[name.Key] = name.Value;
             foreach (var parent in SceneTable.Parents.Values.SelectMany(a => a)) EngineHost.sceneParents[parent.Key] = parent.Value;
             foreach (var value in SceneTable.Values.Values.SelectMany(a => a)) EngineHost.sceneValues[value.Key] = value.Value;
+            foreach (var entries in SceneTable.Entries.Values.SelectMany(a => a)) EngineHost.sceneEntries[entries.Key] = entries.Value;
             foreach (var click in SceneTable.Clicks.Values.SelectMany(a => a)) EngineHost.sceneClicks[click.Key] = click.Value;
             foreach (var same in SceneTable.Same.Values.SelectMany(a => a)) EngineHost.sceneSame.Add(same);
             foreach (var shared in SceneTable.Shared.Values.SelectMany(a => a)) EngineHost.sceneShared[shared.Key] = shared.Value;

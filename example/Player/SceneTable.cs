@@ -455,6 +455,8 @@ namespace Player
             // PresentItemCell.DrawData / PresentHistoryCell.DrawData: Instantiate(goCardThumb, transform).GetComponent<SmallThumbnailItemController>(), a card present's thumbnail.
             { "PresentList", new Dictionary<string, Type[]> { { "PresentItemCell.goCardThumb", new[] { typeof(Quaritro.Card.SmallThumbnailItemController) } } } },
             { "PresentHistory", new Dictionary<string, Type[]> { { "PresentHistoryCell.goCardThumb", new[] { typeof(Quaritro.Card.SmallThumbnailItemController) } } } },
+            // The scene's tab group (nothing in the code names its object), whose tabs (Entries below) are the controller's.
+            { "FriendList", new Dictionary<string, Type[]> { { "FriendList", new[] { typeof(Quaritro.FriendList.TabGroup) } } } },
             { "MissionList", new Dictionary<string, Type[]>
                 {
                     // MissionListSceneController.DrawMissionList: a redraw of the same group fades lister.GetComponent<CanvasGroup>().
@@ -596,8 +598,18 @@ namespace Player
             { "QuestDeckSelect", new Dictionary<string, string> { { "QuestDeckSelectCardItemContoller.lbKizunaRank", "TrustObj" } } },
         };
 
+        // The lists a scene fills with objects that other fields hold (a group's members): "Class._field" -> those fields, "Class._field" (the class
+        // on the list's object or up its parents), whose objects' components of the list's type are its entries, in order.
+        public static readonly Dictionary<string, Dictionary<string, string[]>> Entries = new Dictionary<string, Dictionary<string, string[]>>
+        {
+            // TabGroup.Awake: tabs.ForEach(t => t.Init(this)); SelectTab(tabs[0]) (TabGroup.cs:15-16), the scene's four tabs (Holds above: the group on the root).
+            { "FriendList", new Dictionary<string, string[]> { { "TabGroup.tabs", new[] { "FriendListController.tabFriends", "FriendListController.tabSent",
+                "FriendListController.tabReceived", "FriendListController.tabSearch" } } } },
+        };
+
         // The numbers and flags a scene sets on the component of a field, "Class._field._member" -> value (also on the components Holds gives
-        // that object), or on the class's own component, "Class._member" -> value; on each entry of an indexed array (Arrays), one value an entry.
+        // that object), or on the class's own component, "Class._member" -> value; on each entry of an indexed array (Arrays), one value an entry;
+        // null: a field the scene leaves empty (no blank is made for it).
         public static readonly Dictionary<string, Dictionary<string, object>> Values = new Dictionary<string, Dictionary<string, object>>
         {
             // QuestStartButtonBalloonController.SetInfo: the balloon settings' types (Arrays above), one a DescriptionType.
@@ -641,6 +653,8 @@ namespace Player
             // BattleDeckSelectCommonController.GetAndRefresh: "if (_cardThumbnail != null)", the helper's thumbnail; the tower's deck select holds none
             // (no helper there): its blank stands as an empty field (== null).
             { "TowerEventBattleDeckSelect", new Dictionary<string, object> { { "BattleDeckSelectCommonController._cardThumbnail._destroyed", true } } },
+            // Tab._tabGroup: its group's Init(this) sets it (TabGroup.Awake); no blank group of its own, whose Awake would find no tabs (TabGroup.cs:16).
+            { "FriendList", new Dictionary<string, object> { { "Tab._tabGroup", null } } },
             // BattleDeckController.Initialize: "if( pbLinkSkill != null )" and "if( badgeLinkSkillCount != null && lbLinkSkillCount != null )" (BattleDeckController.cs:170, 178):
             // the deck selects' squads (BattleDeckSelectSetController.DeckControllerList) hold none of the deck edit's link-skill parts (the scene's
             // controller holds its own badge and button), so they stay empty there, one an entry (the tower's deck select holds the same squads).

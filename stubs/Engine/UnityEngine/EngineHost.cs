@@ -39,6 +39,8 @@ namespace UnityEngine
         // "Class._field._member" -> a number or flag a scene sets on the component of that field (a selector's capacity), or on a
         // component the object holds (sceneHolds); "Class._member" -> on the class's own component.
         public static readonly Dictionary<string, object> sceneValues = new Dictionary<string, object>();
+        // "Class._field" of a list -> the fields ("Class._field", that class on its object or up its parents) whose objects' components are its entries.
+        public static readonly Dictionary<string, string[]> sceneEntries = new Dictionary<string, string[]>();
         // "Class._field" of a Button -> the class's method that the scene's OnClick list calls (a persistent call: copies keep it).
         public static readonly Dictionary<string, string> sceneClicks = new Dictionary<string, string>();
         // "Class._field" -> the field holds the component of its type on the class's own object, not a blank child.
