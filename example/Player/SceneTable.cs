@@ -619,7 +619,10 @@ namespace Player
             // GachaResultDiscardPopup.Init lists the drawn cards to convert: as many as a draw gives (ten at most).
             { "GachaResult", new Dictionary<string, object> { { "GachaResultDiscardPopup.vu4CardSelector._maxSelectableCount", 10 } } },
             // AwakeCharaSelectorView.IsSelectable stops at the card's limit breaks: the most is the 4 limit breaks of a rarity (one material each).
-            { "AwakeDetail", new Dictionary<string, object> { { "AwakeDetailController.Selector._maxSelectableCount", 4 } } },
+            { "AwakeDetail", new Dictionary<string, object> { { "AwakeDetailController.Selector._maxSelectableCount", 4 },
+                // AwakeResultPopup.SetData: string.Format(_beforeLevelText.text, data.levelBefore) and the after level's likewise (AwakeResultPopup.cs:67-68),
+                // the scene's texts a format of the level.
+                { "AwakeResultPopup._beforeLevelText.m_Text", "{0}" }, { "AwakeResultPopup._afterLevelText.m_Text", "{0}" } } },
             { "MenuTop", new Dictionary<string, object>
                 {
                     // OptionPopupController's Awake, Cancel, Default and mute buttons: the sound group of each slider.

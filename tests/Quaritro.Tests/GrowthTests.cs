@@ -77,6 +77,9 @@ namespace Quaritro.Tests
             tree = player.Run("tap はい", "wait 8", "tap ScreenCollider", "wait 5", "tree");
             var popup = HomeSetup.Block(tree, "ConfirmPopup(Clone)");
             Assert.Contains("RaceText \"はじまりの一枚\"", popup);
+            // The level cap before and after (card/awaking's before and after) in the scene's texts.
+            Assert.Contains("beforeLevelText \"20\"", popup);
+            Assert.Contains("afterLevelText \"25\"", popup);
             Assert.Equal(1, HomeSetup.Count(popup, "AfterBell(Clone)"));
             Assert.Equal(0, HomeSetup.Count(popup, "BeforeBell(Clone)"));
 
