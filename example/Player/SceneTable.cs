@@ -334,6 +334,9 @@ namespace Player
                 } },
             { "CardList", new Dictionary<string, Type[]>
                 {
+                    // GaugeBase.Init / SetValue: UpdateGauge(_currentGauge, ...) (FilledGauge.cs:17), the card image's limit break gauge with its images,
+                    // however deep the card image lies (a card detail's level-up popup); on every scene with card images.
+                    { "CardImageController._limitBreakGauge", new[] { typeof(RALDATOR.UI.FilledGauge) } },
                     // CardDetailController.Refresh: pbLevelUp.GetComponentInChildren<Text>().color (the button's label).
                     { "CardDetailController.pbLevelUp", new[] { typeof(UnityEngine.UI.Text) } },
                     // CardDetailController.Refresh: ImageSwitchButton.GetComponentInChildren<UIEffect>(), pbLockButtonImage/pbUnlockButtonIcon.GetComponent<UIEffect>().
@@ -616,6 +619,10 @@ namespace Player
             { "QuestStageSelect", new Dictionary<string, object> { { "QuestStartButtonBalloonController._balloonSettings.type", new object[] { Quaritro.DescriptionType.None, Quaritro.DescriptionType.Notice } } } },
             // ItemSelectorBase.OnClickItemCell: "選択可能数が0なら何もしない"; the discard list selects several cards at once.
             { "CardDiscard", new Dictionary<string, object> { { "CardDiscardController.vu4CardSelector._maxSelectableCount", 20 } } },
+            // FilledGauge.UpdateGauge: "if (gaugeObj.type != Image.Type.Filled) return;" (FilledGauge.cs:17), a filled gauge's images are Filled
+            // (the experience and limit break gauges); on every scene with gauges.
+            { "CardList", new Dictionary<string, object> { { "FilledGauge._currentGauge.type", UnityEngine.UI.Image.Type.Filled },
+                { "FilledGauge._upGauge.type", UnityEngine.UI.Image.Type.Filled }, { "FilledGauge._downGauge.type", UnityEngine.UI.Image.Type.Filled } } },
             // GachaResultDiscardPopup.Init lists the drawn cards to convert: as many as a draw gives (ten at most).
             { "GachaResult", new Dictionary<string, object> { { "GachaResultDiscardPopup.vu4CardSelector._maxSelectableCount", 10 } } },
             // AwakeCharaSelectorView.IsSelectable stops at the card's limit breaks: the most is the 4 limit breaks of a rarity (one material each).
