@@ -351,6 +351,9 @@ namespace Player
                 } },
             { "CardList", new Dictionary<string, Type[]>
                 {
+                    // GaugeBase.Init / SetValue: UpdateGauge(_currentGauge, ...) (FilledGauge.cs:17), the card image's limit break gauge with its images,
+                    // however deep the card image lies (a card detail's level-up popup); on every scene with card images.
+                    { "CardImageController._limitBreakGauge", new[] { typeof(RALDATOR.UI.FilledGauge) } },
                     // CardDetailController.Refresh: pbLevelUp.GetComponentInChildren<Text>().color (the button's label).
                     { "CardDetailController.pbLevelUp", new[] { typeof(UnityEngine.UI.Text) } },
                     // CardDetailController.Refresh: ImageSwitchButton.GetComponentInChildren<UIEffect>(), pbLockButtonImage/pbUnlockButtonIcon.GetComponent<UIEffect>().
@@ -380,6 +383,9 @@ namespace Player
                     // StoryButtonController: a locked story's popups (prefabs) lie deeper than the blanks reach on the character tab (their Awake and Initialize read their parts).
                     { "StoryButtonController._otherReleaseConditionPopup", new[] { typeof(Quaritro.Story.Card.StoryOtherReleaseConditionPopup) } },
                     { "StoryButtonController._romanReleaseConditionPopup", new[] { typeof(Quaritro.Story.StorySecondReleaseConditonPopup) } },
+                    // StoryButtonController.ShowPopup: a character story's key popups, whose Initialize reads their parts (StoryUseKeyConfirmPopup.cs:46, StoryReleaseConditionPopup.cs:25).
+                    { "StoryButtonController._pfUseKeyPopup", new[] { typeof(Quaritro.Story.StoryUseKeyConfirmPopup) } },
+                    { "StoryButtonController._pfKeyShortagePopup", new[] { typeof(Quaritro.Story.StoryReleaseConditionPopup) } },
                     // StorySelectSceneController.RefreshStoryPart / OnEnterScene: each tab's panel GetComponent's its StoryPartSelectControllerBase.
                     { "StorySelectSceneController._storyMain", new[] { typeof(Quaritro.Story.Main.StoryMainSelectController) } },
                     { "StorySelectSceneController._storyRoman", new[] { typeof(Quaritro.Story.Roman.StoryRomanSelectController) } },
@@ -469,6 +475,8 @@ namespace Player
             // PresentItemCell.DrawData / PresentHistoryCell.DrawData: Instantiate(goCardThumb, transform).GetComponent<SmallThumbnailItemController>(), a card present's thumbnail.
             { "PresentList", new Dictionary<string, Type[]> { { "PresentItemCell.goCardThumb", new[] { typeof(Quaritro.Card.SmallThumbnailItemController) } } } },
             { "PresentHistory", new Dictionary<string, Type[]> { { "PresentHistoryCell.goCardThumb", new[] { typeof(Quaritro.Card.SmallThumbnailItemController) } } } },
+            // The scene's tab group (nothing in the code names its object), whose tabs (Entries below) are the controller's.
+            { "FriendList", new Dictionary<string, Type[]> { { "FriendList", new[] { typeof(Quaritro.FriendList.TabGroup) } } } },
             { "MissionList", new Dictionary<string, Type[]>
                 {
                     // MissionListSceneController.DrawMissionList: a redraw of the same group fades lister.GetComponent<CanvasGroup>().
@@ -648,18 +656,35 @@ namespace Player
             { "EventOverview", new Dictionary<string, string> { { "EventOverviewSceneController._reviveButton", "_revivalEventButtonGroup" } } },
         };
 
+        // The lists a scene fills with objects that other fields hold (a group's members): "Class._field" -> those fields, "Class._field" (the class
+        // on the list's object or up its parents), whose objects' components of the list's type are its entries, in order.
+        public static readonly Dictionary<string, Dictionary<string, string[]>> Entries = new Dictionary<string, Dictionary<string, string[]>>
+        {
+            // TabGroup.Awake: tabs.ForEach(t => t.Init(this)); SelectTab(tabs[0]) (TabGroup.cs:15-16), the scene's four tabs (Holds above: the group on the root).
+            { "FriendList", new Dictionary<string, string[]> { { "TabGroup.tabs", new[] { "FriendListController.tabFriends", "FriendListController.tabSent",
+                "FriendListController.tabReceived", "FriendListController.tabSearch" } } } },
+        };
+
         // The numbers and flags a scene sets on the component of a field, "Class._field._member" -> value (also on the components Holds gives
-        // that object), or on the class's own component, "Class._member" -> value; on each entry of an indexed array (Arrays), one value an entry.
+        // that object), or on the class's own component, "Class._member" -> value; on each entry of an indexed array (Arrays), one value an entry;
+        // null: a field the scene leaves empty (no blank is made for it).
         public static readonly Dictionary<string, Dictionary<string, object>> Values = new Dictionary<string, Dictionary<string, object>>
         {
             // QuestStartButtonBalloonController.SetInfo: the balloon settings' types (Arrays above), one a DescriptionType.
             { "QuestStageSelect", new Dictionary<string, object> { { "QuestStartButtonBalloonController._balloonSettings.type", new object[] { Quaritro.DescriptionType.None, Quaritro.DescriptionType.Notice } } } },
             // ItemSelectorBase.OnClickItemCell: "選択可能数が0なら何もしない"; the discard list selects several cards at once.
             { "CardDiscard", new Dictionary<string, object> { { "CardDiscardController.vu4CardSelector._maxSelectableCount", 20 } } },
+            // FilledGauge.UpdateGauge: "if (gaugeObj.type != Image.Type.Filled) return;" (FilledGauge.cs:17), a filled gauge's images are Filled
+            // (the experience and limit break gauges); on every scene with gauges.
+            { "CardList", new Dictionary<string, object> { { "FilledGauge._currentGauge.type", UnityEngine.UI.Image.Type.Filled },
+                { "FilledGauge._upGauge.type", UnityEngine.UI.Image.Type.Filled }, { "FilledGauge._downGauge.type", UnityEngine.UI.Image.Type.Filled } } },
             // GachaResultDiscardPopup.Init lists the drawn cards to convert: as many as a draw gives (ten at most).
             { "GachaResult", new Dictionary<string, object> { { "GachaResultDiscardPopup.vu4CardSelector._maxSelectableCount", 10 } } },
             // AwakeCharaSelectorView.IsSelectable stops at the card's limit breaks: the most is the 4 limit breaks of a rarity (one material each).
-            { "AwakeDetail", new Dictionary<string, object> { { "AwakeDetailController.Selector._maxSelectableCount", 4 } } },
+            { "AwakeDetail", new Dictionary<string, object> { { "AwakeDetailController.Selector._maxSelectableCount", 4 },
+                // AwakeResultPopup.SetData: string.Format(_beforeLevelText.text, data.levelBefore) and the after level's likewise (AwakeResultPopup.cs:67-68),
+                // the scene's texts a format of the level.
+                { "AwakeResultPopup._beforeLevelText.m_Text", "{0}" }, { "AwakeResultPopup._afterLevelText.m_Text", "{0}" } } },
             { "MenuTop", new Dictionary<string, object>
                 {
                     // OptionPopupController's Awake, Cancel, Default and mute buttons: the sound group of each slider.
@@ -693,6 +718,14 @@ namespace Player
             // BattleDeckSelectCommonController.GetAndRefresh: "if (_cardThumbnail != null)", the helper's thumbnail; the tower's deck select holds none
             // (no helper there): its blank stands as an empty field (== null).
             { "TowerEventBattleDeckSelect", new Dictionary<string, object> { { "BattleDeckSelectCommonController._cardThumbnail._destroyed", true } } },
+            // Tab._tabGroup: its group's Init(this) sets it (TabGroup.Awake); no blank group of its own, whose Awake would find no tabs (TabGroup.cs:16).
+            { "FriendList", new Dictionary<string, object> { { "Tab._tabGroup", null } } },
+            // BattleDeckController.Initialize: "if( pbLinkSkill != null )" and "if( badgeLinkSkillCount != null && lbLinkSkillCount != null )" (BattleDeckController.cs:170, 178):
+            // the deck selects' squads (BattleDeckSelectSetController.DeckControllerList) hold none of the deck edit's link-skill parts (the scene's
+            // controller holds its own badge and button), so they stay empty there, one an entry (the tower's deck select holds the same squads).
+            { "BattleDeckSelect", new Dictionary<string, object> { { "BattleDeckSelectSetController.DeckControllerList.pbLinkSkill", new UnityEngine.UI.Button[3] },
+                { "BattleDeckSelectSetController.DeckControllerList.badgeLinkSkillCount", new UnityEngine.GameObject[3] },
+                { "BattleDeckSelectSetController.DeckControllerList.lbLinkSkillCount", new UnityEngine.UI.Text[3] } } },
             { "MilkHall", new Dictionary<string, object>
                 {
                     // SelectMemberGroupView.charaIdList: each member cell stands for one character (its _charaId), one a cell.
