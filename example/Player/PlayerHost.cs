@@ -157,22 +157,27 @@ namespace Player
         }
 
         // A finger drag by (dx, dy) screen points on the first drag handler up the object's hierarchy (a scroll view): it begins,
-        // moves in one frame, is held still a frame (no glide) and is let go, with no click.
+        // moves in one frame, is held still a frame (no glide) and is let go, with no click; the first press handler up the
+        // hierarchy (a flick input) is pressed where the finger starts and released where it ends.
         public static bool Drag(string nameOrText, float dx, float dy)
         {
-            var go = ExecuteEvents.GetEventHandler<IDragHandler>(Find(nameOrText));
-            if (go == null) return false;
-            var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, pointerDrag = go, dragging = true };
-            ExecuteEvents.Execute(go, data, ExecuteEvents.initializePotentialDrag);
-            ExecuteEvents.Execute(go, data, ExecuteEvents.beginDragHandler);
+            var found = Find(nameOrText);
+            var go = ExecuteEvents.GetEventHandler<IDragHandler>(found);
+            var press = ExecuteEvents.GetEventHandler<IPointerDownHandler>(found);
+            if (go == null && press == null) return false;
+            var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, pointerDrag = go, dragging = go != null };
+            if (press != null) ExecuteEvents.Execute(press, data, ExecuteEvents.pointerDownHandler);
+            if (go != null) ExecuteEvents.Execute(go, data, ExecuteEvents.initializePotentialDrag);
+            if (go != null) ExecuteEvents.Execute(go, data, ExecuteEvents.beginDragHandler);
             foreach (var delta in new[] { new Vector2(dx, dy), Vector2.zero })
             {
                 data.delta = delta;
                 data.position += delta;
-                ExecuteEvents.Execute(go, data, ExecuteEvents.dragHandler);
+                if (go != null) ExecuteEvents.Execute(go, data, ExecuteEvents.dragHandler);
                 EngineHost.Frame();
             }
-            ExecuteEvents.Execute(go, data, ExecuteEvents.endDragHandler);
+            if (go != null) ExecuteEvents.Execute(go, data, ExecuteEvents.endDragHandler);
+            if (press != null) ExecuteEvents.Execute(press, data, ExecuteEvents.pointerUpHandler);
             EngineHost.Frame();
             return true;
         }
