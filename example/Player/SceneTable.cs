@@ -485,6 +485,9 @@ namespace Player
                     { "TutorialPopupListerView._closeButton", new[] { typeof(UnityEngine.CanvasGroup) } },
                     // MissionListSceneController.ShowAniamtion: the last received cell's GetComponent<AnimationEventCommon>().endCallback.
                     { "MissionListerCell", new[] { typeof(AnimationEventCommon) } },
+                    // MissionListerCell.ShowBattleIntroductionPopup: popup.tutorialPopupListerView.SetItemList(...), its carousel with its item container
+                    // (CarouselBase.cs:81), however deep the cell's prefab lies.
+                    { "MissionListerCell._pfBattleGuidePopup", new[] { typeof(Quaritro.Tutorial.TutorialPopup) } },
                 } },
             // The pinch popup's content: DragAndPinchContent (no field names it) drags its _target within its _viewPort (Values below: the larger image).
             { "Sample7_Input", new Dictionary<string, Type[]> { { "Sample7Controller._pinchInputPopup", new[] { typeof(RALDATOR.UI.DragAndPinchContent) } } } },
@@ -580,6 +583,9 @@ namespace Player
             // CharaDetailController: pbCharaList's CreateAndShow(_charaSelectPopup), pbRewards' CreateAndShow(pfKizunaRankReleaseConditionPopup),
             // ShowTutorialPopupIfNeeded's CreateAndShow(pfTutorialPopup).
             { "CharaDetail", new[] { "CharaDetailController._charaSelectPopup", "CharaDetailController.pfKizunaRankReleaseConditionPopup", "CharaDetailController.pfTutorialPopup" } },
+            // MissionListerCell.ShowBattleIntroductionPopup: CreateAndShow(_pfBattleGuidePopup), a beginner mission's guide (one a cell; as a scene
+            // object its carousel woke with no item container, CarouselBase.cs:81).
+            { "MissionList", new[] { "MissionListerCell._pfBattleGuidePopup" } },
             // HeaderController: CreateAndShow(_recoverCountConfirmPopup) / (_confirmItemUsePopup); MilkHallSceneController.CoShowTalkListPopup:
             // CreateAndShow(_talkListPopup) / (_charaSelectPopup).
             // RecoveryItemDialog.SetItemList: Instantiate(_contentPreafab), one an LP item held (the deck select's LP check).

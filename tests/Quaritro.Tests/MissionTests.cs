@@ -59,6 +59,18 @@ namespace Quaritro.Tests
         }
 
         [Fact]
+        public void TheBeginnerBattleMissionsButtonShowsItsGuideUntilClosed()
+        {
+            // The beginner list (missions still to take); the quest clear's button (mission 68, the fourth) opens the battle guide.
+            using var player = HomeSetup.AtHome(_server, "\"cards\":[1001,2001,3001]");
+            var tree = player.Run("tap MissionButton", "wait 10", "tap 3/pbReceive", "wait 3", "tree");
+            Assert.Contains("lbName \"クエストを<color=#be1374>1</color>回クリアする\"", HomeSetup.Block(tree, "3"));
+            Assert.Contains("lbCount \"1/1\"", HomeSetup.Block(tree, "pfBattleGuidePopup(Clone)"));
+            Assert.DoesNotContain("Exception:", tree);   // the cells and the guide copied from their prefab wake whole
+            Assert.False(HomeSetup.Shows(player.Run("tap pfBattleGuidePopup(Clone)/closeButton", "wait 2", "tree"), "pfBattleGuidePopup(Clone)"));
+        }
+
+        [Fact]
         public void AMissionIsReceivableOnceFinishedAndOnlyOnceAndBeginnerMissionsAreTakenAsTheyFinish()
         {
             using var http = new HttpClient();
