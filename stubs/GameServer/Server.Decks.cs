@@ -130,11 +130,11 @@ namespace GameServer
                             ["deck_category"] = (int)Category.battle, ["deck_number"] = d.Number,
                             ["main_sub"] = Array.IndexOf(Decks.Squads, d.MainSub), ["card_list"] = DeckCards(p, d),
                         });
-                    // No link skills among this server's cards: an empty list a squad.
+                    // The link skills each squad brings, as battle/info counts them (Server.Battle.cs): a list a squad of each deck.
                     data["battle_deck_info_list"] = new JsonObject
                     {
-                        ["deck_skill_id_list"] = new JsonArray(Enumerable.Range(0, Decks.BattleDecks)
-                            .Select(_ => (JsonNode)new JsonArray(Decks.Squads.Select(s => (JsonNode)new JsonArray()).ToArray())).ToArray()),
+                        ["deck_skill_id_list"] = new JsonArray(Enumerable.Range(1, Decks.BattleDecks)
+                            .Select(n => (JsonNode)new JsonArray(Decks.Squads.Select(s => (JsonNode)SquadSkills(p, p.Decks.Of("battle", n).First(d => d.MainSub == s), true)).ToArray())).ToArray()),
                     };
                     break;
                 case "favorite":

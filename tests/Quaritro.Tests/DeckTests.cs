@@ -107,7 +107,8 @@ namespace Quaritro.Tests
             Assert.Equal(new[] { 1, 2, 3, 4, 5 }, ids.OrderBy(n => n));
             Assert.Equal(1, ids[0]);
             int from = _server.Log().Length;
-            Assert.Contains("すでにおまかせで編成されています。", player.Run("tap AutoDeckEditButton", "wait 2", "tree"));
+            // The squad's link skill (characters 1 and 2 together) is confirmed first.
+            Assert.Contains("すでにおまかせで編成されています。", player.Run("tap AutoDeckEditButton", "wait 2", "tap yesButton", "wait 2", "tree"));
             Assert.DoesNotContain("deck/organize", _server.Calls(from));
 
             player.Run("tap OK", "wait 1", "tap backButton", "wait 5");
