@@ -134,6 +134,9 @@ namespace Player
                     { "BattleDeckSelectController._deckList", 3 },           // SetDeckActive: _deckList[i], one a squad
                     // OnEnterScene (an event's battle, the tower's): goEnemyStrengthParts[0..2], one a BattleType shown (middle, strong, strongest).
                     { "BattleDeckSelectController.goEnemyStrengthParts", 3 },
+                    // BattleDeckSelectSkillConfirmPopup.Init / Refresh: _tabs[(int)mainSub] and _badges[(int)mainSub], one a MainSub (main, sub1, sub2);
+                    // the skill check popup of the deck selects and the deck edit's link skill popup.
+                    { "BattleDeckSelectSkillConfirmPopup._tabs", 3 }, { "BattleDeckSelectSkillConfirmPopup._badges", 3 },
                 } },
             { "BattlePlay", new Dictionary<string, int>
                 {
@@ -440,6 +443,8 @@ namespace Player
                     { "BattleDeckController.CardObject", new[] { typeof(Quaritro.Card.SmallThumbnailItemController) } },
                     // BattleDeckSelectController.GetAndRefresh: the helper's thumbnail copy holds its SmallThumbnailItemController.
                     { "BattleDeckSelectController.cardThumbnail", new[] { typeof(Quaritro.Card.SmallThumbnailItemController) } },
+                    // CardComboSkillPartsController.Init: charaThumbLister.SetItemList(charaIds), the skill's characters in a skill popup's cell (deeper than the blanks reach).
+                    { "CardComboSkillPartsController.charaThumbLister", new[] { typeof(Quaritro.Battle.CharaThumbLister) } },
                 } },
             { "BattlePlay", new Dictionary<string, Type[]>
                 {
@@ -556,6 +561,8 @@ namespace Player
                 {
                     // BattleDeckSelectController.Refresh: a squad toggle's GetComponentsInChildren<Text>(true)[0] (off) and [1] (on).
                     { "BattleDeckSelectController._toggleList", new[] { typeof(UnityEngine.UI.Text), typeof(UnityEngine.UI.Text) } },
+                    // BattleDeckSelectSkillConfirmPopup.Refresh: badge.GetComponentInChildren<Text>(true).text, a tab's skill count.
+                    { "BattleDeckSelectSkillConfirmPopup._badges", new[] { typeof(UnityEngine.UI.Text) } },
                 } },
             { "ShopList", new Dictionary<string, Type[]>
                 {
@@ -604,7 +611,9 @@ namespace Player
             { "QuestResultExp", new[] { "MemberRankController.thumbnail", "ResultTalkExpController.PartnerThumbnail", "QuestResultExpController.pfKizunaRankUpPopup",
                 "ResultMissionController.AllClearPopup", "ResultTalkExpController.pfAllClearPopup" } },
             // RecoveryItemDialog.SetItemMultiList: Instantiate(_contentPreafab, _contentParent).GetComponent<RecoveryItemDialogContent>(), one a row (the BP recovery).
-            { "BattleDeckSelect", new[] { "RecoveryItemDialog._contentPreafab" } },
+            // BattleDeckSelectController's _skillCheckButton and BattleDeckSelectCommonController's (the tower's): CreateAndShow(pfLinkSkillConfirmPopup).
+            { "BattleDeckSelect", new[] { "RecoveryItemDialog._contentPreafab", "BattleDeckSelectController.pfLinkSkillConfirmPopup",
+                "BattleDeckSelectCommonController.pfLinkSkillConfirmPopup" } },
             // FriendListController: pbSort's and pbIdSearch's CreateAndShow; UserListerCell.Refresh: the card detail, deck and confirm
             // popups' CreateAndShow, RefreshLeader's Instantiate(thumbnail).GetComponent<SmallThumbnailItemController>().
             { "FriendList", new[] { "FriendListController.pfSortConditionsPopup", "FriendListController.pfIdSearchPopup",
@@ -657,12 +666,14 @@ namespace Player
         };
 
         // The lists a scene fills with objects that other fields hold (a group's members): "Class._field" -> those fields, "Class._field" (the class
-        // on the list's object or up its parents), whose objects' components of the list's type are its entries, in order.
+        // on the list's object or up its parents), whose objects' components of the list's type (each entry's, for a list field) are its entries, in order.
         public static readonly Dictionary<string, Dictionary<string, string[]>> Entries = new Dictionary<string, Dictionary<string, string[]>>
         {
             // TabGroup.Awake: tabs.ForEach(t => t.Init(this)); SelectTab(tabs[0]) (TabGroup.cs:15-16), the scene's four tabs (Holds above: the group on the root).
             { "FriendList", new Dictionary<string, string[]> { { "TabGroup.tabs", new[] { "FriendListController.tabFriends", "FriendListController.tabSent",
                 "FriendListController.tabReceived", "FriendListController.tabSearch" } } } },
+            // BattleDeckSelectSkillConfirmPopup.Refresh: _tabGroup.SelectTab(_tabs[(int)mainSubToShow]), the group of the popup's own tabs (Arrays above).
+            { "BattleDeckSelect", new Dictionary<string, string[]> { { "BattleDeckSelectSkillConfirmPopup._tabGroup.tabs", new[] { "BattleDeckSelectSkillConfirmPopup._tabs" } } } },
         };
 
         // The numbers and flags a scene sets on the component of a field, "Class._field._member" -> value (also on the components Holds gives

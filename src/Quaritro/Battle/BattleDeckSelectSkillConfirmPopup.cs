@@ -129,7 +129,7 @@ namespace Quaritro.Battle
                 var total = skillsInThisTab.Count();
                 var badge = _badges[(int)mainSubType];
                 badge.SetActive(0 < total);
-                badge.GetComponentInChildren<Text>().text = total.ToString();
+                badge.GetComponentInChildren<Text>(true).text = total.ToString();
                 // The deck skill sprite is set but never reset, so it relies on each popup being
                 // built new.
                 if (hasDeckSkill)
