@@ -271,6 +271,8 @@ namespace Player
                 {
                     // BattleDeckEditTabController.Initialize: a tab's copy is a Toggle.
                     { "BattleDeckEditTabController.TabObject", new[] { typeof(UnityEngine.UI.Toggle) } },
+                    // The tabs' ToggleGroup (ToggleGroups below), on the tab controller's object; its allowSwitchOff in Values.
+                    { "BattleDeckEditController.TabController", new[] { typeof(UnityEngine.UI.ToggleGroup) } },
                     // BattleDeckSetController.Initialize: a squad's copy holds its BattleDeckController.
                     { "BattleDeckSetController.DeckObject", new[] { typeof(Quaritro.Card.DeckEdit.BattleDeckEdit.BattleDeckController) } },
                     // BattleDeckController.CreateCardObject: a slot's copy holds its SmallThumbnailItemController.
@@ -299,6 +301,10 @@ namespace Player
                     { "QuestStageSelectTabController.TabObject", new[] { typeof(Quaritro.Quest.StageSelect.QuestStageTabCellController), typeof(UnityEngine.UI.Toggle) } },
                     // QuestStageSelectController.Refresh: StageLister.GetComponent<CanvasGroup>() hides the stages in battle mode.
                     { "QuestStageSelectController.StageLister", new[] { typeof(UnityEngine.CanvasGroup) } },
+                    // CarouselBase.SetFlickEvent: "FlickInput not found in item!", on each stage's cell of the stage lister's carousel.
+                    { "QuestStageController", new[] { typeof(RALDATOR.UI.FlickInput) } },
+                    // That carousel is the controller's QuestStageCarousel (Shared below): its SetOnFlick and ScrollTo (QuestStageSelectController.cs:149, 362).
+                    { "QuestStageSelectController.StageLister._carousel", new[] { typeof(Quaritro.Quest.StageSelect.QuestStageCarousel) } },
                 } },
             { "QuestDeckSelect", new Dictionary<string, Type[]>
                 {
@@ -334,6 +340,8 @@ namespace Player
                 {
                     // GaugeLoop.gauge: GetComponent<IGauge>() (its RequireComponent); the bond popup's LevelUpGaugeView (HomeCharacter.OnClickImp).
                     { "LevelUpGaugeView._expGauge", new[] { typeof(RALDATOR.UI.FilledGauge) } },
+                    // CarouselBase.SetFlickEvent: "FlickInput not found in item!", on each banner's cell (BannerViewMain, BannerViewSub).
+                    { "FlickBannerCell", new[] { typeof(RALDATOR.UI.FlickInput) } },
                 } },
             { "MenuTop", new Dictionary<string, Type[]>
                 {
@@ -674,6 +682,8 @@ namespace Player
             { "QuestStageSelect", new Dictionary<string, object> { { "QuestStartButtonBalloonController._balloonSettings.type", new object[] { Quaritro.DescriptionType.None, Quaritro.DescriptionType.Notice } } } },
             // ItemSelectorBase.OnClickItemCell: "選択可能数が0なら何もしない"; the discard list selects several cards at once.
             { "CardDiscard", new Dictionary<string, object> { { "CardDiscardController.vu4CardSelector._maxSelectableCount", 20 } } },
+            // BattleDeckEditTabController.SelectTab: "toggles.ForEach(t => t.isOn = false); toggles[tabIndex].isOn = true;", every tab off first.
+            { "BattleDeckEdit", new Dictionary<string, object> { { "BattleDeckEditController.TabController.allowSwitchOff", true } } },
             // FilledGauge.UpdateGauge: "if (gaugeObj.type != Image.Type.Filled) return;" (FilledGauge.cs:17), a filled gauge's images are Filled
             // (the experience and limit break gauges); on every scene with gauges.
             { "CardList", new Dictionary<string, object> { { "FilledGauge._currentGauge.type", UnityEngine.UI.Image.Type.Filled },
@@ -833,6 +843,8 @@ namespace Player
                     { "StoryMainSelectController.ChapterSetListerView", "ChapterSelect" },
                     { "StoryMainSelectController.RouteListerView", "StorySelect" },
                 } },
+            // QuestStageSelectController.OnEnterScene: Carousel.SetOnFlick follows a flick of the stages StageLister lists; Refresh: Carousel.ScrollTo(...).
+            { "QuestStageSelect", new Dictionary<string, string> { { "QuestStageSelectController.Carousel", "StageLister" } } },
         };
 
         // The toggles a scene puts in one ToggleGroup (one on at a time; a tap on the one on keeps it on): "Class._field" of the toggle, or of
@@ -854,6 +866,23 @@ namespace Player
             // QuestDeckEditTabController.Initialize copies TabObject (its Toggle, Holds above) a deck: toggle.isOn = deck_number == default_quest_deck_number,
             // its listener's "if (isOn && null != callback) callback(deckIndex)" shows that deck.
             { "QuestDeckEdit", new Dictionary<string, Type> { { "QuestDeckEditTabController.TabObject", typeof(Quaritro.Card.DeckEdit.QuestDeckEdit.QuestDeckEditTabController) } } },
+            // QuestStageSelectTabController.Initialize copies TabObject a stage: toggleController.isOn = stageList[i] == SelectStage, its listener's
+            // "if (isOn && callback != null) callback(...)" selects it; QuestStageSelectController.Refresh: BattleToggle.isOn = isBattle, its listener's
+            // "if (!isOn) return;" selects the battle; ChangeSelectTab: "the toggle group is left to switch the others off".
+            { "QuestStageSelect", new Dictionary<string, Type>
+                {
+                    { "QuestStageSelectTabController.TabObject", typeof(Quaritro.Quest.StageSelect.QuestStageSelectController) },
+                    { "QuestStageSelectController.BattleToggle", typeof(Quaritro.Quest.StageSelect.QuestStageSelectController) },
+                } },
+            // EventRankingTabController.Initialize copies _tab a TabType; EventRankingTab.Active: _toggle.isOn = _active, "_toggle.interactable = !_active".
+            { "EventRanking", new Dictionary<string, Type> { { "EventRankingTabController._tab", typeof(Quaritro.EventRanking.EventRankingTabController) } } },
+            // BattleDeckEditTabController.Initialize copies TabObject a tab (力, 技, 速): toggle.isOn = isInit, its listener's "if (isOn)
+            // onTabSelectionChanged(deckSetIndex)"; SelectTab turns every tab off first (the group allows it: Values above).
+            { "BattleDeckEdit", new Dictionary<string, Type> { { "BattleDeckEditTabController.TabObject", typeof(Quaritro.Card.DeckEdit.BattleDeckEdit.BattleDeckEditTabController) } } },
+            // BattleDeckSelectController.Refresh / SetToggleEvent: toggle i on for i+1 squads, "toggle.isOn = _toggleList.IndexOf(toggle) == useDeckCount - 1",
+            // its listener sets useDeckCount = i + 1 on each change; BattleDeckSelectCommonController likewise ("Only the toggle that turns on redraws").
+            { "BattleDeckSelect", new Dictionary<string, Type> { { "BattleDeckSelectController._toggleList", typeof(Quaritro.Battle.BattleDeckSelectController) } } },
+            { "TowerEventBattleDeckSelect", new Dictionary<string, Type> { { "BattleDeckSelectCommonController._toggleList", typeof(Quaritro.Battle.BattleDeckSelectCommonController) } } },
             // OptionPopupController.LoadPushNotification / SavePushNotification: _pushOn.isOn = setting, _pushOff.isOn = !setting, saved as _pushOn.isOn.
             { "MenuTop", new Dictionary<string, Type>
                 {
