@@ -223,7 +223,8 @@ namespace Player
                 {
                     { "GachaTicketButtonController.GachaButton", new[] { typeof(RALDATOR.UI.GraphicColorTransition) } },   // Initialize: GetComponent<GraphicColorTransition>()
                     { "GachaTicketConfirmPopup._ticketCostListerView", new[] { typeof(UnityEngine.UI.ScrollRect) } },        // SetData: GetComponent<ScrollRect>()
-                    { "GachaCellController", new[] { typeof(UnityEngine.UI.HorizontalLayoutGroup) } },   // PlayPointGachaTutorial: the draw button's transform.parent.GetComponent<HorizontalLayoutGroup>()
+                    // PlayPointGachaTutorial: the draw button's transform.parent.GetComponent<HorizontalLayoutGroup>(); CarouselBase.SetFlickEvent: "FlickInput not found in item!"
+                    { "GachaCellController", new[] { typeof(UnityEngine.UI.HorizontalLayoutGroup), typeof(RALDATOR.UI.FlickInput) } },
                 } },
             { "GachaResult", new Dictionary<string, Type[]>
                 {
@@ -312,6 +313,8 @@ namespace Player
                     { "QuestDeckSelectCardItemContoller.cardThumbnail", new[] { typeof(Quaritro.Card.BigThumbnailItemController) } },
                     // QuestDeckSelectController.DisplayMissionData: a mission label's copy GetComponent<Text>().
                     { "QuestDeckSelectController.MissionLabel", new[] { typeof(UnityEngine.UI.Text) } },
+                    // CarouselBase.SetFlickEvent: "FlickInput not found in item!", on each deck's cell of the deck lister's carousel.
+                    { "QuestDeckCellController", new[] { typeof(RALDATOR.UI.FlickInput) } },
                 } },
             { "QuestMain", new Dictionary<string, Type[]>
                 {

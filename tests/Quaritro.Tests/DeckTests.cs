@@ -113,6 +113,9 @@ namespace Quaritro.Tests
             player.Run("tap OK", "wait 1", "tap backButton", "wait 5");
             tree = HomeSetup.Scene(player.Run("tap BattleDeckEditButton", "wait 5", "tree"), "BattleDeckEdit");
             Assert.Contains("TotalValueText \"370\"", tree);   // POWER 120 + 70 + 80 + 60 + 40
+            // The 技 tab and back to 力, one tap each.
+            Assert.Contains("TotalLabel \"技総合値:\"", player.Run("tap TabObject(Clone)#2", "wait 3", "tree"));
+            Assert.Contains("TotalValueText \"370\"", player.Run("tap TabObject(Clone)", "wait 3", "tree"));
         }
 
         [Fact]

@@ -152,6 +152,8 @@ namespace Quaritro.Tests
             list = Block(tree, "rankingBonusListController");
             Assert.Contains("lbRankingRange \"2位～10位\"", list);
             Assert.Contains("lbItemCount \"1000個\"", list);
+            // Back to the ranking with one tap.
+            Assert.Contains("lbPoint \"900pt\"", Block(player.Run("tap tab(Clone)#3", "wait 5", "tree"), "rankingUserListController"));
         }
 
         // ---- the rules, in-process ----

@@ -53,6 +53,10 @@ namespace Quaritro.Tests
             var stages = HomeSetup.Block(player.Run("tap 0/AreaButton", "wait 15", "tree"), "TabController");
             Assert.Contains("LabelList0 \"駅前の広場\"", stages);
             Assert.Contains("LabelList0 \"商店街\"", stages);
+            // The stage tabs, one tap each way: one on at a time.
+            bool[] On(string tree) { return HomeSetup.Block(tree, "TabController").Split('\n').Where(l => l.Contains("TabObject(Clone)")).Select(l => l.Contains("[Toggle on]")).ToArray(); }
+            Assert.Equal(new[] { false, true }, On(player.Run("tap TabObject(Clone)#2", "wait 3", "tree")));
+            Assert.Equal(new[] { true, false }, On(player.Run("tap TabObject(Clone)", "wait 3", "tree")));
 
             // The recommended deck (deck/organize through its unnamed values) is saved as the quest's first deck.
             player.Run(ToDeck.Skip(4).ToArray());
