@@ -882,10 +882,6 @@ namespace Player
             // BattleDeckEditTabController.Initialize copies TabObject a tab (力, 技, 速): toggle.isOn = isInit, its listener's "if (isOn)
             // onTabSelectionChanged(deckSetIndex)"; SelectTab turns every tab off first (the group allows it: Values above).
             { "BattleDeckEdit", new Dictionary<string, Type> { { "BattleDeckEditTabController.TabObject", typeof(Quaritro.Card.DeckEdit.BattleDeckEdit.BattleDeckEditTabController) } } },
-            // BattleDeckSelectController.Refresh / SetToggleEvent: toggle i on for i+1 squads, "toggle.isOn = _toggleList.IndexOf(toggle) == useDeckCount - 1",
-            // its listener sets useDeckCount = i + 1 on each change; BattleDeckSelectCommonController likewise ("Only the toggle that turns on redraws").
-            { "BattleDeckSelect", new Dictionary<string, Type> { { "BattleDeckSelectController._toggleList", typeof(Quaritro.Battle.BattleDeckSelectController) } } },
-            { "TowerEventBattleDeckSelect", new Dictionary<string, Type> { { "BattleDeckSelectCommonController._toggleList", typeof(Quaritro.Battle.BattleDeckSelectCommonController) } } },
             // OptionPopupController.LoadPushNotification / SavePushNotification: _pushOn.isOn = setting, _pushOff.isOn = !setting, saved as _pushOn.isOn.
             { "MenuTop", new Dictionary<string, Type>
                 {
