@@ -226,7 +226,8 @@ namespace Player
                 {
                     { "GachaTicketButtonController.GachaButton", new[] { typeof(RALDATOR.UI.GraphicColorTransition) } },   // Initialize: GetComponent<GraphicColorTransition>()
                     { "GachaTicketConfirmPopup._ticketCostListerView", new[] { typeof(UnityEngine.UI.ScrollRect) } },        // SetData: GetComponent<ScrollRect>()
-                    { "GachaCellController", new[] { typeof(UnityEngine.UI.HorizontalLayoutGroup) } },   // PlayPointGachaTutorial: the draw button's transform.parent.GetComponent<HorizontalLayoutGroup>()
+                    // PlayPointGachaTutorial: the draw button's transform.parent.GetComponent<HorizontalLayoutGroup>(); CarouselBase.SetFlickEvent: "FlickInput not found in item!"
+                    { "GachaCellController", new[] { typeof(UnityEngine.UI.HorizontalLayoutGroup), typeof(RALDATOR.UI.FlickInput) } },
                 } },
             { "GachaResult", new Dictionary<string, Type[]>
                 {
@@ -274,6 +275,8 @@ namespace Player
                 {
                     // BattleDeckEditTabController.Initialize: a tab's copy is a Toggle.
                     { "BattleDeckEditTabController.TabObject", new[] { typeof(UnityEngine.UI.Toggle) } },
+                    // The tabs' ToggleGroup (ToggleGroups below), on the tab controller's object; its allowSwitchOff in Values.
+                    { "BattleDeckEditController.TabController", new[] { typeof(UnityEngine.UI.ToggleGroup) } },
                     // BattleDeckSetController.Initialize: a squad's copy holds its BattleDeckController.
                     { "BattleDeckSetController.DeckObject", new[] { typeof(Quaritro.Card.DeckEdit.BattleDeckEdit.BattleDeckController) } },
                     // BattleDeckController.CreateCardObject: a slot's copy holds its SmallThumbnailItemController.
@@ -302,6 +305,10 @@ namespace Player
                     { "QuestStageSelectTabController.TabObject", new[] { typeof(Quaritro.Quest.StageSelect.QuestStageTabCellController), typeof(UnityEngine.UI.Toggle) } },
                     // QuestStageSelectController.Refresh: StageLister.GetComponent<CanvasGroup>() hides the stages in battle mode.
                     { "QuestStageSelectController.StageLister", new[] { typeof(UnityEngine.CanvasGroup) } },
+                    // CarouselBase.SetFlickEvent: "FlickInput not found in item!", on each stage's cell of the stage lister's carousel.
+                    { "QuestStageController", new[] { typeof(RALDATOR.UI.FlickInput) } },
+                    // That carousel is the controller's QuestStageCarousel (Shared below): its SetOnFlick and ScrollTo (QuestStageSelectController.cs:149, 362).
+                    { "QuestStageSelectController.StageLister._carousel", new[] { typeof(Quaritro.Quest.StageSelect.QuestStageCarousel) } },
                 } },
             { "QuestDeckSelect", new Dictionary<string, Type[]>
                 {
@@ -309,6 +316,8 @@ namespace Player
                     { "QuestDeckSelectCardItemContoller.cardThumbnail", new[] { typeof(Quaritro.Card.BigThumbnailItemController) } },
                     // QuestDeckSelectController.DisplayMissionData: a mission label's copy GetComponent<Text>().
                     { "QuestDeckSelectController.MissionLabel", new[] { typeof(UnityEngine.UI.Text) } },
+                    // CarouselBase.SetFlickEvent: "FlickInput not found in item!", on each deck's cell of the deck lister's carousel.
+                    { "QuestDeckCellController", new[] { typeof(RALDATOR.UI.FlickInput) } },
                 } },
             { "QuestMain", new Dictionary<string, Type[]>
                 {
@@ -337,6 +346,8 @@ namespace Player
                 {
                     // GaugeLoop.gauge: GetComponent<IGauge>() (its RequireComponent); the bond popup's LevelUpGaugeView (HomeCharacter.OnClickImp).
                     { "LevelUpGaugeView._expGauge", new[] { typeof(RALDATOR.UI.FilledGauge) } },
+                    // CarouselBase.SetFlickEvent: "FlickInput not found in item!", on each banner's cell (BannerViewMain, BannerViewSub).
+                    { "FlickBannerCell", new[] { typeof(RALDATOR.UI.FlickInput) } },
                 } },
             { "MenuTop", new Dictionary<string, Type[]>
                 {
@@ -691,6 +702,8 @@ namespace Player
             { "QuestStageSelect", new Dictionary<string, object> { { "QuestStartButtonBalloonController._balloonSettings.type", new object[] { Quaritro.DescriptionType.None, Quaritro.DescriptionType.Notice } } } },
             // ItemSelectorBase.OnClickItemCell: "選択可能数が0なら何もしない"; the discard list selects several cards at once.
             { "CardDiscard", new Dictionary<string, object> { { "CardDiscardController.vu4CardSelector._maxSelectableCount", 20 } } },
+            // BattleDeckEditTabController.SelectTab: "toggles.ForEach(t => t.isOn = false); toggles[tabIndex].isOn = true;", every tab off first.
+            { "BattleDeckEdit", new Dictionary<string, object> { { "BattleDeckEditController.TabController.allowSwitchOff", true } } },
             // FilledGauge.UpdateGauge: "if (gaugeObj.type != Image.Type.Filled) return;" (FilledGauge.cs:17), a filled gauge's images are Filled
             // (the experience and limit break gauges); on every scene with gauges.
             { "CardList", new Dictionary<string, object> { { "FilledGauge._currentGauge.type", UnityEngine.UI.Image.Type.Filled },
@@ -850,6 +863,8 @@ namespace Player
                     { "StoryMainSelectController.ChapterSetListerView", "ChapterSelect" },
                     { "StoryMainSelectController.RouteListerView", "StorySelect" },
                 } },
+            // QuestStageSelectController.OnEnterScene: Carousel.SetOnFlick follows a flick of the stages StageLister lists; Refresh: Carousel.ScrollTo(...).
+            { "QuestStageSelect", new Dictionary<string, string> { { "QuestStageSelectController.Carousel", "StageLister" } } },
         };
 
         // The toggles a scene puts in one ToggleGroup (one on at a time; a tap on the one on keeps it on): "Class._field" of the toggle, or of
@@ -871,6 +886,19 @@ namespace Player
             // QuestDeckEditTabController.Initialize copies TabObject (its Toggle, Holds above) a deck: toggle.isOn = deck_number == default_quest_deck_number,
             // its listener's "if (isOn && null != callback) callback(deckIndex)" shows that deck.
             { "QuestDeckEdit", new Dictionary<string, Type> { { "QuestDeckEditTabController.TabObject", typeof(Quaritro.Card.DeckEdit.QuestDeckEdit.QuestDeckEditTabController) } } },
+            // QuestStageSelectTabController.Initialize copies TabObject a stage: toggleController.isOn = stageList[i] == SelectStage, its listener's
+            // "if (isOn && callback != null) callback(...)" selects it; QuestStageSelectController.Refresh: BattleToggle.isOn = isBattle, its listener's
+            // "if (!isOn) return;" selects the battle; ChangeSelectTab: "the toggle group is left to switch the others off".
+            { "QuestStageSelect", new Dictionary<string, Type>
+                {
+                    { "QuestStageSelectTabController.TabObject", typeof(Quaritro.Quest.StageSelect.QuestStageSelectController) },
+                    { "QuestStageSelectController.BattleToggle", typeof(Quaritro.Quest.StageSelect.QuestStageSelectController) },
+                } },
+            // EventRankingTabController.Initialize copies _tab a TabType; EventRankingTab.Active: _toggle.isOn = _active, "_toggle.interactable = !_active".
+            { "EventRanking", new Dictionary<string, Type> { { "EventRankingTabController._tab", typeof(Quaritro.EventRanking.EventRankingTabController) } } },
+            // BattleDeckEditTabController.Initialize copies TabObject a tab (力, 技, 速): toggle.isOn = isInit, its listener's "if (isOn)
+            // onTabSelectionChanged(deckSetIndex)"; SelectTab turns every tab off first (the group allows it: Values above).
+            { "BattleDeckEdit", new Dictionary<string, Type> { { "BattleDeckEditTabController.TabObject", typeof(Quaritro.Card.DeckEdit.BattleDeckEdit.BattleDeckEditTabController) } } },
             // OptionPopupController.LoadPushNotification / SavePushNotification: _pushOn.isOn = setting, _pushOff.isOn = !setting, saved as _pushOn.isOn.
             { "MenuTop", new Dictionary<string, Type>
                 {
