@@ -79,6 +79,10 @@ namespace GameServer
         public bool Fevered;                // a fever was reached in this play
         public HashSet<int> Missions = new HashSet<int>();   // missions cleared: m_quest_mission_id
         public HashSet<int> Talks = new HashSet<int>();      // talks seen: m_quest_id * 10 + the talk's number
+
+        public QuestState() { }
+        // The next play's state: what lasts across quests (the clears, the missions cleared, the talks seen) kept, the play's own reset.
+        public QuestState(QuestState last) { Clears = last.Clears; Missions = last.Missions; Talks = last.Talks; }
     }
 
     public sealed partial class Server
@@ -315,7 +319,7 @@ namespace GameServer
             {
                 if (p.Lp < q.Cost) return Error(1200, "LPが足りません。"); // the client checks before it asks
                 p.Lp -= q.Cost;
-                p.Quest = new QuestState { Clears = p.Quest.Clears, Missions = p.Quest.Missions, Talks = p.Quest.Talks, Playing = q.Id, DeckNumber = request.GetInt("deck_number", p.Decks.DefaultQuest) };
+                p.Quest = new QuestState(p.Quest) { Playing = q.Id, DeckNumber = request.GetInt("deck_number", p.Decks.DefaultQuest) };
             }
             return Ok(QuestPlayJson(p, q));
         }
@@ -347,7 +351,7 @@ namespace GameServer
 
         JsonObject QuestRetire(Player p)
         {
-            p.Quest = new QuestState { Clears = p.Quest.Clears, Missions = p.Quest.Missions, Talks = p.Quest.Talks };
+            p.Quest = new QuestState(p.Quest);
             var data = WithCommon(p, new JsonObject());
             data["result"] = true;
             return Ok(data);
@@ -498,7 +502,7 @@ namespace GameServer
                 ["card_list_update"] = new JsonArray(p.Cards.Select(c => (JsonNode)DeckCardJson(p, c)).ToArray()),
                 ["item_list_update"] = ItemList(p),
             };
-            p.Quest = new QuestState { Clears = st.Clears, Missions = st.Missions, Talks = st.Talks };
+            p.Quest = new QuestState(st);
             return Ok(data);
         }
 
