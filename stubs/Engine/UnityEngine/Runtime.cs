@@ -66,9 +66,7 @@ namespace UnityEngine
         }
 
         // ---- components and activation ----
-        public static Component AddComponent(GameObject go, Type type, int fillDepth) { return AddComponentSet(go, type, fillDepth, null); }
-        // beforeWake: what the scene sets on the component once it is filled, before it wakes.
-        public static Component AddComponentSet(GameObject go, Type type, int fillDepth, Action<Component> beforeWake)
+        public static Component AddComponent(GameObject go, Type type, int fillDepth)
         {
             if (type.IsAbstract || !typeof(Component).IsAssignableFrom(type))
             {
@@ -83,7 +81,6 @@ namespace UnityEngine
             c._go = go;
             go._components.Add(c);
             if (fillDepth > 0) Placeholders.Fill(c, go, fillDepth, go.transform.root.gameObject._isAsset);
-            beforeWake?.Invoke(c);
             if (go.activeInHierarchy) Wake(c);
             return c;
         }
