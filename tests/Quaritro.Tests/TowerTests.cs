@@ -141,12 +141,10 @@ namespace Quaritro.Tests
             Assert.Equal(35, HomeSetup.Item(state, 951));
             Assert.Equal("[101,102,103]", state["tower"]["revival_bonuses"].ToJsonString());
 
-            // Open, its overview no longer offers to open it; its battle is played again from the quest areas' events (after a visit to the battle
-            // deck edit, as every start's first battle), for no second ticket.
+            // Open, its overview no longer offers to open it; its battle is played again from the quest areas' events, for no second ticket.
             var overview = player.Run("tap bonusListPopup(Clone)/popupCloseButton", "wait 3", "tap revivalListerView/layoutGroup/0/bannerButton", "wait 15", "tree");
             Assert.True(HomeSetup.HasRoot(overview, "EventOverview") && !HomeSetup.Shows(overview, "reviveButton"), overview);
             player.Run("tap backButton", "wait 15", "tap backButton", "wait 15");
-            player.Run(FillBattleDeck);
             tree = player.Run("tap QuestButton", "wait 15", "tap イベント", "wait 10", "tap 1/AreaButton", "wait 15",
                 "tap QuestStageSelect/QuestButton", "wait 15", "tap 0/pbThis", "wait 15", "tap fesStartButton", "wait 30", "tap tapCollider", "wait 20", "tree");
             Assert.True(HomeSetup.HasRoot(tree, "BattleResult"), tree);
