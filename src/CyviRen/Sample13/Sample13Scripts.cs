@@ -111,6 +111,10 @@ namespace CyviRen.Sample13 {
 		}
 
 		public void ShowResult() {
+			if (_charaData == null) {
+				return;
+			}
+
 			// 最終ステータスを表示
 			ShowStatus(_charaData.after_status);
 		}
