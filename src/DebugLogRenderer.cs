@@ -84,6 +84,10 @@ public class DebugLogRenderer : MonoBehaviour
 
     void OnDestroy()
     {
+        if( instance != this )
+        {
+            return;
+        }
         Application.logMessageReceived -= OnLogMessage;
         instance = null;
     }
