@@ -164,7 +164,7 @@ namespace Quaritro
 
 		/// <summary>
 		/// Coroutine wrapper around Connect. It waits until the callback has run once. If Connect
-		/// never calls back, for example when the JSON reply cannot be parsed, this waits forever.
+		/// never calls back, this waits forever.
 		/// </summary>
 		public IEnumerator ConnectAndWait<T>(Action<bool, T> callback) where T : BaseDto
 		{
@@ -231,7 +231,9 @@ namespace Quaritro
 					})).Subscribe(_ => {
 						if(doRetry){
 							response.errorInfo.OnRetry();
-							LoadingViewManager.Show (LoadingType.Default);
+							if (!IsHideLoadingView) {
+								LoadingViewManager.Show (LoadingType.Default);
+							}
 						} else {
 							response.errorInfo.OnClose();
 							if(callback != null) {
@@ -264,6 +266,9 @@ namespace Quaritro
 				catch (JsonException e) 
 				{
 					ErrorReportApi.SendClientErrorReport(e.Message + "@" + e.StackTrace);
+					if (callback != null) {
+						callback(false, null);
+					}
 				}
 								
 			}, false)).Subscribe();
