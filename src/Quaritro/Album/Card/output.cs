@@ -163,16 +163,22 @@ namespace Quaritro.Album.Illust
                 _data.read_flag = true;
 
                 Texture body = null;
+                bool loaded = false;
                 RALDATOR.ResourceLoader.TextureLoader.Bg.LoadOrDownload(_data.MIllust.illust_file_name, texture =>
                 {
                     body = texture;
+                    loaded = true;
                 });
 
-                // Waits a frame at a time until the loader callback hands over a texture; if the
-                // callback never delivers one, this loop never ends and isTouching stays true,
-                // which blocks every later tap on this cell.
-                while (body == null)
+                // Waits a frame at a time until the loader callback has run; if it hands over no
+                // texture, isTouching is cleared so a later tap can try again, and no popup opens.
+                while (!loaded)
                     yield return null;
+                if (body == null)
+                {
+                    isTouching = false;
+                    yield break;
+                }
 
                 var popup = RALDATOR.UpperView.UpperViewManager.CreateAndShow<AlbumIllustExpandPopup>(_expandedIllustPrefab, UpperViewMode.Popup, UpperViewLayer.Popup, null, true);
                 popup.Refresh(body);
