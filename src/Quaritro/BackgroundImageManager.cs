@@ -158,7 +158,10 @@ namespace Quaritro
             TextureLoader.Default.LoadOrDownload(path,
                 texture =>
             {
-                SetBackgroundTexture(texture);
+                if (texture != null)
+                {
+                    SetBackgroundTexture(texture);
+                }
                 loaded = true;
             });
 
