@@ -370,9 +370,8 @@ namespace Quaritro.Battle
 		private IEnumerator GetAndRefresh(Action<bool> resultCallback_ = null)
 		{
 			bool succeeded = false;
-			// _dto is cleared before the request, so a failed call leaves it null rather than
-			// holding stale data.
-			_dto = null;
+			// _dto is replaced only on success, so a failed call keeps the data the scene was
+			// set up with.
 
 			if (UCardSpecifyParam.Exists())
 				UCardSpecifyParam.Instance.SetInSync();
@@ -380,11 +379,12 @@ namespace Quaritro.Battle
 			yield return new BattleInfoApi(postParam).ConnectAndWait(delegate (bool suc, BattleInfoDto dto)
 			{
 				succeeded = suc;
-				_dto = dto;
+				if (suc)
+					_dto = dto;
 
 				// A response carrying specify_card_list overwrites the shared UCardSpecifyParam.
 				// OnExitScene deletes it when the scene is left.
-				if (dto.specify_card_list != null)
+				if (dto != null && dto.specify_card_list != null)
 					UCardSpecifyParam.Instance.Set(dto.specify_card_list);
 			});
 
