@@ -67,11 +67,11 @@ namespace Quaritro.Battle
 
         /// <summary>
         /// The deckSet argument is not used; it rebuilds from the shared card list and the stored
-        /// DeckDto, and passes no battle id, so MBattleId drops back to 0.
+        /// DeckDto, and passes the stored MBattleId so the battle id is kept.
         /// </summary>
         public void DisplayUpdate(BattleDeckSetDto deckSet)
         {
-            Initialize(CardManager.UCardList, DeckDto);
+            Initialize(CardManager.UCardList, DeckDto, MBattleId);
         }
 
 
