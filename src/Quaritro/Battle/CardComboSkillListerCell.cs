@@ -17,8 +17,8 @@ namespace Quaritro.Battle
         private CardComboSkillPartsController _deckSkillParts;
         
         /// <summary>
-        /// charaIds is shared between the two parts: the deck skill ids are appended after the link
-        /// skill ids, so when both skills exist the deck part shows both sets of thumbnails.
+        /// Each part is given its own list of charaIds, so the deck part shows only the deck skill
+        /// thumbnails.
         /// </summary>
         protected override IEnumerator DrawData(CardComboSkillInfo data)
         {
@@ -43,6 +43,7 @@ namespace Quaritro.Battle
             {
                 // The same character id is added count times, e.g. count 4 gives four identical
                 // thumbnails.
+                charaIds = new List<int>();
                 for (int i = 0; i < data.DeckSkill.count; i++)
                 {
                     charaIds.Add(data.DeckSkill.m_chara_id);
