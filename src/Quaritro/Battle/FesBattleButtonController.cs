@@ -37,7 +37,8 @@ namespace Quaritro.Battle
 		{
 			this._mBattleId = mBattleId;
 			this._restTimeText.SetRestSecond((float)(limit_end_date.Value - SingletonBehaviour<ContentsDataManager>.Instance.commonData.now_date).TotalSeconds, true);
-			// Listeners build up if this is called more than once for the same button.
+			// Listeners from an earlier call are cleared so one press starts one transition.
+			this._battleButton.onClick.RemoveAllListeners();
 			this._battleButton.onClick.AddListener(() =>
 			{
 				SceneTransitionManager.GotoScene(SceneType.BattleFriendSelect, new BattleDeckSelectSceneParam
