@@ -186,11 +186,15 @@ namespace Quaritro.Battle
             }
         }
 
-        public void Show() => this._root.SetActive(true);
+        public void Show()
+        {
+            this._canvasGroup.alpha = 1f;
+            this._root.SetActive(true);
+        }
 
         /// <summary>
         /// Fades the canvas group and only then runs the callback and deactivates the root. Show
-        /// does not restore the alpha.
+        /// restores the alpha.
         /// </summary>
         public void Hide() 
         {
