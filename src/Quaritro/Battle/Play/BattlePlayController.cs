@@ -225,6 +225,8 @@ namespace Quaritro.Battle.Play
                     _battleTapController.PlayBonusStart(() => _tapCollider.gameObject.SetActive(false));
                     break;
                 case Phase.BonusFinish:
+                    // The phase is reset before the finish request so repeated taps cannot send it twice.
+                    phase.Value = Phase.None;
                     OnFinishScene(_battleTapController.tapScore);
                     break;
                 default:
