@@ -88,8 +88,8 @@ namespace Quaritro.Battle.Play
 
 			public int linkSkillCount
 			{
-				// Throws if linkSkill is null, unlike cardComboSkill, which checks for null first.
-				get { return linkSkill.Where(d => d != null).Count(); }
+				// Returns 0 when linkSkill is null, as cardComboSkill also checks for null first.
+				get { return linkSkill == null ? 0 : linkSkill.Where(d => d != null).Count(); }
 			}
 
 			public MDeckSkill deckSkill { get; set; }
@@ -248,9 +248,10 @@ namespace Quaritro.Battle.Play
 
 			// リーダースキル
 			_leaderSkill.text = _effData.leaderCard.skillData.name;
-			// GetVoice returns null when no voice matches, so reading voice_file_name throws if
-			// the leader has no battle_skill voice.
-			_leaderSkillVoiceFile = GetVoice(CategoryType.battle_skill, _effData.leaderCard.MCard.m_chara_id).voice_file_name;
+			// GetVoice returns null when no voice matches, so the file name stays null if the
+			// leader has no battle_skill voice.
+			var leaderVoice = GetVoice(CategoryType.battle_skill, _effData.leaderCard.MCard.m_chara_id);
+			_leaderSkillVoiceFile = leaderVoice != null ? leaderVoice.voice_file_name : null;
 
 			for (int i = 0; i < _leaderSprite.Length; i++)
 			{
@@ -276,7 +277,8 @@ namespace Quaritro.Battle.Play
 			{
 				// フレンドスキル
 				_friendSkill.text = _effData.friendCard.skillData.name;
-				_friendSkillVoiceFile = GetVoice(CategoryType.battle_skill, _effData.friendCard.MCard.m_chara_id).voice_file_name;
+				var friendVoice = GetVoice(CategoryType.battle_skill, _effData.friendCard.MCard.m_chara_id);
+				_friendSkillVoiceFile = friendVoice != null ? friendVoice.voice_file_name : null;
 
 				for (int i = 0; i < _friendSprite.Length; i++)
 				{
@@ -456,10 +458,12 @@ namespace Quaritro.Battle.Play
 			// link
 			if (_effData.linkSkillCount > 0)
 			{
-				// Runs only when linkSkill has a non-null entry, but then walks every entry, so a
-				// null entry in the list would throw.
+				// Runs only when linkSkill has a non-null entry, and skips null entries in the list.
 				for (int i = 0; i < _effData.linkSkill.Count; i++)
 				{
+					if (_effData.linkSkill[i] == null)
+						continue;
+
 					var condition = _effData.linkSkill[i].MCardLinkSkillConditions;
 
 					for (int j = 0; j < condition.Count; j++)
