@@ -75,13 +75,14 @@ namespace Quaritro.Battle.Play
                 // Every button gets the same handler; only a tap whose number equals the expected
                 // one counts, and wrong taps are ignored.
                 controller.onTap = number => {
-                    if (number == _currentButtonNumber)
+                    if (number == _currentButtonNumber && !isClear)
                     {
                         controller.PlayTapCorrectEffect(number);
-                        // The counter stops at the last number, so a second tap on button 5 would
-                        // fire the callback again.
+                        // The counter stops at the last number, so isClear keeps a second tap on
+                        // button 5 from firing the callback again.
                         if (number == LAST_BUTTON_NUMBER)
                         {
+                            isClear = true;
                             if (_onLastButtonClick != null)
                             {
                                 _onLastButtonClick(true);
