@@ -208,6 +208,7 @@ namespace Quaritro.BattleFriendSelect
             // The guide runs only at step 1 of the first quest and battle guide.
             if (SingletonBehaviour<ContentsDataManager>.Instance.UserData.GetGuideStep(Quaritro.Guide.GuideType.FirstQuestAndBattle) != 1) yield break;
 
+            if (_dto == null || _dto.cooperator == null || _dto.cooperator.Count == 0) yield break;
             TutorialManager.StartTutorial(); //チュートリアル開始
             TutorialManager.ShowOverlay(); //オーバーレイを表示する
             // Gives the list time to lay out before the first cell's position and size are read.
