@@ -150,10 +150,13 @@ namespace Quaritro.Tests
         public void TheServerStoppingTheStartLeadsToItsScene(string mode, string scene)
         {
             _server.Mode("{\"mode\":\"" + mode + "\"}");
+            int from = _server.Log().Length;
             using var player = new PlayerProcess(_server);
             var tree = player.Run("wait 8", "tree");
             Assert.True(HasRoot(tree, scene), tree);
             Assert.False(HasRoot(tree, "NameSetting"), tree);
+            // The start stops there: the user check is not sent again behind the scene.
+            Assert.Single(_server.Calls(from), c => c == "player/create");
         }
 
         // Confirms a good name while the server answers every call with the error code.

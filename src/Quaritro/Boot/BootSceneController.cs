@@ -139,7 +139,7 @@ namespace Quaritro.Boot
 
             // ユーザー登録
             userCheckSucceeded = false;
-            // Retries until the user check succeeds; only maintenance leaves the coroutine.
+            // Retries until the user check succeeds; only maintenance or a forced update leaves the coroutine.
             while (!userCheckSucceeded)
             {
                 yield return VCWakeUp.CheckUser((result, info, agreement) =>
@@ -164,9 +164,8 @@ namespace Quaritro.Boot
                         // 強制アプデの場合は強制アプデシーンにいどう
                         case VCHttpWebRequest.ErrorStatus.ForceUpdate:
                             SceneTransitionManager.GotoScene(SceneType.ForceUpdate, null, TransitionType.BgChange);
-                            // Only leaves the switch, so the loop keeps retrying behind the update
-                            // scene.
-                            break;
+                            // Leaves the coroutine, so no retry runs behind the update scene.
+                            yield break;
 
                         default:
                             yield return AlertManager.ShowConfirmAlertAndWait(ExternalTextController.Instance.GetText("connection_error_title"), ExternalTextController.Instance.GetText("api_connect_error_message"));
