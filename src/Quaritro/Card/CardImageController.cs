@@ -66,6 +66,7 @@ namespace Quaritro.Card
 		public IEnumerator DownloadAllImage(CardSummaryDto cardData)
 		{
 			this.cardData = cardData;
+			isAllPartsLoad = false;
 			if (cardData != null)
 			{
 				// Registered before awaiting the download so the still, frame, icon and name plate
