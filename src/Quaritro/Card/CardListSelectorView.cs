@@ -69,8 +69,8 @@ namespace Quaritro.Card
 				}
 			}
 
-			// validateSelection is not passed on in this overload.
-			base.SetItemList(cards);
+			// validateSelection is passed on in this overload.
+			base.SetItemList(cards, validateSelection);
 			_ShowEmptyMessageIfNeeded(cards);
 		}
 
