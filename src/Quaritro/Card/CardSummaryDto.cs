@@ -42,9 +42,15 @@ namespace Quaritro.Card
             get { return _card_id; }
             set
             {
-                // The cached master row belongs to the old id, so it is dropped and MCard reloads
-                // it for the new id.
+                // The cached card data belongs to the old id, so it is dropped and reloaded for
+                // the new id.
                 _CardData = null;
+                _allNodeCount = null;
+                _mCardTree = null;
+                _mCardRare = null;
+                _mCardParamDetail = null;
+                _evolvedRarityValue = null;
+                _skillData = null;
                 _card_id = value;
             }
         }
