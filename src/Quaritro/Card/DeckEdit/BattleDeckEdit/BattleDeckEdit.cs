@@ -535,6 +535,7 @@ namespace Quaritro.Card.DeckEdit.BattleDeckEdit
         private BattleDeckSetDto DeckSetData;
         private List<CardSummaryDto> CardList;
         private int TabIndex;
+        private List<List<CardSummaryDto>> savedCardLists;
 
         public void Initialize(BattleDeckListDto deckListDto, List<CardSummaryDto> cardList, int tabIndex)
         {
@@ -625,6 +626,7 @@ namespace Quaritro.Card.DeckEdit.BattleDeckEdit
             List<CardSummaryDto> cardListForReplace = new List<CardSummaryDto>();
             cardListForReplace.AddRange(CardList);
             bool isChanged = false;
+            savedCardLists = DeckSetData.deck_list.Select(d => d.card_list).ToList();
 
             //デッキ編成
             for (int p = 0; p < 3; p++)
@@ -767,6 +769,8 @@ namespace Quaritro.Card.DeckEdit.BattleDeckEdit
                                     });
             }
 
+            var deckSet = DeckSetData;
+            var saved = savedCardLists;
             new BattleDeckMemberChangeApi()
             {
                 PostParameter =
@@ -777,7 +781,11 @@ namespace Quaritro.Card.DeckEdit.BattleDeckEdit
                     }
             }.Connect<BaseDto>((suc, resp) =>
             {
-                if (!suc) { return; }
+                if (!suc)
+                {
+                    for (int i = 0; i < saved.Count; i++) { deckSet.deck_list[i].card_list = saved[i]; }
+                    return;
+                }
                 // On success this raises the card-list-changed event. The edit controller listens
                 // for it and fetches the deck list from the server again.
                 ContentsDataManager.Instance.InvokeCardListChangedEvent();
