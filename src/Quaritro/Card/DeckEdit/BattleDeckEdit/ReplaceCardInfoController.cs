@@ -63,6 +63,7 @@ namespace Quaritro.Card.DeckEdit.BattleDeckEdit
             {
                 _level.text = string.Empty;
                 _parameter.text = string.Empty;
+                _specifyParameter.gameObject.SetActive(false);
                 _skillLevel.text = string.Empty;
                 _skillDetail.text = string.Empty;
                 foreach (var icon in _attributeIcons)
