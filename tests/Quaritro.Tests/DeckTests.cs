@@ -46,6 +46,18 @@ namespace Quaritro.Tests
             Assert.Equal(5, deck.Split('\n').Count(l => l.Contains("nameLabel \"キャラクター")));
         }
 
+        // Fewer cards than slots: the auto button leaves the rest empty, also a slot filled by hand before.
+        [Fact]
+        public void TheAutoButtonWithFewerCardsThanSlotsLeavesTheRestEmpty()
+        {
+            using var player = HomeSetup.AtHome(_server, "\"cards\":[1001,2001]");
+            player.Run(To("QuestDeckEditButton"));
+            player.Run("tap CardObject(Clone)#3", "wait 3", "tap キャラクター1", "wait 3");
+            Assert.Contains("\"deck_number\":1,\"main_sub\":\"main\",\"deck_name\":\"デッキ1\",\"members\":[0,0,1,0,0]", Decks(player));
+            Assert.DoesNotContain("Exception:", player.Run("tap AutoDeckEditButton", "wait 3"));
+            Assert.Contains("\"deck_number\":1,\"main_sub\":\"main\",\"deck_name\":\"デッキ1\",\"members\":[1,2,0,0,0]", Decks(player));
+        }
+
         [Fact]
         public void ARenamedDeckKeepsItsNameAndANameWithAnNgWordIsRefused()
         {

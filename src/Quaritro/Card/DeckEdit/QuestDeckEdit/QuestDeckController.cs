@@ -219,9 +219,8 @@ namespace Quaritro.Card.DeckEdit.QuestDeckEdit
             for (var i = 0; i < 5; i++)
             {
                 var card = CardListUtil.GetCardNotMaxLevelAndNotIncludedInSecondListFromFirstList(tempCardList2, DeckData.card_list);
-                // This checks the size of the candidate list, not whether a card was found. If no
-                // card qualifies, card can be null and the card_number compare below throws.
-                if (tempCardList2.Count == 0)
+                // If no card qualifies, the slot stays empty.
+                if (card == null)
                 {
                     DeckData.card_list[i] = null;
                 }
