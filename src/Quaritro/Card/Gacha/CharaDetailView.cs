@@ -67,7 +67,7 @@ namespace Quaritro.Card.Gacha
 
             var name = cardData.chara_name;
             var firstName = cardData.MCharaDetail.first_name;
-            var lastName = cardData.MCharaDetail.last_name;
+            var lastName = cardData.MCharaDetail.last_name ?? string.Empty;
             // Positions are indexed by the total name length minus one, so names need 1 to
             // _charaNameHeadPosition.Length characters.
             var nameLength = firstName.Length + lastName.Length;
