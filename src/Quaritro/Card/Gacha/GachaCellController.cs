@@ -101,6 +101,13 @@ namespace Quaritro.Card.Gacha
 					uiEffect.toneLevel = 1.0f;
 				}
 			}
+			else
+			{
+				foreach (var uiEffect in original.GetComponentsInChildren<Coffee.UIExtensions.UIEffect> (true))
+				{
+					uiEffect.toneLevel = 0f;
+				}
+			}
 
 			controller.Initialize (gacha);
 		}
