@@ -136,7 +136,7 @@ namespace Quaritro.Card.Gacha
             GachaDetailDto singleGacha = GachaSeries?.gacha.FindAll(g => g.drop_count == 1 && g.cost_type == GachaResult.gacha.cost_type) is List<GachaDetailDto> singleGachas
                 ? singleGachas.Count == 1
                     ? singleGachas[0]
-                    : singleGachas.FirstOrDefault(g => g.m_gacha_id == GachaResult.gacha.m_gacha_id) ?? singleGachas[0]
+                    : singleGachas.FirstOrDefault(g => g.m_gacha_id == GachaResult.gacha.m_gacha_id) ?? singleGachas.FirstOrDefault()
                 : null;
             // Picks the single-draw entry with the same cost type. With several candidates it
             // prefers the one just played, and otherwise takes the first. A null series or an
