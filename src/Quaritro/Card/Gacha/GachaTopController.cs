@@ -296,9 +296,9 @@ namespace Quaritro.Card.Gacha
 			}
 			foreach(var series in seriesFilter)
 			{
-				// The indexer throws if the key is absent, unlike the ContainsKey check used when
-				// building the tabs.
-				var serie = Dto.gacha_list [series.ToString ()];
+				// An absent key is treated like an empty series, as with the ContainsKey check used
+				// when building the tabs.
+				var serie = Dto.gacha_list.ContainsKey (series.ToString ()) ? Dto.gacha_list [series.ToString ()] : null;
 				if(serie != null && serie.Count > 0)
 				{
 					defaultSeries = series;
@@ -325,7 +325,7 @@ namespace Quaritro.Card.Gacha
 			lbPoint.text = string.Format ("{0:n0}", ItemManager.point_count);
 
 			//リストを更新する
-			_displaySeriesList = Dto.gacha_list [seriesType.ToString ()];
+			_displaySeriesList = Dto.gacha_list.ContainsKey (seriesType.ToString ()) ? Dto.gacha_list [seriesType.ToString ()] : new List<GachaSeriesDto> ();
 			ListerView.SetItemList (_displaySeriesList);
 
 			//pointタブの場合、ジェム額を表示せずポイントを表示する
