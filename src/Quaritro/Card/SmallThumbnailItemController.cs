@@ -201,9 +201,13 @@ namespace Quaritro.Card
             }
             if (!isInteractable)
             {
-                // This only disables the button; it does not re-enable a button that an earlier
-                // draw turned off.
+                // This disables the button; otherwise the button is enabled again unless the item
+                // is grayed out.
                 longTapButton.interactable = false;
+            }
+            else
+            {
+                longTapButton.interactable = !IsGrayOut;
             }
             cardImage.gameObject.SetActive(!data.is_empty);
             defaultImage.gameObject.SetActive(data.is_empty);
