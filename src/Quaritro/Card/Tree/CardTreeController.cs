@@ -373,7 +373,7 @@ namespace Quaritro.Card.Tree
             // The largest value in give_params picks which stat changed; its 1-based position maps
             // to CardType, e.g. "0,3,0" gives max 3 at index 1, so case 2 (green) updates the
             // technique label.
-            int maxLevel = string.IsNullOrEmpty(node.give_params) && node.override_data == null ? 0 : node.give_params.Split(',').Max(int.Parse);
+            int maxLevel = string.IsNullOrEmpty(node.give_params) ? 0 : node.give_params.Split(',').Max(int.Parse);
 
             if (maxLevel > 0)
             {
