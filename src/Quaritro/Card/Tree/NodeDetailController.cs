@@ -483,7 +483,7 @@ namespace Quaritro.Card.Tree
             // 個数が足りない色はグレー化
             if (largeStone < costLargeStone)
             {
-                Image[] greens = (this.LargeStoneIconList.Find(image => image.IsActive())).transform.parent.GetComponentsInChildren<Image>();
+                Image[] greens = (this.LargeStoneIconList.Find(image => image.gameObject.activeSelf)).transform.parent.GetComponentsInChildren<Image>();
                 foreach (Image g in greens)
                 {
                     g.material = this.GrayScale;
@@ -492,7 +492,7 @@ namespace Quaritro.Card.Tree
 
             if (middleStone < costMiddleStone)
             {
-                Image[] greens = (this.MiddleStoneIconList.Find(image => image.IsActive())).transform.parent.GetComponentsInChildren<Image>();
+                Image[] greens = (this.MiddleStoneIconList.Find(image => image.gameObject.activeSelf)).transform.parent.GetComponentsInChildren<Image>();
                 foreach (Image g in greens)
                 {
                     g.material = this.GrayScale;
@@ -501,7 +501,7 @@ namespace Quaritro.Card.Tree
 
             if (smallStone < costSmallStone)
             {
-                Image[] greens = (this.SmallStoneIconList.Find(image => image.IsActive())).transform.parent.GetComponentsInChildren<Image>();
+                Image[] greens = (this.SmallStoneIconList.Find(image => image.gameObject.activeSelf)).transform.parent.GetComponentsInChildren<Image>();
                 foreach (Image g in greens)
                 {
                     g.material = this.GrayScale;
