@@ -72,7 +72,7 @@ namespace Quaritro.Card.Tree
             // hide the attribute and arrow images. A cardType of 0, from a failed match, would
             // make the dictionary lookup throw.
             int upParamNum = string.IsNullOrEmpty(nodeData.give_params) ? 0 : nodeData.give_params.Split(',').Max(int.Parse);
-            CardType cardType = (CardType)(System.Array.IndexOf(nodeData.give_params.Split(','), upParamNum.ToString()) + 1);
+            CardType cardType = (CardType)(System.Array.IndexOf((nodeData.give_params ?? string.Empty).Split(','), upParamNum.ToString()) + 1);
             if (upParamNum <= 0)
             {
                 this._attribute.gameObject.SetActive(false);
