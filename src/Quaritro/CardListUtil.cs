@@ -170,8 +170,8 @@ namespace Quaritro
 
 		/// <summary>
 		/// Fills up to 5 quest slots from the recommended order, skipping duplicate m_card_id
-		/// values. The callback gets false when the result equals beforeCardList, and true once the
-		/// change request has finished.
+		/// values. The callback gets false when the result equals beforeCardList, and otherwise
+		/// whether the change request succeeded.
 		/// </summary>
 		public static IEnumerator CoSetRecommendedQuestDeck(int deck_number,List<CardSummaryDto>  beforeCardList, System.Action<bool> callback)
 		{
@@ -226,7 +226,7 @@ namespace Quaritro
 			bool succeeded = false;
 			yield return api.ConnectAndWait<BaseDto>( (suc,dto) => succeeded = suc );
 			
-			if(callback != null) callback(true);
+			if(callback != null) callback(succeeded);
 		}
 
 		/// <summary>
