@@ -136,8 +136,11 @@ namespace Quaritro.Chara
 
             this.icon.color = data.IsOwn ? Color.white : Color.gray;
 
-            // Listeners are added without removing earlier ones, so each draw of the same cell
-            // adds one more handler.
+            // Earlier listeners are removed first, so each draw of the same cell keeps only its own
+            // handler.
+            pbThis.onClick.RemoveAllListeners();
+            pbThis.interactable = true;
+            pbThis.GetComponent<CommonButtonAction>().enabled = true;
             if (data.IsOwn)
             {
                 switch (data.MCharaIntimacyBonus.give_type)
@@ -163,8 +166,8 @@ namespace Quaritro.Chara
             }
             else
             {
-                // Locked cells turn off both the button and its click feedback; nothing here turns
-                // them back on for a later owned draw.
+                // Locked cells turn off both the button and its click feedback; each draw turns
+                // them back on before this point.
                 pbThis.interactable = false;
                 pbThis.GetComponent<CommonButtonAction>().enabled = false;
             }
