@@ -93,6 +93,8 @@ namespace Quaritro.Tests
             Assert.True(HasRoot(tree, "CharaDetail"), tree);
             Assert.Contains("lbFullNameMenu \"キャラクター 2\"", tree);
             Assert.True(Shows(tree, "pbSetHomeChara") && !Shows(tree, "pbUnsetHomeChara"), tree);
+            // The character shown, picked again from the list, stays and can be set.
+            player.Run("tap pbCharaList", "wait 3", "tap キャラクター2", "wait 5");
             tree = player.Run("tap pbSetHomeChara", "wait 3", "tree");
             Assert.True(Shows(tree, "pbUnsetHomeChara") && !Shows(tree, "pbSetHomeChara"), tree);
 

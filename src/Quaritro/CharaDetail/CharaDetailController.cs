@@ -223,13 +223,13 @@ namespace Quaritro.CharaDetail {
                 this._charaId = param.m_chara_id;
             }
 
-            // Cleared before the early return, so a repeated selection leaves the dto null until
-            // the next successful load.
+            // Cleared after the repeated-selection check, so picking the character already shown
+            // keeps the current dto.
+            if (charaId > 0 && _charaId == charaId) {
+                yield break;
+            }
             this._charaDetailDto = null;
             if (charaId > 0) {
-                if (_charaId == charaId) {
-                    yield break;
-                }
                 this._charaId = charaId;
             } else if (SceneTransitionManager.prevScene != null &&
                        (SceneTransitionManager.prevScene.Value == SceneType.AlbumVoice ||
