@@ -55,8 +55,8 @@ namespace Quaritro
         /// </summary>
         public static void LoadAsync(int charaId, Action<CharaSDController> loadCompleteCallback)
         {
-            // Here the path is "CharaSD/" + id, e.g. id 12 gives "CharaSD/12".
-            var path = "CharaSD/" + charaId;
+            // Here the path is "CharaSD/CharaSD_" + id, e.g. id 12 gives "CharaSD/CharaSD_12".
+            var path = "CharaSD/CharaSD_" + charaId;
 
             //直接生成だと全員ロードされてメモリ食うからリソース生成
             var request = Resources.LoadAsync(path);
