@@ -212,7 +212,7 @@ namespace Quaritro.Common
 				}
 			}
 
-			if(clientMasterToken_ != localHash)
+			if(!string.IsNullOrEmpty(clientMasterToken_) && clientMasterToken_ != localHash)
 			{
 				// サーバから通知されたハッシュとSQLiteに書かれているハッシュが異なる場合
 				// MasterDataのDL処理をここで積んでおく
