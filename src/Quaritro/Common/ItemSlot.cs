@@ -60,6 +60,7 @@ namespace Quaritro.Common
 			{
 				TextureLoader.Item.LoadOrDownload(baseItemId, iconBase);
 			}
+			_plusButton.onClick.RemoveAllListeners();
 			_plusButton.onClick.AddListener(() =>
 			{
 				onClick?.Invoke();
