@@ -31,6 +31,7 @@ namespace Quaritro.Common
 	    UnityEngine.Events.UnityAction _onClickBackKey;
 
 		Vector3 defaultPosition;
+		bool hasDefaultPosition;
 
 		/// <summary>
 		/// Registered before scene load so its enter listener is added before NaviMenuController's,
@@ -248,9 +249,14 @@ namespace Quaritro.Common
 		/// </summary>
 		public void Hide()
 		{
-			// Stores the current position as the one Show returns to; calling Hide twice stores
-			// the raised position.
-			defaultPosition = transform.localPosition;
+			// Stores the current position as the one Show returns to, only on the first call, so
+			// a raised or moving position is never stored.
+			if (!hasDefaultPosition)
+			{
+				defaultPosition = transform.localPosition;
+				hasDefaultPosition = true;
+			}
+			transform.DOKill();
 			transform.DOLocalMoveY(defaultPosition.y + 100f, 0.2f);
 		}
 		
@@ -259,6 +265,7 @@ namespace Quaritro.Common
 		/// </summary>
 		public void Show()
 		{
+			transform.DOKill();
 			transform.DOLocalMoveY(defaultPosition.y, 0.2f);
 		}
 		

@@ -33,6 +33,11 @@ namespace DG.Tweening
                 target.localPosition = p;
             }, endValue, duration);
         }
+        // Kills the tweens whose target is this component.
+        public static int DOKill(this Component target, bool complete = false)
+        {
+            return DOTween.Kill(target, complete);
+        }
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
         {
             return Vector(target, () => target.localScale, v => target.localScale = v, endValue, duration);
