@@ -223,6 +223,12 @@ namespace Quaritro.Common
         {
             // The server call runs as a coroutine so the dialog stays up until the response
             // arrives.
+            if (!_ok.interactable)
+            {
+                return;
+            }
+
+            _ok.interactable = false;
             StartCoroutine(RecoveryLPSP());
         }
 
