@@ -38,7 +38,7 @@ namespace Quaritro
 				{
 					closed = true;
 				});
-				// Types that return early without calling back, such as an empty list, leave this
+				// Types that never call back leave this
 				// waiting forever.
 				yield return new WaitUntil(() => closed);
 			}
@@ -47,12 +47,14 @@ namespace Quaritro
         public static void Show(PopupBody popupBody, Action callback = null)
         {
             // Empty required data is reported as an error and the popup is skipped. The callback
-            // is not invoked in that case.
+            // is still invoked in that case.
             if (popupBody.popup_type == PopupBody.PopupType.scroll)
             {
                 if (popupBody.scroll_list == null || popupBody.scroll_list.Count == 0)
                 {
                     ErrorReportApi.SendClientErrorReport($"scroll list is empty, so could not show popup.");
+                    if (callback != null)
+                        callback();
                     return;
                 }
                 var scrollContentPopup = UpperViewManager.CreateAndShow<ScrollContentPopupController>(SCROLL_CONTENT_POPUP_PATH, UpperViewMode.Popup, UpperViewLayer.Popup);
@@ -63,6 +65,8 @@ namespace Quaritro
                 if (String.IsNullOrEmpty(popupBody.page_path))
                 {
                     ErrorReportApi.SendClientErrorReport($"web page path is empty, so could not show popup.");
+                    if (callback != null)
+                        callback();
                     return;
                 }
                 var webViewUri = popupBody.page_path;
@@ -78,6 +82,8 @@ namespace Quaritro
                 if (popupBody.image_list == null || popupBody.image_list.Count == 0)
                 {
                     ErrorReportApi.SendClientErrorReport($"image list is empty, so could not show popup.");
+                    if (callback != null)
+                        callback();
                     return;
                 }
                 var popupDatas = new List<TutorialPopupData>();
