@@ -113,6 +113,7 @@ namespace Quaritro {
 
         void Update() {
             if (playerData == null) {
+                prevFrameRealTime = Time.realtimeSinceStartup;
                 return;
             }
             float delta = Time.realtimeSinceStartup - prevFrameRealTime;
@@ -147,8 +148,7 @@ namespace Quaritro {
         /// </summary>
         /// <returns>The user data if null.</returns>
         public IEnumerator RequestUserDataIfNull(System.Action<bool> callback) {
-            // If _userData is null but _playerData is set, GetCommonIfNull reports success without
-            // fetching.
+            // Fetches directly, so a missing _userData is requested even when _playerData is set.
             if (_userData != null) {
                 if (callback != null) {
                     callback(true);
@@ -156,7 +156,10 @@ namespace Quaritro {
                 yield break;
             }
             var isSuccess = false;
-            yield return GetCommonIfNull((suc) => { isSuccess = suc; });
+            yield return new AuthDownloadApi().ConnectAndWait<AuthDownloadDto>((suc, dto) => {
+                isSuccess = suc;
+                _userData = dto;
+            });
             if (callback != null) {
                 callback(isSuccess);
             }
