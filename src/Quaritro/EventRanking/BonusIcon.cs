@@ -73,6 +73,8 @@ namespace Quaritro.EventRanking
                     break;
                 
                 case GiveType.story:
+                    if (thumbnailController != null) thumbnailController.gameObject.SetActive(false);
+                    _goItemIcon.SetActive(true);
                     _goItemCount.SetActive(false);
                     // Story, illust and movie switch off the frame Image behind the icon. Glory
                     // switches it back on, since this component can be reused with a different
@@ -85,6 +87,8 @@ namespace Quaritro.EventRanking
                     break;
                 
                 case GiveType.illust:
+                    if (thumbnailController != null) thumbnailController.gameObject.SetActive(false);
+                    _goItemIcon.SetActive(true);
                     _goItemCount.SetActive(false);
                     _goItemIcon.GetComponent<Image>().enabled = false;
                     TextureLoader.Default.LoadOrDownload("common/Icon_Square_Illust.png", texture => {
@@ -94,6 +98,8 @@ namespace Quaritro.EventRanking
                     break;
                 
                 case GiveType.movie:
+                    if (thumbnailController != null) thumbnailController.gameObject.SetActive(false);
+                    _goItemIcon.SetActive(true);
                     _goItemCount.SetActive(false);
                     _goItemIcon.GetComponent<Image>().enabled = false;
                     TextureLoader.Default.LoadOrDownload("common/Icon_Square_Movie.png", texture => {
@@ -103,6 +109,8 @@ namespace Quaritro.EventRanking
                     break;
                 
                 case GiveType.glory:
+                    if (thumbnailController != null) thumbnailController.gameObject.SetActive(false);
+                    _goItemIcon.SetActive(true);
                     _goItemCount.SetActive(false);
                     _goItemIcon.GetComponent<Image>().enabled = true;
                     TextureLoader.Default.LoadOrDownload("common/Icon_Square_Glory.png", texture => {
