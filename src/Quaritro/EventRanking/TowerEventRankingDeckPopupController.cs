@@ -44,8 +44,16 @@ namespace Quaritro.EventRanking
             }
 
             // The first card's type becomes the leader colour for all three grids; an empty main
-            // card list throws here, and a null first card does too.
-            var type = mainDeck.card_list.FirstOrDefault().card_type;
+            // card list or a null first card is reported and closes the popup.
+            var firstCard = mainDeck.card_list.FirstOrDefault();
+            if (firstCard == null)
+            {
+                ErrorReportApi.SendClientErrorReport("neccesary data is null, so could not show tower deck popup.");
+                HideAndDestroySelf();
+                return;
+            }
+
+            var type = firstCard.card_type;
             // Grid order is fixed: index 0 main, 1 sub1, 2 sub2, so the serialized list needs at
             // least three entries.
             SetDeck(mainDeck.card_list, _cardGridList[0], type);
