@@ -62,15 +62,17 @@ namespace Quaritro.EventTop
 
             // 前画面から渡された情報
             var p = (SceneParam)SceneTransitionManager.currentSceneParam;
-            if (p != null)
+            // Without a parameter there is no event to show, so the player is sent home, as
+            // EventTopSceneController does.
+            if (p == null)
             {
-                _mFesId = p.MFesId;
+                SceneTransitionManager.GotoScene(SceneType.Home);
+                yield break;
             }
+            _mFesId = p.MFesId;
 
             //詳細取得
             var succeeded = false;
-            // p is dereferenced here even though the null check above only guards MFesId, so a
-            // missing scene parameter is not tolerated past this point.
             yield return new FesOverviewApi(_mFesId, p.RevivalFesId).ConnectAndWait<FesOverviewDto>((suc, dto) =>
             {
                 succeeded = suc;
