@@ -183,9 +183,9 @@ namespace Quaritro.FriendList
         {
             get
             {
-                // Requires _friendListsDto to be loaded; before the first successful fetch it is
-                // null and this throws. Example: 30 friends with max_friend_count 30 gives true.
-                return _users.Count(u => u.RelationWithLocalPlayer == ListUserData.Relation.Friend)
+                // Before the first successful fetch of _friendListsDto the limit is unknown and this
+                // gives false. Example: 30 friends with max_friend_count 30 gives true.
+                return _friendListsDto != null && _users.Count(u => u.RelationWithLocalPlayer == ListUserData.Relation.Friend)
                        >= _friendListsDto.friend_status.max_friend_count;
             }
         }
@@ -505,12 +505,12 @@ namespace Quaritro.FriendList
                     // Nothing is written for the None tab, so the count labels keep the text from
                     // the previous tab.
                     lbListCountLabel.text = SingletonBehaviour<ExternalTextController>.Instance.GetText("friend_list_friend_count");
-                    // Example: 12 friends with a limit of 50 shows "12/50". This reads
-                    // _friendListsDto, so it needs a successful fetch first.
+                    // Example: 12 friends with a limit of 50 shows "12/50". Without a successful
+                    // fetch of _friendListsDto, the limit is left blank.
                     lbListCount.text = string.Format(
                         "{0}/{1}",
                         _users.Count(u => u.RelationWithLocalPlayer == ListUserData.Relation.Friend),
-                        _friendListsDto.friend_status.max_friend_count);
+                        _friendListsDto?.friend_status.max_friend_count);
                     break;
                 
                 // 申請中 //
