@@ -54,24 +54,29 @@ namespace Quaritro.FriendList
         }
 
         /// <summary>
-        /// With no leader card the thumbnail is left as it is, so a reused cell can still show the
-        /// last user's leader.
+        /// With no leader card the thumbnail is hidden and its click handler cleared.
         /// </summary>
         private IEnumerator RefreshLeader() {
             ThumbCardData leader = _user.leader_card;
             if (null == leader) {
+                SmallThumbnailItemController old = GetComponentInChildren<SmallThumbnailItemController>(true);
+                if (null != old) {
+                    old.onClick.RemoveAllListeners();
+                    old.gameObject.SetActive(false);
+                }
                 yield break;
             }
             
             // The thumbnail is made only once per cell and then found again among the children on
             // later draws; the sibling index keeps it at a fixed place in the draw order.
-            SmallThumbnailItemController item = GetComponentInChildren<SmallThumbnailItemController>();
+            SmallThumbnailItemController item = GetComponentInChildren<SmallThumbnailItemController>(true);
             if (null == item) {
                 GameObject go = Instantiate(thumbnail, transform);
                 go.transform.localPosition = new Vector3(-422.0f, -66.0f);
                 go.transform.SetSiblingIndex(2);
                 item = go.GetComponent<SmallThumbnailItemController>();
             }
+            item.gameObject.SetActive(true);
             item.DrawData(new ThumbnailDrawData(leader, 0.8f, DefaultThumbnailType.NoImage, new[]{true, true, true}), CardStatusType.level, true);
             
             // Clearing the listeners first stops a reused cell from opening the previous user's
