@@ -121,8 +121,9 @@ namespace Quaritro.Home
             //セリフ表示切替ボタン初期化
             if (_serifSwitchButton != null)
             {
-                // Listeners here are added without removing earlier ones, so each extra Initialize
-                // call adds another handler to these buttons.
+                // Earlier listeners are removed before adding, so each extra Initialize call
+                // leaves exactly one handler on these buttons.
+                _serifSwitchButton.onClick.RemoveListener(OnSerifSwitchClick);
                 _serifSwitchButton.onClick.AddListener(OnSerifSwitchClick);
                 _serifGroupActive = _serifGroup.activeSelf;
             }
@@ -130,7 +131,9 @@ namespace Quaritro.Home
             // キャラ表示モード切替ボタン初期化
             if (_toFullScrenModeButton != null && _toNormalModeButton != null)
             {
+                _toFullScrenModeButton.onClick.RemoveListener(OnToFullScreenModeClick);
                 _toFullScrenModeButton.onClick.AddListener(OnToFullScreenModeClick);
+                _toNormalModeButton.onClick.RemoveListener(OnToNormalModeClick);
                 _toNormalModeButton.onClick.AddListener(OnToNormalModeClick);
                 _toFullScrenModeButton.gameObject.SetActive(_dto.is_display_fullscreen_mode);
             }
