@@ -493,6 +493,8 @@ namespace Quaritro.Home
 			}
 			motionList.Clear ();
 			motionFiles.Clear ();
+			faceMotionList.Clear ();
+			faceMotionFiles.Clear ();
 			textureFiles.Clear ();
 			model = null;
 			mocFile = null;
