@@ -358,12 +358,12 @@ namespace Quaritro.Home
             }
             else
             {
-                // Both the event and operation lists must be non-empty for the forced news popup
-                // to open.
+                // Either the event or the operation list must be non-empty for the forced news
+                // popup to open.
                 if (_homeDto.information != null && _homeDto.information.is_force
                     && _homeDto.information.information_lists != null
-                    && _homeDto.information.information_lists.events_list != null && _homeDto.information.information_lists.events_list.Count > 0
-                    && _homeDto.information.information_lists.operation_list != null && _homeDto.information.information_lists.operation_list.Count > 0)
+                    && ((_homeDto.information.information_lists.events_list != null && _homeDto.information.information_lists.events_list.Count > 0)
+                    || (_homeDto.information.information_lists.operation_list != null && _homeDto.information.information_lists.operation_list.Count > 0)))
                 {
                     ShowNewsPopup();
                 }
