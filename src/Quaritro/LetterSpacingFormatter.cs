@@ -42,9 +42,8 @@ namespace Quaritro
 					{
 						if (current < row.Length - 1) // ラスト文字の右は計算しない
 						{
-							// Spacing is split evenly over the gaps in a row, so its total per row
-							// is Space.
-							sum += Space / (row.Length - 1); // 文字と文字の間隔
+							// Spacing is added once for each gap between letters in a row.
+							sum += Space; // 文字と文字の間隔
 						}
 
 						sum += Label.fontSize; // 文字サイズ
