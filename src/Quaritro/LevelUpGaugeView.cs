@@ -108,8 +108,7 @@ namespace Quaritro
 		{
 			if (_levelUpData == null) yield break;
 
-			// Same exp percent is treated as no change, so a full-level gain with equal percent
-			// skips animation.
+			// Same level and exp percent is treated as no change, so the animation is skipped.
 			if (isEqualExpPercent(_levelUpData))
 			{
 				IsAnimating = false;
@@ -136,7 +135,7 @@ namespace Quaritro
 
 		private bool isEqualExpPercent(LevelUpData data)
 		{
-			return data.before_status.exp_percent == data.after_status.exp_percent ? true : false;
+			return data.before_status.exp_percent == data.after_status.exp_percent && data.before_status.level == data.after_status.level ? true : false;
 		}
 
 		public void ShowResult()
