@@ -130,11 +130,11 @@ namespace Quaritro
                         global::RALDATOR.ResourceLoader.ResourceDownloader.RegisterDownloadInfo(GetLive2DModelUrl(fileName), modelDirectory + fileName);
                     }
                     string motion = model.GetIdolMotion();
-                    // With no idle motion in the json, the name is built from the model name. For
-                    // example, "abc" gives "abc_idle.mtn".
+                    // With no idle motion in the json, the name is built from the chara id, as in
+                    // GetParam. For example, "abc01.json" gives "abc00_idle.mtn".
                     if(string.IsNullOrEmpty(motion))
                     {
-                        motion = model.GetName() + "_idle.mtn";
+                        motion = charaId + "00_" + "idle" + ".mtn";
                     }
                     global::RALDATOR.ResourceLoader.ResourceDownloader.RegisterDownloadInfo(GetLive2DMotionUrl(motion), GetMotionLocalPath(motion));
                 }
