@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
@@ -36,9 +37,9 @@ namespace Quaritro {
 			{
 				// 実数なら
 				float real = -1;
-				// Numbers are parsed with the current culture, so a decimal separator other than
-				// '.' can change how "3.5" reads.
-				if (float.TryParse(values[i], out real))
+				// Numbers are parsed with the invariant culture, so "3.5" always uses '.' as the
+				// decimal separator.
+				if (float.TryParse(values[i], NumberStyles.Float, CultureInfo.InvariantCulture, out real))
 				{
 					rearNumList.Add(real);
 				}
@@ -52,22 +53,22 @@ namespace Quaritro {
 					switch (values[i])
 					{
 						case "+":
-							// The right operand is the stack top and frontNum the one below it, so
-							// "10 4 -" gives 6.
+							// The right operand is the stack top held in frontNum, the left one is
+							// below it, so "10 4 -" gives 6.
 							frontNum += rearNumList[rearNumList.Count - 1];
 							break;
 						case "-":
-							frontNum -= rearNumList[rearNumList.Count - 1];
+							frontNum = rearNumList[rearNumList.Count - 1] - frontNum;
 							break;
 						case "*":
 							frontNum *= rearNumList[rearNumList.Count - 1];
 							break;
 						case "/":
-							frontNum /= rearNumList[rearNumList.Count - 1];
+							frontNum = rearNumList[rearNumList.Count - 1] / frontNum;
 							break;
 						case "^":
 							// Example: "2 3 ^" leaves 8 on the stack and returns 8.
-							frontNum = (float)Math.Pow(frontNum, rearNumList[rearNumList.Count - 1]);
+							frontNum = (float)Math.Pow(rearNumList[rearNumList.Count - 1], frontNum);
 							break;
 						default:
 							break;
