@@ -111,7 +111,7 @@ namespace Quaritro.MilkHall
         {
             base.OnClickBackKey();
             // The back key goes through CancelButton.onClick, the same path as tapping Cancel.
-            if(CancelButton != null)
+            if(CancelButton != null && CancelButton.interactable)
             {
                 CancelButton.onClick.Invoke();
             }
