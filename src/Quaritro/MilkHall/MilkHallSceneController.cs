@@ -194,8 +194,8 @@ namespace Quaritro.MilkHall
                 DateTime shuffleTime = DateTime.Parse(_topDto.hakoniwa.shuffle_date);
                 bool shuffled = false;
                 _charaPositionDataHolder.ShufflePositionDataIfNeeded(_topDto.hakoniwa.m_hakoniwa_id, _mapController.charaSpots, currentDate, shuffleTime, out shuffled);
-                // When no shuffle was due, positions are rebuilt from current decks with free talk
-                // only.
+                // When the cached layout is missing or unreadable, positions are rebuilt from
+                // current decks with free talk only.
                 if (!shuffled)
                 {
                     System.Collections.Generic.List<CardSummaryDto> allCards = CardManager.UCardList;
@@ -316,6 +316,10 @@ namespace Quaritro.MilkHall
 
         private IEnumerator RecoverCount()
         {
+            if (_topDto == null)
+            {
+                yield break;
+            }
             // Without any cost entry the recovery cannot be requested, so only an error report is
             // sent and nothing changes on screen.
             if (_topDto.hakoniwa.hakoniwa_count == null || _topDto.hakoniwa.hakoniwa_count.cost_list == null || _topDto.hakoniwa.hakoniwa_count.cost_list.Count == 0)
