@@ -191,7 +191,7 @@ namespace Quaritro.MilkHall
         public override void OnClickBackKey()
         {
             base.OnClickBackKey();
-            if (_noButton != null)
+            if (_noButton != null && _noButton.interactable)
             {
                 // Back key acts the same as pressing no.
                 _noButton.onClick.Invoke();
