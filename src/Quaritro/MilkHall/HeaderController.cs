@@ -303,6 +303,11 @@ namespace Quaritro.MilkHall
 
             _navigation.SetPhase(NavigationController.Phase.EditDeck);
             yield return _selectMemberView.Show(_rankData);
+            // A failed deck list request hides the view, so the navigation goes back to Top.
+            if (!_selectMemberView.gameObject.activeSelf)
+            {
+                _navigation.SetPhase(NavigationController.Phase.Top);
+            }
         }
     }
 }

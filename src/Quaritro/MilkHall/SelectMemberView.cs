@@ -263,6 +263,10 @@ namespace Quaritro.MilkHall
 
             gameObject.SetActive(true);
             yield return ShowCoroutine();
+            if (!gameObject.activeSelf)
+            {
+                yield break;
+            }
 
             // 自動次ページ送りを無効にする
             var daController = FindObjectOfType<TalkController>();
@@ -273,8 +277,8 @@ namespace Quaritro.MilkHall
         }
 
         /// <summary>
-        /// Map input is locked before the request; if the request fails, the view stays invisible
-        /// and the lock stays until Hide.
+        /// Map input is locked before the request; if the request fails, the view is hidden, the
+        /// lock is released and the header sets the navigation back to Top.
         /// </summary>
         private IEnumerator ShowCoroutine()
         {
@@ -297,6 +301,7 @@ namespace Quaritro.MilkHall
             // On failure _deckData keeps its last value, or stays null on first show.
             if (!succeeded)
             {
+                Hide();
                 yield break;
             }
 
