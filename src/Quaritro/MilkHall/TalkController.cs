@@ -97,6 +97,7 @@ namespace Quaritro.MilkHall
             {
                 StopCoroutine(_playingFreeTalkCoroutine);
                 _playingFreeTalkCoroutine = null;
+                _currentAutoTalkPositionId = -1;
             }
 
             if (playFreeTalk)
