@@ -106,6 +106,12 @@ namespace Quaritro.MissionList
 			this._normalMissionCanvas.gameObject.SetActive(this.IsBeginnerMission() == false);
 			this._tabController.gameObject.SetActive(this.IsBeginnerMission() == false);
 
+			// The card image's scale and position are captured here, before the first content draw
+			// starts. DrawMissionList restores these values before the card layout util
+			// adjusts the transform, so the adjustments do not compound across tabs.
+			this._cardCharaImageOriginalScale = this._cardCharaImage.transform.localScale;
+			this._cardCharaImageOriginalPosition = this._cardCharaImage.transform.localPosition;
+
 			// コンテンツ表示.
 			yield return this.CoShowTabContent();
 
@@ -118,11 +124,6 @@ namespace Quaritro.MissionList
 				RALDATOR.ResourceLoader.ResourceDownloader.LoadingResourceViewType.Default, null,
 				RALDATOR.ResourceLoader.ResourceDownloader.QueueType.Default);
 
-			// The card image's scale and position are captured here, after the first content draw
-			// has started. DrawMissionList restores these values before the card layout util
-			// adjusts the transform, so the adjustments do not compound across tabs.
-			this._cardCharaImageOriginalScale = this._cardCharaImage.transform.localScale;
-			this._cardCharaImageOriginalPosition = this._cardCharaImage.transform.localPosition;
 		}
 
 		public override IEnumerator OnAppearScene()
@@ -233,9 +234,8 @@ namespace Quaritro.MissionList
 			}
 
 			// A zero group id means no group was requested, so the first group returned by the
-			// server becomes the selected tab. An empty mission_lists throws here, because index 0
-			// is read before the null check.
-			if (this._missionGroupId == 0 && Dto.mission_lists[0] != null)
+			// server becomes the selected tab. An empty mission_lists leaves the id at 0.
+			if (this._missionGroupId == 0 && Dto.mission_lists.FirstOrDefault() != null)
 			{
 				this._missionGroupId = Dto.mission_lists[0].m_mission_group_id;
 			}
