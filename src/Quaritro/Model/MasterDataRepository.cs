@@ -51,6 +51,7 @@ namespace Quaritro.Model
             areaStage.ClearCache();
             charaVoice.ClearCache();
             fes.ClearCache();
+            revivalFes.ClearCache();
             clientVoice.ClearCache();
             bgm.ClearCache();
             exchangeShop.ClearCache();
