@@ -101,8 +101,8 @@ namespace Quaritro.Model
             
             Type withoutNullableType = Nullable.GetUnderlyingType(toType);
             Type innerType =  withoutNullableType ?? toType;
-            // SQL NULL becomes null for reference and Nullable types. Value types get a boxed int
-            // 0 or false, because setting null on a value-type member would throw.
+            // SQL NULL becomes null for reference and Nullable types. Value types get a boxed zero
+            // of their own type or false, because setting null on a value-type member would throw.
             if (value == null)
             {
                 // NULLを入れようとするとInvalidCastExceptionが出るので処理をしっかり書く
@@ -123,7 +123,7 @@ namespace Quaritro.Model
                     case TypeCode.Decimal:
                     case TypeCode.Double:
                     case TypeCode.Single:
-                        return 0;
+                        return Activator.CreateInstance(toType);
                     case TypeCode.Boolean:
                         return false;
                     default:
@@ -241,11 +241,11 @@ namespace Quaritro.Model
                 }
                 if (innerType == typeof(float))
                 {
-                    return float.Parse((string)value);
+                    return float.Parse((string)value, System.Globalization.CultureInfo.InvariantCulture);
                 }
                 if (innerType == typeof(double))
                 {
-                    return double.Parse((string)value);
+                    return double.Parse((string)value, System.Globalization.CultureInfo.InvariantCulture);
                 }
                 return value;
             }
