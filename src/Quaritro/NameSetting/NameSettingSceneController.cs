@@ -87,7 +87,7 @@ namespace Quaritro.NameSetting
                             OnFinishTransferPopup(isNewGame_);
                         }, UpperViewLayer.Alert, AlertManager.SizeType.Medium, false);
                 // The popup callback can fire before this finishes, leaving _resourceUpdateDto
-                // null when GotoTutorialGacha reads it.
+                // null; GotoTutorialGacha requests the list again in that case.
                 yield return RequestInitDownloadList();
             }
             else
@@ -149,6 +149,14 @@ namespace Quaritro.NameSetting
 
             // When a master token is present, the SQLite master file is saved under a file named
             // after the token.
+            if (_resourceUpdateDto == null)
+            {
+                yield return RequestInitDownloadList();
+            }
+
+            if (_resourceUpdateDto == null)
+                yield break;
+
             var masterToken = _resourceUpdateDto.client_master_token;
             if (!string.IsNullOrEmpty(masterToken))
             {
