@@ -47,16 +47,19 @@ namespace Quaritro.Present
             var since = DateTime.Parse(data.receive_date);
             DayText.text = since.ToString("MM/dd HH:mm");
 
-            // start_date may be absent in history rows; the label then keeps whatever text the
-            // recycled cell last had.
+            // start_date may be absent in history rows; the label is then cleared.
             if (data.start_date != null)
             {
                 var startDate = DateTime.Parse(data.start_date);
                 GetDateText.text = string.Format("獲得日時{0}", startDate.ToString("MM/dd HH:mm"));
             }
+            else
+            {
+                GetDateText.text = string.Empty;
+            }
             // Cells are recycled, so an existing thumbnail child is reused instead of creating
             // another one each redraw.
-            var thumb = GetComponentInChildren<SmallThumbnailItemController>();
+            var thumb = GetComponentInChildren<SmallThumbnailItemController>(true);
             switch (data.give_type)
             {
                 case GiveType.card:
