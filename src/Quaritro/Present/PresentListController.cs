@@ -72,8 +72,7 @@ namespace Quaritro.Present
             });
             if (!succeeded) { yield break; }
             
-            if(ListDto.stock_list != null)
-                ItemListView.SetItemList(ListDto.stock_list);
+            ItemListView.SetItemList(ListDto.stock_list ?? new List<PresentListDto>());
 
             // Listeners are cleared first since this method runs again after each receive.
             HistoryButton.onClick.RemoveAllListeners();
@@ -82,9 +81,8 @@ namespace Quaritro.Present
             {
                 SceneTransitionManager.GotoScene(SceneType.PresentHistory);
             });
-            // These lines read stock_list.Count without the null check used above, so a null list
-            // throws here.
-            ReceiveButton.interactable = (ListDto.stock_list.Count == 0 ? false : true);
+            // These lines treat a null stock_list as an empty list.
+            ReceiveButton.interactable = (ListDto.stock_list == null || ListDto.stock_list.Count == 0 ? false : true);
             ReceiveButton.onClick.RemoveAllListeners();
             ReceiveButton.onClick.AddListener(delegate
             {
@@ -92,7 +90,7 @@ namespace Quaritro.Present
                 // directly.
                 ReceiveItems(ListDto.stock_list);
             });
-            NoItemLabel.SetActive(ListDto.stock_list.Count == 0);
+            NoItemLabel.SetActive(ListDto.stock_list == null || ListDto.stock_list.Count == 0);
         }
 
         /// <summary>
