@@ -89,8 +89,10 @@ namespace Quaritro.Quest.AreaSelect
 
             if (isBalloonActive)
             {
-                // Any balloon-type label counts here, not only one for this tab's category.
-                this._labelBalloon.text = labelList.FirstOrDefault(d => d.target_type == NoticeTargetType.area_category_balloon).comment;
+                // Only a balloon-type label that lists this tab's category counts here.
+                this._labelBalloon.text = labelList.FirstOrDefault(d => d.target_type == NoticeTargetType.area_category_balloon
+                    && d.target_list != null
+                    && d.target_list.Contains(this._areaCategory.ToString())).comment;
             }
         }
 
