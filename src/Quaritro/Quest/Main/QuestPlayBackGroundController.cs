@@ -513,7 +513,7 @@ namespace Quaritro.Quest.Main
 		/// </summary>
 		private int[] GetPositionFromRecord(int[] record)
 		{
-			var positions = new int[record.Length];
+			var positions = new int[record.Length + 1];
 			positions[0] = 0;
 
 			for (int i = 1; i < positions.Length; i++)
