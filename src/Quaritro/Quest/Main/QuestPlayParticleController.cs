@@ -3,8 +3,8 @@ using UnityEngine;
 namespace Quaritro.Quest.Main
 {
     /// <summary>
-    /// Shifts the synchronized object by a fixed offset from where it stood when synchronizing
-    /// started.
+    /// Moves the synchronized object with the building camera, shifted by a fixed offset from where
+    /// it stood when synchronizing started.
     /// </summary>
     public class QuestPlayParticleController : MonoBehaviour
     {
@@ -23,14 +23,14 @@ namespace Quaritro.Quest.Main
 
         void Update()
 		{
-			// The offset applies to the captured base, so the position stays fixed rather than
-			// drifting.
+			// The offset applies to the captured base plus the camera's movement since synchronizing
+			// started, so the object follows the camera.
 			if (_synchroFlag)
 			{
-				var nextPositionX = _basePositionX + _addPositionX;
-				var nextPositionZ = _basePositionZ + _addPositionZ;
+				var nextPositionX = _basePositionX + (_buildingCamera.transform.localPosition.x - _targetBasePositionX) + _addPositionX;
+				var nextPositionZ = _basePositionZ + (_buildingCamera.transform.localPosition.z - _targetBasePositionZ) + _addPositionZ;
 
-				_synchronizeObject.transform.localPosition = new Vector3(nextPositionX, 0, nextPositionZ);
+				_synchronizeObject.transform.localPosition = new Vector3(nextPositionX, _synchronizeObject.transform.localPosition.y, nextPositionZ);
 			}
 		}
 
