@@ -113,16 +113,22 @@ namespace Quaritro.Quest
         {
             // Frame back and canvas fade out together over 0.3s; the roots swap back only once
             // both fades finish.
-            DOTween.Sequence()
-                .Append(_frameBack.DOFade(0f, 0.3f).SetEase(Ease.OutCubic))
-                .Join(_canvasGroup.DOFade(0f, 0.3f).SetEase(Ease.OutCubic))
+            var sequence = DOTween.Sequence()
+                .Append(_canvasGroup.DOFade(0f, 0.3f).SetEase(Ease.OutCubic))
                 .OnComplete(() =>
                 {
-                    _frameBack.gameObject.SetActive(false);
+                    if (_frameBack != null)
+                    {
+                        _frameBack.gameObject.SetActive(false);
+                    }
                     _gaugeInActiveRoot.SetActive(true);
                     _gaugeActiveRoot.SetActive(false);
-                })
-                .Play();
+                });
+            if (_frameBack != null)
+            {
+                sequence.Join(_frameBack.DOFade(0f, 0.3f).SetEase(Ease.OutCubic));
+            }
+            sequence.Play();
         }
     }
 }
