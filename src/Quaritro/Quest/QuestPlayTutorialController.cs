@@ -247,6 +247,7 @@ namespace Quaritro.Quest
                     SetHeaderMessage(HeaderType.None);
                     _touchScreen.gameObject.SetActive(true);
                     _phase = Phase.TapGuideTapWait;
+                    _screenCollider.raycastTarget = true;
                     TutorialManager.SetTapEnabledRect(new Rect(new Vector2(-640f, 0f), new Vector2(1280f, 720f)));
                 })
                 .Play()
