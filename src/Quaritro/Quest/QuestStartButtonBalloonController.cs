@@ -95,6 +95,7 @@ namespace Quaritro.Quest {
                     break;
                 case DescriptionType.DailyLimitEnd:
                 case DescriptionType.TermLimitEnd:
+                    _timerText.gameObject.SetActive(false);
                     _messageText.text = messageKey;
                     _itemDescription.text = StringUtil.GetEnumDescription(itemInfo.limitType);
                     _outlineItemDescription.color = setting.itemDescriptionOutlineColor;
@@ -104,6 +105,7 @@ namespace Quaritro.Quest {
                     }
                     break;
                 case DescriptionType.PlayEnd:
+                    _timerText.gameObject.SetActive(false);
                     _messageText.text =  messageKey;
                     if (itemInfo.play_end_date.HasValue)
                     {
