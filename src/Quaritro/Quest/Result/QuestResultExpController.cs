@@ -104,6 +104,9 @@ namespace Quaritro.Quest.Result {
             var cardList = Dto.quest_result.card_list;
             for (int i = 0; i < cardList.Count; i++) {
                 yield return new WaitForSeconds(0.1f);
+                if (CurrentDisplayStatus > DisplayStatus.CardExpDisplaying) {
+                    yield break;
+                }
 
                 var memberRankObject = Instantiate(MemberObject, MemberRootObject);
                 memberRankObject.SetActive(true);
@@ -124,6 +127,9 @@ namespace Quaritro.Quest.Result {
             }
 
             yield return new WaitForSeconds(0.2f);
+            if (CurrentDisplayStatus > DisplayStatus.CardExpDisplaying) {
+                yield break;
+            }
 
             // Only the first controller gets the sound flag, so a screen full of gauges plays one
             // sound instead of one per row.
@@ -141,6 +147,10 @@ namespace Quaritro.Quest.Result {
                 yield return new WaitWhile(() => member.IsAnimating);
             }
 
+            if (CurrentDisplayStatus > DisplayStatus.CardExpDisplaying) {
+                yield break;
+            }
+            var wasSkipped = CurrentDisplayStatus == DisplayStatus.CardExpDisplaying;
             CurrentDisplayStatus = DisplayStatus.CardExpDisplaying;
             _goTapScreen.SetActive(true);
 
@@ -148,7 +158,7 @@ namespace Quaritro.Quest.Result {
 
             // The rank-up effect starts here only when the animation finishes on its own; the skip
             // path in OnOverlayTap repeats the same steps, so change both together.
-            if (rankUpInfo.is_rankup) {
+            if (rankUpInfo.is_rankup && !wasSkipped) {
                 _rankUpController.gameObject.SetActive(true);
                 _rankUpController.Init(rankUpInfo);
                 _rankUpController.PlayStartAnimation();
@@ -252,8 +262,8 @@ namespace Quaritro.Quest.Result {
                         var rankUpInfo = Dto.quest_result.rank_info;
 
                         // Same steps as the end of DisplayCardData; the coroutine can still be
-                        // waiting on rows at this point, and once AnimationSkip stops them it
-                        // reaches that code and starts the rank-up effect again.
+                        // waiting on rows at this point, but it sees the state has already moved
+                        // on and does not start the rank-up effect again.
                         if (rankUpInfo.is_rankup) {
                             _rankUpController.gameObject.SetActive(true);
                             _rankUpController.Init(rankUpInfo);
@@ -263,7 +273,8 @@ namespace Quaritro.Quest.Result {
                     break;
 
                 case DisplayStatus.CardExpDisplaying: {
-                        // Stops the card coroutine, which may still be running, so it cannot
+                        // The card coroutine may still be running in the caller's coroutine; it
+                        // stops itself once the state moves past CardExpDisplaying, so it cannot
                         // change the state or restart the rank-up effect after the bond step
                         // begins.
                         StopAllCoroutines();
