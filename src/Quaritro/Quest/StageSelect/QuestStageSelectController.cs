@@ -641,7 +641,7 @@ namespace Quaritro.Quest.StageSelect
             if (!succeeded) yield break;
             // The matching area is expected in the response; if it is missing, stage is null and
             // the next line throws.
-            var stage = areaListDto.AllStages.FirstOrDefault(d => d.m_area_id == Area.m_area_id);
+            var stage = areaListDto.AllStages.FirstOrDefault(d => d.m_area_stage_id == Area.m_area_stage_id);
             RefreshQuestList(stage.quest_list);
             if (SelectStage is QuestPlace)
             {
