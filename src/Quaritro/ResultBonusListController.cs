@@ -21,7 +21,7 @@ namespace Quaritro
 
         public void Initialize(List<GiveBonus> bonusList, float scale = 1f)
         {
-            // With no rewards nothing is cloned, and both animations end at once without calling
+            // With no rewards nothing is cloned, and both animations end at once after calling
             // onComplete.
             if (bonusList == null || bonusList.Count == 0)
             {
@@ -46,9 +46,9 @@ namespace Quaritro
 
         public IEnumerator StartAnimation(Action onComplete = null)
         {
-            // On an empty list the callback is skipped, so the tap prompt from SkipAnimation never
+            // On an empty list the callback is still invoked, so the tap prompt from SkipAnimation
             // appears.
-            if (CloneList.Count == 0) yield break;
+            if (CloneList.Count == 0) { if (onComplete != null) onComplete(); yield break; }
 
             foreach (var item in _controllerList)
             {
@@ -70,7 +70,7 @@ namespace Quaritro
 
         public IEnumerator SkipAnimation(Action onComplete = null)
         {
-            if (CloneList.Count == 0) yield break;
+            if (CloneList.Count == 0) { if (onComplete != null) onComplete(); yield break; }
 
             foreach (var item in _controllerList)
             {
