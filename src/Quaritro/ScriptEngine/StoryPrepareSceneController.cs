@@ -527,8 +527,8 @@ namespace Quaritro.ScriptEngine
 				LoadingViewManager.Hide(LoadingType.Default);
 			}
 
-            // If the read fails, the error is only logged and the null bytes are passed on to the
-            // parser.
+            // If the read fails, the error is logged and the rest of the download is skipped; a story
+            // being opened goes back to the scene it was opened from, as there is nothing to play.
             byte[] scenarioBytes = null;
             try
             {
@@ -537,6 +537,14 @@ namespace Quaritro.ScriptEngine
             catch (Exception e)
             {
                 Debug.Log(e.Message);
+            }
+            if (scenarioBytes == null)
+            {
+                if (!isBackground)
+                {
+                    SceneTransitionManager.GotoScene(_sceneParam.returnSceneType, _sceneParam.returnSceneParam, TransitionType.FadeBlack);
+                }
+                yield break;
             }
 
             var loader = new global::ScriptEngine.Loader(null, config);
