@@ -94,7 +94,13 @@ namespace Quaritro.Shop.ShopExchangeGem
             //交換アイテムが無い場合
             if (_dto.shop.exchange_gem == null || _dto.shop.exchange_gem.Count == 0)
             {
-                // Returns without building tabs or wiring the lister.
+                // Clears the old tabs and list, and returns without building tabs or wiring the
+                // lister.
+                foreach (Transform child in _tabGrid)
+                {
+                    Destroy(child.gameObject);
+                }
+                _itemLister.gameObject.SetActive(false);
                 _emptyText.SetActive(true);
                 yield break;
             }
@@ -104,6 +110,11 @@ namespace Quaritro.Shop.ShopExchangeGem
             foreach (Transform child in _tabGrid)
             {
                 Destroy(child.gameObject);
+            }
+
+            if (_currentIndex >= _dto.shop.exchange_gem.Count)
+            {
+                _currentIndex = 0;
             }
 
             //タブめくりの生成
@@ -146,7 +157,7 @@ namespace Quaritro.Shop.ShopExchangeGem
                 StartCoroutine(InitializeCoroutine(null, refreshAction));
             };
 
-            // If the tab count shrinks after a reload, a remembered index past the end throws
+            // The remembered index is kept within the tab count above before it is used
             // here.
             RefreshItemList(_dto.shop.exchange_gem[_currentIndex]);
         }
