@@ -83,9 +83,19 @@ namespace Quaritro.Shop.ShopExchangeItem
                 yield break;
             }
 
-            // Returns before any tabs or lister callbacks are set.
+            // Clears the old tabs, costs and list, and returns before any tabs or lister callbacks
+            // are set.
             if (_dto.shop.events == null || _dto.shop.events.Count == 0)
             {
+                foreach (Transform child in _tabGrid)
+                {
+                    Destroy(child.gameObject);
+                }
+                foreach (Transform child in _costGrid)
+                {
+                    Destroy(child.gameObject);
+                }
+                _itemLister.gameObject.SetActive(false);
                 _emptyText.SetActive(true);
                 yield break;
             }
@@ -94,6 +104,11 @@ namespace Quaritro.Shop.ShopExchangeItem
             foreach (Transform child in _tabGrid)
             {
                 Destroy(child.gameObject);
+            }
+
+            if (_currentIndex >= _dto.shop.events.Count)
+            {
+                _currentIndex = 0;
             }
 
             //タブめくりの生成
@@ -132,7 +147,7 @@ namespace Quaritro.Shop.ShopExchangeItem
                 StartCoroutine(InitializeCoroutine(null, refreshAction));
             };
 
-            // Throws if the remembered index is past the shrunken event list.
+            // The remembered index was reset above if the event list shrank.
             RefreshItemList(_dto.shop.events[_currentIndex]);
         }
 
