@@ -86,7 +86,11 @@ namespace Quaritro.Shop.ShopExchangeItem
         private void RefreshItemList(ShopExchangeItemDto dto)
         {
             // limit_end_date is nullable, and .Value throws if the group has no end date.
-            _limitDateText.text = StringUtil.FormatEndDate(dto.limit_end_date.Value, ExternalTextController.Instance.GetText("exchange_limit_label"), ExternalTextController.Instance.GetText("highlight_color_pink"));
+            _limitDateBase.SetActive(dto.limit_end_date.HasValue);
+            if (dto.limit_end_date.HasValue)
+            {
+                _limitDateText.text = StringUtil.FormatEndDate(dto.limit_end_date.Value, ExternalTextController.Instance.GetText("exchange_limit_label"), ExternalTextController.Instance.GetText("highlight_color_pink"));
+            }
             // Clones from an earlier refresh are destroyed before rebuilding, so the costs are not
             // duplicated.
             foreach (Transform child in _costGrid)
