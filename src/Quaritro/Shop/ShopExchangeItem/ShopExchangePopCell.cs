@@ -22,7 +22,7 @@ namespace Quaritro.Shop.ShopExchangeItem
         protected override IEnumerator DrawData(ShopExchangeItemDto shopGroupData)
         {
             // limit_end_date is nullable, and .Value throws if the group has no end date.
-            _endDateLabel.text = StringUtil.FormatEndDate(shopGroupData.limit_end_date.Value, ExternalTextController.Instance.GetText("shop_poplist_limit_label"), ExternalTextController.Instance.GetText("highlight_color_pink"));
+            _endDateLabel.text = shopGroupData.limit_end_date.HasValue ? StringUtil.FormatEndDate(shopGroupData.limit_end_date.Value, ExternalTextController.Instance.GetText("shop_poplist_limit_label"), ExternalTextController.Instance.GetText("highlight_color_pink")) : string.Empty;
 
             TextureLoader.Default.LoadOrDownload(shopGroupData.banner_file_name,
             (Texture2D texture) =>
