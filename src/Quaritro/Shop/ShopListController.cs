@@ -158,13 +158,12 @@ namespace Quaritro.Shop
             // 所持量を取得して画面にSet
             foreach (var p_gemLabel in this._purchaseGemLabel)
             {
-                p_gemLabel.text = StringUtil.CreateCommaSeparatedNumber(ItemManager.CountOwnItems(ItemType.gem_addition));
+                p_gemLabel.text = StringUtil.CreateCommaSeparatedNumber(ItemManager.CountOwnItems(ItemType.gem_purchase));
             }
 
             foreach (var f_gemLabel in this._freeGemLabel)
             {
-                // The free gem label also adds the paid gem count, so it shows the total of all
-                // three gem types.
+                // The free gem label adds the counts of the three free gem types.
                 f_gemLabel.text = StringUtil.CreateCommaSeparatedNumber(ItemManager.CountOwnItems(ItemType.gem_handout) + ItemManager.CountOwnItems(ItemType.gem_addition) + ItemManager.CountOwnItems(ItemType.gem_reward));
             }
 
