@@ -46,6 +46,7 @@ namespace Quaritro.Shop.ShopUseGem
         private IEnumerator _Awake()
         {
             yield return GetAndRefresh();
+            if (_cardLimit == null) yield break;
 
             lpButton.onClick.AddListener(() =>
             {
