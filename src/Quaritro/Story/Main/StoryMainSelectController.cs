@@ -491,6 +491,7 @@ namespace Quaritro.Story.Main
         private void OnSelectSeason(IStorySeries series)
         {
             var s = (StorySeriesDto) series;
+            SelectSeries = s.stage_list.Count == 1 ? null : s;
 
             CurrentDisplay = StorySelectSceneController.DisplayStatus.Chapter;
             ReturnStatus = StorySelectSceneController.DisplayStatus.Season;
