@@ -124,9 +124,9 @@ namespace Quaritro.StoryPlay
 
             foreach (ResourceManager rm in list)
             {
-                // LocalDirRoot is passed as the suffix and AddAudioPath prefixes it again, so the
-                // registered directory is the root repeated twice, e.g. "a/" becomes "a/a/".
-                AddAudioPath(rm, Config.Instance.LocalDirRoot);
+                // An empty suffix is passed and AddAudioPath prefixes LocalDirRoot, so the
+                // registered directory is the local root itself.
+                AddAudioPath(rm, string.Empty);
             }
         }
 
