@@ -170,14 +170,14 @@ namespace Quaritro
 			var exText = SingletonBehaviour<ExternalTextController>.Instance;
 
 			//時間　0時間は表示させない
-			if (timeSpan.Hours >= 1)
+			if (h >= 1)
 			{
-				result = result + string.Format(exText.GetText("format_hours_hour"), timeSpan.Hours);
+				result = result + string.Format(exText.GetText("format_hours_hour"), h);
 			}
 			//分
-			if (timeSpan.Minutes > 0)
+			if (m > 0)
 			{
-				result = result + string.Format(exText.GetText("format_hours_minute"), timeSpan.Minutes);
+				result = result + string.Format(exText.GetText("format_hours_minute"), m);
 			}
 
 			return result;
@@ -198,8 +198,12 @@ namespace Quaritro
 			// each whole token once, so text inside an inserted name is never replaced again.
 			var split = targetStr.Split('#');
 			var str = new StringBuilder();
+			var prevIsName = true; // the first segment has no preceding '#'
 			foreach (string s in split)
 			{
+				var isName = s == "first_name" || s == "last_name" || s == "nickname";
+				if (!prevIsName && !isName) { str.Append('#'); }
+				prevIsName = isName;
 				if (s == "first_name")
 				{
 					str.Append(SingletonBehaviour<ContentsDataManager>.Instance.playerData.first_name);
@@ -293,6 +297,7 @@ namespace Quaritro
 			{
 				var parts = query.Split('=');
 				// Each pair needs an '='; a later duplicate key overwrites an earlier one.
+				if (parts.Length < 2) { continue; }
 				result[parts[0]] = parts[1];
 			}
 			return result;
