@@ -374,8 +374,11 @@ namespace Quaritro.TowerEvent
 					TowerEventStatusData towerStatus = _towerEventDto.tower_status;
 					if (towerStatus.is_display_clear_effect)
 					{
-						// Throws NullReferenceException when no floor is released and uncleared.
-						levelDatas.FirstOrDefault((TowerEventLevelData x) => !x.is_clear && x.is_release).is_display_clear_effect = true;
+						// Flags the first released uncleared floor, if one exists.
+						if (currentLevelData != null)
+						{
+							currentLevelData.is_display_clear_effect = true;
+						}
 						TowerEventLevelData clearLevelData = levelDatas.FirstOrDefault((TowerEventLevelData d) => d.is_clear);
 						bool isDisplayClearGap = clearLevelData != null && isDisplayGap;
 						// Starts one floor lower, so the scroll then climbs to the new floor.
@@ -450,14 +453,13 @@ namespace Quaritro.TowerEvent
 		public override IEnumerator OnAppearScene()
 		{
 			yield return base.OnAppearScene();
-			// The unlock effect runs only when popup_list is not null; otherwise the tap block
-			// stays active.
-			if (_towerEventDto.popup_list != null)
+			// The unlock effect runs once any popups have closed.
+			if (_towerEventDto != null && _towerEventDto.popup_list != null)
 			{
 				yield return StartCoroutine(CommonPopupManager.ShowPopupListAndWait(_towerEventDto.popup_list));
 				yield return new WaitForSeconds(0.5f);
-				_onAppearScene?.Invoke();
 			}
+			_onAppearScene?.Invoke();
 		}
 
 		/// <summary>
