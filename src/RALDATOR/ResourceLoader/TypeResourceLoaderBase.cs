@@ -413,9 +413,9 @@ namespace RALDATOR.ResourceLoader
 
         protected virtual IEnumerator ReadFromResourcesAsync( string path, Action< RESOURCE > callback )
         {
-            // Non-generic LoadAsync: an asset of the wrong type turns into null through the "as"
-            // cast.
-            ResourceRequest request = UnityEngine.Resources.LoadAsync( path );
+            // Typed LoadAsync: the asset of the requested type at the path is returned, as in the
+            // synchronous load.
+            ResourceRequest request = UnityEngine.Resources.LoadAsync( path, typeof( RESOURCE ) );
             yield return request;
             callback( request.asset as RESOURCE );
         }
