@@ -51,9 +51,9 @@ namespace RALDATOR.Sound
 		/// </summary>
 		public static void SetTemporaryVolume(SoundGroupType type, float value)
 		{
-			// Multiplies the saved value without the group ratio and saves nothing, so the next
+			// Multiplies the saved value scaled by the group ratio and saves nothing, so the next
 			// SetVolume or a restart restores the saved level.
-			PlayerRoot.Instance.SetVolume(type, GetVolume(type) * value);
+			PlayerRoot.Instance.SetVolume(type, GetActualVolume(type) * value);
 		}
 		
 		public static float GetVolume(SoundGroupType type)

@@ -131,10 +131,9 @@ namespace Quaritro.Shop.ShopUseMedal
 				yield break;
 			}
 
-			var volume = SoundManager.GetActualVolume(SoundGroupType.BGM);
 			// BGM is lowered to 20% of its current level while the voice plays, e.g. 0.5 becomes
 			// 0.1.
-			SoundManager.SetTemporaryVolume(SoundGroupType.BGM, volume * 0.2f);
+			SoundManager.SetTemporaryVolume(SoundGroupType.BGM, 0.2f);
 			var duration = 0.1f;
 			// Gives the BGM a 0.1 second head start to drop before the voice begins.
 			yield return new WaitForSeconds(duration);
@@ -145,7 +144,7 @@ namespace Quaritro.Shop.ShopUseMedal
 			// e.g. 3.0 s plus 0.1 s gives 3.1 s.
 			Observable.Timer(TimeSpan.FromSeconds(clip.length + duration)).Subscribe(_ =>
 			{
-				SoundManager.SetTemporaryVolume(SoundGroupType.BGM, volume);
+				SoundManager.SetTemporaryVolume(SoundGroupType.BGM, 1f);
 			});
 		}
 	}
