@@ -40,6 +40,7 @@ namespace RALDATOR.Sound
 			// The channel and ID slot are claimed and the index advanced before loading, so the
 			// returned source may still hold the previous clip until the asynchronous load
 			// finishes.
+			int playIndex = _nextChannelIndex;
 			var playChannel = _channels[_nextChannelIndex];
 			_playingIDs[_nextChannelIndex] = playID;
 			_nextChannelIndex = MathEx.UnsignedMod(_nextChannelIndex + 1, _channels.Length);
@@ -48,14 +49,14 @@ namespace RALDATOR.Sound
 				// ダウンロード型のリソースに関する関数
 				_loader.LoadAsyncOrDownload(id, (AudioClip clip) => {
 					// A failed load leaves the slot's ID recorded even though nothing new plays.
-					if (clip != null) {
+					if (clip != null && _playingIDs[playIndex] == playID) {
 						playChannel.Play(clip, fadeDuration, loop, volume);
 					}
 				});
 			} else { 
 				// 一般的な非同期読み込み
 				_loader.LoadAsync(id, (AudioClip clip) => {
-					if (clip != null) {
+					if (clip != null && _playingIDs[playIndex] == playID) {
 						playChannel.Play(clip, fadeDuration, loop, volume);
 					}
 				});
