@@ -33,7 +33,7 @@ namespace RALDATOR
                 // The -1 allows for target's own slot being freed when it sits earlier than
                 // sibling; then offset 0 lands just before sibling and 1 just after. Max clamps to
                 // the first slot.
-                target.SetSiblingIndex(Mathf.Max(0, sibling.GetSiblingIndex() - 1 + offset));
+                target.SetSiblingIndex(Mathf.Max(0, sibling.GetSiblingIndex() - (target.GetSiblingIndex() < sibling.GetSiblingIndex() ? 1 : 0) + offset));
             }
             else
             {
