@@ -145,8 +145,14 @@ namespace RALDATOR.UI
 			{
 				for (int i = 0; i < count; i++)
 				{
-					_onIconViews[i].SetActive(i == current);
-					_offIconViews[i].SetActive(i != current);
+					if (_onIconViews[i] != null)
+					{
+						_onIconViews[i].SetActive(i == current);
+					}
+					if (_offIconViews[i] != null)
+					{
+						_offIconViews[i].SetActive(i != current);
+					}
 				}
 			}
 
