@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace RALDATOR.UI
 {
@@ -184,12 +185,11 @@ namespace RALDATOR.UI
         }
 
         /// <summary>
-        /// Returns true only when the number of selected items changed. A swap with the same count
-        /// does not report a change.
+        /// Returns true when the selected items or their order changed.
         /// </summary>
         protected bool ExecValidateSelection(List<ITEMDATA> selectedList, bool validateSelection)
         {
-            int prevSelectionCount = _selectedDataList.Count;
+            List<ITEMDATA> prevSelection = new List<ITEMDATA>(_selectedDataList);
             if (validateSelection)
             {
                 if (selectedList != null)
@@ -217,7 +217,7 @@ namespace RALDATOR.UI
                 }
             }
 
-            return prevSelectionCount != _selectedDataList.Count;
+            return !prevSelection.SequenceEqual(_selectedDataList);
 
         }
 
