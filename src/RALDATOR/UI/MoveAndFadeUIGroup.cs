@@ -86,6 +86,8 @@ namespace RALDATOR.UI
 
         public void ReadyHide()
         {
+            InitIfNeeded();
+
             // With reverse on, hiding uses the appear settings and moves back out to the same
             // offset.
             var info = _reverseOnDisappear ? _appearAnimationInfo : _disappearAnimationInfo;
