@@ -116,6 +116,7 @@ namespace RALDATOR.UI
 					currentValue += buttonInfo.gain;
 				});
 			}
+			_nextValue = _currentValue;
 			Repaint();
 		}
 
