@@ -358,7 +358,7 @@ namespace RALDATOR.UI
 			} else if(_scrollType == ScrollType.Loop){
 				item.SetActive(true);
 				// Loop wraps the index into the data range, e.g. -1 with 10 items shows item 9;
-				// zero items would make this divide by zero.
+				// with zero items MathEx.UnsignedMod gives 0.
 				_onAppearItem.Invoke(MathEx.UnsignedMod(itemIndex, _showItemCount), item.gameObject);
 			}
 		}
