@@ -70,7 +70,7 @@ namespace RALDATOR.UI
 				if (_slideInDuration > 0)
 				{
 					_text.rectTransform.anchoredPosition = new Vector2(_mask.rectTransform.rect.width, 0);
-					_playingTween = _text.rectTransform.DOLocalMoveX(0, _slideInDuration).SetEase(_slideInEase);
+					_playingTween = _text.rectTransform.DOAnchorPosX(0, _slideInDuration).SetEase(_slideInEase);
 					// Waits for the tween's duration, not for the tween to finish.
 					yield return new WaitForSeconds(_slideInDuration);
 				}
@@ -91,7 +91,7 @@ namespace RALDATOR.UI
 
 				// Duration follows width: 400 px at 100 px/s takes 4 s.
 				var scrollDuration = textWidth / _scrollSpeed;
-				_playingTween = _text.rectTransform.DOLocalMoveX(-1 * textWidth, scrollDuration).SetEase(Ease.Linear);
+				_playingTween = _text.rectTransform.DOAnchorPosX(-1 * textWidth, scrollDuration).SetEase(Ease.Linear);
 				yield return new WaitForSeconds(scrollDuration);
 
 				if (_nextMessageInterval > 0)

@@ -38,6 +38,15 @@ namespace DG.Tweening
         {
             return DOTween.Kill(target, complete);
         }
+        public static Tweener DOAnchorPosX(this RectTransform target, float endValue, float duration)
+        {
+            return Float(target, () => target.anchoredPosition.x, x =>
+            {
+                var p = target.anchoredPosition;
+                p.x = x;
+                target.anchoredPosition = p;
+            }, endValue, duration);
+        }
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
         {
             return Vector(target, () => target.localScale, v => target.localScale = v, endValue, duration);
