@@ -97,7 +97,7 @@ namespace RALDATOR.UI
                 {
                     // x is the first character and y is one past the last, so (2, 5) copies
                     // characters 2 to 4, i.e. vertices 12 to 29.
-                    int startIndex = Mathf.Clamp((int)_boldRangeList[boldRangeListPointer].x, 0, allVerts - 1);
+                    int startIndex = Mathf.Max(0, Mathf.Clamp((int)_boldRangeList[boldRangeListPointer].x, 0, allVerts - 1));
 
                     int endIndex = Mathf.Clamp((int)_boldRangeList[boldRangeListPointer].y, 0, allVerts);
                     // Nothing is added when the clamped end is not above the start.
