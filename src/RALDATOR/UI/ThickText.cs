@@ -65,6 +65,8 @@ namespace RALDATOR.UI
                     // text was not already empty.
                     _startBoldTagIndexList.Clear();
                     _endBoldTagIndexList.Clear();
+                    _boldRangeList.Clear();
+                    thick.boldRangeList = _boldRangeList.ToArray();
                     _withoutBoldTagText = string.Empty;
 
                     if (string.IsNullOrEmpty(m_Text))
