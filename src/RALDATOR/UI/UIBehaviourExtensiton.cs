@@ -19,9 +19,11 @@ namespace RALDATOR.UI
             var entry = new EventTrigger.Entry();
             entry.eventID = eventID;
             entry.callback.AddListener(callback);
-            // Unity's overloaded null is not used by ??, so a destroyed EventTrigger could be
-            // returned instead of a new one being added.
-            var triggers = (uiBehaviour.GetComponent<EventTrigger>() ?? uiBehaviour.gameObject.AddComponent<EventTrigger>()).triggers;
+            // Unity's overloaded null is checked with ==, so a missing or destroyed EventTrigger
+            // leads to a new one being added.
+            var eventTrigger = uiBehaviour.GetComponent<EventTrigger>();
+            if (eventTrigger == null) eventTrigger = uiBehaviour.gameObject.AddComponent<EventTrigger>();
+            var triggers = eventTrigger.triggers;
             triggers.Add(entry);
         }
 
