@@ -229,11 +229,11 @@ namespace RALDATOR.UpperView
                     var disapearSceneStreams = handlers.Select(handler => 
                         Observable.FromCoroutine(() => handler.OnDisappearScene())
                         .DoOnError(e => {
-                            // Errors are reported but still end that handler's stream with an
-                            // error.
+                            // Errors are reported and then end that handler's stream as a
+                            // completion.
                             OnTransitionError(e, TransitionEventType.DisapperScene);
                             return;
-                        })
+                        }).CatchIgnore()
                     );
                     disapearSceneStreams.WhenAll().Subscribe(_ =>
                     {
@@ -294,7 +294,7 @@ namespace RALDATOR.UpperView
                         .DoOnError(e => {
                             OnTransitionError(e, TransitionEventType.DisapperScene);
                             return;
-                        })
+                        }).CatchIgnore()
                     );
                     yield return disapearSceneStreams.WhenAll().StartAsCoroutine();
                 }
@@ -322,7 +322,7 @@ namespace RALDATOR.UpperView
                     .DoOnError(e => {
                         OnTransitionError(e, TransitionEventType.ExitScene);
                         return;
-                    })
+                    }).CatchIgnore()
                 );
                 yield return exitSceneStreams.WhenAll().StartAsCoroutine();
             }
@@ -489,11 +489,11 @@ namespace RALDATOR.UpperView
                     .DoOnError(e => {
                         OnTransitionError(e, TransitionEventType.EnterScene);
                         return;
-                    })
+                    }).CatchIgnore()
                 );
                 yield return enterSceneStreams.WhenAll().StartAsCoroutine();
-                // If a handler's stream ends in error, this line may not run and the flag stays
-                // set.
+                // A handler's error is reported and its stream then completes, so the flag is
+                // always cleared here.
                 this._isDuringOnEnterScene = false;
             }
 

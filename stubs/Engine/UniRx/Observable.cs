@@ -176,6 +176,8 @@ namespace UniRx
         public static IObservable<T> First<T>(this System.IObservable<T> source, Func<T, bool> predicate) { return Wrap(Rx.FirstAsync(source, predicate)); }
 
         public static IObservable<T> DoOnError<T>(this System.IObservable<T> source, Action<Exception> onError) { return Wrap(Rx.Do(source, _ => { }, onError)); }
+        // An error ends the stream as a completion.
+        public static IObservable<T> CatchIgnore<T>(this System.IObservable<T> source) { return Wrap(Rx.Catch(source, (Exception _) => Rx.Empty<T>())); }
 
         // Passes a value, then drops values until dueTime has passed on the scheduler.
         public static IObservable<T> ThrottleFirst<T>(this System.IObservable<T> source, TimeSpan dueTime) { return ThrottleFirst(source, dueTime, Scheduler.MainThread); }
