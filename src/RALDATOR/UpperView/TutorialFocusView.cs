@@ -40,6 +40,7 @@ namespace RALDATOR.UpperView
         private float _currentFocusScale;
         private Vector2 _currentFocusPosition;
         private Vector2 _currentFocusSize;
+        private Tween _focusTween;
 
         private void Awake()
         {
@@ -71,6 +72,7 @@ namespace RALDATOR.UpperView
         /// </summary>
         public void SetFocus(Vector2 position, Vector2 size, TutorialFocusShape shape, bool immediate = false)
         {
+            _focusTween?.Kill();
             SetMaskImage(shape);
 
             _currentFocusPosition = position;
@@ -88,7 +90,7 @@ namespace RALDATOR.UpperView
                     // The first focus on a fresh overlay starts 5 times too large and shrinks in,
                     // so the hole closes onto the target.
                     _currentFocusScale = 5f;
-                    DOTween.To(() => _currentFocusScale,
+                    _focusTween = DOTween.To(() => _currentFocusScale,
                             s => UpdateFocus(position.x, position.y, size.x * s, size.y * s),
                             1f,
                             0.3f)
@@ -104,7 +106,7 @@ namespace RALDATOR.UpperView
                 // With the overlay already shown, the hole grows from almost nothing, and OutBack
                 // overshoots 1 slightly before settling.
                 _currentFocusScale = 0.01f;
-                DOTween.To(() => _currentFocusScale,
+                _focusTween = DOTween.To(() => _currentFocusScale,
                         s => UpdateFocus(position.x, position.y, size.x * s, size.y * s),
                         1f,
                         0.3f)
@@ -118,6 +120,7 @@ namespace RALDATOR.UpperView
         public void RemoveFocus(bool immediate = false)
         {
             if (!_overlayEnabled) return;
+            _focusTween?.Kill();
             
             if (immediate)
             {
@@ -126,9 +129,9 @@ namespace RALDATOR.UpperView
             else
             {
                 _currentFocusScale = 1f;
-                // The tween reads the stored position and size, so a later SetFocus call during
-                // the tween changes what it animates.
-                DOTween.To(() => _currentFocusScale,
+                // The tween reads the stored position and size; a later SetFocus call during
+                // the tween stops it.
+                _focusTween = DOTween.To(() => _currentFocusScale,
                         s => UpdateFocus(_currentFocusPosition.x, _currentFocusPosition.y, _currentFocusSize.x * s, _currentFocusSize.y * s),
                         0.01f,
                         0.2f)
@@ -140,6 +143,7 @@ namespace RALDATOR.UpperView
         public void RemoveFocusAndOverlay(bool immediate = false)
         {
             if (!_overlayEnabled) return;
+            _focusTween?.Kill();
             RemoveOverlay();
             
             if (immediate)
@@ -150,7 +154,7 @@ namespace RALDATOR.UpperView
             {
                 _currentFocusScale = 1f;
                 // The hole widens to 5 times while the overlay fades out, then is cleared.
-                DOTween.To(() => _currentFocusScale,
+                _focusTween = DOTween.To(() => _currentFocusScale,
                         s => UpdateFocus(_currentFocusPosition.x, _currentFocusPosition.y, _currentFocusSize.x * s, _currentFocusSize.y * s),
                         5f,
                         0.2f)
