@@ -64,6 +64,7 @@ namespace RALDATOR.UpperView {
 
             GameObjectUtil.SafeDestroyObject(container);
             container = null;
+            _isRunning = false;
         }
 
         // チュートリアルを開始できるようにする
@@ -189,7 +190,7 @@ namespace RALDATOR.UpperView {
         public static IEnumerator HideMessageAndWait() {
             if (!CheckRunning()) yield break;
 
-            var finished = false;
+            var finished = !UpperViewManager.ExistsInUpper(messageView.gameObject);
 
             if (UpperViewManager.ExistsInUpper(messageView.gameObject)) {
                 UpperViewManager.Hide(messageView.gameObject, () => finished = true, true);
