@@ -29,6 +29,7 @@ namespace RALDATOR.UpperView
         private Transform _charaRoot;
 
         private TutorialMessageMiniInfo _messageInfo;
+        private GameObject _charaInstance;
 
         private void Draw(TutorialMessageMiniInfo info, CharaSDController.FaceType faceType)
         {
@@ -40,9 +41,14 @@ namespace RALDATOR.UpperView
                 _charaImage.texture = info.charaImage;
             }
             
-            // A new character instance is made on every Draw and none is removed here, so repeated
-            // messages add more under _charaRoot.
+            // A new character instance is made on every Draw and the previous one is removed first,
+            // so only one stays under _charaRoot.
+            if (_charaInstance != null)
+            {
+                Destroy(_charaInstance);
+            }
             var instantiateChara = Instantiate(_charaPrefab, _charaRoot);
+            _charaInstance = instantiateChara;
             var sdChara = instantiateChara.GetComponent<CharaSDController>();
             sdChara.PlayAnimation(CharaSDController.PoseType.None, CharaSDController.BodyType.None, faceType);
         }
