@@ -43,6 +43,7 @@ namespace RALDATOR.UpperView
         /// that same loop.
         /// </summary>
         private Queue<TutorialMessageInfo> _messageInfoQueue = new Queue<TutorialMessageInfo>();
+        private int _runningLoopCount;
 
 
         private void Draw(TutorialMessageInfo info, bool needsNext)
@@ -73,7 +74,18 @@ namespace RALDATOR.UpperView
             _messageInfoQueue.Enqueue(messageInfo);
             // The last message stays without a next mark and ends without a tap, so the balloon
             // stays open.
-            StartCoroutine(ShowMessage_Inner(true));
+            // A running loop shows the queued message itself; a second loop would take it and turn
+            // the tap trigger off under the first one.
+            if (_runningLoopCount <= 0)
+            {
+                StartCoroutine(ShowMessage_Inner(true));
+            }
+        }
+
+        private void OnDisable()
+        {
+            // Hiding stops the loops this view runs, so none is counted as running after it.
+            _runningLoopCount = 0;
         }
 
         public IEnumerator ShowMessageAndWait(params TutorialMessageInfo[] infos)
@@ -89,6 +101,7 @@ namespace RALDATOR.UpperView
 
         private IEnumerator ShowMessage_Inner(bool stopAtLastMessage)
         {
+            _runningLoopCount++;
             _tapScreenTrigger.gameObject.SetActive(true);
             while (_messageInfoQueue != null && _messageInfoQueue.Count > 0)
             {
@@ -112,6 +125,8 @@ namespace RALDATOR.UpperView
                 // Breaks before the tap wait, leaving the last message on screen.
                 if (isLast)
                 {
+                    // A message queued during the frame wait is shown in place of this one.
+                    if (_messageInfoQueue.Count > 0) continue;
                     break;
                 }
 
@@ -119,6 +134,7 @@ namespace RALDATOR.UpperView
                 SoundManager.SystemSE.Play(SystemSEType.ButtonPositive);
             }
 
+            if (_runningLoopCount > 0) _runningLoopCount--;
             _tapScreenTrigger.gameObject.SetActive(false);
         }
 
