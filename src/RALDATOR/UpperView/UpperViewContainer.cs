@@ -440,6 +440,7 @@ namespace RALDATOR.UpperView
 			// parent.
 			while (true)
 			{
+				this._upperViewInfoList.RemoveAll(info => info.target == null);
 				var layerInfo = this._upperViewInfoList.Find(info => info.layer == layer);
 				if (layerInfo == null) break;
 
