@@ -102,15 +102,15 @@ namespace RALDATOR.UpperView
 			}
 			_buttonMaxRow = buttonMaxRow;
 			// An empty message hides the text and shrinks the layout root by its height.
-			// _messageText is read here without a null check, unlike the assignment above.
-			if (string.IsNullOrEmpty(_messageText.text))
+			// _messageText is null-checked here, like the assignment above.
+			if (_messageText != null && string.IsNullOrEmpty(_messageText.text))
 			{
 				Debug.Log("_messageText is null");
 				_messageText.gameObject.SetActive(false);
 				_verticalLayoutRoot.sizeDelta -= new Vector2(0, _messageText.rectTransform.rect.height);
 			}
 
-			var messageTextLE = _messageText.GetComponent<LayoutElement>();
+			var messageTextLE = _messageText != null ? _messageText.GetComponent<LayoutElement>() : null;
 			// Only adds the extra line when the text is taller than its LayoutElement's minimum
 			// height.
 			if (messageTextLE != null && _messageText.preferredHeight > messageTextLE.minHeight)
