@@ -69,6 +69,7 @@ namespace ScriptEngine
 			d.Add(POINT_KEY, Point);
 			d.Add(SHEET_KEY, ToSheet);
 			d.Add(LABEL_KEY, ToLabel); 
+			d.Add(NEXT_SHEET_KEY, ToNextSheet);
 			return d;
 		}
 	}
