@@ -386,6 +386,10 @@ namespace ScriptEngine
 
         private void LateUpdate()
         {
+            if (!IsValid())
+            {
+                return;
+            }
             UpdateTargetPoint();
             targetPoint.update();
             var audioPlayer = StoryHandler.Singleton().AudioPlayerVoice;
@@ -499,6 +503,8 @@ namespace ScriptEngine
 
             motionList.Clear();
             motionFiles.Clear();
+            faceMotionList.Clear();
+            faceMotionFiles.Clear();
             textureFiles.Clear();
             model = null;
             mocFile = null;
