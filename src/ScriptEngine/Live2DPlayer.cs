@@ -92,13 +92,14 @@ namespace ScriptEngine
             if (_CurrentAnimation != null && _CurrentAnimation.Uri != animation.Uri)
             {
                 _Model.DestroyModel();
+                _CurrentAnimation = null;
             }
 
             // 読み込みが必要ならする
             if (_CurrentAnimation == null || _CurrentAnimation.Uri != animation.Uri)
             {
                 // JSON is tried first, then moc; each returns false for the other extension. If
-                // neither loads, _CurrentAnimation is left as it is, so the next Play retries.
+                // neither loads, _CurrentAnimation stays cleared, so the next Play retries.
                 if (MakeModelJson(tm, animation) == false
                     && MakeModelMoc(tm, animation) == false)
                 {
@@ -339,7 +340,10 @@ namespace ScriptEngine
         public void DestroyResource()
         {
             // Clearing _CurrentAnimation makes the next Play load the model from scratch.
-            _Model.DestroyModel();
+            if (_Model != null)
+            {
+                _Model.DestroyModel();
+            }
             modelPos = Vector3.zero;
             modelScale = Vector3.one;
             _CurrentAnimation = null;
