@@ -217,7 +217,7 @@ namespace ScriptEngine
                     // Holds the enum value of the pattern's first position. The reordering below
                     // hands out consecutive FarType values from here, so the positions of one
                     // pattern must stay contiguous and in order within the FarType enum.
-                    splashLayerStart = (int)farList[0];
+                    splashLayerStart = farList.Count > 0 ? (int)farList[0] : 0;
 
                     //スプラッシュ数分ループする
                     for (int i = 1; i <= 7; i++)
@@ -272,8 +272,8 @@ namespace ScriptEngine
                         {
                             idxList = new List<int>();
                         }
-                        // Stores the 1-based area number, not a charaList index.
-                        idxList.Add(i);
+                        // Stores the 1-based position of this portrait in charaList.
+                        idxList.Add(charaList.Count);
 
                         // 辞書を更新する
                         charaLayerList[relativeLayer] = idxList;
@@ -526,7 +526,7 @@ namespace ScriptEngine
             // The END jump goes into the last block created, after everything else in it.
             ArticlePiece e = new ArticlePiece
             {
-                Label = masterBlock.Label + ".end"
+                Label = (masterBlock != null ? masterBlock.Label : string.Empty) + ".end"
             };
 
             e.UnitsAdd(new ActJump
@@ -534,7 +534,7 @@ namespace ScriptEngine
                 Switch = SwitchType.END
             });
 
-            if (0 < e.Units.Count)
+            if (masterBlock != null && 0 < e.Units.Count)
             {
                 masterBlock.UnitsAdd(e);
             }
