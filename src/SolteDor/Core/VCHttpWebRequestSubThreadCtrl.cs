@@ -150,6 +150,8 @@ public class VCHttpWebRequestSubThreadCtrl
             // AES256でバイナリ化しているため応答データのデコードを行う
             if (enableCrypt && !apiRequestInfo.isPlain)
             {
+                try
+                {
                 string decryptIV = response.Substring(0, 16);
                 if (string.IsNullOrEmpty(apiRequestInfo.aesKey))
                 {
@@ -158,6 +160,19 @@ public class VCHttpWebRequestSubThreadCtrl
                 else
                 {
                     response = Crypt.DecryptBase64AES(response.Substring(16), encoder.GetBytes(decryptIV), encoder.GetBytes(apiRequestInfo.aesKey));
+                }
+                }
+                catch (Exception e)
+                {
+                    Debug.LogError("【SOLTEDOR】Response decode error : " + e.Message);
+                    errorInfo.errorStatus = VCHttpWebRequest.ErrorStatus.Exception;
+                    errorInfo.code = 9999;
+                    errorInfo.exception = e;
+                    connectStatus = VCHttpWebRequest.ConnectStatus.UnknownError;
+                    apiResponseInfo = new ApiResponseInfo();
+                    apiResponseInfo.url = apiRequestInfo != null ? apiRequestInfo.url : string.Empty;
+                    apiResponseInfo.errorInfo = errorInfo;
+                    yield break;
                 }
             }
             Debug.Log("【SOLTEDOR】ResponseParams : " + response);
