@@ -256,9 +256,9 @@ namespace SolteDor.Core
 
             foreach (var clipInfo in AudioClipInfos)
             {
-                // Indexes playName by the clip's type, so a type with no entry yet throws
-                // KeyNotFoundException.
-                if (clipInfo.Value != null && clipInfo.Value.resourceName != playName[clipInfo.Value.type])
+                // Looks up playName by the clip's type; a type with no entry yet counts as
+                // nothing playing.
+                if (clipInfo.Value != null && (!playName.ContainsKey(clipInfo.Value.type) || clipInfo.Value.resourceName != playName[clipInfo.Value.type]))
                 {
                     if ((null != clipInfo.Value.clip ) )
                     {
