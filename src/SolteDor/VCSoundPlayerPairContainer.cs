@@ -49,8 +49,8 @@ namespace Core {
         }
 
         /// <summary>
-        /// Loops over both pairs, so with cross-fade disabled the missing SECOND key throws unless
-        /// FIRST returns true first.
+        /// Loops over both pairs, skipping any pair that was not created because cross-fade is
+        /// disabled.
         /// </summary>
         public bool IsPlaying()
         {
@@ -61,7 +61,7 @@ namespace Core {
 
             foreach(PAIR pair in System.Enum.GetValues(typeof(PAIR)))
             {
-                if(container[pair].IsPlaying())
+                if(container.ContainsKey(pair) && container[pair].IsPlaying())
                 {
                     return true;
                 }
