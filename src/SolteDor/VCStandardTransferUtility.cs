@@ -91,9 +91,10 @@ namespace SolteDor
             {
                 case RequestAction.Get:
                     // Replaces every stored value before writing the transferred account;
-                    // private_code and secret_key are read without a key check and throw if
-                    // absent.
-                    if (resultData.ContainsKey("dlap_uid") && resultData.ContainsKey("install_token"))
+                    // this only happens when all four account keys are present in the
+                    // response.
+                    if (resultData.ContainsKey("dlap_uid") && resultData.ContainsKey("install_token")
+                        && resultData.ContainsKey("private_code") && resultData.ContainsKey("secret_key"))
                     {
                         VCPermanentData.DeleteAll();
                         
