@@ -100,12 +100,13 @@ namespace SolteDor
                 Debug.Log("Result:" + response.result + " 【url】->" + response.url);
 
                 var data = MiniJson.Deserialize(response.data) as Dictionary<string, object>;
+                bool status = false;
 
-                // Success needs a status that parses as true plus both dlap_uid and install_token.
+                // Success needs a status that parses as true plus dlap_uid, install_token, private_code and secret_key.
                 // Any other body leaves result false and stores nothing.
-                if (data.ContainsKey("status") && bool.Parse(data["status"].ToString()))
+                if (data != null && data.ContainsKey("status") && bool.TryParse(Convert.ToString(data["status"]), out status) && status)
                 {
-                    if (data.ContainsKey("dlap_uid") && data.ContainsKey("install_token"))
+                    if (data.ContainsKey("dlap_uid") && data.ContainsKey("install_token") && data.ContainsKey("private_code") && data.ContainsKey("secret_key"))
                     {
                         // Stored data is cleared before the new account's values are written, so
                         // old values cannot mix with the new ones.
