@@ -93,7 +93,7 @@ namespace SolteDor
 
                 // The server may answer with uid or dlap_uid. uid wins when both are present, and
                 // private_code and install_token are both required.
-                if (data.ContainsKey("dlap_uid") || data.ContainsKey("uid"))
+                if (data != null && (data.ContainsKey("dlap_uid") || data.ContainsKey("uid")))
                 {
                     if (data.ContainsKey("private_code") && data.ContainsKey("install_token"))
                     {
@@ -112,7 +112,7 @@ namespace SolteDor
                         Debug.Log("New install_token is set");
 
                         SolteDor.Core.VCPermanentDataCore.SetData(VCPermanentData.KEY.PRIVATE_CODE, data["private_code"].ToString());
-                        Debug.Log("New private_code is [" + data["private_code"].ToString() + "]");
+                        Debug.Log("New private_code is set");
 
                         result = true;
                     }
