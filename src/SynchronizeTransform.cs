@@ -22,8 +22,8 @@ public class SynchronizeTransform : MonoBehaviour
 
 	private void Update()
 	{
-		// Scale is copied only while _isSyncScale is false.
-		if (_isSyncScale) { return; }
+		// Scale is copied only while _isSyncScale is true.
+		if (!_isSyncScale) { return; }
 
 		// _temp starts at zero, so the first nonzero target scale is always copied.
 		if (_target.localScale != _temp)
