@@ -14,6 +14,8 @@ public class VideoPlayerController : MonoBehaviour
 
     private Dictionary<int, VideoClip> _dicClip=new Dictionary<int, VideoClip>();
     private Action _onFinish;
+    private RenderTexture _currentTexture;
+    private Coroutine _endCheck;
 
     public Action onFinish
     {
@@ -41,14 +43,20 @@ public class VideoPlayerController : MonoBehaviour
         _onFinish = onFinish;
         _videoPlayer.clip = _dicClip[id];
         
+        if (_currentTexture != null)
+        {
+            _currentTexture.Release();
+            Destroy(_currentTexture);
+        }
         var _renderTexture = new RenderTexture((int)_videoPlayer.clip.width, (int)_videoPlayer.clip.height, 24);
+        _currentTexture = _renderTexture;
         _videoPlayer.targetTexture = _renderTexture;
         _videoImage.texture = _renderTexture;
         
         yield return new WaitWhile(() => _videoPlayer.isPrepared);
         
         _videoPlayer.Play();
-        StartCoroutine(CheckVideoPlayerEnd());
+        _endCheck = StartCoroutine(CheckVideoPlayerEnd());
 
         _videoImage.gameObject.SetActive(true);
         
@@ -61,9 +69,16 @@ public class VideoPlayerController : MonoBehaviour
     public void OnFinishPlay()
     {
         if (_onFinish==null) return;
+        if (_endCheck != null)
+        {
+            StopCoroutine(_endCheck);
+            _endCheck = null;
+        }
         _videoPlayer.Stop();
         _videoImage.DOFade(0,0.3f).SetEase(Ease.Linear);
-        _onFinish();
+        var finish = _onFinish;
+        _onFinish = null;
+        finish();
     }
 
     public void Skip()
@@ -73,6 +88,8 @@ public class VideoPlayerController : MonoBehaviour
     
     IEnumerator CheckVideoPlayerEnd()
     {
+        // frame is -1 until the clip is prepared, and -1 again once it has ended.
+        yield return new WaitUntil(() => _videoPlayer.frame >= 0);
         yield return new WaitWhile(() => (ulong)_videoPlayer.frame <= _videoPlayer.frameCount-1);
 
         OnFinishPlay();

@@ -92,6 +92,8 @@ namespace UnityEngine
         public override int width { get { return _width; } set { _width = value; } }
         public override int height { get { return _height; } set { _height = value; } }
         public int depth { get; set; }
+        // Nothing is held on a GPU here, so there is nothing to release.
+        public void Release() { }
     }
 
     public sealed class Sprite : Object
