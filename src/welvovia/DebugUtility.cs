@@ -151,9 +151,14 @@ namespace welvovia
 
             for ( int i = 0; i < list.Count; ++i )
             {
-                // Every element must be a dictionary or null; a scalar element makes the cast
-                // throw, and a null element prints as null without indentation.
-                System.Collections.IDictionary dic = (System.Collections.IDictionary)list[ i ];
+                // Dictionary elements are drawn as trees, other elements print their value,
+                // and a null element prints as null without indentation.
+                System.Collections.IDictionary dic = list[ i ] as System.Collections.IDictionary;
+                if( dic == null && list[ i ] != null )
+                {
+                    str += depth + TAB + i.ToString() + " : " + list[ i ].ToString() + " ( " + list[ i ].GetType().Name + " )\n";
+                    continue;
+                }
                 str += debugDrawIDictionaryImp( i.ToString() , dic , depth + TAB );
             }
 
