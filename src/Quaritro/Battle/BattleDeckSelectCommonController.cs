@@ -199,7 +199,6 @@ namespace Quaritro.Battle
         private IEnumerator GetAndRefresh(System.Action<bool> resultCallback_)
         {
             var succeeded = false;
-            _dto = null;
 
             if (UCardSpecifyParam.Exists())
             {
@@ -209,10 +208,13 @@ namespace Quaritro.Battle
             yield return new BattleInfoApi(postParam).ConnectAndWait<BattleInfoDto>((suc, dto) =>
             {
                 succeeded = suc;
-                _dto = dto;
-                // dto is dereferenced before suc is checked, so a failed call must still return a
-                // dto.
-                if (dto.specify_card_list != null)
+                // _dto is replaced only on success, so a failed call keeps the data the scene was
+                // set up with.
+                if (suc)
+                {
+                    _dto = dto;
+                }
+                if (dto != null && dto.specify_card_list != null)
                 {
                     UCardSpecifyParam.Instance.Set(dto.specify_card_list);
                 }
