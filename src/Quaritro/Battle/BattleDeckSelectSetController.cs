@@ -25,6 +25,7 @@ namespace Quaritro.Battle
         List<CardSummaryDto> CardList;
         BattleInfoDto DeckDto;
         int MBattleId;
+        List<List<CardSummaryDto>> savedCardLists;
 
         /// <summary>
         /// Every deck controller gets the same DeckSetData, so edits made by one are seen by the
@@ -195,6 +196,7 @@ namespace Quaritro.Battle
                 }
             }
 
+            savedCardLists = DeckSetData.deck_list.Select(d => d.card_list).ToList();
             // Despite its name, true means at least one slot changed, by card_number.
             var isSame = false;
             //変更があったか
@@ -327,11 +329,17 @@ namespace Quaritro.Battle
             api.PostParameter[ParameterKey.members.ToString()] = jsonArray;
 
 
+            var deckSet = DeckSetData;
+            var saved = savedCardLists;
             // APIにつなぎにいく
             api.Connect<BaseDto>((bool suc, BaseDto resp) =>
             {
-                // On failure nothing is rolled back; the shared deck data keeps the new lineup.
-                if (suc)
+                // On failure the lineup from before the auto edit is put back.
+                if (!suc)
+                {
+                    for (int i = 0; i < saved.Count; i++) { deckSet.deck_list[i].card_list = saved[i]; }
+                }
+                else
                 {
                     // カードリスト変更イベントを発火させる
                     SingletonBehaviour<ContentsDataManager>.Instance.InvokeCardListChangedEvent();
