@@ -135,8 +135,9 @@ namespace Quaritro.CharaDressUp.Background
                 StartCoroutine(CharaDressUpController.Main
                     .SetHomeAndRefresh(null, _currentData.m_background_id));
 
-                BackgroundImageManager.Instance.SetBackgroundTexture(
-                    TextureLoader.Default.Load(BackgroundImageManager.GetBackgroundImagePath(_currentData.background_file_name)));
+                var texture = TextureLoader.Default.Load(BackgroundImageManager.GetBackgroundImagePath(_currentData.background_file_name));
+                if (texture != null)
+                    BackgroundImageManager.Instance.SetBackgroundTexture(texture);
                 
                 // The optional callback runs only after an owned background is applied.
                 if (_onConpleteChange != null)
