@@ -111,7 +111,11 @@ namespace Quaritro.Chara
                     break;
             }
 
-            // Handlers add up across redraws, since nothing removes earlier listeners.
+            // Earlier listeners are removed first, so each draw of the same cell keeps only its own
+            // handler.
+            pbThis.onClick.RemoveAllListeners();
+            pbThis.interactable = true;
+            pbThis.GetComponent<CommonButtonAction>().enabled = true;
             if (data.IsOwn)
             {
                 switch (data.MCharaIntimacyBonus.give_type)
