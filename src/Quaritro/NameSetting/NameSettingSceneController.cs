@@ -189,8 +189,9 @@ namespace Quaritro.NameSetting
 
             ExternalTextController.Instance.ReloadJson();
 
-            // The token is stored even when empty.
-            PlayerPrefs.SetString("master_token", masterToken);
+            // The token is stored only when the server sent one.
+            if (!string.IsNullOrEmpty(masterToken))
+                PlayerPrefs.SetString("master_token", masterToken);
 
             if (_isNewGame)
             {
