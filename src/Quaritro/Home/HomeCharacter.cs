@@ -638,10 +638,10 @@ namespace Quaritro.Home
 
                     //idle_motion
                     string waitMTN = modelConfig.GetIdolMotion();
-                    // Without an idle motion in the json, the name is the model name plus
-                    // _idle.mtn.
+                    // Without an idle motion in the json, the name is built from the chara id, as
+                    // the idle motion is read when the model plays.
                     if (string.IsNullOrEmpty(waitMTN)) {
-                        waitMTN = modelConfig.GetName() + "_idle.mtn";
+                        waitMTN = charaId + "00_idle.mtn";
                     }
                     ResourceDownloader.RegisterDownloadInfo(GetLive2DMotionUrl(waitMTN), GetMotionLocalPath(waitMTN));
                 }
