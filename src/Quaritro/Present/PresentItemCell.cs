@@ -61,7 +61,7 @@ namespace Quaritro.Present
             // must carry it.
             var startDate = System.DateTime.Parse(data.start_date);
             GetDateText.text = string.Format("獲得日時{0}", startDate.ToString("MM/dd HH:mm"));
-            var thumb = GetComponentInChildren<SmallThumbnailItemController>();
+            var thumb = GetComponentInChildren<SmallThumbnailItemController>(true);
             switch (data.give_type)
             {
                 case GiveType.card:
