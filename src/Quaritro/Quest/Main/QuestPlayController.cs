@@ -661,9 +661,9 @@ namespace Quaritro.Quest.Main
                 SetIsAuto(_isAutoPlay);
             }
             _dicWaveAddscore = _dto.quest_info.wave_add_score.dicWaveAddscore;
-            // fever_rate comes as a string. Single.Parse uses the current culture and throws on a
-            // malformed value, which would stop initialisation.
-            _npcFeverRate = Single.Parse(_dto.quest_info.fever_rate);
+            // fever_rate comes as a string, read with the invariant culture. Single.Parse throws on
+            // a malformed value, which would stop initialisation.
+            _npcFeverRate = Single.Parse(_dto.quest_info.fever_rate, System.Globalization.CultureInfo.InvariantCulture);
             _feverWave = _dto.quest_info.fever_wave;
             _feverValue = _dto.status_info.fever_value;
             _talkExp = _dto.status_info.talk_exp;
