@@ -223,7 +223,7 @@ namespace Quaritro.EventTop
 
             // Popups start after the screen has appeared and are not awaited, so scene entry does
             // not block on them.
-            StartCoroutine(CommonPopupManager.ShowPopupListAndWait(_dto.popup_list));
+            StartCoroutine(CommonPopupManager.ShowPopupListAndWait(_dto?.popup_list));
         }
 
         private void Update()

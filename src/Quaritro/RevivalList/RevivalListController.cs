@@ -272,7 +272,7 @@ namespace Quaritro.RevivalList {
             yield return base.OnAppearScene();
             
             // _revivalListDto could still be null here if loading failed in OnEnterScene.
-            if (_revivalListDto.popup_list == null) {
+            if (_revivalListDto == null || _revivalListDto.popup_list == null) {
                 yield break;
             }
             
