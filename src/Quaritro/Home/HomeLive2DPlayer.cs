@@ -108,6 +108,7 @@ namespace Quaritro.Home
             if (_CurrentAnimation != null && _CurrentAnimation.Uri != animation.Uri)
             {
                 _Model.DestroyModel();
+                _CurrentAnimation = null;
             }
 
             if (_CurrentAnimation == null || _CurrentAnimation.Uri != animation.Uri)
@@ -327,7 +328,7 @@ namespace Quaritro.Home
 
 		public void DestroyResource()
 		{
-			_Model.DestroyModel();
+			if (_Model != null) _Model.DestroyModel();
 			modelPos = Vector3.zero;
 			modelScale = Vector3.one;
 			_CurrentAnimation = null;
