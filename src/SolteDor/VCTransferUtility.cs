@@ -119,7 +119,7 @@ namespace SolteDor
                         Debug.Log("New install_token is set");
 
                         SolteDor.Core.VCPermanentDataCore.SetData(VCPermanentData.KEY.PRIVATE_CODE, data["private_code"].ToString());
-                        Debug.Log("New private_code is [" + data["private_code"].ToString() + "]");
+                        Debug.Log("New private_code is set");
 
                         SolteDor.Core.VCPermanentDataCore.SetData(VCPermanentData.KEY.AES_KEY, data["secret_key"].ToString());
 
