@@ -120,9 +120,8 @@ namespace RALDATOR.UpperView
             _closeOnBack = false;
             _backAction = null;
 
-            // This dereferences _messageText without the null check used above, so a message text
-            // is required from here on.
-            var messageLayoutElementSetting = _messageText.GetComponent<LayoutElement>();
+            // _messageText is null-checked here too, like the assignment above.
+            var messageLayoutElementSetting = _messageText != null ? _messageText.GetComponent<LayoutElement>() : null;
 
             if (messageLayoutElementSetting != null && _messageText.preferredHeight > messageLayoutElementSetting.minHeight)
             {
@@ -136,13 +135,16 @@ namespace RALDATOR.UpperView
             {
                 // With no buttons, the message is grown by 64 and moved down by 32 so that it
                 // fills the empty button row.
-                var size = _messageText.GetComponent<RectTransform>().sizeDelta;
-                size.y += 64;
-                _messageText.GetComponent<RectTransform>().sizeDelta = size;
+                if (_messageText != null)
+                {
+                    var size = _messageText.GetComponent<RectTransform>().sizeDelta;
+                    size.y += 64;
+                    _messageText.GetComponent<RectTransform>().sizeDelta = size;
 
-                var localPos = (Vector2)_messageText.GetComponent<RectTransform>().localPosition;
-                localPos.y -= 32;
-                _messageText.GetComponent<RectTransform>().localPosition = localPos;
+                    var localPos = (Vector2)_messageText.GetComponent<RectTransform>().localPosition;
+                    localPos.y -= 32;
+                    _messageText.GetComponent<RectTransform>().localPosition = localPos;
+                }
                 Debug.LogError("ButtonSetting is null or empty.");
 
                 return;
