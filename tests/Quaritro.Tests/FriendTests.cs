@@ -1,4 +1,4 @@
-// FriendList and DataTransfer (issue 10) through the Player and the server stand-in: two players become friends and break off,
+// FriendList and DataTransfer through the Player and the server stand-in: two players become friends and break off,
 // a password is set and a fresh device takes the player over; then the rules: the friend ties' changes, the transfer checks.
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// MissionList (issue 10) through the Player and the server stand-in: the lists' progress and a reward received; the missions' completion rules.
+// MissionList through the Player and the server stand-in: the lists' progress and a reward received; the missions' completion rules.
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;

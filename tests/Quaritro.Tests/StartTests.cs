@@ -1,4 +1,4 @@
-// The game's start (issue 3) through the Player and the server stand-in: registration, agreement, naming, Top, Home, the server's answers that stop it, and sample 12's downloads.
+// The game's start through the Player and the server stand-in: registration, agreement, naming, Top, Home, the server's answers that stop it, and sample 12's downloads.
 using System.IO;
 using System.Linq;
 using Xunit;

@@ -1,4 +1,4 @@
-// The tutorial (issue 11) through the Player and the server stand-in: a new player's first launch from Boot through every step to Home,
+// The tutorial through the Player and the server stand-in: a new player's first launch from Boot through every step to Home,
 // the step each start resumes at.
 using System.Linq;
 using Xunit;
