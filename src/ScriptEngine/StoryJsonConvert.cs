@@ -300,7 +300,7 @@ namespace ScriptEngine
                             foreach (int i in idxList)
                             {
                                 // 絶対的なレイヤー番号順にFarタイプを取得
-                                afterFar = (FarType)Enum.ToObject(typeof(FarType), ((int)splashLayerStart + count));
+                                afterFar = (FarType)Enum.ToObject(typeof(FarType), (splashLayerStart + count));
                                 // 新しいFarタイプを登録
                                 charaList[i - 1].Far = afterFar;
                                 // 絶対的なレイヤー番号を伸ばす
@@ -552,9 +552,9 @@ namespace ScriptEngine
                     continue;
                 }
 
-                // Index 1 selects the local directory. Every ResourceType registered by
+                // RES_LOCAL selects the local directory. Every ResourceType registered by
                 // AddResource needs an entry in ResourcePath, or this lookup throws.
-                string path = ResourcePath[kvpair.Key][1];
+                string path = ResourcePath[kvpair.Key][RES_LOCAL];
                 Resource res = null;
                 foreach (string a in addArray)
                 {
@@ -1625,7 +1625,7 @@ namespace ScriptEngine
 
             //ストーリーだけはクリップすら存在しない状態のため
             //ここでファイル名を元にクリップの長さを調べて秒数を登録しておく。
-            string path = Path.Combine(Config.Instance.LocalDirRoot + StoryJsonConvert.ResourcePath[ResourceType.VOICE][1], fileName);
+            string path = Path.Combine(Config.Instance.LocalDirRoot + StoryJsonConvert.ResourcePath[ResourceType.VOICE][RES_LOCAL], fileName);
             if (!File.Exists(path))
             {
                 return;

@@ -146,7 +146,7 @@ public class VCHttpWebRequestSubThreadCtrl
 
 		// 応答を取得
 		string response = m_VHttp.text;
-		if (m_VHttp.code == (int)200) {
+		if (m_VHttp.code == VHttp.VHTTP_CODE_SUCCESS) {
             // AES256でバイナリ化しているため応答データのデコードを行う
             if (enableCrypt && !apiRequestInfo.isPlain)
             {
@@ -202,7 +202,7 @@ public class VCHttpWebRequestSubThreadCtrl
     {
         switch (code)
         {
-            case 408:
+            case VHttp.VHTTP_CODE_TIMEOUT:
                 errorInfo.errorStatus = VCHttpWebRequest.ErrorStatus.Timeout;
                 errorInfo.code = 9900;
                 connectStatus = VCHttpWebRequest.ConnectStatus.Timeout;
@@ -213,25 +213,25 @@ public class VCHttpWebRequestSubThreadCtrl
                 errorInfo.exception = new WebException();
                 connectStatus = VCHttpWebRequest.ConnectStatus.WebError;
                 break;
-            case 1000:
+            case VHttp.VHTTP_CODE_SAVE_PATH_ERROR:
                 errorInfo.errorStatus = VCHttpWebRequest.ErrorStatus.Exception;
                 errorInfo.code = 9999;
                 errorInfo.exception = new Exception("SAVE_PATH_ERROR");
                 connectStatus = VCHttpWebRequest.ConnectStatus.UnknownError;
                 break;
-            case 1001:
+            case VHttp.VHTTP_CODE_SAVE_IO_ERROR:
                 errorInfo.errorStatus = VCHttpWebRequest.ErrorStatus.Exception;
                 errorInfo.code = 9999;
                 errorInfo.exception = new Exception("SAVE_IO_ERROR");
                 connectStatus = VCHttpWebRequest.ConnectStatus.UnknownError;
                 break;
-            case 1002:
+            case VHttp.VHTTP_CODE_SAVE_ACCESS_ERROR:
                 errorInfo.errorStatus = VCHttpWebRequest.ErrorStatus.Exception;
                 errorInfo.code = 9999;
                 errorInfo.exception = new Exception("SAVE_PATH_ERROR");
                 connectStatus = VCHttpWebRequest.ConnectStatus.UnknownError;
                 break;
-            case 1003:
+            case VHttp.VHTTP_CODE_SAVE_STORAGE_ERROR:
                 errorInfo.errorStatus = VCHttpWebRequest.ErrorStatus.Exception;
                 errorInfo.code = 9999;
                 errorInfo.exception = new Exception("SAVE_STORAGE_ERROR");
