@@ -102,15 +102,14 @@ public class ShopBuyItemsPopup : PopupBase
             Refresh();
         });
 
-        // The name is inverted against its use: MIN/MAX are hidden for medal and paid offers and
-        // shown for every other cost type.
-        bool shouldActivateMinMaxButtons = _itemData.cost_type == CostType.medal || _itemData.cost_type == CostType.pay;
-        pbMin.gameObject.SetActive(!shouldActivateMinMaxButtons);
+        // MIN/MAX are hidden for medal and paid offers and shown for every other cost type.
+        bool hideMinMaxButtons = _itemData.cost_type == CostType.medal || _itemData.cost_type == CostType.pay;
+        pbMin.gameObject.SetActive(!hideMinMaxButtons);
         pbMin.onClick.AddListener(() => {  // MIN
             _exchangeAmount = 1;
             Refresh();
         });
-        pbMax.gameObject.SetActive(!shouldActivateMinMaxButtons);
+        pbMax.gameObject.SetActive(!hideMinMaxButtons);
         pbMax.onClick.AddListener(() => {  // MAX
             _exchangeAmount = MaxExchangeAmount;
             Refresh();
@@ -161,11 +160,11 @@ public class ShopBuyItemsPopup : PopupBase
             #region item
             case "item":
                 {
-                    TextureLoader.Item.LoadOrDownload((int)_itemData.give_id, (tex) => imgItemIcon.texture = tex);
+                    TextureLoader.Item.LoadOrDownload(_itemData.give_id, (tex) => imgItemIcon.texture = tex);
                     imgItemIcon.transform.parent.gameObject.SetActive(true);
                     lbItemName.text = _itemData.MItem.item_name;
                     lbItemDesc.text = _itemData.MItem.description;
-                    lbAmountOwn.text = ItemManager.CountOwnItems(new int[] { (int)_itemData.give_id }).ToString();
+                    lbAmountOwn.text = ItemManager.CountOwnItems(new int[] { _itemData.give_id }).ToString();
                 }
                 break;
             #endregion
@@ -210,7 +209,7 @@ public class ShopBuyItemsPopup : PopupBase
             #region story
             case "story":
                 {
-                    var itemData = MasterDataRepository.subStory.FindOne((int)_itemData.give_id);
+                    var itemData = MasterDataRepository.subStory.FindOne(_itemData.give_id);
                     // Hidden until its own texture loads, so no stale icon from another reward
                     // type shows.
                     imgItemIcon.gameObject.SetActive(false);
