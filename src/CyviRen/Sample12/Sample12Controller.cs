@@ -93,7 +93,7 @@ namespace CyviRen.Sample12
 					string.Format("/card_item_image/card_evolve_{0}.jpg", i + 1), ResourceDownloader.QueueType.Default);
 			}
 
-			(_loadingView as LoadingResourceView).gameObject.SetActive(ResourceDownloader.GetRegisteredCount(ResourceDownloader.QueueType.Default) > 0);
+			_loadingView.gameObject.SetActive(ResourceDownloader.GetRegisteredCount(ResourceDownloader.QueueType.Default) > 0);
 
 			yield break;
 		}
@@ -112,7 +112,7 @@ namespace CyviRen.Sample12
 				// Keeps the finished progress on screen for half a second before hiding it.
 				yield return new WaitForSeconds(0.5f);
 
-				(_loadingView as LoadingResourceView).gameObject.SetActive(false);
+				_loadingView.gameObject.SetActive(false);
 			}
 		}
 

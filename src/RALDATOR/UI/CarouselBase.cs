@@ -119,7 +119,7 @@ namespace RALDATOR.UI
 				// 6.
 				while (_items.Count < _minShowItemCount) {
 					foreach (var item in itemList) {
-						var clone = GameObject.Instantiate<RectTransform>(item, item.parent) as RectTransform;
+						var clone = GameObject.Instantiate<RectTransform>(item, item.parent);
 						AddItem(clone);
 					}
 				}

@@ -45,7 +45,7 @@ namespace RALDATOR.UI
             int count = _currentDataList.Count;
             for (int i = 0, length = count; i < length; i++)
             {
-                ITEMCELL cell = Instantiate(_cellPrototype, _carousel.transform) as ITEMCELL;
+                ITEMCELL cell = Instantiate(_cellPrototype, _carousel.transform);
                 cell.gameObject.SetActive(true);
 
                 cell.name = i.ToString();

@@ -32,7 +32,7 @@ namespace RALDATOR.UI
             // Only the missing cells are made. Their names follow their index in the pool.
             for (int i = _cells.Count; i < count; i++)
             {
-                ITEMCELL cell = GameObject.Instantiate(_cellPrototype, _layoutGroup.transform) as ITEMCELL;
+                ITEMCELL cell = GameObject.Instantiate(_cellPrototype, _layoutGroup.transform);
                 cell.name = i.ToString();
                 _cells.Add(cell);
                 // OnCreateCell runs once for each pooled cell, not once per SetItemList.

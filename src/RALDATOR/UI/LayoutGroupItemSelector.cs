@@ -30,7 +30,7 @@ namespace RALDATOR.UI
             int count = _currentDataList.Count;
             for (int i = _cells.Count; i < count; i++)
             {
-                ITEMCELL cell = GameObject.Instantiate(_cellPrototype, _layoutGroup.transform) as ITEMCELL;
+                ITEMCELL cell = GameObject.Instantiate(_cellPrototype, _layoutGroup.transform);
                 cell.name = i.ToString();
                 _cells.Add(cell);
                 // Each listener captures its own cell, because the variable is declared inside the
