@@ -133,31 +133,29 @@ namespace RALDATOR.UI
 
             //フリック軌道
             Vector3 end = Input.mousePosition;
-            // v_diff is the horizontal change and h_diff is the vertical change, despite the
-            // names.
-            var v_diff = end.x - _touchStartPos.x;
-            var h_diff = end.y - _touchStartPos.y;
+            var xDiff = end.x - _touchStartPos.x;
+            var yDiff = end.y - _touchStartPos.y;
 
             // A swipe whose two axes are exactly equal fires nothing, and neither does one shorter
             // than the threshold. Either way the flick still ends below.
-            if (Mathf.Abs(h_diff) < Mathf.Abs(v_diff))
+            if (Mathf.Abs(yDiff) < Mathf.Abs(xDiff))
             {
-                if (v_diff > _minFlickDistancePixel)
+                if (xDiff > _minFlickDistancePixel)
                 {
                     _onFlick.Invoke(Direction.Right);
                 }
-                else if (v_diff < -1f * _minFlickDistancePixel)
+                else if (xDiff < -1f * _minFlickDistancePixel)
                 {
                     _onFlick.Invoke(Direction.Left);
                 }
             }
-            else if (Mathf.Abs(v_diff) < Mathf.Abs(h_diff))
+            else if (Mathf.Abs(xDiff) < Mathf.Abs(yDiff))
             {
-                if (h_diff > _minFlickDistancePixel)
+                if (yDiff > _minFlickDistancePixel)
                {
                     _onFlick.Invoke(Direction.Up);
                 }
-                else if (h_diff < -1f * _minFlickDistancePixel)
+                else if (yDiff < -1f * _minFlickDistancePixel)
                {
                     _onFlick.Invoke(Direction.Down);
                 }

@@ -138,7 +138,7 @@ namespace RALDATOR.UpperView
             // History is added before the transition starts, even when the request is deferred, so
             // the list's last entry is always the target scene.
             AddHistory(new TransitionHistory() { sceneType = toScene, sceneParam = sceneParam });
-            this.ExecGotoGotoScene(toScene, sceneParam, transitionType);
+            this.ExecGotoScene(toScene, sceneParam, transitionType);
         }
 
 
@@ -152,7 +152,7 @@ namespace RALDATOR.UpperView
             var history = PopLastHistory();
 
             if (history != null) {
-                this.ExecGotoGotoScene(history.sceneType, history.sceneParam, transitionType);
+                this.ExecGotoScene(history.sceneType, history.sceneParam, transitionType);
                 return true;
             }
             else {
@@ -169,11 +169,11 @@ namespace RALDATOR.UpperView
             // Only the last entry is removed; toScene is not added, so the previous entry stands
             // in for it in history.
             PopLastHistory();
-            this.ExecGotoGotoScene(toScene, sceneParam, transitionType);
+            this.ExecGotoScene(toScene, sceneParam, transitionType);
         }
 
 
-        void ExecGotoGotoScene(SceneType toScene, object sceneParam, TransitionType? transitionType)
+        void ExecGotoScene(SceneType toScene, object sceneParam, TransitionType? transitionType)
         {
             // While handlers run OnEnterScene, restarting coroutines would cut them off, so the
             // request is stored and run by EnterSceneCoroutine afterwards.
@@ -501,7 +501,7 @@ namespace RALDATOR.UpperView
             if (this._waitingGotoSceneInfo != null) {
                 // The deferred request replaces the rest of this flow: appear events and hiding
                 // the view are skipped, and the next transition reuses the view still on screen.
-                this.ExecGotoGotoScene(this._waitingGotoSceneInfo.toScene, this._waitingGotoSceneInfo.sceneParam, this._waitingGotoSceneInfo.transitionType);
+                this.ExecGotoScene(this._waitingGotoSceneInfo.toScene, this._waitingGotoSceneInfo.sceneParam, this._waitingGotoSceneInfo.transitionType);
                 this._waitingGotoSceneInfo = null;
                 yield break;
             }
