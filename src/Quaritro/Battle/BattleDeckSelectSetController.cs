@@ -99,7 +99,7 @@ namespace Quaritro.Battle
 
 
             //デッキの数だけループ
-            for (var fin = 0; fin < 3; fin++)
+            for (var deckIndex = 0; deckIndex < 3; deckIndex++)
             {
                 //属性ソートを行う
                 switch (DeckDto.enemy.color)
@@ -122,14 +122,14 @@ namespace Quaritro.Battle
 
 
                 //空き５マス分ループ
-                for (var add = 0; add < 5; add++)
+                for (var slotIndex = 0; slotIndex < 5; slotIndex++)
                 {
                     //  先頭のカードがすでに編成されていれば後ろへ移動し、未編成のカードを探す
                     var sortCount = 1;
                     // Rotates cards already placed in this deck toward the back until an unplaced
                     // card is first; ids are compared by m_card_id, so two copies of one card
                     // never share a deck.
-                    while (cardListForReplace.Count > 0 && copyList[fin].card_list.Exists(c => c != null && c.m_card_id == cardListForReplace[0].m_card_id))
+                    while (cardListForReplace.Count > 0 && copyList[deckIndex].card_list.Exists(c => c != null && c.m_card_id == cardListForReplace[0].m_card_id))
                     {
                         //全て走査したらそれ以上移動しないようにしておく
                         if (sortCount >= cardListForReplace.Count)
@@ -151,10 +151,10 @@ namespace Quaritro.Battle
 
                     // This aliases the pool, so removing the chosen card below also shrinks the
                     // pool.
-                    var carContainer = cardListForReplace;
+                    var candidates = cardListForReplace;
 
                     // 1枚目のカード
-                    if (add == 0)
+                    if (slotIndex == 0)
                     {
                         // The first slot is the leader: it must match the enemy color and, in
                         // tower battles, the leader character; with no match it stays null.
@@ -166,13 +166,13 @@ namespace Quaritro.Battle
                         }
                         if (leaderFilter != null)
                         {
-                            carContainer = cardListForReplace.Where(leaderFilter).ToList();
+                            candidates = cardListForReplace.Where(leaderFilter).ToList();
                         }
                         // 対象属性のみ取得
-                        carContainer = carContainer.Where(c => c.card_type == DeckDto.enemy.color).ToList();
+                        candidates = candidates.Where(c => c.card_type == DeckDto.enemy.color).ToList();
                     }
                     // 2枚目以降は残りのカードが空きマスより少なければ配置しない
-                    else if (carContainer.Count < 5 - add)
+                    else if (candidates.Count < 5 - slotIndex)
                     {
                         // Once fewer cards remain than open slots, the pool is emptied for every
                         // later deck too; for example, 3 cards with 4 slots left leaves those
@@ -181,14 +181,14 @@ namespace Quaritro.Battle
                     }
 
                     //あれば追加して、なければヌルを入れる
-                    if (carContainer.Count == 0)
+                    if (candidates.Count == 0)
                     {
-                        copyList[fin].card_list[add] = null;
+                        copyList[deckIndex].card_list[slotIndex] = null;
                     }
                     else
                     {
-                        var card = carContainer.FirstOrDefault();
-                        copyList[fin].card_list[add] = card;
+                        var card = candidates.FirstOrDefault();
+                        copyList[deckIndex].card_list[slotIndex] = card;
                         // Removing the card from the shared pool stops any later deck from getting
                         // it.
                         cardListForReplace.Remove(card);
@@ -197,37 +197,37 @@ namespace Quaritro.Battle
             }
 
             savedCardLists = DeckSetData.deck_list.Select(d => d.card_list).ToList();
-            // Despite its name, true means at least one slot changed, by card_number.
-            var isSame = false;
+            // True when at least one slot changed, by card_number.
+            var isChanged = false;
             //変更があったか
-            for (var fin = 0; fin < 3; fin++)
+            for (var deckIndex = 0; deckIndex < 3; deckIndex++)
             {
                 //空き５マス分ループ
-                for (var add = 0; add < 5; add++)
+                for (var slotIndex = 0; slotIndex < 5; slotIndex++)
                 {
-                    var before = DeckSetData.deck_list[fin].card_list[add];
-                    var after = copyList[fin].card_list[add];
+                    var before = DeckSetData.deck_list[deckIndex].card_list[slotIndex];
+                    var after = copyList[deckIndex].card_list[slotIndex];
                     if (before == null && after != null)
                     {
-                        isSame = true;
+                        isChanged = true;
                     }
                     else if (before != null && after == null)
                     {
-                        isSame = true;
+                        isChanged = true;
                     }
                     else if (before != null && after != null && before.card_number != after.card_number)
                     {
-                        isSame = true;
+                        isChanged = true;
                     }
                 }
 
                 // The new lineup replaces the shared deck data even when nothing changed.
-                DeckSetData.deck_list[fin].card_list = copyList[fin].card_list;
+                DeckSetData.deck_list[deckIndex].card_list = copyList[deckIndex].card_list;
             }
 
             // When nothing changed outside the tutorial, only an alert is shown and no request is
             // sent.
-            if (!isSame && !isTutorial)
+            if (!isChanged && !isTutorial)
             {
                 RALDATOR.UpperView.AlertManager.ShowConfirmAlert(
                     SingletonBehaviour<ExternalTextController>.Instance.GetText("confirm_popup_title"),
@@ -301,15 +301,15 @@ namespace Quaritro.Battle
         void ConnectDeckEditApi()
         {
             var jsonArray = new JsonArray<JsonArray<int>>();
-            foreach (var od in DeckSetData.deck_list)
+            foreach (var deck in DeckSetData.deck_list)
             {
                 // JSONに変換して送る
                 jsonArray.Add(new JsonArray<int>() {
-                    od.card_list[0]==null?0:od.card_list[0].card_number,
-                    od.card_list[1]==null?0:od.card_list[1].card_number,
-                    od.card_list[2]==null?0:od.card_list[2].card_number,
-                    od.card_list[3]==null?0:od.card_list[3].card_number,
-                    od.card_list[4]==null?0:od.card_list[4].card_number
+                    deck.card_list[0]==null?0:deck.card_list[0].card_number,
+                    deck.card_list[1]==null?0:deck.card_list[1].card_number,
+                    deck.card_list[2]==null?0:deck.card_list[2].card_number,
+                    deck.card_list[3]==null?0:deck.card_list[3].card_number,
+                    deck.card_list[4]==null?0:deck.card_list[4].card_number
                 });
             }
 
