@@ -453,8 +453,8 @@ namespace Quaritro.Awake
             {
                 return;
             }
-            // Despite its name, this is set when any sacrifice has a level above 1.
-            bool lvZero = false;
+            // Set when any sacrifice has a level above 1.
+            bool levelRaised = false;
             bool nodeReleased = false;
             bool limitBroken = false;
             foreach (var data in Selector.selectedDataList)
@@ -471,7 +471,7 @@ namespace Quaritro.Awake
 
                 if (card.card_level > 1)
                 {
-                    lvZero = true;
+                    levelRaised = true;
                 }
 
                 if (!string.IsNullOrEmpty(card.opened_node_id_list))
@@ -487,7 +487,7 @@ namespace Quaritro.Awake
 
             // Only sacrifices with no raised level, no opened nodes and no prior awakening skip
             // the second warning.
-            if (!lvZero && !nodeReleased && !limitBroken)
+            if (!levelRaised && !nodeReleased && !limitBroken)
             {
                 StartCoroutine(StartEffect());
                 return;
@@ -497,7 +497,7 @@ namespace Quaritro.Awake
             // selections.
             string message = SingletonBehaviour<ExternalTextController>.Instance.GetText("awake_attention_popup_message");
 
-            if (lvZero)
+            if (levelRaised)
             {
                 message += SingletonBehaviour<ExternalTextController>.Instance.GetText("awake_attention_popup_card_raised_level");
             }

@@ -115,7 +115,7 @@ namespace Quaritro.Battle
                 // Guide images are downloaded up front only during guide step 1.
                 // CoShowBattleGuideIfNeeded loads them synchronously, so they must already be
                 // cached.
-                if (SingletonBehaviour<ContentsDataManager>.Instance.UserData.GetGuideStep(GuideType.FirstQuestAndBattle) == 1)
+                if (SingletonBehaviour<ContentsDataManager>.Instance.UserData.GetGuideStep(GuideType.FirstQuestAndBattle) == (int)GuideStep.Start)
                 {
                     for (var index = 0; index < 3; index++)
                     {
@@ -452,7 +452,7 @@ namespace Quaritro.Battle
             Debug.LogWarning("政府要請ガイド");
             Debug.LogWarning($"現ガイド番号: {SingletonBehaviour<ContentsDataManager>.Instance.UserData.GetGuideStep(GuideType.FirstQuestAndBattle)}");
             //現在のguideStepが為朝のクエスト・戦闘に於けるチュートリアルのステップでない時は関数を実行しない。
-            if (SingletonBehaviour<ContentsDataManager>.Instance.UserData.GetGuideStep(GuideType.FirstQuestAndBattle) != 1)
+            if (SingletonBehaviour<ContentsDataManager>.Instance.UserData.GetGuideStep(GuideType.FirstQuestAndBattle) != (int)GuideStep.Start)
             {
                 yield break;
             }

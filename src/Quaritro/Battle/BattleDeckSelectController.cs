@@ -207,15 +207,15 @@ namespace Quaritro.Battle
 
 			postParam = _sceneParam.postParam;
 
-			var bbgm = _sceneParam.selectStage.IsFesBattle ? "bgm18" : "bgm08";
-			SoundManager.BGM.Play(bbgm);
+			var bgm = _sceneParam.selectStage.IsFesBattle ? "bgm18" : "bgm08";
+			SoundManager.BGM.Play(bgm);
 
 			// ガイドがある場合は通信を行ってガイド画像ロードまでを行う
 			var guideStep = SingletonBehaviour<ContentsDataManager>.Instance.UserData.GetGuideStep(GuideType.FirstQuestAndBattle);
 			// Guide step 1 is the only step that shows the guide coroutine, so the guide and
 			// character images are downloaded here before anything else. CoShowBattleGuideIfNeeded
 			// then loads them without waiting.
-			if (guideStep == 1)
+			if (guideStep == (int)GuideStep.Start)
 			{
 				for (int i = 0; i < 3; i++)
 				{
@@ -534,8 +534,7 @@ namespace Quaritro.Battle
 			int excludedParam = _dto.battle_deck_info.param_list[useDeckCount - 1] - specifyParam;
 
 			// Display Param and RemainingTime
-			int oRemainingTime = _dto.enemy.hardle - _dto.enemy.progress;
-			int remainingTime = oRemainingTime;
+			int remainingTime = _dto.enemy.hardle - _dto.enemy.progress;
 			int totalParamTextValue = totalParam + _dto.enemy.hardle;
 			// This is the enemy's remaining share of its full value. Example: hardle 1000 with
 			// progress 400 gives 0.6. A hardle of zero would divide by zero here.
@@ -845,7 +844,7 @@ namespace Quaritro.Battle
 			Debug.LogWarning("現ガイド番号: " + SingletonBehaviour<ContentsDataManager>.Instance.UserData.GetGuideStep(GuideType.FirstQuestAndBattle));
 			// The guide runs only at guide step 1, the same condition under which its images were
 			// downloaded in OnEnterScene.
-			if (SingletonBehaviour<ContentsDataManager>.Instance.UserData.GetGuideStep(GuideType.FirstQuestAndBattle) != 1)
+			if (SingletonBehaviour<ContentsDataManager>.Instance.UserData.GetGuideStep(GuideType.FirstQuestAndBattle) != (int)GuideStep.Start)
 				yield break;
 
 			TutorialManager.StartTutorial();

@@ -229,8 +229,8 @@ namespace Quaritro.Battle
 
             // True when only the boost makes the win, so the boost has to be drawn into the
             // gauges.
-            var isSpecialItemByJustice = _isClear && !_isClearSpecify && !_isClearMyParam;
-            var fastModeAdditionalProgressParamWithChallengeCount = isSpecialItemByJustice || !_isClear ? challengeCountBoostParam : 0;
+            var isClearOnlyByBoost = _isClear && !_isClearSpecify && !_isClearMyParam;
+            var fastModeAdditionalProgressParamWithChallengeCount = isClearOnlyByBoost || !_isClear ? challengeCountBoostParam : 0;
 
             // A base that already wins fills to the remaining share; otherwise base plus any
             // needed boost, as a share of hardle.
@@ -259,7 +259,7 @@ namespace Quaritro.Battle
 
             if (_dto.battle_deck_info.challenge_count_boost_list != null)
             {
-                var isShowChallengeBoostGauge = challengeCountBoostParam > 0 && (isSpecialItemByJustice || !_isClear);
+                var isShowChallengeBoostGauge = challengeCountBoostParam > 0 && (isClearOnlyByBoost || !_isClear);
                 _challengeBoostGauge.gameObject.SetActive(isShowChallengeBoostGauge);
                 _challengeBoostParamRoot.SetActive(challengeCountBoostParam > 0);
                 if (isShowChallengeBoostGauge)
@@ -267,8 +267,7 @@ namespace Quaritro.Battle
                     var challengeBoostParamProgress = (float)challengeCountBoostParam / _dto.enemy.hardle;
                     gaugeSettingCoroutines.Add(SetGaugeValue(_challengeBoostGauge, challengeBoostParamProgress));
                 }
-                var challegeText = StringUtil.CreateCommaSeparatedNumber(challengeCountBoostParam);
-                var boostText = challegeText;
+                var boostText = StringUtil.CreateCommaSeparatedNumber(challengeCountBoostParam);
                 if (dto.tower_battle_info.challenge_count >= dto.tower_battle_info.max_challenge_count)
                 {
                     boostText += ExternalTextController.Instance.GetText("tower_battle_info_boost_count_max");

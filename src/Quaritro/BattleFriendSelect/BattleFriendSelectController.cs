@@ -206,7 +206,7 @@ namespace Quaritro.BattleFriendSelect
             // ガイド番号にあわせて特殊ガイドを表示する
             Debug.LogWarning("現ガイド番号: " + SingletonBehaviour<ContentsDataManager>.Instance.UserData.GetGuideStep(Quaritro.Guide.GuideType.FirstQuestAndBattle));
             // The guide runs only at step 1 of the first quest and battle guide.
-            if (SingletonBehaviour<ContentsDataManager>.Instance.UserData.GetGuideStep(Quaritro.Guide.GuideType.FirstQuestAndBattle) != 1) yield break;
+            if (SingletonBehaviour<ContentsDataManager>.Instance.UserData.GetGuideStep(Quaritro.Guide.GuideType.FirstQuestAndBattle) != (int)GuideStep.Start) yield break;
 
             if (_dto == null || _dto.cooperator == null || _dto.cooperator.Count == 0) yield break;
             TutorialManager.StartTutorial(); //チュートリアル開始

@@ -54,9 +54,9 @@ namespace Quaritro.CardDiscard
 			this.pbYes.onClick.RemoveAllListeners();
 			this.pbYes.onClick.AddListener(delegate()
 			{
-				// A rarity value of 3 or more triggers an extra yes/no warning before the request.
+				// A rarity of SR or higher triggers an extra yes/no warning before the request.
 				// Answering no leaves the popup open.
-				if (this._cardsToDiscard.Count((ThumbnailDrawData c) => (int)c.rarity >= 3) > 0)
+				if (this._cardsToDiscard.Count((ThumbnailDrawData c) => c.rarity >= CardRarity.SR) > 0)
 				{
 					AlertManager.ShowYesNoAlert(SingletonBehaviour<ExternalTextController>.Instance.GetText("confirm_popup_title"), SingletonBehaviour<ExternalTextController>.Instance.GetText("card_discard_sr_confirm"), SingletonBehaviour<ExternalTextController>.Instance.GetText("common_button_yes"), SingletonBehaviour<ExternalTextController>.Instance.GetText("common_button_no"), delegate(bool isYes)
 					{

@@ -187,21 +187,21 @@ namespace Quaritro.Card.Gacha
             }
 
             _currentCharaIndex = charaIndex;
-            var ccdd = _effectCardDataList[_currentCharaIndex];
-            var rarityType = ccdd.rarity;
+            var cardData = _effectCardDataList[_currentCharaIndex];
+            var rarityType = cardData.rarity;
 
             // Only exact SSR gets a voice; IsSSROrHigher is not used here, so rarities above SSR
             // get no voice.
             if (rarityType == CardRarity.SSR)
             {
-                var voice = GetVoice(ccdd.MCard.m_chara_id);
+                var voice = GetVoice(cardData.MCard.m_chara_id);
                 _voiceText.text = voice.comment;
                 _voiceFileName = voice.voice_file_name;
             }
             
             // The animator is driven only after the card view finishes loading, so Result begins
             // once the art is ready.
-            StartCoroutine(_charaDetailView.SetCardData(ccdd, () =>
+            StartCoroutine(_charaDetailView.SetCardData(cardData, () =>
             {
                 _phase.Value = Phase.Result;
                 _animator.SetInteger("Rarity", (int)rarityType);
