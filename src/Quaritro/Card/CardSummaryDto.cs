@@ -111,15 +111,15 @@ namespace Quaritro.Card
 
                 // Example: an original rarity with value 2 and 1 evolution gives value 3, capped
                 // at the last CardRarity value.
-                var intE = (int)original_rarity + evolve_count;
-                if (intE >= (int)max_rarity)
+                var evolvedValue = (int)original_rarity + evolve_count;
+                if (evolvedValue >= (int)max_rarity)
                 {
                     //このケースは存在しない筈
                     _evolvedRarityValue = max_rarity;
                 }
                 else
                 {
-                    _evolvedRarityValue = EnumUtil.IntToEnum<CardRarity>((int)intE);
+                    _evolvedRarityValue = EnumUtil.IntToEnum<CardRarity>(evolvedValue);
                 }
 
                 return (CardRarity)_evolvedRarityValue;

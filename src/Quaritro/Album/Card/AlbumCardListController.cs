@@ -71,7 +71,7 @@ namespace Quaritro.Album.Card
             // A detail DTO already held by ContentsDataManager is reused and the album API is
             // called only when none is held. If the call fails the scene stays as it is, with no
             // alert.
-            Dto = (AlbumListDto)(object) SingletonBehaviour<ContentsDataManager>.Instance.CharaDetailDto;
+            Dto = (AlbumListDto) SingletonBehaviour<ContentsDataManager>.Instance.CharaDetailDto;
             if (Dto == null)
             {
                 var api = new AlbumListApi(charaId);
@@ -91,13 +91,13 @@ namespace Quaritro.Album.Card
             NavigationController.Instance.SetCharaName(Dto.MCharaDetail.FullName);
             
             
-            var blockEnergyWhereCharaIdDao = new CardDataGetByCharaIdDao();
-            blockEnergyWhereCharaIdDao.AddParameter(charaId);
-            var blocks = blockEnergyWhereCharaIdDao.Read<MCard>();
+            var cardDao = new CardDataGetByCharaIdDao();
+            cardDao.AddParameter(charaId);
+            var mCards = cardDao.Read<MCard>();
             // Master cards for this character that are missing from the server album are added as
             // NotAcquired, so the album lists every card even when the last server response is
             // older than the local master data.
-            foreach (var mCard in blocks)
+            foreach (var mCard in mCards)
             {
                 //最後にサーバから通信を行った時点での差分があるかを確認
                 if (!_cardList.Exists(c => c.m_card_id == mCard.m_card_id))

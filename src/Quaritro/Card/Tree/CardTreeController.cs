@@ -512,7 +512,7 @@ namespace Quaritro.Card.Tree
             this.OverrideNodeList = dao.Read<NodePatternOverrideDto>();
         }
 
-        //#6472 初回エピソード解放時（初解放時を含む）のチュートリアルシナリオ
+        //初回エピソード解放時（初解放時を含む）のチュートリアルシナリオ
         public IEnumerator PlayCardTreeTutorial_NodeDetail(NodeDetailController nodeDetail)
         {
             this.isCompletedOpenNode = false;

@@ -172,8 +172,8 @@ namespace Quaritro.Card.DeckEdit.QuestDeckEdit
         /// </summary>
         private void CreateCardObject(CardSummaryDto cardData, int cardIndex, QuestDeckDto deckData)
         {
-            var objectEvolvementController = Instantiate(CardObject, CardObject.transform.parent);
-            var cardController = objectEvolvementController.GetComponent<QuestDeckEditCardController>();
+            var clone = Instantiate(CardObject, CardObject.transform.parent);
+            var cardController = clone.GetComponent<QuestDeckEditCardController>();
             cardController.Initialize(cardData, cardIndex, DeckData,
                 newCardData =>
                 {

@@ -64,8 +64,8 @@ namespace Quaritro.Card.DeckEdit.QuestDeckEdit
             var _bigThumbnail = GetComponentInChildren<BigThumbnailItemController>();
             if (_bigThumbnail == null)
             {
-                var randObject = Instantiate(_thumbnail, transform);
-                _bigThumbnail = randObject.GetComponent<BigThumbnailItemController>();
+                var thumbnailObject = Instantiate(_thumbnail, transform);
+                _bigThumbnail = thumbnailObject.GetComponent<BigThumbnailItemController>();
             }
             var thumbnailData = new ThumbnailDrawData(cardData, 1.0f, DefaultThumbnailType.NotSet, new bool[] { true, true });
             thumbnailData.is_selectable = !deckData.QuestPlayingFlag;
