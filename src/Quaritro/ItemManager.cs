@@ -157,8 +157,8 @@ namespace Quaritro
 			var changeItemList = new List<int>();
 			foreach (UItemData itemData_ in itemList_)
 			{
-				var item = CountOwnItems(itemData_.m_item_id);
-				if (item != itemData_.item_count)
+				var ownedCount = CountOwnItems(itemData_.m_item_id);
+				if (ownedCount != itemData_.item_count)
 				{
 					changeItemList.Add(itemData_.m_item_id);
 				}

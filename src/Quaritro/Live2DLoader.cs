@@ -305,15 +305,15 @@ namespace Quaritro
         public static string ToCharaId(this string name)
         {
             int num = 0;
-            var charaId = name
+            var firstDigit = name
                 .Select((d, index) => new { Index = index, Value = d })
                 .FirstOrDefault(d => int.TryParse(d.Value.ToString(), out num));
-            string body = string.Empty;
-            if (charaId != null)
+            string charaId = string.Empty;
+            if (firstDigit != null)
             {
-                body = name.Substring(0, charaId.Index);
+                charaId = name.Substring(0, firstDigit.Index);
             }
-            return body;
+            return charaId;
         }
         #endregion // Private Methods
     }

@@ -80,7 +80,7 @@ namespace Quaritro.EventRanking
 			}
 
 			// Scale 0.8 shrinks the leader card icon to fit the row.
-			thumbnailCtrl.DrawData( new ThumbnailDrawData( (CardSummaryDto)data.leader_card, 0.8f, DefaultThumbnailType.NoImage, new bool[] { true, true, true } ), CardStatusType.level );
+			thumbnailCtrl.DrawData( new ThumbnailDrawData( data.leader_card, 0.8f, DefaultThumbnailType.NoImage, new bool[] { true, true, true } ), CardStatusType.level );
 			thumbnailCtrl.GetComponent<CommonButtonAction>().soundEnabled = false;
 
 			// 長押しでカード詳細表示

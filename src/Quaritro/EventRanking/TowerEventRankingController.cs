@@ -87,7 +87,7 @@ namespace Quaritro.EventRanking
 			{
 				var popup = UpperViewManager.CreateAndShow(_levelPopupController);
 				// Choosing a floor reloads this panel for that floor on this MonoBehaviour.
-				popup.DrawData(rankingDto.max_level, levelNumber, (UnityAction<int>)(level => StartCoroutine(this.DrawData(eventId, level))));
+				popup.DrawData(rankingDto.max_level, levelNumber, level => StartCoroutine(this.DrawData(eventId, level)));
 			});
 
 			// ランキングリスト

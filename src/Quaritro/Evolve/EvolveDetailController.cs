@@ -95,7 +95,7 @@ namespace Quaritro.Evolve
             _beforePoint.text = StringUtil.CreateCommaSeparatedNumber(pointPosession);
             // Example: cost 5,000 with 3,200 owned gives a shortage, and the attention text shows
             // 1,800.
-            bool isPointShortage = ((int)costPoint.cost_count > pointPosession);
+            bool isPointShortage = (costPoint.cost_count > pointPosession);
             _afterPoint.gameObject.SetActive(!isPointShortage);
 
             //進化キャンセルポップアップ - ポイント不足バー
@@ -106,12 +106,12 @@ namespace Quaritro.Evolve
             {
                 _attentionPointText.text = string.Format(
                     SingletonBehaviour<ExternalTextController>.Instance.GetText("common_shortage_point_attention"),
-                    (int)costPoint.cost_count - pointPosession);
+                    costPoint.cost_count - pointPosession);
             }
             else
             {
                 // Example: 8,000 owned and cost 5,000 shows 3,000 remaining after evolving.
-                _afterPoint.text = StringUtil.CreateCommaSeparatedNumber(pointPosession - (int)costPoint.cost_count);
+                _afterPoint.text = StringUtil.CreateCommaSeparatedNumber(pointPosession - costPoint.cost_count);
             }
 
             //進化キャンセルポップアップ-リスター

@@ -287,12 +287,12 @@ namespace Quaritro.Home
                 // With no usable voices, a blank motion and the idle motion are built from the
                 // first two characters of the model file name, which name the character's folder.
                 // The file name must be at least two characters long.
-                string fileName1 = Path.GetFileName(this._modelPath);
+                string fileName = Path.GetFileName(this._modelPath);
                 var param = new HomeLive2DPlayer.Param
                 {
-                    BodyMotion = GetMotionLocalPath(fileName1.Substring(0, 2) + "00aa.mtn"),//ブランクモーションでOK＼(＾ｏ＾)／
+                    BodyMotion = GetMotionLocalPath(fileName.Substring(0, 2) + "00aa.mtn"),//ブランクモーションでOK＼(＾ｏ＾)／
                     Uri = this._modelPath,
-                    IdleMotion = GetMotionLocalPath(fileName1.Substring(0, 2) + "00_idle.mtn"),
+                    IdleMotion = GetMotionLocalPath(fileName.Substring(0, 2) + "00_idle.mtn"),
                     PartsBodyMode = this._MCostume.body_mode_id.ToString(),
                     PartsStateMode = this._MCostume.state_mode_id.ToString(),
                 };

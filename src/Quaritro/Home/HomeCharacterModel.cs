@@ -334,18 +334,18 @@ namespace Quaritro.Home
 				}
 				motionManager = new MotionQueueManager();
 				num = motionFiles.Count;
-				for (int mlist = 0; mlist < num; mlist++)
+				for (int i = 0; i < num; i++)
 				{
 					Live2DMotion live = new Live2DMotion();
-					live = Live2DMotion.loadMotion(motionFiles[mlist]);
+					live = Live2DMotion.loadMotion(motionFiles[i]);
 					motionList.Add(live);
 				}
 
 				faceMotionManager = new MotionQueueManager();
 				num = faceMotionFiles.Count;
-				for (int mlist = 0; mlist < num; mlist++)
+				for (int i = 0; i < num; i++)
 				{
-					faceMotionList.Add(L2DExpressionMotion.loadJson(faceMotionFiles[mlist]));
+					faceMotionList.Add(L2DExpressionMotion.loadJson(faceMotionFiles[i]));
 				}
 					
 				// Set only after all parts are loaded, so render and update never touch a

@@ -71,7 +71,7 @@ namespace Quaritro.Home
                 if(!string.IsNullOrEmpty(_data.url_scheme)){
                     UrlSchemeController.ActionUrlScheme(_data.url_scheme);
                 }else{
-                    WebviewPopupManager.Show( URL + ((int)_data.m_information_id).ToString(), SingletonBehaviour<ExternalTextController>.Instance.GetText("news"));
+                    WebviewPopupManager.Show( URL + _data.m_information_id.ToString(), SingletonBehaviour<ExternalTextController>.Instance.GetText("news"));
                 }
             } );
         }

@@ -161,9 +161,9 @@ namespace Quaritro.ItemList
                 return;
             }
 
-            bool _isMatchLpMaxOver = item.MItem.item_type == ItemType.ap;
-            bool _isMatchLpMax = playerData.lp.current >= playerData.lp.max_stamina;
-            if(_isMatchLpMaxOver && _isMatchLpMax)
+            bool isApItem = item.MItem.item_type == ItemType.ap;
+            bool isLpFull = playerData.lp.current >= playerData.lp.max_stamina;
+            if(isApItem && isLpFull)
             {
                 AlertManager.ShowConfirmAlert
                 (
@@ -173,9 +173,9 @@ namespace Quaritro.ItemList
                 return;
             }
 
-            bool _isMatchSpMaxOver = item.MItem.item_type == ItemType.bp;
-            bool _isMatchSpMax = playerData.sp.current >= playerData.sp.max_stamina;
-            if(_isMatchSpMaxOver && _isMatchSpMax)
+            bool isBpItem = item.MItem.item_type == ItemType.bp;
+            bool isSpFull = playerData.sp.current >= playerData.sp.max_stamina;
+            if(isBpItem && isSpFull)
             {
                 AlertManager.ShowConfirmAlert
                 (
@@ -186,7 +186,7 @@ namespace Quaritro.ItemList
             }
 
             // Every recovery item that is not ap opens in BP mode, not only bp items.
-            RecoveryItemDialog.Mode mode = _isMatchLpMaxOver ? RecoveryItemDialog.Mode.LP : RecoveryItemDialog.Mode.SP;
+            RecoveryItemDialog.Mode mode = isApItem ? RecoveryItemDialog.Mode.LP : RecoveryItemDialog.Mode.SP;
             var recoveryItemDialog = UpperViewManager.CreateAndShow(_recoveryItemDialogPrefab);
 
             recoveryItemDialog.Initialize

@@ -47,7 +47,7 @@ namespace Quaritro.MilkHall
             _charaId = charaId;
 
             // Fixed scale for characters on the map; z stays 1 so depth is unaffected.
-            var scale = new Vector3(0.45f, 0.45f, 1);
+            var scale = new Vector3(MilkHallSettings.CHARA_SCALE, MilkHallSettings.CHARA_SCALE, 1);
             _charaSD = CharaSDLoader.Load(charaId, transform, scale);
             _charaSD.AddOrderInLayer(_orderInLayerMargin);
 

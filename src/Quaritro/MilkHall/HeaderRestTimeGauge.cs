@@ -46,7 +46,7 @@ namespace Quaritro.MilkHall
                 return;
             }
 
-            _gauge.value = (float)_restTimeText.restSecond / _totalSeconds;
+            _gauge.value = _restTimeText.restSecond / _totalSeconds;
         }
     }
 }

@@ -87,9 +87,7 @@ namespace Quaritro.MilkHall
             string[][] tutorialCharaImageNames = _tutorialCharaImageNames;
             for (int i = 0; i < tutorialCharaImageNames.Length; i++)
             {
-                string[] array = tutorialCharaImageNames[i];
-                string[] array2 = array;
-                foreach (string path in array2)
+                foreach (string path in tutorialCharaImageNames[i])
                 {
                     TextureLoader.Default.RegisterDownloadInfo(path, ResourceDownloader.QueueType.Default);
                 }

@@ -269,10 +269,10 @@ namespace Quaritro.MilkHall
             }
 
             // 自動次ページ送りを無効にする
-            var daController = FindObjectOfType<TalkController>();
-            if (daController != null)
+            var talkController = FindObjectOfType<TalkController>();
+            if (talkController != null)
             {
-                daController.autoTalkEnabled = false;
+                talkController.autoTalkEnabled = false;
             }
         }
 
@@ -327,10 +327,10 @@ namespace Quaritro.MilkHall
             }
 
             // 自動次ページ送りを有効にする
-            var daController = FindObjectOfType<TalkController>();
-            if (daController != null)
+            var talkController = FindObjectOfType<TalkController>();
+            if (talkController != null)
             {
-                daController.autoTalkEnabled = true;
+                talkController.autoTalkEnabled = true;
             }
         }
 

@@ -9,9 +9,8 @@ namespace Quaritro.Model {
         const string PREFS_KEY = "LastPlayedArea";
 
         public static LastPlayedArea Get() {
-            var key = $"{PREFS_KEY}";
             // Returns the empty string when the key was never set.
-            var value = PlayerPrefs.GetString(key);
+            var value = PlayerPrefs.GetString(PREFS_KEY);
             return JsonMapper.ToObject<LastPlayedArea>(value);
         }
 
@@ -19,8 +18,7 @@ namespace Quaritro.Model {
             var value = JsonMapper.ToJson(new LastPlayedArea() {
                 area_category = areaCategory,
             });
-            var key = $"{PREFS_KEY}";
-            PlayerPrefs.SetString(key, value);
+            PlayerPrefs.SetString(PREFS_KEY, value);
         }
 
         public AreaCategory area_category { get; set; }
