@@ -20,7 +20,7 @@ namespace Quaritro.Story
 
         public void Initialize(StoryPartCategory part)
         {
-            int keyItemId = part == StoryPartCategory.sub ? 32 : 31;
+            int keyItemId = part == StoryPartCategory.sub ? MItemData.ItemIdStoryKeySub : MItemData.ItemIdStoryKeyMain;
             TextureLoader.Item.LoadOrDownload(keyItemId, _keyIcon);
             _keyCount.text = StringUtil.CreateCommaSeparatedNumber(ItemManager.CountOwnItems(keyItemId));
             _closeButton.onClick.RemoveAllListeners();

@@ -224,7 +224,7 @@ namespace Quaritro.Story
       }
       else
       {
-        int itemId = this._currentTab == StoryPartCategory.main ? 31 : 32;
+        int itemId = this._currentTab == StoryPartCategory.main ? MItemData.ItemIdStoryKeyMain : MItemData.ItemIdStoryKeySub;
         this._keyAmountText.text = StringUtil.CreateCommaSeparatedNumber(ItemManager.CountOwnItems(itemId));
         this._keyAmountText.transform.parent.gameObject.SetActive(true);
       }
@@ -407,10 +407,10 @@ namespace Quaritro.Story
       switch (this.CurrentTab)
       {
         case StoryPartCategory.main:
-          TextureLoader.Item.LoadOrDownload(31, this._keyIcon, (Action) null);
+          TextureLoader.Item.LoadOrDownload(MItemData.ItemIdStoryKeyMain, this._keyIcon, (Action) null);
           break;
         case StoryPartCategory.sub:
-          TextureLoader.Item.LoadOrDownload(32, this._keyIcon, (Action) null);
+          TextureLoader.Item.LoadOrDownload(MItemData.ItemIdStoryKeySub, this._keyIcon, (Action) null);
           break;
         case StoryPartCategory.other:
         case StoryPartCategory.events:

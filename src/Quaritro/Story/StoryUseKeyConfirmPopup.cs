@@ -69,9 +69,9 @@ namespace Quaritro.Story
       switch (part)
       {
         case StoryPartCategory.main:
-          return 31;
+          return MItemData.ItemIdStoryKeyMain;
         case StoryPartCategory.sub:
-          return 32;
+          return MItemData.ItemIdStoryKeySub;
         default:
           throw new System.SystemException("Unexpected StoryPartCategory: " + (object) part);
       }

@@ -153,7 +153,7 @@ namespace Quaritro.Story.Main.StorySelect
             }
 
             // Only main and sub reach this point, so the item id is 31 for main and 32 for sub.
-            int keyId = StorySelectSceneController.Instance.CurrentTab == StoryPartCategory.main ? 31 : 32;
+            int keyId = StorySelectSceneController.Instance.CurrentTab == StoryPartCategory.main ? MItemData.ItemIdStoryKeyMain : MItemData.ItemIdStoryKeySub;
             if (ItemManager.CountOwnItems(keyId) < 1)
             {
                 if (StorySelectSceneController.Instance.CurrentTab == StoryPartCategory.main || StorySelectSceneController.Instance.CurrentTab == StoryPartCategory.sub)
