@@ -113,7 +113,7 @@ namespace Quaritro.Story
       }
       else
       {
-        yield return (object) base.OnEnterScene();
+        yield return base.OnEnterScene();
         StorySelectSceneController.Instance = this;
         this._navigator = NavigationController.Instance;
         // Without a scene param, _currentTab keeps its default value for the first request.
@@ -125,7 +125,7 @@ namespace Quaritro.Story
         // If the list request fails, none of the UI, controllers or back-button callback are set
         // up.
         bool succeeded = false;
-        yield return (object) new StoryListApi(new StoryListPostParameter(this._currentTab)).ConnectAndWait<StoryListDto>((Action<bool, StoryListDto>) ((suc, dto) =>
+        yield return new StoryListApi(new StoryListPostParameter(this._currentTab)).ConnectAndWait<StoryListDto>((Action<bool, StoryListDto>) ((suc, dto) =>
         {
           succeeded = suc;
           this._dto = dto;
@@ -137,14 +137,14 @@ namespace Quaritro.Story
           if (this.NeedsPrologueTutorial())
           {
             TextureLoader.Default.RegisterDownloadInfo("/story_select/Img_Story_01.png", ResourceDownloader.QueueType.Default);
-            yield return (object) ResourceDownloader.StartDownloadAndWait(true, ResourceDownloader.LoadingResourceViewType.None, (Action<ResourceDownloader.DownloadResult>) null, ResourceDownloader.QueueType.Default);
+            yield return ResourceDownloader.StartDownloadAndWait(true, ResourceDownloader.LoadingResourceViewType.None, (Action<ResourceDownloader.DownloadResult>) null, ResourceDownloader.QueueType.Default);
           }
           if (this.NeedsStoryTutorial())
           {
             for (int i = 1; i <= 2; ++i)
-              TextureLoader.Default.RegisterDownloadInfo(string.Format("/tutorial/body/Img_Tutorial_Story{0}.png", (object) i), ResourceDownloader.QueueType.Default);
+              TextureLoader.Default.RegisterDownloadInfo(string.Format("/tutorial/body/Img_Tutorial_Story{0}.png", i), ResourceDownloader.QueueType.Default);
             TutorialUtility.RegisterDownloadTutorialChara(new TutorialChara[2]{ TutorialChara.nn00aa, TutorialChara.nn00ac });
-            yield return (object) ResourceDownloader.StartDownloadAndWait(false, ResourceDownloader.LoadingResourceViewType.Default, (Action<ResourceDownloader.DownloadResult>) null, ResourceDownloader.QueueType.Default);
+            yield return ResourceDownloader.StartDownloadAndWait(false, ResourceDownloader.LoadingResourceViewType.Default, (Action<ResourceDownloader.DownloadResult>) null, ResourceDownloader.QueueType.Default);
           }
           if (this.NeedsTutorialSummary())
           {
@@ -153,9 +153,9 @@ namespace Quaritro.Story
             TextureLoader.Default.RegisterDownloadInfo("tutorial/body/Img_Tutorial_Popup_3.png", ResourceDownloader.QueueType.Default);
             TextureLoader.Default.RegisterDownloadInfo("tutorial/body/Img_Tutorial_Popup_4.png", ResourceDownloader.QueueType.Default);
             for (int i = 3; i <= 4; ++i)
-              TextureLoader.Default.RegisterDownloadInfo(string.Format("/tutorial/body/Img_Tutorial_Story{0}.png", (object) i), ResourceDownloader.QueueType.Default);
+              TextureLoader.Default.RegisterDownloadInfo(string.Format("/tutorial/body/Img_Tutorial_Story{0}.png", i), ResourceDownloader.QueueType.Default);
             TutorialUtility.RegisterDownloadTutorialChara(new TutorialChara[4]{ TutorialChara.nn00aa, TutorialChara.nn00ac, TutorialChara.nn00ad, TutorialChara.nn00af });
-            yield return (object) ResourceDownloader.StartDownloadAndWait(true, ResourceDownloader.LoadingResourceViewType.Default, (Action<ResourceDownloader.DownloadResult>) null, ResourceDownloader.QueueType.Default);
+            yield return ResourceDownloader.StartDownloadAndWait(true, ResourceDownloader.LoadingResourceViewType.Default, (Action<ResourceDownloader.DownloadResult>) null, ResourceDownloader.QueueType.Default);
           }
           // The tab controller and first display are set up before the controller references are
           // cached below. The first display uses no fade.
@@ -184,7 +184,7 @@ namespace Quaritro.Story
 
     public override IEnumerator OnAppearScene()
     {
-      yield return (object) base.OnAppearScene();
+      yield return base.OnAppearScene();
       // At most one tutorial starts per appearance; the story tutorial has priority, then the
       // summary, then the prologue.
       if (this.NeedsStoryTutorial())
@@ -207,7 +207,7 @@ namespace Quaritro.Story
       // don't carry over into the next scene.
       if (TutorialManager.isRunning)
       {
-        yield return (object) TutorialManager.EndTutorialAndWait();
+        yield return TutorialManager.EndTutorialAndWait();
         TutorialManager.DestroyAll();
       }
     }
@@ -237,11 +237,11 @@ namespace Quaritro.Story
     public void RefreshNavigator()
     {
       ExternalTextController instance = ExternalTextController.Instance;
-      string text1 = instance.GetText(string.Format("scene_title_StorySelect_{0}_{1}", (object) this._currentTab.ToString(), (object) this._currentDisplay.ToString()));
-      string text2 = instance.GetText(string.Format("scene_descriotion_StorySelect_{0}_{1}", (object) this._currentTab.ToString(), (object) this._currentDisplay.ToString()));
-      string hash = instance.GetText(string.Format("scene_help_id_StorySelect_{0}_{1}", (object) this._currentTab.ToString(), (object) this._currentDisplay.ToString()));
-      this._navigator.SetTitle(text1);
-      this._navigator.SetDescription(text2);
+      string title = instance.GetText(string.Format("scene_title_StorySelect_{0}_{1}", this._currentTab.ToString(), this._currentDisplay.ToString()));
+      string description = instance.GetText(string.Format("scene_descriotion_StorySelect_{0}_{1}", this._currentTab.ToString(), this._currentDisplay.ToString()));
+      string hash = instance.GetText(string.Format("scene_help_id_StorySelect_{0}_{1}", this._currentTab.ToString(), this._currentDisplay.ToString()));
+      this._navigator.SetTitle(title);
+      this._navigator.SetDescription(description);
       this._navigator.SetHelpButtonCallback((UnityEngine.Events.UnityAction) (() => WebviewPopupManager.Show("/webview/page/help", new Dictionary<string, string>()
       {
         {
@@ -452,15 +452,15 @@ namespace Quaritro.Story
           while (enumerator.MoveNext())
           {
             StoryPopupInfo popup = enumerator.Current;
-            bool flag = false;
+            bool isTarget = false;
             // A popup qualifies when one of its targets names the current tab. With a positive
             // routeId and a non-empty id list, that target must also list the route. An empty or
             // null list matches any route.
             StoryTargetInfo storyTargetInfo = popup.target_info.FirstOrDefault<StoryTargetInfo>((Func<StoryTargetInfo, bool>) (p => p.target_tab == this._currentTab));
-            flag = storyTargetInfo != null;
+            isTarget = storyTargetInfo != null;
             if (routeId > 0 && storyTargetInfo != null && storyTargetInfo.target_id_list != null && storyTargetInfo.target_id_list.Length > 0)
-              flag = ((IEnumerable<int>) storyTargetInfo.target_id_list).Any<int>((Func<int, bool>) (targetId => targetId == routeId));
-            if (flag)
+              isTarget = ((IEnumerable<int>) storyTargetInfo.target_id_list).Any<int>((Func<int, bool>) (targetId => targetId == routeId));
+            if (isTarget)
             {
               popupList.Add((PopupBody) popup);
               // Removal from popup_info is deferred into this delegate, because removing inside
@@ -482,8 +482,8 @@ namespace Quaritro.Story
           }
           // Popup images are downloaded before the popups open, so no image is missing while they
           // are shown.
-          yield return (object) ResourceDownloader.StartDownloadAndWait(true, ResourceDownloader.LoadingResourceViewType.Default, (Action<ResourceDownloader.DownloadResult>) null, ResourceDownloader.QueueType.Default);
-          yield return (object) CommonPopupManager.ShowPopupListAndWait(popupList);
+          yield return ResourceDownloader.StartDownloadAndWait(true, ResourceDownloader.LoadingResourceViewType.Default, (Action<ResourceDownloader.DownloadResult>) null, ResourceDownloader.QueueType.Default);
+          yield return CommonPopupManager.ShowPopupListAndWait(popupList);
           // Removal runs only after the whole popup list has been closed.
           if (removeInfo != null)
             removeInfo();

@@ -80,9 +80,9 @@ namespace Quaritro.TowerEvent
 			{
 				UnityEngine.Object.Destroy(item.gameObject);
 			}
-			foreach (Transform item2 in _dropBonusGrid)
+			foreach (Transform item in _dropBonusGrid)
 			{
-				UnityEngine.Object.Destroy(item2.gameObject);
+				UnityEngine.Object.Destroy(item.gameObject);
 			}
 			foreach (GiveBonus clearBonus in levelData.clear_bonus_list)
 			{

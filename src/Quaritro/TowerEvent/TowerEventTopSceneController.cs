@@ -185,8 +185,8 @@ namespace Quaritro.TowerEvent
 				_gemCountText.text = StringUtil.CreateCommaSeparatedNumber(ItemManager.gem_count);
 				_gemShopButton.onClick.AddSingleListener(delegate
 				{
-					ShopListSceneParams @param = new ShopListSceneParams(ShopDisplayType.charge_gem, null);
-					SceneTransitionManager.GotoScene(SceneType.ShopList, @param);
+					ShopListSceneParams param = new ShopListSceneParams(ShopDisplayType.charge_gem, null);
+					SceneTransitionManager.GotoScene(SceneType.ShopList, param);
 				});
 				_eventButtonText.text = _towerEventDto.fes_info.special_button_info.button_text;
 				_eventItemButton.onClick.AddSingleListener(delegate
@@ -201,9 +201,9 @@ namespace Quaritro.TowerEvent
 				});
 				_eventItemPrototype.gameObject.SetActive(false);
 				// Clears cells left from an earlier entry so items are not doubled.
-				foreach (Transform item2 in _eventItemGrid)
+				foreach (Transform item in _eventItemGrid)
 				{
-					Destroy(item2.gameObject);
+					Destroy(item.gameObject);
 				}
 				_eventItemList = new List<TowerEventItemCell>();
 				foreach (int itemId in _towerEventDto.fes_info.special_button_info.m_item_id_list)
@@ -235,8 +235,8 @@ namespace Quaritro.TowerEvent
 				}
 				_floorRankingButton.onClick.AddSingleListener(delegate
 				{
-					SceneParam param2 = new SceneParam(TabType.TowerEventRanking);
-					SceneTransitionManager.GotoScene(SceneType.EventRanking, param2);
+					SceneParam param = new SceneParam(TabType.TowerEventRanking);
+					SceneTransitionManager.GotoScene(SceneType.EventRanking, param);
 				});
 				if (_towerEventDto.fes_status.fes_point <= 0)
 				{
@@ -252,8 +252,8 @@ namespace Quaritro.TowerEvent
 				}
 				_pointRankingButton.onClick.AddSingleListener(delegate
 				{
-					SceneParam param3 = new SceneParam(TabType.Ranking);
-					SceneTransitionManager.GotoScene(SceneType.EventRanking, param3);
+					SceneParam param = new SceneParam(TabType.Ranking);
+					SceneTransitionManager.GotoScene(SceneType.EventRanking, param);
 				});
 				// Null target opens the detail popup without a chosen player.
 				UnityAction<TowerEventPlayerData> onDetail = delegate(TowerEventPlayerData targetData)
@@ -298,9 +298,9 @@ namespace Quaritro.TowerEvent
 				// False sorts before true, so the own balloon is created last and draws on top of
 				// the others.
 				List<TowerEventPlayerData> playerList = _towerEventDto.detail_player_list.OrderBy((TowerEventPlayerData x) => x.isDisplayTypeSelf).ThenBy((TowerEventPlayerData x) => x.clear_level).ToList();
-				foreach (Transform item3 in _playerBalloonGrid)
+				foreach (Transform item in _playerBalloonGrid)
 				{
-					Destroy(item3.gameObject);
+					Destroy(item.gameObject);
 				}
 				foreach (TowerEventPlayerData playerData in playerList)
 				{
@@ -341,9 +341,9 @@ namespace Quaritro.TowerEvent
 				float threshold = capacity / 2f - 0.5f;
 				// Part cell spread over each full cell, e.g. 0.17 / 4 = 0.04.
 				float remainder = capacity % 1f / (float)cellCount;
-				foreach (Transform item4 in _floorLevelGrid)
+				foreach (Transform item in _floorLevelGrid)
 				{
-					Destroy(item4.gameObject);
+					Destroy(item.gameObject);
 				}
 				foreach (TowerEventTowerData tower in _towerEventDto.tower_list)
 				{

@@ -47,13 +47,13 @@ namespace Quaritro.Quest.DeckSelect
             {
                 UpperViewManager.CreateAndShow(this.pfDeckNameEditPopup, UpperViewMode.Popup, UpperViewLayer.Popup, null, true).Init(this.DeckData.deck_name, (newDeckName) =>
                 {
-                    var ajx = new DeckEditNameApi(
+                    var api = new DeckEditNameApi(
                         this.DeckData.deck_category,
                         this.DeckData.deck_number,
                         newDeckName);
                     // The rename request is sent without waiting; the local name and label change
                     // even if the request fails.
-                    ajx.Connect<DeckEditNameDto>(null);
+                    api.Connect<DeckEditNameDto>(null);
                     this.DeckData.deck_name = newDeckName;
                     this.DeckName.text = this.DeckData.deck_name;
                 });
@@ -121,12 +121,12 @@ namespace Quaritro.Quest.DeckSelect
                 }
 
                 // メンバー変更を通知
-                IApi ajx = new QuestDeckMemberChangeApi();
-                ajx.PostParameter.Add(ParameterKey.deck_category.ToString(), DeckCategory.quest.ToString());
-                ajx.PostParameter.Add(ParameterKey.deck_number.ToString(), this.DeckData.deck_number);
+                IApi api = new QuestDeckMemberChangeApi();
+                api.PostParameter.Add(ParameterKey.deck_category.ToString(), DeckCategory.quest.ToString());
+                api.PostParameter.Add(ParameterKey.deck_number.ToString(), this.DeckData.deck_number);
                 // Always sends exactly five members, with empty slots as 0, so card_list must hold
                 // at least five entries.
-                ajx.PostParameter.Add(
+                api.PostParameter.Add(
                     ParameterKey.members.ToString(),
                     new JsonArray<int>()
                     {
@@ -137,7 +137,7 @@ namespace Quaritro.Quest.DeckSelect
                         this.DeckData.card_list[4] != null ? this.DeckData.card_list[4].card_number : 0
                     });
 
-                ajx.Connect<BaseDto>((suc, resp) => {
+                api.Connect<BaseDto>((suc, resp) => {
                     if (!suc)
                     {
                         return;

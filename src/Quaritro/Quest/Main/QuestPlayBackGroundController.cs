@@ -284,47 +284,47 @@ namespace Quaritro.Quest.Main
 			bgData.frontBuildingTextures = new List<Texture2D>();
 			foreach (var pair in _dicBuildingFileName)
 			{
-				TextureLoader.Quest.LoadOrDownload(pair.Value, (Texture2D teture) =>
+				TextureLoader.Quest.LoadOrDownload(pair.Value, (Texture2D texture) =>
 				{
 					switch (pair.Key)
 					{ 
 						case BuildingType.front_1:
 						case BuildingType.front_2:
-							bgData.frontBuildingTextures.Add(teture);
+							bgData.frontBuildingTextures.Add(texture);
 							break;
 						case BuildingType.side_1:
 						case BuildingType.side_2:
 						case BuildingType.side_3:
 						case BuildingType.side_4:
-							bgData.sideBuildingTextures.Add(teture);
+							bgData.sideBuildingTextures.Add(texture);
 							break;
 					}
 				});
 			}
 			foreach (var pair in _dicEnvironmentFileName)
 			{
-				TextureLoader.Quest.LoadOrDownload(pair.Value, (Texture2D teture) =>
+				TextureLoader.Quest.LoadOrDownload(pair.Value, (Texture2D texture) =>
 				{
 					switch (pair.Key)
 					{
 						case EnvironmentType.sky:
 							// Repeat wrap is needed because the sky and ground are tiled across
 							// large surfaces.
-							teture.wrapMode = TextureWrapMode.Repeat;
-							bgData.skyTexture = teture;
+							texture.wrapMode = TextureWrapMode.Repeat;
+							bgData.skyTexture = texture;
 							break;
 						case EnvironmentType.sidewalk_side:
-							bgData.sidewalkSideTexture = teture;
+							bgData.sidewalkSideTexture = texture;
 							break;
 						case EnvironmentType.sidewalk_front:
-							bgData.sidewalkFrontTexture = teture;
+							bgData.sidewalkFrontTexture = texture;
 							break;
 						case EnvironmentType.ground:
-							teture.wrapMode = TextureWrapMode.Repeat;
-							bgData.groundTexture = teture;
+							texture.wrapMode = TextureWrapMode.Repeat;
+							bgData.groundTexture = texture;
 							break;
 						case EnvironmentType.stand_object:
-							bgData.standObjectTexture = teture;
+							bgData.standObjectTexture = texture;
 							break;
 					}
 				});
@@ -442,13 +442,13 @@ namespace Quaritro.Quest.Main
 			if (turn + 1 < _buildingTextureOrder.Length)
 			{
 
-				if ((int)positions[turn] == (int)Phase.Wait || (int)positions[turn] == (int)Phase.Right)
+				if (positions[turn] == (int)Phase.Wait || positions[turn] == (int)Phase.Right)
 				{
 					_L_BuildingController.SetTextures(GetBuildingTextures(_buildingTextureOrder[turn + 1][0]));
 					_R_BuildingController.SetTextures(GetBuildingTextures(_buildingTextureOrder[turn + 1][1]));
 				}
 				// Position 3 has no Phase value; it is the right slot of the left-leaning pair.
-				if ((int)positions[turn] == (int)Phase.Left || (int)positions[turn] == 3)
+				if (positions[turn] == (int)Phase.Left || positions[turn] == 3)
 				{
 					_L_BuildingController.SetTextures(GetBuildingTextures(_buildingTextureOrder[turn + 1][2]));
 					_R_BuildingController.SetTextures(GetBuildingTextures(_buildingTextureOrder[turn + 1][3]));

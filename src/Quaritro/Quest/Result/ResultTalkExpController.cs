@@ -51,9 +51,9 @@ namespace Quaritro.Quest.Result
 			// threshold, e.g. 0.42 gives 42, which lights a threshold of 40 but not one of 50.
 			TalkExpGauge.onChangeValue.AddListener(delegate(float progress)
 			{
-				int num = (int)(progress * 100f);
-				int nearest = CalculateUtil.GetNearest(TalkExpInfo.talk_exp_list, num);
-				if (num >= nearest)
+				int percent = (int)(progress * 100f);
+				int nearest = CalculateUtil.GetNearest(TalkExpInfo.talk_exp_list, percent);
+				if (percent >= nearest)
 				{
 					_talkGaugeController.ActiveTalkIcon(nearest);
 				}
@@ -76,14 +76,14 @@ namespace Quaritro.Quest.Result
 		{
 			// Skip jumps straight to the final value and lights every threshold at or below it
 			// without effects, matching the state the animation would reach.
-			int num = TalkExpInfo.before + TalkExpInfo.add;
-			_talkGaugeController.SetValueImmediate(num);
+			int talkExp = TalkExpInfo.before + TalkExpInfo.add;
+			_talkGaugeController.SetValueImmediate(talkExp);
 			var talk_exp_list = TalkExpInfo.talk_exp_list;
-			foreach (int num2 in talk_exp_list)
+			foreach (int threshold in talk_exp_list)
 			{
-				if (num >= num2)
+				if (talkExp >= threshold)
 				{
-					_talkGaugeController.ActiveTalkIcon(num2, useEffect: false);
+					_talkGaugeController.ActiveTalkIcon(threshold, useEffect: false);
 				}
 			}
 		}
