@@ -290,7 +290,7 @@ namespace GameServer
                 {
                     bool first = Held(p, b.RewardItemId) == 0;
                     Give(p, b.RewardItemId, 1);
-                    drops.Add(new JsonObject { ["give_type"] = 1, // GiveType.item, read in a number
+                    drops.Add(new JsonObject { ["give_type"] = GiveItem,
                          ["give_id"] = b.RewardItemId, ["give_count"] = 1, ["new_flag"] = first });
                 }
             }

@@ -42,7 +42,7 @@ namespace GameServer
         JsonObject CardDetail(Player p, ApiRequest request)
         {
             var card = HeldCard(p, request);
-            if (card == null) return Error(4201, "カードを所持していません。"); // AppErrorCode.UnownedCard
+            if (card == null) return Error(UnownedCard, "カードを所持していません。");
             var data = WithCommon(p, new JsonObject());
             data["card_detail"] = CardJson(card);
             data["is_enable_evolve"] = CanEvolve(p, card);
@@ -53,12 +53,12 @@ namespace GameServer
         JsonObject CardLevelUp(Player p, ApiRequest request)
         {
             var card = HeldCard(p, request);
-            if (card == null) return Error(4201, "カードを所持していません。");
+            if (card == null) return Error(UnownedCard, "カードを所持していません。");
             int before = card.Level;
             int after = before + request.GetInt("add_level");
             int cost = NeedExp(before, after) - card.Exp;
             if (after <= before || after > Growth.MaxLevel(card) || cost != request.GetInt("cost_count", -1) || Held(p, Rules.LoginBonusItemId) < cost)
-                return Error(3601, "消費する内容が変わりました。"); // AppErrorCode.CostInfoNotMatchedError
+                return Error(CostInfoNotMatched, "消費する内容が変わりました。");
             Give(p, Rules.LoginBonusItemId, -cost);
             card.Level = after;
             card.Exp = 0;
@@ -81,7 +81,7 @@ namespace GameServer
         JsonObject CardChange(Player p, ApiRequest request, Action<OwnedCard> change)
         {
             var card = HeldCard(p, request);
-            if (card == null) return Error(4201, "カードを所持していません。");
+            if (card == null) return Error(UnownedCard, "カードを所持していません。");
             change(card);
             var data = WithCommon(p, new JsonObject());
             data["player_update"] = new JsonObject { ["card_list_update"] = new JsonArray(CardJson(card)) };
@@ -96,7 +96,7 @@ namespace GameServer
             if (list == null) return Error(1200, "売却するカードがありません。"); // VCATErrorCode.DataMismatch
             var numbers = list.Trim('[', ']').Split(',', StringSplitOptions.RemoveEmptyEntries).Select(n => int.Parse(n.Trim())).ToList();
             var cards = numbers.Select(n => p.Cards.FirstOrDefault(c => c.CardNumber == n)).ToList();
-            if (numbers.Count == 0 || cards.Any(c => c == null)) return Error(4201, "カードを所持していません。");
+            if (numbers.Count == 0 || cards.Any(c => c == null)) return Error(UnownedCard, "カードを所持していません。");
             // A protected card is never sold (the client greys it out; this is the server's own check).
             if (cards.Any(c => c.Protected)) return Error(1200, "保護されたカードは売却できません。");
 

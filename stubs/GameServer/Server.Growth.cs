@@ -90,19 +90,19 @@ namespace GameServer
         {
             var card = FindCard(p, request.GetInt("card_number"));
             var node = Growth.FindNode(request.GetInt("node_id"));
-            if (card == null) return Error(4201, "カードが見つかりません。");
+            if (card == null) return Error(UnownedCard, "カードが見つかりません。");
             if (node == null || card.OpenedNodes.Contains(node.Id) || node.Parent != 0 && !card.OpenedNodes.Contains(node.Parent)
                 || card.LimitBreak < node.NeedLimitBreak && card.EvolveCount == 0)
                 return Error(1200, "このノードは開放できません。"); // VCATErrorCode.DataMismatch
             var cost = Array.Find(Growth.Costs, c => c.id == node.CostId);
             if (request.GetInt("gem_use") == 1)
             {
-                if (Held(p, Rules.GemItemId) < cost.gems) return Error(3601, "ジェムが足りません。"); // AppErrorCode.CostInfoNotMatchedError
+                if (Held(p, Rules.GemItemId) < cost.gems) return Error(CostInfoNotMatched, "ジェムが足りません。");
                 p.Items[Rules.GemItemId] -= cost.gems;
             }
             else
             {
-                if (cost.stones.Any(s => Held(p, s.item) < s.count)) return Error(3601, "素材が足りません。");
+                if (cost.stones.Any(s => Held(p, s.item) < s.count)) return Error(CostInfoNotMatched, "素材が足りません。");
                 foreach (var s in cost.stones) p.Items[s.item] -= s.count;
             }
             card.OpenedNodes.Add(node.Id);
@@ -118,7 +118,7 @@ namespace GameServer
         JsonObject Awaking(Player p, ApiRequest request)
         {
             var card = FindCard(p, request.GetInt("awaking"));
-            if (card == null) return Error(4201, "カードが見つかりません。");
+            if (card == null) return Error(UnownedCard, "カードが見つかりません。");
             var numbers = (JsonNode.Parse(request.Get("sacrifice") ?? "[]") as JsonArray ?? new JsonArray()).Select(n => (int)n).ToList();
             var sacrifices = numbers.Select(n => FindCard(p, n)).ToList();
             int most = Growth.Rarity(card).maxLimitBreak;
@@ -193,7 +193,7 @@ namespace GameServer
         {
             var card = FindCard(p, request.GetInt("card_number"));
             if (card == null || card.EvolveCount != request.GetInt("evolve_count", -1)) return Error(1200, "進化できないカードです。");
-            if (!CanEvolve(p, card)) return Error(3601, "進化の条件を満たしていません。");
+            if (!CanEvolve(p, card)) return Error(CostInfoNotMatched, "進化の条件を満たしていません。");
             foreach (var c in EvolveCost(card)) p.Items[c.item] -= c.count;
             var evolved = Evolved(card);
             p.Cards[p.Cards.IndexOf(card)] = evolved;

@@ -179,7 +179,7 @@ namespace GameServer
             }
             else if (item.type == "bp")
             {
-                if (p.Sp >= Rules.MaxSp) return Error(3102, "BPは満タンです。"); // AppErrorCode.AlreadySpMax
+                if (p.Sp >= Rules.MaxSp) return Error(Battles.AlreadySpMax, "BPは満タンです。");
                 p.Sp += item.effect * count;
             }
             else return Error(1200, "使えないアイテムです。");

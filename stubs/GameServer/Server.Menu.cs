@@ -31,8 +31,6 @@ namespace GameServer
 
     public sealed partial class Server
     {
-        const int GiveTypeItem = 1;   // Quaritro.GiveType.item
-
         JsonObject MenuApi(Player p, ApiRequest request)
         {
             switch (request.Name)
@@ -109,7 +107,7 @@ namespace GameServer
                 return Error(1200, "この称号の報酬は受け取れません。");   // VCATErrorCode.DataMismatch
             Give(p, glory.GiveItemId, glory.GiveCount);
             var data = WithCommon(p, new JsonObject());
-            data["get_glory_bonus_list"] = new JsonArray(new JsonObject { ["give_type"] = GiveTypeItem, ["give_id"] = glory.GiveItemId, ["give_count"] = glory.GiveCount });
+            data["get_glory_bonus_list"] = new JsonArray(new JsonObject { ["give_type"] = GiveItem, ["give_id"] = glory.GiveItemId, ["give_count"] = glory.GiveCount });
             data["player_update"] = new JsonObject { ["item_list_update"] = ItemList(p) };
             return Ok(data);
         }

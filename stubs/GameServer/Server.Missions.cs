@@ -159,7 +159,7 @@ namespace GameServer
             {
                 p.MissionsReceived.Add(m.Id);
                 Give(p, m.ItemId, m.Count);
-                bonuses.Add(new JsonObject { ["give_type"] = 1, ["give_id"] = m.ItemId, ["give_count"] = m.Count, ["new_flag"] = false });   // GiveType.item
+                bonuses.Add(new JsonObject { ["give_type"] = GiveItem, ["give_id"] = m.ItemId, ["give_count"] = m.Count, ["new_flag"] = false });
             }
             var data = WithCommon(p, new JsonObject { ["get_mission_bonus_list"] = bonuses });
             data["player_update"] = new JsonObject { ["item_list_update"] = ItemList(p) };

@@ -238,12 +238,12 @@ namespace GameServer
             int count = request.GetInt("count");
             // The cost the client showed must be the master's, and the player must hold it.
             if (count < 1 || request.Get("cost_type") != e.CostType || request.GetInt("cost_count") != e.CostCount)
-                return Error(3601, "交換の内容が変わりました。"); // AppErrorCode.CostInfoNotMatchedError
+                return Error(CostInfoNotMatched, "交換の内容が変わりました。");
             int done = p.Shop.Exchanged.TryGetValue(e.Id, out int n) ? n : 0;
             if (e.LimitCount > 0 && done + count > e.LimitCount) return Error(1200, "交換できる回数を超えています。");
             var from = CostItems(e);
             int cost = e.CostCount * count;
-            if (from.Sum(i => Held(p, i)) < cost) return Error(3601, "交換に必要なアイテムが足りません。");
+            if (from.Sum(i => Held(p, i)) < cost) return Error(CostInfoNotMatched, "交換に必要なアイテムが足りません。");
 
             int paid = 0, free = 0, left = cost;
             foreach (var item in from)

@@ -265,7 +265,7 @@ namespace GameServer
             if (!p.RevivalOpened)
             {
                 if (Held(p, Towers.RevivalTicketItemId) < Towers.RevivalCost)
-                    return Error(3601, "アイテムが足りません。"); // AppErrorCode.CostInfoNotMatchedError
+                    return Error(CostInfoNotMatched, "アイテムが足りません。");
                 Give(p, Towers.RevivalTicketItemId, -Towers.RevivalCost);
             }
             p.RevivalOpened = true;

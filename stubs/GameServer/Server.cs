@@ -374,7 +374,7 @@ namespace GameServer
             for (int d = 1; d <= Rules.LoginBonusLoopDays; d++)
                 items.Add(new JsonObject
                 {
-                    ["give_type"] = 1,
+                    ["give_type"] = GiveItem,
                     ["give_id"] = Rules.LoginBonusItemId,
                     ["give_count"] = d,
                     ["m_login_bonus_item_id"] = d,
