@@ -557,13 +557,12 @@ namespace ScriptEngine
                 }
 
                 lastVolume = newVolume;
-                float tmpVolume = newVolume;
-                var mouthHeight = tmpVolume * LipsyncSize;
+                var mouthHeight = newVolume * LipsyncSize;
 
                 // Scales the mouth by a factor between 0.15 and 1, dipping about three times a
                 // second. realtimeSinceStartup keeps it moving while timeScale is 0.
-                float siin = Mathf.Sin(10f * Time.realtimeSinceStartup);
-                float saturate = -0.85f * siin * siin * siin * siin + 1.0f;
+                float sine = Mathf.Sin(10f * Time.realtimeSinceStartup);
+                float saturate = -0.85f * sine * sine * sine * sine + 1.0f;
                 mouthHeight *= saturate;
 
                 if (mouthHeight > 0.9f)

@@ -119,8 +119,7 @@ namespace ScriptEngine
                     var infos = Config.Instance.Live2DLipsyncSizes;
                     if (infos != null && infos.ContainsKey(bodyMotion))
                     {
-                        var lipsynciSzie = infos[bodyMotion];
-                        _Model.LipsyncSize = lipsynciSzie;
+                        _Model.LipsyncSize = infos[bodyMotion];
                     }
                     else
                     {
@@ -200,8 +199,7 @@ namespace ScriptEngine
             var infos = Config.Instance.Live2DLipsyncSizes;
             if (infos != null && infos.ContainsKey(modelName))
             {
-                var lipsynciSzie = infos[modelName];
-                _Model.LipsyncSize = lipsynciSzie;
+                _Model.LipsyncSize = infos[modelName];
             }
             else
             {

@@ -525,11 +525,11 @@ namespace Quaritro.Home
 				}
 				lastVolume = data;
 				float volMag = data * LipsyncSize;
-				float hyoujunn = Mathf.Sin(10 * Time.realtimeSinceStartup);//入力される値がふわふわ変化
+				float sine = Mathf.Sin(10 * Time.realtimeSinceStartup);//入力される値がふわふわ変化
 				// sin^4 lies in 0..1, so the factor stays in 0.15..1 and makes the mouth flutter.
-				float iji = -0.85f * hyoujunn * hyoujunn * hyoujunn * hyoujunn + 1;
+				float saturate = -0.85f * sine * sine * sine * sine + 1;
 				//-0.85x^4 + 1 のグラフ
-				volMag *= iji;//入力が1の時の変化量：少 入力が0の時の変化量:小
+				volMag *= saturate;//入力が1の時の変化量：少 入力が0の時の変化量:小
 				if (volMag > 0.9f)
 				{
 					// A peak of 0 would give infinity here.
