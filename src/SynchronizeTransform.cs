@@ -12,7 +12,7 @@ public class SynchronizeTransform : MonoBehaviour
 
 	private Action _onDisable;
 	public Action onDisable { set { _onDisable = value; } }
-	private Vector3 _temp = Vector3.zero;
+	private Vector3 _lastTargetScale = Vector3.zero;
 
 	private void Start()
 	{
@@ -25,11 +25,11 @@ public class SynchronizeTransform : MonoBehaviour
 		// Scale is copied only while _isSyncScale is true.
 		if (!_isSyncScale) { return; }
 
-		// _temp starts at zero, so the first nonzero target scale is always copied.
-		if (_target.localScale != _temp)
+		// _lastTargetScale starts at zero, so the first nonzero target scale is always copied.
+		if (_target.localScale != _lastTargetScale)
 		{
 			transform.localScale = _target.localScale;
-			_temp = _target.localScale;
+			_lastTargetScale = _target.localScale;
 		}
 	}
 

@@ -73,9 +73,9 @@ namespace ScriptEngine
 			// layout is the 0,0,0,0 default, not 0,0,1,1.
 			Dictionary<string, object> jsonData = MiniJson.Deserialize (json) as Dictionary<string, object>;
 
-			CharacterConfigData jsonData_ = new CharacterConfigData();
-			jsonData_.SetConfig( jsonData );
-			return jsonData_;
+			CharacterConfigData config = new CharacterConfigData();
+			config.SetConfig( jsonData );
+			return config;
 		}
 			
 		public void SetConfig(Dictionary<string, object> json)

@@ -256,15 +256,15 @@ public class VCHttpWebRequest
                 apiResponseInfo.errorInfo.errorStatus = ErrorStatus.ApiError;
                 if (resAssociations.ContainsKey("error"))
                 {
-                    Dictionary<String, object> json_obj1 = resAssociations["error"] as Dictionary<String, object>;
-                    if (json_obj1.ContainsKey("error_status"))
+                    Dictionary<String, object> errorData = resAssociations["error"] as Dictionary<String, object>;
+                    if (errorData.ContainsKey("error_status"))
                     {
-                        apiResponseInfo.errorInfo.code = int.Parse(json_obj1["error_status"].ToString());
+                        apiResponseInfo.errorInfo.code = int.Parse(errorData["error_status"].ToString());
                         apiResponseInfo.errorInfo.errorStatus = ErrorStatusByCode(apiResponseInfo.errorInfo.code);
                     }
-                    if (json_obj1.ContainsKey("error_message"))
+                    if (errorData.ContainsKey("error_message"))
                     {
-                        apiResponseInfo.errorInfo.message = json_obj1["error_message"].ToString();
+                        apiResponseInfo.errorInfo.message = errorData["error_message"].ToString();
                     }
                 }
             }

@@ -393,11 +393,10 @@ namespace SolteDor
         /// </summary>
         public static string RemoveAndroidPermissionStr(string permissionStr)
         {
-            string PermissionStr = "android.permission.";
-            if (permissionStr.Contains(PermissionStr))
+            string prefix = "android.permission.";
+            if (permissionStr.Contains(prefix))
             {
-                string newStr = permissionStr.Replace(PermissionStr, string.Empty);
-                return newStr;
+                return permissionStr.Replace(prefix, string.Empty);
             }
             else
             {

@@ -74,7 +74,7 @@ namespace SolteDor
             float maxSizeWidth = 0f;
             float ratio = 0f;
             float b_ratio = 0f;
-            bool rv = false;
+            bool isPortrait = false;
             // maxSizeHeight ends up as the long screen side and maxSizeWidth as the short side, in
             // either orientation.
             if (deviceSizeWidthLen < deviceSizeHeightLen)
@@ -83,7 +83,7 @@ namespace SolteDor
                 b_ratio = targetViewRatioW / targetViewRatioH;
                 maxSizeHeight = deviceSizeHeightLen;
                 maxSizeWidth = deviceSizeWidthLen;
-                rv = true;
+                isPortrait = true;
             }
             else
             {
@@ -98,7 +98,7 @@ namespace SolteDor
             float maxRealSizeHeight = 0f;
             float maxRealSizeWidth = 0f;
 
-            if (rv)
+            if (isPortrait)
             {
                 // With the default 16:9, b_ratio is above 1 in portrait while ratio is at most 1,
                 // so only this branch runs there.

@@ -33,7 +33,7 @@ namespace RALDATOR.ResourceLoader
 
             // Prefers the live resource data; before it exists, falls back to the last values
             // saved in PlayerPrefs, or DateTime.MinValue and 0.
-            var now = resourceData != null
+            var flushDate = resourceData != null
                 ? resourceData.flush_date
                 : UnityEngine.PlayerPrefs.GetString("last_flush_date", DateTime.MinValue.ToString());
             var resourceVersion = resourceData != null
@@ -42,7 +42,7 @@ namespace RALDATOR.ResourceLoader
             
             // flush_date and resource_version are appended as query values so a new flush or
             // version yields a different URL.
-            var url = VCAppConfig.SOLTEDOR_DOWNLOAD_API_DLC_URL_ROOT + targetStr + "?" + "flush_date=" + now + "&" + "resource_version=" + resourceVersion;
+            var url = VCAppConfig.SOLTEDOR_DOWNLOAD_API_DLC_URL_ROOT + targetStr + "?" + "flush_date=" + flushDate + "&" + "resource_version=" + resourceVersion;
 
             return url;
         }
