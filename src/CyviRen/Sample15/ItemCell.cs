@@ -27,9 +27,9 @@ namespace CyviRen.Sample15 {
     }
 
     /// <summary>
-    /// Only the selected state is drawn. selectable and selectionCount are ignored here.
+    /// Only the selected state is drawn. selectable and selectionIndex are ignored here.
     /// </summary>
-    public override void DrawSelection(bool selected, bool selectable, int selectionCount, bool changeSelectionFlag) {
+    public override void DrawSelection(bool selected, bool selectable, int selectionIndex, bool changeSelectionFlag) {
       _selectedMark.gameObject.SetActive(selected);
     }
   }

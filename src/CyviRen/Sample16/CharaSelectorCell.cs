@@ -34,10 +34,10 @@ namespace CyviRen.Sample16 {
       yield break;
     }
 
-    public override void DrawSelection(bool selected, bool selectable, int selectionCount, bool changeSelectionFlag) {
+    public override void DrawSelection(bool selected, bool selectable, int selectionIndex, bool changeSelectionFlag) {
       _selectedMark.gameObject.SetActive(selected);
-      // selectionCount is shown plus 1, so the first selected item shows "1".
-      _selectedCountText.text = (selectionCount + 1).ToString();
+      // selectionIndex is shown plus 1, so the first selected item shows "1".
+      _selectedCountText.text = (selectionIndex + 1).ToString();
       // The mask and the press animation both follow selectable, so an unselectable cell looks
       // disabled.
       _unselectableMask.gameObject.SetActive(!selectable);
