@@ -25,7 +25,6 @@ namespace Quaritro.Battle
         List<CardSummaryDto> CardList;
         BattleInfoDto DeckDto;
         int MBattleId;
-        List<List<CardSummaryDto>> savedCardLists;
 
         /// <summary>
         /// Every deck controller gets the same DeckSetData, so edits made by one are seen by the
@@ -196,7 +195,7 @@ namespace Quaritro.Battle
                 }
             }
 
-            savedCardLists = DeckSetData.deck_list.Select(d => d.card_list).ToList();
+            var saved = DeckSetData.deck_list.Select(d => d.card_list).ToList();
             // True when at least one slot changed, by card_number.
             var isChanged = false;
             //変更があったか
@@ -238,7 +237,7 @@ namespace Quaritro.Battle
             }
             else
             {
-                ConnectDeckEditApi();
+                ConnectDeckEditApi(saved);
             }
         }
 
@@ -298,7 +297,7 @@ namespace Quaritro.Battle
         /// Sends every deck as five card numbers, with 0 for an empty slot, so each card_list must
         /// hold exactly five entries.
         /// </summary>
-        void ConnectDeckEditApi()
+        void ConnectDeckEditApi(List<List<CardSummaryDto>> saved)
         {
             var jsonArray = new JsonArray<JsonArray<int>>();
             foreach (var deck in DeckSetData.deck_list)
@@ -330,7 +329,6 @@ namespace Quaritro.Battle
 
 
             var deckSet = DeckSetData;
-            var saved = savedCardLists;
             // APIにつなぎにいく
             api.Connect<BaseDto>((bool suc, BaseDto resp) =>
             {

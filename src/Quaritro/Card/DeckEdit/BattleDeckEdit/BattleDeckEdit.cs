@@ -535,7 +535,6 @@ namespace Quaritro.Card.DeckEdit.BattleDeckEdit
         private BattleDeckSetDto DeckSetData;
         private List<CardSummaryDto> CardList;
         private int TabIndex;
-        private List<List<CardSummaryDto>> savedCardLists;
 
         public void Initialize(BattleDeckListDto deckListDto, List<CardSummaryDto> cardList, int tabIndex)
         {
@@ -626,7 +625,7 @@ namespace Quaritro.Card.DeckEdit.BattleDeckEdit
             List<CardSummaryDto> cardListForReplace = new List<CardSummaryDto>();
             cardListForReplace.AddRange(CardList);
             bool isChanged = false;
-            savedCardLists = DeckSetData.deck_list.Select(d => d.card_list).ToList();
+            var saved = DeckSetData.deck_list.Select(d => d.card_list).ToList();
 
             //デッキ編成
             for (int p = 0; p < 3; p++)
@@ -734,7 +733,7 @@ namespace Quaritro.Card.DeckEdit.BattleDeckEdit
 
 
             //デッキ編成API
-            ConnectDeckEditApi();
+            ConnectDeckEditApi(saved);
 
             //隊長未設定の部隊が一部ある場合、かつチュートリアル実行中ではない場合
             if (DeckSetData != null && DeckSetData.ContainsLeaderUnsetSquad && !RALDATOR.UpperView.TutorialManager.isRunning)
@@ -751,7 +750,7 @@ namespace Quaritro.Card.DeckEdit.BattleDeckEdit
             }
         }
 
-        void ConnectDeckEditApi()
+        void ConnectDeckEditApi(List<List<CardSummaryDto>> saved)
         {
             // Each squad is sent as five card_numbers in slot order, with 0 for an empty slot.
             // Every card_list must therefore hold at least five entries.
@@ -770,7 +769,6 @@ namespace Quaritro.Card.DeckEdit.BattleDeckEdit
             }
 
             var deckSet = DeckSetData;
-            var saved = savedCardLists;
             new BattleDeckMemberChangeApi()
             {
                 PostParameter =
