@@ -46,9 +46,9 @@ namespace SolteDor
             bool isLoopCheck = false;
             string permissionStr = permission.ToString();
 
-            // Denied handlers are raised before waiting, and the wait ends only once the flag for
-            // this permission is set to true.
-            if (_onPermissionDenyed != null)
+            // Denied handlers are raised before waiting when the permission is not granted, and the
+            // wait ends only once the flag for this permission is set to true.
+            if (_onPermissionDenyed != null && !VCPlugin.IsPermissionGranted(permission))
             {
                 _onPermissionDenyed(permissionStr);
             }
