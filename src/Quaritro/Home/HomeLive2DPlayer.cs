@@ -198,8 +198,8 @@ namespace Quaritro.Home
 			}
 
 			_Model.SetModel(SolteDor.VCLocalFileAccess.Read(dir + config.GetModelName()));
-			// BodyMotion must have at least two characters or Substring throws.
-			_Model.SetModelID(animation.BodyMotion.Substring(0, 2));
+			// The first two characters of the model name, as the story player sets them.
+			_Model.SetModelID(modelName.Substring(0, 2));
 
 			// Called before Init, while the model is still null, so SetLayer returns without
 			// effect here.
@@ -215,9 +215,8 @@ namespace Quaritro.Home
 			string filename = config.GetPhysicsName();
 			if (string.IsNullOrEmpty(filename))
 			{
-				// With no physics name, a default one is built with dir already in it, and dir is
-				// prefixed again on read.
-				config.SetPhysicsName(dir + config.GetName() + "_physics.json");
+				// With no physics name, the model's name plus _physics.json is read from dir.
+				config.SetPhysicsName(config.GetName() + "_physics.json");
 			}
 
 			if (!string.IsNullOrEmpty(config.GetPhysicsName()))
