@@ -106,10 +106,14 @@ namespace Quaritro.Tutorial
 			if (!ContentsDataManager.Instance.commonData.is_tutorial)
 				yield break;
 			
-			// Each pass requests one step, and the loop ends only once is_tutorial reads false.
+			// Each pass requests one step; the loop ends once is_tutorial reads false, or a request
+			// fails, which ends the coroutine without the callback.
+			bool succeeded = true;
 			while (ContentsDataManager.Instance.commonData.is_tutorial)
 			{
-				yield return RequestTutorialStep();
+				yield return RequestTutorialStep(suc => succeeded = suc);
+				if (!succeeded)
+					yield break;
 			}
 
 			if (callback_ != null)
@@ -122,7 +126,7 @@ namespace Quaritro.Tutorial
 			if (!ContentsDataManager.Instance.commonData.is_tutorial)
 				yield break;
 			
-			// A target of none means run the tutorial to its end.
+			// A target of Finished means run the tutorial to its end.
 			if (targetStep_ == TutorialStep.Finished)
 				yield return ForceFinishTutoral();
 			else
@@ -130,16 +134,19 @@ namespace Quaritro.Tutorial
 				TutorialStep step = (TutorialStep)ContentsDataManager.Instance.commonData.tutorial.step;
 				// Steps are compared by enum value, so they must be declared in play order. A step
 				// already at or past the target sends no request.
+				bool succeeded = true;
 				while (step < targetStep_)
 				{
-					yield return RequestTutorialStep();
+					yield return RequestTutorialStep(suc => succeeded = suc);
+					if (!succeeded)
+						yield break;
 					step = (TutorialStep)ContentsDataManager.Instance.commonData.tutorial.step;
 				}
 			}
 		}
 
 
-		public static System.Collections.IEnumerator RequestTutorialStep()
+		public static System.Collections.IEnumerator RequestTutorialStep(System.Action<bool> callback_ = null)
 		{
 			var step = (TutorialStep)ContentsDataManager.Instance.commonData.tutorial.step;
 
@@ -148,6 +155,9 @@ namespace Quaritro.Tutorial
 			{
 				succeeded = suc;
 			}));
+
+			if (callback_ != null)
+				callback_(succeeded);
 
 			if (!succeeded)
 			{
@@ -178,7 +188,7 @@ namespace Quaritro.Tutorial
 			Vector2 arrowPos = pos - 0.5f * new Vector2(dir.x * size.x, dir.y * size.y);	// ボタンの矢印表示場所を計算
 			
 			if(!noArrow)
-				TutorialManager.ShowArrow(arrowPos, TutorialArrowDirection.Right);
+				TutorialManager.ShowArrow(arrowPos, arrowDir);
 			
 			TutorialManager.LiftUpObject(button.gameObject);
 
