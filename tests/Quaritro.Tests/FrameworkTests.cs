@@ -228,6 +228,17 @@ namespace Quaritro.Tests
             Assert.Equal(0.5f, loop.currentValue, 3);
             Assert.Equal(new[] { 2, 1 }, levels);
             Assert.True(shown.Zip(shown.Skip(1), (a, b) => b <= a + 1e-4f).All(x => x), "the gauge went back up: " + string.Join(", ", shown));
+
+            // A new value set while the next lap waits for its interval drops that lap.
+            Game.SetField(loop, "_nextLoopStartInterval", 1f);
+            loop.Init(0.5f, 0, 9);
+            levels.Clear();
+            loop.SetValue(2.25f);
+            Assert.True(Game.RunUntil(() => levels.Count == 1, 3f));
+            loop.SetValue(5.5f);
+            Game.Wait(8f);
+            Assert.Equal(5.5f, loop.currentValue, 3);
+            Assert.Equal(new[] { 1, 3, 4, 5 }, levels);
         }
     }
 }

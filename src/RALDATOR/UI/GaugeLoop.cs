@@ -42,6 +42,7 @@ namespace RALDATOR.UI {
     private float _fromValue;
     private float _toValue;
     private bool _animating;
+    private System.IDisposable _nextLoopTimer;
 
     /// <summary>
     /// The listeners are added only on the first access. _gauge is cached before they are added,
@@ -87,9 +88,9 @@ namespace RALDATOR.UI {
             if (_autoLoop) {
               _animating = true;
               if (_nextLoopStartInterval > 0) {
-                // The Where drops the timer if SetValue or Init cleared _animating during the
-                // wait.
-                Observable.Timer(System.TimeSpan.FromSeconds(_nextLoopStartInterval))
+                // SetValue, SetValueImmediate and Init dispose the timer, so a lap they drop does
+                // not start after the wait.
+                _nextLoopTimer = Observable.Timer(System.TimeSpan.FromSeconds(_nextLoopStartInterval))
                   .Where(_ => _animating)
                   .Subscribe(_ =>
                 {
@@ -152,6 +153,7 @@ namespace RALDATOR.UI {
     /// <param name="maxValue">最大値</param>
     public void Init(float initialValue, int minValue, int maxValue) {
       _animating = false;
+      _nextLoopTimer?.Dispose();
       _minValue = minValue;
       _maxValue = maxValue;
       initialValue = Mathf.Clamp(initialValue, minValue, maxValue);
@@ -168,6 +170,7 @@ namespace RALDATOR.UI {
     /// </summary>
     public void SetValue(float value) {
       _animating = false;
+      _nextLoopTimer?.Dispose();
       _fromValue = _toValue;
       // The floor is rebuilt from the last target, and any lap in progress is dropped.
       _currentFloorValue = _toValue == _maxValue ? _maxValue - 1 : Mathf.FloorToInt(_toValue);
@@ -190,6 +193,7 @@ namespace RALDATOR.UI {
     /// </summary>
     public void SetValueImmediate(float value) {
       _animating = false;
+      _nextLoopTimer?.Dispose();
       _toValue = Mathf.Clamp(value, _minValue, _maxValue);
       _fromValue = _toValue;
       _currentFloorValue = _toValue == _maxValue ? _maxValue - 1 : Mathf.FloorToInt(_toValue);
