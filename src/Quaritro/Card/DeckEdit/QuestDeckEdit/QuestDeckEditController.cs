@@ -76,7 +76,7 @@ namespace Quaritro.Card.DeckEdit.QuestDeckEdit
                 c.DisplayDeckNumber = deckIndex + 1;
             });
 
-            // Tabs are created again on every refresh.
+            // Tabs are made on the first refresh and kept after it.
             TabController.Initialize(Dto, (int newDeckIndex) =>
             {
                 deckIndex = newDeckIndex;

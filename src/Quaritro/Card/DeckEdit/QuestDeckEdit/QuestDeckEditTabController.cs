@@ -12,13 +12,19 @@ namespace Quaritro.Card.DeckEdit.QuestDeckEdit
 
         /// <summary>
         /// Makes one tab per team, stacked 110 units apart. The one for the main team starts
-        /// switched on.
+        /// switched on. The tabs are made once; a later refresh keeps them and the one chosen.
         /// </summary>
         public void Initialize(QuestDeckListDto deckList, System.Action<int> callback)
         {
+            if (tabs.Count > 0)
+            {
+                return;
+            }
+
             for (int i = 0; i < deckList.deck_list.Count; ++i)
             {
                 var deckTab = Instantiate(TabObject, TabObject.transform.parent);
+                tabs.Add(deckTab);
                 var labelList = deckTab.GetComponentsInChildren<Text>(true);
 
                 foreach (var label in labelList)
