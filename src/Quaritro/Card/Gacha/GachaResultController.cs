@@ -503,6 +503,12 @@ namespace Quaritro.Card.Gacha
         IEnumerator DownloadResouces()
         {
             yield return RequestDownloadList();
+            // On a failed request the API has already shown its error and chosen the next scene, so
+            // nothing is downloaded and StorySelect is not opened.
+            if (_resourceUpdateDto == null)
+            {
+                yield break;
+            }
 
             _resourceDownloader = new FullScreenResourceDownloader();
             yield return StartCoroutine(_resourceDownloader.Execute(_resourceUpdateDto));
