@@ -559,9 +559,11 @@ namespace Quaritro.Quest.Main
             TextureLoader.Bg.RegisterDownloadInfo(_dto.quest_info.background_file_name, ResourceDownloader.QueueType.Default);
             _lastTurnController.RegisterInfo(_dto.last_bonus_info.last_bonus_info);
 
-            // This assumes the quest master row was found. If it was not, _npcCard is null here
-            // and this line throws.
-            TextureLoader.CardThumb.RegisterDownloadInfo(new CardLoadInfo(_npcCard.m_card_id, false, CardImageType.thumb_square), ResourceDownloader.QueueType.Default);
+            // Without the quest master row there is no NPC card, so no thumbnail is fetched for it.
+            if (_npcCard != null)
+            {
+                TextureLoader.CardThumb.RegisterDownloadInfo(new CardLoadInfo(_npcCard.m_card_id, false, CardImageType.thumb_square), ResourceDownloader.QueueType.Default);
+            }
 
             foreach (var fileName in _seFileList)
             {
@@ -576,7 +578,10 @@ namespace Quaritro.Quest.Main
             #region Prepare
 
             // ローディング後にロードのみのものはこっちへ記載
-            TextureLoader.CardThumb.Load(new CardLoadInfo(_npcCard.m_card_id, false, CardImageType.thumb_square), _talkCardThumb);
+            if (_npcCard != null)
+            {
+                TextureLoader.CardThumb.Load(new CardLoadInfo(_npcCard.m_card_id, false, CardImageType.thumb_square), _talkCardThumb);
+            }
 
             #endregion Prepare
 
